@@ -340,9 +340,9 @@ namespace qAP9
 				}
 			}
 
-			uV1w horizontalCursor = intersections.ri();
-			while (horizontalCursor.fh()) {
-				fhpl point = (fhpl)horizontalCursor.qjo3();
+			IIterator horizontalCursor = intersections.ri();
+			while (horizontalCursor.HasNext()) {
+				fhpl point = (fhpl)horizontalCursor.Next();
 				if (point.X >= origin.X && point.X <= origin.X + size.Width) {
 					inside.Add(point);
 				}
@@ -364,9 +364,9 @@ namespace qAP9
 				}
 			}
 
-			uV1w verticalCursor = verticalIntersections.ri();
-			while (verticalCursor.fh()) {
-				fhpl point = (fhpl)verticalCursor.qjo3();
+			IIterator verticalCursor = verticalIntersections.ri();
+			while (verticalCursor.HasNext()) {
+				fhpl point = (fhpl)verticalCursor.Next();
 				if (point.Y >= origin.Y && point.Y <= origin.Y + size.Height) {
 					inside.Add(point);
 				}

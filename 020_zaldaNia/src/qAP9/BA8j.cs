@@ -35,10 +35,10 @@ namespace qAP9 {
 			Lqf3 result = new Lqf3();
 			if (candidates != null)
 			{
-				uV1w iterator = candidates.PjL3;
-				while (iterator.fh())
+				IIterator iterator = candidates.PjL3;
+				while (iterator.HasNext())
 				{
-					eqUe.zqUN entry = (eqUe.zqUN) iterator.qjo3();
+					eqUe.zqUN entry = (eqUe.zqUN) iterator.Next();
 					Lqf3 paths = a(entry.OjL9);
 					if (paths != null && entry.djLR() <= paths.get_Count())
 					{
@@ -55,10 +55,10 @@ namespace qAP9 {
 			Lqf3 result = new Lqf3();
 			if (candidates != null)
 			{
-				uV1w iterator = candidates.PjL3;
-				while (iterator.fh())
+				IIterator iterator = candidates.PjL3;
+				while (iterator.HasNext())
 				{
-					eqUe.zqUN entry = (eqUe.zqUN) iterator.qjo3();
+					eqUe.zqUN entry = (eqUe.zqUN) iterator.Next();
 					Lqf3 paths = a(entry.OjL9);
 					if (paths == null)
 					{
@@ -96,10 +96,10 @@ namespace qAP9 {
 		{
 			if (pathsByCandidate.ContainsKey(candidate) && candidates != null)
 			{
-				uV1w iterator = candidates.PjL3;
-				while (iterator.fh())
+				IIterator iterator = candidates.PjL3;
+				while (iterator.HasNext())
 				{
-					eqUe.zqUN entry = (eqUe.zqUN) iterator.qjo3();
+					eqUe.zqUN entry = (eqUe.zqUN) iterator.Next();
 					if ((Object) entry.OjL9 != (Object) candidate)
 					{
 						continue;

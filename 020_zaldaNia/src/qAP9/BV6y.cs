@@ -219,10 +219,10 @@ namespace qAP9
 						IList<object> labels = (IList<object>) YVvR.Get(edge);
 						if (labels != null)
 						{
-							uV1w labelCursor = mqf8.c<object>(labels);
-							while (labelCursor.fh())
+							IIterator labelCursor = mqf8.c<object>(labels);
+							while (labelCursor.HasNext())
 							{
-								sVvY.SetBool(labelCursor.qjo3(), false);
+								sVvY.SetBool(labelCursor.Next(), false);
 							}
 						}
 						edges.fj57();
@@ -669,10 +669,10 @@ namespace qAP9
 				Lqf3 firstLabels = new Lqf3();
 				Lqf3 centerLabels = new Lqf3();
 				Lqf3 lastLabels = new Lqf3();
-				uV1w cursor = labels.ri();
-				while (cursor.fh())
+				IIterator cursor = labels.ri();
+				while (cursor.HasNext())
 				{
-					YlAN label = (YlAN) cursor.qjo3();
+					YlAN label = (YlAN) cursor.Next();
 					YlRY model = label.mj2H;
 					if (model.sjfe())
 					{
@@ -864,10 +864,10 @@ namespace qAP9
 		{
 			if (GVvO != null)
 			{
-				uV1w cursor = mqf8.c<object>(pVv1);
-				while (cursor.fh())
+				IIterator cursor = mqf8.c<object>(pVv1);
+				while (cursor.HasNext())
 				{
-					YlAN label = (YlAN) cursor.qjo3();
+					YlAN label = (YlAN) cursor.Next();
 					GVvO.QjMX(uVvh, label);
 				}
 			}

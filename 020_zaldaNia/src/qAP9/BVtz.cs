@@ -151,22 +151,22 @@ namespace qAP9
 				}
 				nodes.fj57();
 			}
-			uV1w pairCursor = pairs.b();
-			while (pairCursor.fh())
+			IIterator pairCursor = pairs.b();
+			while (pairCursor.HasNext())
 			{
-				if (((Cqsf)nodesByPair[pairCursor.qjo3()]).Count < TVCp)
+				if (((Cqsf)nodesByPair[pairCursor.Next()]).Count < TVCp)
 				{
-					pairCursor.hjoO();
+					pairCursor.Remove();
 				}
 			}
 			Cqsf[] groups = new Cqsf[pairs.Count];
 			int index = 0;
 			Bqwq pairsByEndpoints = new Bqwq();
 			bool shared = false;
-			uV1w remaining = pairs.b();
-			while (remaining.fh())
+			IIterator remaining = pairs.b();
+			while (remaining.HasNext())
 			{
-				NodePair pair = (NodePair)remaining.qjo3();
+				NodePair pair = (NodePair)remaining.Next();
 				NodePair endpoints = new NodePair(pair.Source, pair.Target, iVCY, pair.Directed);
 				if (!pairsByEndpoints.ContainsKey(endpoints))
 				{
@@ -183,10 +183,10 @@ namespace qAP9
 			}
 			if (shared)
 			{
-				uV1w keys = mqf8.c<object>(pairsByEndpoints.Keys);
-				while (keys.fh())
+				IIterator keys = mqf8.c<object>(pairsByEndpoints.Keys);
+				while (keys.HasNext())
 				{
-					Lqf3 samePairs = (Lqf3)pairsByEndpoints[keys.qjo3()];
+					Lqf3 samePairs = (Lqf3)pairsByEndpoints[keys.Next()];
 					if (samePairs.Count > 1)
 					{
 						for (int i = 0; i < samePairs.Count; i++)

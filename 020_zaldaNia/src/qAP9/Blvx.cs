@@ -169,15 +169,15 @@ namespace qAP9
 						System.Collections.Generic.ICollection<object> spcList = this.GetPortCandidates(graph, edge, true);
 						System.Collections.Generic.ICollection<object> tpcList = this.GetPortCandidates(graph, edge, false);
 						bool timeUp = false;
-						uV1w spcIter = mqf8.c<object>(spcList);
-						while (spcIter.fh() && !timeUp)
+						IIterator spcIter = mqf8.c<object>(spcList);
+						while (spcIter.HasNext() && !timeUp)
 						{
-							LllN spc = (LllN) spcIter.qjo3();
+							LllN spc = (LllN) spcIter.Next();
 
-							uV1w tpcIter = mqf8.c<object>(tpcList);
-							while (tpcIter.fh())
+							IIterator tpcIter = mqf8.c<object>(tpcList);
+							while (tpcIter.HasNext())
 							{
-								LllN tpc = (LllN) tpcIter.qjo3();
+								LllN tpc = (LllN) tpcIter.Next();
 								qqOh actualPath = this.CreatePath(graph, sourceGraphNode, targetGraphNode, spc, tpc);
 								double actualcost = this.KYHZ(edge, actualPath, spc, tpc);
 								if (actualcost < bestCost)
@@ -319,10 +319,10 @@ namespace qAP9
 					if (this.affectedEdges != null && !this.affectedEdges.GetBool(edge))
 					{
 						fhpl prev = null;
-						uV1w points = graph.njav(edge).b();
-						while (points.fh())
+						IIterator points = graph.njav(edge).b();
+						while (points.HasNext())
 						{
-							fhpl curr = (fhpl) points.qjo3();
+							fhpl curr = (fhpl) points.Next();
 							if (prev != null)
 							{
 								fhpl left, right;
@@ -446,10 +446,10 @@ namespace qAP9
 				if (candidateSet != null)
 				{
 					cList = new Lqf3();
-					uV1w entries = candidateSet.PjL3;
-					while (entries.fh())
+					IIterator entries = candidateSet.PjL3;
+					while (entries.HasNext())
 					{
-						eqUe.zqUN entry = (eqUe.zqUN) entries.qjo3();
+						eqUe.zqUN entry = (eqUe.zqUN) entries.Next();
 						cList.Add(entry.OjL9);
 					}
 				}
@@ -534,10 +534,10 @@ namespace qAP9
 			}
 			else
 			{
-				uV1w pcIter = mqf8.c<object>(specList);
-				while (pcIter.fh())
+				IIterator pcIter = mqf8.c<object>(specList);
+				while (pcIter.HasNext())
 				{
-					LllN spc = (LllN) pcIter.qjo3();
+					LllN spc = (LllN) pcIter.Next();
 
 					if ((spc.WjI7() & (lqzF) 1) == (lqzF) 1)
 					{
@@ -1514,10 +1514,10 @@ namespace qAP9
 			double visibility = 0.0;
 
 			fhpl prev = null;
-			uV1w pEnum = path.b();
-			while (pEnum.fh())
+			IIterator pEnum = path.b();
+			while (pEnum.HasNext())
 			{
-				fhpl curr = (fhpl) pEnum.qjo3();
+				fhpl curr = (fhpl) pEnum.Next();
 				if (prev != null)
 				{
 					visibility += prev.XhpR(curr);
@@ -1544,10 +1544,10 @@ namespace qAP9
 			if (this.RYAl() != 0.0 || this.pYAO() != 0.0 || this.nYAG() != 0.0)
 			{
 				fhpl p1 = null;
-				uV1w pEnum = path.b();
-				while (pEnum.fh())
+				IIterator pEnum = path.b();
+				while (pEnum.HasNext())
 				{
-					fhpl p2 = (fhpl) pEnum.qjo3();
+					fhpl p2 = (fhpl) pEnum.Next();
 					if (p1 != null)
 					{
 						this.sweepStamp++;
@@ -2095,10 +2095,10 @@ namespace qAP9
 					/* close and reopen objects that have been open for too long */
 					System.Collections.Generic.IList<object> restart = new Lqf3();
 
-					uV1w restartIter = activeEdges.Iterator();
-					while (restartIter.fh())
+					IIterator restartIter = activeEdges.Iterator();
+					while (restartIter.HasNext())
 					{
-						Blvx.SweepObject activeObject = (Blvx.SweepObject) restartIter.qjo3();
+						Blvx.SweepObject activeObject = (Blvx.SweepObject) restartIter.Next();
 						if (i - activeObject.mark > this.rebalanceDistance)
 						{
 							restart.Add(activeObject);
@@ -2149,10 +2149,10 @@ namespace qAP9
 		private void RegisterPath(qqOh path)
 		{
 			fhpl pfp = null;
-			uV1w piter = path.b();
-			while (piter.fh())
+			IIterator piter = path.b();
+			while (piter.HasNext())
 			{
-				fhpl p = (fhpl) piter.qjo3();
+				fhpl p = (fhpl) piter.Next();
 				if (pfp != null)
 				{
 					this.InsertSegment(new fhpl(p.LhpO, p.rhp3), new fhpl(pfp.LhpO, pfp.rhp3), this.ySweepEvents);
@@ -2533,7 +2533,7 @@ namespace qAP9
 			}
 
 			/// <returns> the iterator for the active list </returns>
-			internal virtual uV1w Iterator()
+			internal virtual IIterator Iterator()
 			{
 				return this.items.b();
 			}

@@ -211,9 +211,9 @@ namespace qAP9
 		{
 			if (this.d())
 			{
-				for (uV1w pos = originalStyles.c(); pos.fh(); )
+				for (IIterator pos = originalStyles.c(); pos.HasNext(); )
 				{
-					ula6 si = (ula6)((YqwA)pos.qjo3()).rz();
+					ula6 si = (ula6)((YqwA)pos.Next()).rz();
 					si.zj7c = (UlwE)originalStyles.b(si);
 				}
 				if (nodeInfoFactory != null)
@@ -307,9 +307,9 @@ namespace qAP9
 			Lqf3 pi = labelMapper.c(node);
 			if (pi != null)
 			{
-				for (uV1w pos = pi.ri(); pos.fh(); )
+				for (IIterator pos = pi.ri(); pos.HasNext(); )
 				{
-					dqFO pd = (dqFO)pos.qjo3();
+					dqFO pd = (dqFO)pos.Next();
 					if (IsAtPort(e, pd, targetPort))
 					{
 						fhpl ppp = uAOS.JjK9(pd.e());
@@ -341,9 +341,9 @@ namespace qAP9
 			{
 				return d;
 			}
-			for (uV1w pos = si.ri(); pos.fh(); )
+			for (IIterator pos = si.ri(); pos.HasNext(); )
 			{
-				IqGv sd = (IqGv)pos.qjo3();
+				IqGv sd = (IqGv)pos.Next();
 				if (IsAssociated(e, sd))
 				{
 					double dy;

@@ -312,16 +312,16 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w it = pointList.ri();
-			fhpl p1 = (fhpl)it.qjo3();
-			while (it.fh())
+			IIterator it = pointList.ri();
+			fhpl p1 = (fhpl)it.Next();
+			while (it.HasNext())
 			{
-				fhpl p2 = (fhpl)it.qjo3();
+				fhpl p2 = (fhpl)it.Next();
 				if (!(p1.XhpR(p2) < mindist))
 				{
 					break;
 				}
-				it.hjoO();
+				it.Remove();
 			}
 			if (pointList.Count < 3)
 			{
@@ -336,7 +336,7 @@ namespace qAP9
 				{
 					break;
 				}
-				npi.hjoO();
+				npi.Remove();
 			}
 		}
 
@@ -447,10 +447,10 @@ namespace qAP9
 			}
 			else
 			{
-				uV1w it = pathA.b();
-				while (it.fh())
+				IIterator it = pathA.b();
+				while (it.HasNext())
 				{
-					rAp6 aB = (rAp6)it.qjo3();
+					rAp6 aB = (rAp6)it.Next();
 					if (direction == 0 && pathB2.Contains(this.get(aB).getOpposite()))
 					{
 						commonAncestor = aB;

@@ -567,10 +567,10 @@ namespace qAP9
         if (horizontal || vertical)
         {
             Lqf3 intersections = new Lqf3();
-            uV1w it = mqf8.c<object>(segments);
-            while (it.fh())
+            IIterator it = mqf8.c<object>(segments);
+            while (it.HasNext())
             {
-                PA5Z segment = (PA5Z)it.qjo3();
+                PA5Z segment = (PA5Z)it.Next();
                 bool segmentHorizontal = segment.c() == segment.f();
                 bool segmentVertical = segment.b() == segment.e();
                 if ((segmentHorizontal || segmentVertical)
@@ -703,10 +703,10 @@ namespace qAP9
     {
         double[] result = new double[cs.Count];
         int i = 0;
-        uV1w it = mqf8.c<object>(cs);
-        while (it.fh())
+        IIterator it = mqf8.c<object>(cs);
+        while (it.HasNext())
         {
-            result[i] = gqw7.f((System.IConvertible)(double?)it.qjo3());
+            result[i] = gqw7.f((System.IConvertible)(double?)it.Next());
             i++;
         }
         return result;
@@ -715,10 +715,10 @@ namespace qAP9
     public static IList<object>[] a(IList<object> paths, double inflate)
     {
         SegmentGraph mg = new SegmentGraph();
-        uV1w pathIt = mqf8.c<object>(paths);
-        while (pathIt.fh())
+        IIterator pathIt = mqf8.c<object>(paths);
+        while (pathIt.HasNext())
         {
-            fhpl[] points = (fhpl[])pathIt.qjo3();
+            fhpl[] points = (fhpl[])pathIt.Next();
             mg.AddPath(Normalize(points));
         }
         mg.Build();
@@ -728,10 +728,10 @@ namespace qAP9
         {
             IList<object> chains = mg.GetChains(dimensions[dim]);
             result[dim] = new Lqf3(chains.Count);
-            uV1w chainIt = mqf8.c<object>(chains);
-            while (chainIt.fh())
+            IIterator chainIt = mqf8.c<object>(chains);
+            while (chainIt.HasNext())
             {
-                Chain chain = (Chain)chainIt.qjo3();
+                Chain chain = (Chain)chainIt.Next();
                 fhpl p1 = mg.GetGraph().JjK9(chain.GetFirst());
                 fhpl p2 = mg.GetGraph().JjK9(chain.GetLast());
                 result[dim].Add(Enlarge(p1, p2, inflate));
@@ -1150,7 +1150,7 @@ namespace qAP9
             }
         }
 
-        internal virtual uV1w Cursor()
+        internal virtual IIterator Cursor()
         {
             return Queue.b();
         }
@@ -1276,15 +1276,15 @@ namespace qAP9
 
         internal virtual void Build()
         {
-            uV1w horizontalLists = mqf8.c<object>(horizontalEvents.Values);
-            while (horizontalLists.fh())
+            IIterator horizontalLists = mqf8.c<object>(horizontalEvents.Values);
+            while (horizontalLists.HasNext())
             {
-                ProcessEvents((IList<object>)horizontalLists.qjo3());
+                ProcessEvents((IList<object>)horizontalLists.Next());
             }
-            uV1w verticalLists = mqf8.c<object>(verticalEvents.Values);
-            while (verticalLists.fh())
+            IIterator verticalLists = mqf8.c<object>(verticalEvents.Values);
+            while (verticalLists.HasNext())
             {
-                ProcessEvents((IList<object>)verticalLists.qjo3());
+                ProcessEvents((IList<object>)verticalLists.Next());
             }
             SplitAtIntersections();
             RemoveStraightBends();
@@ -1387,10 +1387,10 @@ namespace qAP9
 
             IList<object> chains = new qqOh();
             NqCc visited = graph.IjbT();
-            uV1w pointIt = mqf8.c<object>(points);
-            while (pointIt.fh())
+            IIterator pointIt = mqf8.c<object>(points);
+            while (pointIt.HasNext())
             {
-                rAp6 node = GetNode((fhpl)pointIt.qjo3());
+                rAp6 node = GetNode((fhpl)pointIt.Next());
                 if (visited.GetBool(node))
                 {
                     continue;
@@ -1419,10 +1419,10 @@ namespace qAP9
             }
             rAp6 previous = null;
             IList<object> edges = new qqOh();
-            uV1w it = mqf8.c<object>(points);
-            while (it.fh())
+            IIterator it = mqf8.c<object>(points);
+            while (it.HasNext())
             {
-                rAp6 node = GetNode((fhpl)it.qjo3());
+                rAp6 node = GetNode((fhpl)it.Next());
                 if (previous == null)
                 {
                     previous = node;
@@ -1456,10 +1456,10 @@ namespace qAP9
             int openFixedSegments = 0;
             qqOh points = new qqOh();
             qqOh fixedFlags = new qqOh();
-            uV1w it = mqf8.c<object>(events);
-            while (it.fh())
+            IIterator it = mqf8.c<object>(events);
+            while (it.HasNext())
             {
-                SweepEvent ev = (SweepEvent)it.qjo3();
+                SweepEvent ev = (SweepEvent)it.Next();
                 switch (ev.GetEventType())
                 {
                     case SweepEvent.Start:
@@ -1652,10 +1652,10 @@ namespace qAP9
         private InvertedWeightMap CreateWeights(bool respectFixed)
         {
             InvertedWeightMap weights = new InvertedWeightMap(graph.Cjb0(), 1);
-            uV1w chains = mqf8.c<object>(GetAllChains());
-            while (chains.fh())
+            IIterator chains = mqf8.c<object>(GetAllChains());
+            while (chains.HasNext())
             {
-                Chain chain = (Chain)chains.qjo3();
+                Chain chain = (Chain)chains.Next();
                 for (fqJR it = chain.GetEdges().thhs(); it.vj5N(); it.fj57())
                 {
                     if (respectFixed && fixedEdges.GetBool(it.SjnK))

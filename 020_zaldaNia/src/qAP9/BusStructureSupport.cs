@@ -126,10 +126,10 @@ namespace qAP9
 				typeProviderAdded = true;
 			}
 			busEdges = new Iqap();
-			uV1w busIt = buses.ri();
-			while (busIt.fh())
+			IIterator busIt = buses.ri();
+			while (busIt.HasNext())
 			{
-				Bus bus = (Bus)busIt.qjo3();
+				Bus bus = (Bus)busIt.Next();
 				rAp6 root = bus.root;
 				Cqsf incrementalNodes = splitEdgeInfos(bus, (IDataProvider)hints);
 				if (sideProvider != null && !hasConstraintsInOriginalGraph(bus, nodeMapping, edgeMapping))
@@ -156,10 +156,10 @@ namespace qAP9
 				{
 					groupIds.Set(dummy, groupId);
 				}
-				uV1w infoIt = bus.edgeInfos.ri();
-				while (infoIt.fh())
+				IIterator infoIt = bus.edgeInfos.ri();
+				while (infoIt.HasNext())
 				{
-					BusEdgeInfo info = (BusEdgeInfo)infoIt.qjo3();
+					BusEdgeInfo info = (BusEdgeInfo)infoIt.Next();
 					Edge edge = info.edge;
 					busEdges.b((object)edge);
 					rAp6 node = info.node;
@@ -262,10 +262,10 @@ namespace qAP9
 			bool[] hasUnmarked = new bool[segmentCount];
 			bool[] overlapping = new bool[segmentCount];
 			bool overlapFound = false;
-			uV1w it = bus.incrementalEdgeInfos.ri();
-			while (it.fh())
+			IIterator it = bus.incrementalEdgeInfos.ri();
+			while (it.HasNext())
 			{
-				BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
+				BusEdgeInfo info = (BusEdgeInfo)it.Next();
 				int segment = info.segment;
 				rAp6 node = info.node;
 				double pos = graph.ajKU(node);
@@ -307,10 +307,10 @@ namespace qAP9
 			{
 				excludedNodes = new Iqap();
 			}
-			uV1w it2 = bus.incrementalEdgeInfos.ri();
-			while (it2.fh())
+			IIterator it2 = bus.incrementalEdgeInfos.ri();
+			while (it2.HasNext())
 			{
-				BusEdgeInfo info = (BusEdgeInfo)it2.qjo3();
+				BusEdgeInfo info = (BusEdgeInfo)it2.Next();
 				int segment = info.segment;
 				if (!overlapping[segment])
 				{
@@ -339,10 +339,10 @@ namespace qAP9
 			IDictionary<object, object> copies = (IDictionary<object, object>)originalGraph.ijb7(vqP2.NqPb).Get(graph);
 			IDataProvider fixedProvider = originalGraph.ijb7(vqP2.BqPi);
 			Iqap originals = new Iqap();
-			uV1w it = bus.edgeInfos.ri();
-			while (it.fh())
+			IIterator it = bus.edgeInfos.ri();
+			while (it.HasNext())
 			{
-				BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
+				BusEdgeInfo info = (BusEdgeInfo)it.Next();
 				originals.b(copies[mapToOriginal((object)info.edge, edgeMapping)]);
 				originals.b(copies[mapToOriginal((object)info.node, nodeMapping)]);
 			}
@@ -402,10 +402,10 @@ namespace qAP9
 				bus.fixedEdgeInfos = bus.edgeInfos;
 			}
 			Cqsf incrementalNodes = new Cqsf();
-			uV1w it = bus.edgeInfos.ri();
-			while (it.fh())
+			IIterator it = bus.edgeInfos.ri();
+			while (it.HasNext())
 			{
-				BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
+				BusEdgeInfo info = (BusEdgeInfo)it.Next();
 				rAp6 node = info.node;
 				if (!incremental)
 				{
@@ -490,17 +490,17 @@ namespace qAP9
 			storedTargets = graph.Cjb0();
 			Iqap seen = new Iqap();
 			Cqsf hidden = new Cqsf();
-			uV1w busIt = buses.ri();
-			while (busIt.fh())
+			IIterator busIt = buses.ri();
+			while (busIt.HasNext())
 			{
-				Bus bus = (Bus)busIt.qjo3();
+				Bus bus = (Bus)busIt.Next();
 				rAp6 root = bus.root;
 				Cqsf members = new Cqsf();
-				uV1w infoIt = bus.edgeInfos.ri();
+				IIterator infoIt = bus.edgeInfos.ri();
 				rAp6 node;
-				while (infoIt.fh())
+				while (infoIt.HasNext())
 				{
-					node = ((BusEdgeInfo)infoIt.qjo3()).node;
+					node = ((BusEdgeInfo)infoIt.Next()).node;
 					if (!seen.c((object)node))
 					{
 						seen.b((object)node);
@@ -558,17 +558,17 @@ namespace qAP9
 		private void removeInvalidBuses(Iqap rootNodes)
 		{
 			Iqap assigned = new Iqap();
-			uV1w busIt = buses.ri();
-			while (busIt.fh())
+			IIterator busIt = buses.ri();
+			while (busIt.HasNext())
 			{
-				Bus bus = (Bus)busIt.qjo3();
-				uV1w infoIt = bus.edgeInfos.ri();
-				while (infoIt.fh())
+				Bus bus = (Bus)busIt.Next();
+				IIterator infoIt = bus.edgeInfos.ri();
+				while (infoIt.HasNext())
 				{
-					rAp6 node = ((BusEdgeInfo)infoIt.qjo3()).node;
+					rAp6 node = ((BusEdgeInfo)infoIt.Next()).node;
 					if (rootNodes.c((object)node))
 					{
-						infoIt.hjoO();
+						infoIt.Remove();
 						continue;
 					}
 					if (!assigned.c((object)node))
@@ -577,12 +577,12 @@ namespace qAP9
 					}
 					else
 					{
-						infoIt.hjoO();
+						infoIt.Remove();
 					}
 				}
 				if (bus.edgeInfos.Count < 2)
 				{
-					busIt.hjoO();
+					busIt.Remove();
 				}
 			}
 		}
@@ -698,10 +698,10 @@ namespace qAP9
 				int lastMarkedIndex = -1;
 				int firstUnmarkedIndex = -1;
 				int index = 0;
-				uV1w it = cells.b();
-				while (it.fh())
+				IIterator it = cells.b();
+				while (it.HasNext())
 				{
-					HhGx cell = (HhGx)it.qjo3();
+					HhGx cell = (HhGx)it.Next();
 					rAp6 node = (rAp6)cell.AhGX;
 					if (isOnFirstSide(node, bus))
 					{
@@ -792,27 +792,27 @@ namespace qAP9
 			{
 				return found;
 			}
-			uV1w keyIt = keys.ri();
-			while (keyIt.fh())
+			IIterator keyIt = keys.ri();
+			while (keyIt.HasNext())
 			{
 				Iqap opposites = new Iqap();
-				Phhn keyEdges = (Phhn)edgesByKey[keyIt.qjo3()];
-				uV1w edgeIt = keyEdges.b();
-				while (edgeIt.fh())
+				Phhn keyEdges = (Phhn)edgesByKey[keyIt.Next()];
+				IIterator edgeIt = keyEdges.b();
+				while (edgeIt.HasNext())
 				{
-					rAp6 opposite = ((Edge)edgeIt.qjo3()).jAye(root);
+					rAp6 opposite = ((Edge)edgeIt.Next()).jAye(root);
 					if (!opposites.c((object)opposite))
 					{
 						opposites.b((object)opposite);
 					}
 					else
 					{
-						edgeIt.hjoO();
+						edgeIt.Remove();
 					}
 				}
 				if (keyEdges.Count < 2)
 				{
-					keyIt.hjoO();
+					keyIt.Remove();
 				}
 			}
 			if (keys.rr())
@@ -823,10 +823,10 @@ namespace qAP9
 			{
 				buses = new Lqf3();
 			}
-			uV1w it = keys.ri();
-			while (it.fh())
+			IIterator it = keys.ri();
+			while (it.HasNext())
 			{
-				BusKey key = (BusKey)it.qjo3();
+				BusKey key = (BusKey)it.Next();
 				Phhn keyEdges = (Phhn)edgesByKey[key];
 				buses.Add(new Bus(root, key.type, key.outgoing, keyEdges));
 				found = true;
@@ -888,35 +888,35 @@ namespace qAP9
 				graph.Fjbv(storedTargets);
 			}
 			Iqap busNodes = new Iqap();
-			uV1w busIt = buses.ri();
-			while (busIt.fh())
+			IIterator busIt = buses.ri();
+			while (busIt.HasNext())
 			{
-				uV1w infoIt = ((Bus)busIt.qjo3()).edgeInfos.ri();
-				while (infoIt.fh())
+				IIterator infoIt = ((Bus)busIt.Next()).edgeInfos.ri();
+				while (infoIt.HasNext())
 				{
-					busNodes.b((object)((BusEdgeInfo)infoIt.qjo3()).node);
+					busNodes.b((object)((BusEdgeInfo)infoIt.Next()).node);
 				}
 			}
-			uV1w segmentIt = buses.ri();
-			while (segmentIt.fh())
+			IIterator segmentIt = buses.ri();
+			while (segmentIt.HasNext())
 			{
-				Bus bus = (Bus)segmentIt.qjo3();
+				Bus bus = (Bus)segmentIt.Next();
 				assignSegments(bus, busNodes);
 				insertLayers(bus, layers, busNodes);
 			}
-			uV1w distributeIt = buses.ri();
-			while (distributeIt.fh())
+			IIterator distributeIt = buses.ri();
+			while (distributeIt.HasNext())
 			{
-				distributeNodesToLayers((Bus)distributeIt.qjo3(), layers);
+				distributeNodesToLayers((Bus)distributeIt.Next(), layers);
 			}
 			removeEmptyLayers(layers);
 			if (graph.ijb7(ClLo.KlLW) == null)
 			{
 				bool changed = false;
-				uV1w optimizeIt = buses.ri();
-				while (optimizeIt.fh())
+				IIterator optimizeIt = buses.ri();
+				while (optimizeIt.HasNext())
 				{
-					Bus bus = (Bus)optimizeIt.qjo3();
+					Bus bus = (Bus)optimizeIt.Next();
 					changed |= optimizeFixedSegments(layers, bus);
 				}
 				if (changed)
@@ -924,16 +924,16 @@ namespace qAP9
 					removeEmptyLayers(layers);
 				}
 			}
-			uV1w constraintIt = buses.ri();
-			while (constraintIt.fh())
+			IIterator constraintIt = buses.ri();
+			while (constraintIt.HasNext())
 			{
-				Bus bus = (Bus)constraintIt.qjo3();
+				Bus bus = (Bus)constraintIt.Next();
 				for (int segment = 0; segment < bus.segmentCount(); segment++)
 				{
-					uV1w infoIt = bus.getSegment(segment).b();
-					while (infoIt.fh())
+					IIterator infoIt = bus.getSegment(segment).b();
+					while (infoIt.HasNext())
 					{
-						Edge edge = ((BusEdgeInfo)infoIt.qjo3()).edge;
+						Edge edge = ((BusEdgeInfo)infoIt.Next()).edge;
 						if (segment > 0)
 						{
 							EqhX edgeData = layoutData.Ajgf(edge);
@@ -1009,10 +1009,10 @@ namespace qAP9
 			bool hasSecondSide = false;
 			if (bus.sideProvider != null)
 			{
-				uV1w it = bus.edgeInfos.ri();
-				while (it.fh())
+				IIterator it = bus.edgeInfos.ri();
+				while (it.HasNext())
 				{
-					BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
+					BusEdgeInfo info = (BusEdgeInfo)it.Next();
 					if (isOnFirstSide(info.node, bus))
 					{
 						hasFirstSide = true;
@@ -1035,10 +1035,10 @@ namespace qAP9
 				int[] counts = new int[bus.segmentCount()];
 				int[] firstCounts = new int[bus.segmentCount()];
 				int[] secondCounts = new int[bus.segmentCount()];
-				uV1w it = incrementalInfos.ri();
-				while (it.fh())
+				IIterator it = incrementalInfos.ri();
+				while (it.HasNext())
 				{
-					BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
+					BusEdgeInfo info = (BusEdgeInfo)it.Next();
 					int segment = info.segment;
 					counts[segment]++;
 					maxCount = Math.Max(maxCount, counts[segment]);
@@ -1102,10 +1102,10 @@ namespace qAP9
 			}
 			if (incrementalInfos != null && !incrementalInfos.rr())
 			{
-				uV1w it = incrementalInfos.ri();
-				while (it.fh())
+				IIterator it = incrementalInfos.ri();
+				while (it.HasNext())
 				{
-					BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
+					BusEdgeInfo info = (BusEdgeInfo)it.Next();
 					addToSegment(bus, info, info.segment, null);
 				}
 			}
@@ -1115,10 +1115,10 @@ namespace qAP9
 			}
 			int rootLayer = layoutData.rjgw(bus.root).JjgX();
 			Eqfc.a((IList<object>)fixedInfos, (IComparer<object>)new DistanceComparator(this, rootLayer, busNodes));
-			uV1w fixedIt = fixedInfos.ri();
-			while (fixedIt.fh())
+			IIterator fixedIt = fixedInfos.ri();
+			while (fixedIt.HasNext())
 			{
-				BusEdgeInfo info = (BusEdgeInfo)fixedIt.qjo3();
+				BusEdgeInfo info = (BusEdgeInfo)fixedIt.Next();
 				bool added = false;
 				for (int segment = 0; segment < bus.segmentCount(); segment++)
 				{
@@ -1144,10 +1144,10 @@ namespace qAP9
 			BusEdgeInfo first = (BusEdgeInfo)infos[0];
 			double bottom = getBottom(first.node);
 			first.segment = segment;
-			uV1w it = infos.ri();
-			while (it.fh())
+			IIterator it = infos.ri();
+			while (it.HasNext())
 			{
-				BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
+				BusEdgeInfo info = (BusEdgeInfo)it.Next();
 				rAp6 node = info.node;
 				double top = getTop(node);
 				double nodeBottom = getBottom(node);
@@ -1164,10 +1164,10 @@ namespace qAP9
 			}
 			if (!bus.isOutgoing())
 			{
-				uV1w it2 = infos.ri();
-				while (it2.fh())
+				IIterator it2 = infos.ri();
+				while (it2.HasNext())
 				{
-					BusEdgeInfo info = (BusEdgeInfo)it2.qjo3();
+					BusEdgeInfo info = (BusEdgeInfo)it2.Next();
 					info.segment = Math.Abs(info.segment - segment);
 				}
 			}
@@ -1192,10 +1192,10 @@ namespace qAP9
 		{
 			Iqap values = new Iqap();
 			Lqf3 sortedValues = new Lqf3();
-			uV1w it = bus.edgeInfos.ri();
-			while (it.fh())
+			IIterator it = bus.edgeInfos.ri();
+			while (it.HasNext())
 			{
-				BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
+				BusEdgeInfo info = (BusEdgeInfo)it.Next();
 				int? value = new int?(Math.Max(1, segmentProvider.GetInt(info.node)));
 				if (!values.c((object)value))
 				{
@@ -1212,10 +1212,10 @@ namespace qAP9
 			bus.addSegments(values.a());
 			int[] counts = new int[values.a()];
 			int maxCount = 0;
-			uV1w it2 = bus.edgeInfos.ri();
-			while (it2.fh())
+			IIterator it2 = bus.edgeInfos.ri();
+			while (it2.HasNext())
 			{
-				BusEdgeInfo info = (BusEdgeInfo)it2.qjo3();
+				BusEdgeInfo info = (BusEdgeInfo)it2.Next();
 				int segment = indices.GetInt((object)Math.Max(1, segmentProvider.GetInt(info.node)));
 				info.segment = segment;
 				counts[segment]++;
@@ -1226,10 +1226,10 @@ namespace qAP9
 			}
 			bus.maxSecondSide = maxCount / 2;
 			bus.maxFirstSide = maxCount - bus.maxSecondSide;
-			uV1w it3 = bus.edgeInfos.ri();
-			while (it3.fh())
+			IIterator it3 = bus.edgeInfos.ri();
+			while (it3.HasNext())
 			{
-				BusEdgeInfo info = (BusEdgeInfo)it3.qjo3();
+				BusEdgeInfo info = (BusEdgeInfo)it3.Next();
 				addToSegment(bus, info, info.segment, null);
 			}
 		}
@@ -1248,20 +1248,20 @@ namespace qAP9
 			{
 				qqOh candidates = new qqOh();
 				movable.Add(candidates);
-				uV1w it = bus.getSegment(segment).b();
-				while (it.fh())
+				IIterator it = bus.getSegment(segment).b();
+				while (it.HasNext())
 				{
-					BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
+					BusEdgeInfo info = (BusEdgeInfo)it.Next();
 					if (fixedSet.c((object)info) && info.node.EApx() == 1)
 					{
 						candidates.Add(info);
 					}
 				}
 			}
-			uV1w fixedIt = fixedInfos.ri();
-			while (fixedIt.fh())
+			IIterator fixedIt = fixedInfos.ri();
+			while (fixedIt.HasNext())
 			{
-				BusEdgeInfo info = (BusEdgeInfo)fixedIt.qjo3();
+				BusEdgeInfo info = (BusEdgeInfo)fixedIt.Next();
 				Edge busEdge = info.edge;
 				rAp6 node = info.node;
 				if (node.EApx() <= 1)
@@ -1560,10 +1560,10 @@ namespace qAP9
 			for (int segment = 0; segment < bus.segmentCount(); segment++)
 			{
 				UVhs target = layers.Hjgy(layer);
-				uV1w it = bus.getSegment(segment).b();
-				while (it.fh())
+				IIterator it = bus.getSegment(segment).b();
+				while (it.HasNext())
 				{
-					rAp6 node = ((BusEdgeInfo)it.qjo3()).node;
+					rAp6 node = ((BusEdgeInfo)it.Next()).node;
 					copyLane(layoutData.rjgw(node), rootData);
 					target.Add(node);
 				}
@@ -1583,10 +1583,10 @@ namespace qAP9
 			rAp6 root = bus.root;
 			for (int segment = firstSegment; segment < bus.segmentCount(); segment++)
 			{
-				uV1w it = bus.getSegment(segment).b();
-				while (it.fh())
+				IIterator it = bus.getSegment(segment).b();
+				while (it.HasNext())
 				{
-					rAp6 node = ((BusEdgeInfo)it.qjo3()).node;
+					rAp6 node = ((BusEdgeInfo)it.Next()).node;
 					fqJR ec = node.QApv();
 					while (ec.vj5N())
 					{
@@ -1613,10 +1613,10 @@ namespace qAP9
 			{
 				originalLabels = graph.Cjb0();
 			}
-			uV1w it = buses.ri();
-			while (it.fh())
+			IIterator it = buses.ri();
+			while (it.HasNext())
 			{
-				Bus bus = (Bus)it.qjo3();
+				Bus bus = (Bus)it.Next();
 				object busId = createBusId(bus.root, null, index);
 				createBusStructure(bus, busId, layers, itemFactory, labelMap, labelProvider, hints);
 				index++;
@@ -1694,10 +1694,10 @@ namespace qAP9
 					{
 						layer = layoutData.rjgw(((BusEdgeInfo)bus.getSegment(segment).HqOL).node).JjgX();
 					}
-					uV1w it = bus.getSegment(segment).b();
-					while (it.fh())
+					IIterator it = bus.getSegment(segment).b();
+					while (it.HasNext())
 					{
-						BusEdgeInfo info = (BusEdgeInfo)it.qjo3();
+						BusEdgeInfo info = (BusEdgeInfo)it.Next();
 						Edge edge = info.edge;
 						if (!bus.isOutgoing())
 						{
@@ -1734,10 +1734,10 @@ namespace qAP9
 					bus.segmentNodes[segment] = segmentNode;
 					previous = segmentNode;
 				}
-				uV1w portIt = bus.getSegment(segment).b();
-				while (portIt.fh())
+				IIterator portIt = bus.getSegment(segment).b();
+				while (portIt.HasNext())
 				{
-					Edge edge = ((BusEdgeInfo)portIt.qjo3()).edge;
+					Edge edge = ((BusEdgeInfo)portIt.Next()).edge;
 					EqhX edgeData = layoutData.Ajgf(edge);
 					if (!bus.isOutgoing())
 					{
@@ -1812,10 +1812,10 @@ namespace qAP9
 			}
 			NqCc alignMap = uhOT.chOk();
 			graph.ujeh("y.layout.hierarchic.incremental.SimlexNodePlacer.NODE_TO_ALIGN_WITH", alignMap);
-			uV1w it = buses.ri();
-			while (it.fh())
+			IIterator it = buses.ri();
+			while (it.HasNext())
 			{
-				Bus bus = (Bus)it.qjo3();
+				Bus bus = (Bus)it.Next();
 				sortSegments(bus);
 				if (bus.segmentCount() < 2)
 				{
@@ -1893,10 +1893,10 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w it = buses.ri();
-			while (it.fh())
+			IIterator it = buses.ri();
+			while (it.HasNext())
 			{
-				Bus bus = (Bus)it.qjo3();
+				Bus bus = (Bus)it.Next();
 				if (bus.segmentCount() <= 1)
 				{
 					graph.ejbq(bus.segmentNodes[0]);
@@ -2043,10 +2043,10 @@ namespace qAP9
 				return;
 			}
 			Cqsf parents = new Cqsf();
-			uV1w it = buses.ri();
-			while (it.fh())
+			IIterator it = buses.ri();
+			while (it.HasNext())
 			{
-				Bus bus = (Bus)it.qjo3();
+				Bus bus = (Bus)it.Next();
 				nodeHider.xjbP(bus.dummy);
 				parents.Add(groupingSupport.Kj26(bus.dummy));
 			}
@@ -2094,10 +2094,10 @@ namespace qAP9
 			double minDistance = 0d;
 			double minOctilinear = 0d;
 			rAp6 root = bus.root;
-			uV1w it = bus.edgeInfos.ri();
-			while (it.fh())
+			IIterator it = bus.edgeInfos.ri();
+			while (it.HasNext())
 			{
-				Edge edge = ((BusEdgeInfo)it.qjo3()).edge;
+				Edge edge = ((BusEdgeInfo)it.Next()).edge;
 				ula6 edgeDescriptor = layoutData.Ajgf(edge).SjtE();
 				bool atSource = (object)edge.Source == (object)root;
 				sourceLength = Math.Max(sourceLength, atSource ? edgeDescriptor.ljNy() : edgeDescriptor.ajN4());

@@ -82,12 +82,12 @@ namespace qAP9 {
 			{
 				return;
 			}
-			uV1w entries = mqf8.c<object>(DjNf().HYq3(cell));
+			IIterator entries = mqf8.c<object>(DjNf().HYq3(cell));
 			IList<object> labels = new Lqf3();
 			IList<object> weights = new Lqf3();
-			while (entries.fh())
+			while (entries.HasNext())
 			{
-				YlMA entry = (YlMA) entries.qjo3();
+				YlMA entry = (YlMA) entries.Next();
 				if (entry.tYlv() is CA8V.wA8h info)
 				{
 					labels.Add(info.EA8R);

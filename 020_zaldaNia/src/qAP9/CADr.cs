@@ -117,21 +117,21 @@ namespace qAP9 {
 			if (turn != null)
 			{
 				hqSe incoming = turn.WYqC();
-				uV1w iterator = sides.ri();
-				while (iterator.fh())
+				IIterator iterator = sides.ri();
+				while (iterator.HasNext())
 				{
-					hqSe side = (hqSe) iterator.qjo3();
+					hqSe side = (hqSe) iterator.Next();
 					if (incoming.Equals(side))
 					{
-						iterator.hjoO();
+						iterator.Remove();
 					}
 				}
 			}
 			Lqf3 openSides = new Lqf3(2);
 			var sideIterator = sides.ri();
-			while (sideIterator.fh())
+			while (sideIterator.HasNext())
 			{
-				hqSe openSide = (hqSe) sideIterator.qjo3();
+				hqSe openSide = (hqSe) sideIterator.Next();
 				if (blockedSides.Contains(openSide))
 				{
 					continue;
@@ -233,10 +233,10 @@ namespace qAP9 {
 			}
 			oqwb seen = new oqwb();
 			Lqf3 sides = new Lqf3(2);
-			uV1w iterator = mqf8.c<object>(candidates);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(candidates);
+			while (iterator.HasNext())
 			{
-				sbyte direction = (sbyte) ((LllN) iterator.qjo3()).ijIg().BjIn();
+				sbyte direction = (sbyte) ((LllN) iterator.Next()).ijIg().BjIn();
 				if (direction == 0)
 				{
 					return Eqfc.sqfd;

@@ -155,10 +155,10 @@ namespace qAP9
 							{
 								if (!includeChildren)
 								{
-									uV1w points = graph.tja0(edge).b();
-									while (points.fh())
+									IIterator points = graph.tja0(edge).b();
+									while (points.HasNext())
 									{
-										fhpl point = (fhpl)points.qjo3();
+										fhpl point = (fhpl)points.Next();
 										num = System.Math.Min(num, point.X + dx);
 										num2 = System.Math.Max(num2, point.X + dx);
 										num3 = System.Math.Min(num3, point.Y + dy);

@@ -216,10 +216,10 @@ namespace qAP9
 			rAp6 otherNode = node.cAp2().qjnJ;
 			Bhm5 best = dataSide.sj2T(otherNode);
 			int strategyId = dataSide.i(otherNode);
-			uV1w result = mqf8.c<object>((System.Collections.Generic.IList<object>)gridValues.Get(otherNode));
-			while (result.fh())
+			IIterator result = mqf8.c<object>((System.Collections.Generic.IList<object>)gridValues.Get(otherNode));
+			while (result.HasNext())
 			{
-				zA9V strategy = (zA9V)result.qjo3();
+				zA9V strategy = (zA9V)result.Next();
 				if (strategy.ujb8() == strategyId)
 				{
 					strategy.ijbD(node, best, dataSide);
@@ -287,10 +287,10 @@ namespace qAP9
 
 		private void ApplyStrategies(rAp6 n, nAUU xs, nAUU ys, nAUU[] arrays)
 		{
-			uV1w result = mqf8.c<object>((System.Collections.Generic.IList<object>)gridValues.Get(n));
-			while (result.fh())
+			IIterator result = mqf8.c<object>((System.Collections.Generic.IList<object>)gridValues.Get(n));
+			while (result.HasNext())
 			{
-				((zA9V)result.qjo3()).pjbs(n, xs, ys, arrays, dataSide);
+				((zA9V)result.Next()).pjbs(n, xs, ys, arrays, dataSide);
 			}
 		}
 

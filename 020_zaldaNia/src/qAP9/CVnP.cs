@@ -76,10 +76,10 @@ namespace qAP9
             if (groups.Count > 1)
                 groupFilter = new GhOA(graph, this.LVCm);
 
-            uV1w groupIterator = mqf8.c<object>(groups);
-            while (groupIterator.fh())
+            IIterator groupIterator = mqf8.c<object>(groups);
+            while (groupIterator.HasNext())
             {
-                object group = groupIterator.qjo3();
+                object group = groupIterator.Next();
                 if (groupFilter != null)
                     groupFilter.OY6v(group);
 

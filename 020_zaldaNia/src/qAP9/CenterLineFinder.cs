@@ -94,10 +94,10 @@ namespace qAP9
 				}
 				Eqfc.a(lines[i], new CenterLineFinder.DescendingLengthComparer());
 				int count = 0;
-				uV1w iterator = mqf8.c(lines[i]);
-				while (iterator.fh())
+				IIterator iterator = mqf8.c(lines[i]);
+				while (iterator.HasNext())
 				{
-					AA4F line = (AA4F) iterator.qjo3();
+					AA4F line = (AA4F) iterator.Next();
 					if (count > 0 && (line.bjxM() < minimumLength || count >= maximumLineCount))
 					{
 						break;
@@ -138,10 +138,10 @@ namespace qAP9
 
 		private void CreateCenterLines(System.Collections.Generic.ICollection<object> rectangles, System.Collections.Generic.IList<object> result, bool horizontal, bool snapToGrid)
 		{
-			uV1w iterator = mqf8.c(rectangles);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(rectangles);
+			while (iterator.HasNext())
 			{
-				DqDb cell = (DqDb) iterator.qjo3();
+				DqDb cell = (DqDb) iterator.Next();
 				PA5Z internalSegment = CreateCenterLine(cell, 0, horizontal, snapToGrid, this.GetGridOrigin(), GetGridSpacing());
 				if (internalSegment == null)
 				{
@@ -196,10 +196,10 @@ namespace qAP9
 		{
 			Eqfc.a(segments, new CenterLineFinder.DescendingSegmentLengthComparer());
 			Lqf3 result = new Lqf3(segments.Count);
-			uV1w iterator = mqf8.c(segments);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(segments);
+			while (iterator.HasNext())
 			{
-				kAbD internalSegment = (kAbD) iterator.qjo3();
+				kAbD internalSegment = (kAbD) iterator.Next();
 				if (internalSegment.d() <= minimumLength && !result.rr())
 				{
 					break;
@@ -223,10 +223,10 @@ namespace qAP9
 				nodes.fj57();
 			}
 			double xSpread = 0.4 * extendedBounds.Aj2A, ySpread = 0.4 * extendedBounds.Vj2V;
-			uV1w iterator = mqf8.c(segments);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(segments);
+			while (iterator.HasNext())
 			{
-				kAbD s1 = (kAbD) iterator.qjo3();
+				kAbD s1 = (kAbD) iterator.Next();
 				s1.a(graph);
 				double weight = 0.0;
 				nodes.nj5c();
@@ -245,10 +245,10 @@ namespace qAP9
 
 		private bool IsSeparated(System.Collections.Generic.ICollection<object> selected, kAbD segment)
 		{
-			uV1w iterator = mqf8.c(selected);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(selected);
+			while (iterator.HasNext())
 			{
-				kAbD s2 = (kAbD) iterator.qjo3();
+				kAbD s2 = (kAbD) iterator.Next();
 				if (segment.a() == s2.a() && s2.e() - 2 * GetEdgeDistance() < segment.e() && segment.e() < s2.e() + 2 * GetEdgeDistance())
 				{
 					return false;
@@ -498,10 +498,10 @@ namespace qAP9
 					pointList.Add(p1);
 					CenterLineFinder.IntervalPoint p2 = new CenterLineFinder.IntervalPoint(end, false);
 					pointList.Add(p2);
-					uV1w iterator = openEvents.ri();
-					while (iterator.fh())
+					IIterator iterator = openEvents.ri();
+					while (iterator.HasNext())
 					{
-						CenterLineFinder.SweepEvent e = (CenterLineFinder.SweepEvent) iterator.qjo3();
+						CenterLineFinder.SweepEvent e = (CenterLineFinder.SweepEvent) iterator.Next();
 						pointList.Add(new CenterLineFinder.IntervalPoint(e.Min, true));
 						pointList.Add(new CenterLineFinder.IntervalPoint(e.Max, false));
 					}

@@ -30,9 +30,9 @@ namespace qAP9
         componentHider = new GhOA(graph, componentIds);
       }
 
-      for (uV1w i = mqf8.c<object>(components); i.fh(); )
+      for (IIterator i = mqf8.c<object>(components); i.HasNext(); )
       {
-        object component = i.qjo3();
+        object component = i.Next();
         if (componentHider != null)
         {
           componentHider.OY6v(component);

@@ -16,10 +16,10 @@ namespace qAP9
 			IDataProvider directedMap = considerDirection ? graph.ijb7(wl5v.Bl5g) : null;
 			Lqf3 groups = new ChildGroupModuleCreator.DelegatingChildFilter(this).CreateChildGroups(graph, this.TVCp - 1, directedMap, considerDirection);
 			IList<object> list = new Lqf3(groups.get_Count());
-			uV1w cursor = groups.ri();
-			while (cursor.fh())
+			IIterator cursor = groups.ri();
+			while (cursor.HasNext())
 			{
-				Cqsf group = (Cqsf)cursor.qjo3();
+				Cqsf group = (Cqsf)cursor.Next();
 				RVCM item;
 				if (considerDirection)
 				{

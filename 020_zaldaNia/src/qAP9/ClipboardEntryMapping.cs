@@ -62,10 +62,10 @@ namespace qAP9
 			bool num = map != null && addedEntries != null;
 			if (num)
 			{
-				uV1w cursor = mqf8.c<object>(addedEntries);
-				while (cursor.fh())
+				IIterator cursor = mqf8.c<object>(addedEntries);
+				while (cursor.HasNext())
 				{
-					ClipboardEntryMapping.AddedEntry added = (ClipboardEntryMapping.AddedEntry)cursor.qjo3();
+					ClipboardEntryMapping.AddedEntry added = (ClipboardEntryMapping.AddedEntry)cursor.Next();
 					IList<object> list = (IList<object>)map.Get(added.GetOwner());
 					bool num2 = list == null;
 					if (!num2)
@@ -87,20 +87,20 @@ namespace qAP9
 			bool num = map != null;
 			if (num)
 			{
-				uV1w itemCursor = mqf8.c<object>(items);
-				while (itemCursor.fh())
+				IIterator itemCursor = mqf8.c<object>(items);
+				while (itemCursor.HasNext())
 				{
-					object item = itemCursor.qjo3();
+					object item = itemCursor.Next();
 					IList<object> list = (IList<object>)map.Get(item);
 					bool flag = list != null;
 					if (flag)
 					{
 						object itemCopy = copies[item];
 						Lqf3 newEntries = new Lqf3();
-						uV1w entryCursor = mqf8.c<object>(list);
-						while (entryCursor.fh())
+						IIterator entryCursor = mqf8.c<object>(list);
+						while (entryCursor.HasNext())
 						{
-							kq0M entry = (kq0M)entryCursor.qjo3();
+							kq0M entry = (kq0M)entryCursor.Next();
 							object target = entry.c();
 							object targetCopy = copies[target];
 							bool hasItemCopy = itemCopy != null;

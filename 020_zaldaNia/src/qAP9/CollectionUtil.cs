@@ -32,7 +32,7 @@ namespace qAP9
 			}
 		}
 
-		public static uV1w GetIterator<T>(this System.Collections.Generic.ICollection<T> collection)
+		public static IIterator GetIterator<T>(this System.Collections.Generic.ICollection<T> collection)
 		{
 			if (collection is JqIB)
 			{
@@ -45,7 +45,7 @@ namespace qAP9
 			return new EnumeratorIterator(collection.GetEnumerator());
 		}
 
-		public static uV1w GetIterator(this System.Collections.IEnumerable items)
+		public static IIterator GetIterator(this System.Collections.IEnumerable items)
 		{
 			if (items is JqIB)
 			{
@@ -100,10 +100,10 @@ namespace qAP9
 				result = array;
 			}
 			int index = 0;
-			uV1w iterator = CollectionUtil.GetIterator<T>(collection);
-			while (iterator.fh())
+			IIterator iterator = CollectionUtil.GetIterator<T>(collection);
+			while (iterator.HasNext())
 			{
-				result.SetValue(iterator.qjo3(), index++);
+				result.SetValue(iterator.Next(), index++);
 			}
 			if (collection.Count < result.Length)
 			{
@@ -114,10 +114,10 @@ namespace qAP9
 
 		private static void FillArray<T>(System.Collections.Generic.ICollection<T> collection, T[] array, int index)
 		{
-			uV1w iterator = CollectionUtil.GetIterator<T>(collection);
-			while (iterator.fh())
+			IIterator iterator = CollectionUtil.GetIterator<T>(collection);
+			while (iterator.HasNext())
 			{
-				array.SetValue(iterator.qjo3(), index++);
+				array.SetValue(iterator.Next(), index++);
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace qAP9
 			return result;
 		}
 
-		public static uV1w GetEntryIterator<TKey, TValue>(this System.Collections.Generic.IDictionary<TKey, TValue> map) where TKey : class where TValue : class
+		public static IIterator GetEntryIterator<TKey, TValue>(this System.Collections.Generic.IDictionary<TKey, TValue> map) where TKey : class where TValue : class
 		{
 			if (map is fqIy)
 			{
@@ -164,17 +164,17 @@ namespace qAP9
 			return new CollectionUtil.EntryIterator<TKey, TValue>(map.GetEnumerator());
 		}
 
-		public static uV1w GetFirstIterator(this ti source)
+		public static IIterator GetFirstIterator(this ti source)
 		{
 			return new CollectionUtil.EnumeratorIterator(source.fjbN().GetEnumerator());
 		}
 
-		public static uV1w GetSecondIterator(this ti source)
+		public static IIterator GetSecondIterator(this ti source)
 		{
 			return new CollectionUtil.EnumeratorIterator(source.QjbM().GetEnumerator());
 		}
 
-		private sealed class EnumeratorIterator : uV1w
+		private sealed class EnumeratorIterator : IIterator
 		{
 			internal EnumeratorIterator(System.Collections.IEnumerator enumerator)
 			{
@@ -184,7 +184,7 @@ namespace qAP9
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			public bool fh()
+			public bool HasNext()
 			{
 				if (this.needsAdvance)
 				{
@@ -194,9 +194,9 @@ namespace qAP9
 				return this.hasNext;
 			}
 
-			public object qjo3()
+			public object Next()
 			{
-				if (!this.fh())
+				if (!this.HasNext())
 				{
 					throw new System.InvalidOperationException();
 				}
@@ -204,7 +204,7 @@ namespace qAP9
 				return this.enumerator.Current;
 			}
 
-			public void hjoO()
+			public void Remove()
 			{
 				throw new System.InvalidOperationException();
 			}
@@ -216,7 +216,7 @@ namespace qAP9
 			private bool hasNext;
 		}
 
-		internal sealed class EntryIterator<TKey, TValue> : uV1w where TKey : class where TValue : class
+		internal sealed class EntryIterator<TKey, TValue> : IIterator where TKey : class where TValue : class
 		{
 			internal EntryIterator(System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<TKey, TValue>> enumerator)
 			{
@@ -226,7 +226,7 @@ namespace qAP9
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			public bool fh()
+			public bool HasNext()
 			{
 				if (this.needsAdvance)
 				{
@@ -236,9 +236,9 @@ namespace qAP9
 				return this.hasNext;
 			}
 
-			public object qjo3()
+			public object Next()
 			{
-				if (!this.fh())
+				if (!this.HasNext())
 				{
 					throw new System.InvalidOperationException();
 				}
@@ -246,7 +246,7 @@ namespace qAP9
 				return new CollectionUtil.EntryIterator<TKey, TValue>.PairEntry(this.enumerator.Current);
 			}
 
-			public void hjoO()
+			public void Remove()
 			{
 				throw new System.InvalidOperationException();
 			}

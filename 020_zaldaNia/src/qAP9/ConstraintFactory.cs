@@ -71,10 +71,10 @@ kVKC pos = (kVKC) shapes.b(i);
 IList<object> nodes = (IList<object>) nodesByShape[pos];
 if (factory.orientationData != null && factory.orientationData.QjNh())
 pos = Transpose(pos);
-uV1w enumerator = mqf8.c<object>(nodes);
-while (enumerator.fh())
+IIterator enumerator = mqf8.c<object>(nodes);
+while (enumerator.HasNext())
 {
-list.Set(factory.GetNode(enumerator.qjo3()), pos);
+list.Set(factory.GetNode(enumerator.Next()), pos);
 }
 }
 factory.ResetOrientation();
@@ -352,10 +352,10 @@ return (rAp6) nodesById[id];
 internal Cqsf GetNodes(IList<object> ids)
 {
 Cqsf list = new Cqsf();
-uV1w enumerator = mqf8.c<object>(ids);
-while (enumerator.fh())
+IIterator enumerator = mqf8.c<object>(ids);
+while (enumerator.HasNext())
 {
-rAp6 node = GetNode(enumerator.qjo3());
+rAp6 node = GetNode(enumerator.Next());
 if (node != null)
 list.Add(node);
 }

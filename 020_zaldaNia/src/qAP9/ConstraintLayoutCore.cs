@@ -24,7 +24,7 @@ namespace qAP9 {
    using GridInfo = TlzK;
    using GridRow = zhHu;
    using GridColumn = alzP;
-   using ItemCursor = uV1w;
+   using ItemCursor = IIterator;
    using Sequences = mqf8;
    using Comparisons = aA0I;
    using ConstraintSolver = zqk3;
@@ -1609,8 +1609,8 @@ namespace qAP9 {
             GridColumn first = null;
             GridColumn last = null;
             ItemCursor cursor = Sequences.b((System.Collections.IEnumerable)cell.MYFw);
-            while(cursor.fh()) {
-            GridColumn column = ((CellInfo.Cell) cursor.qjo3()).EhHR;
+            while(cursor.HasNext()) {
+            GridColumn column = ((CellInfo.Cell) cursor.Next()).EhHR;
             int index = column.jjg4();
             if(minimum > index) {
                minimum = index;
@@ -1629,8 +1629,8 @@ namespace qAP9 {
             GridRow first = null;
             GridRow last = null;
             ItemCursor cursor = Sequences.b((System.Collections.IEnumerable)cell.MYFw);
-            while(cursor.fh()) {
-            GridRow row = ((CellInfo.Cell) cursor.qjo3()).Row;
+            while(cursor.HasNext()) {
+            GridRow row = ((CellInfo.Cell) cursor.Next()).Row;
             int index = row.jjg4();
             if(minimum > index) {
                minimum = index;

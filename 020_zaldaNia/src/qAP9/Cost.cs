@@ -68,10 +68,10 @@ namespace qAP9
 
 		private static void ResetLeafEdges(IList<object> edges, XqXT values)
 		{
-			uV1w cursor = mqf8.c<object>(edges);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(edges);
+			while (cursor.HasNext())
 			{
-				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.qjo3();
+				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.Next();
 				if (edge.Source.EApx() == 1 || edge.Target.EApx() == 1)
 				{
 					values.SetDouble(edge, 0.0);
@@ -107,10 +107,10 @@ namespace qAP9
 		private static Lqf3 CollectOutEdges(IList<object> nodes)
 		{
 			Lqf3 result = new Lqf3();
-			uV1w cursor = mqf8.c<object>(nodes);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(nodes);
+			while (cursor.HasNext())
 			{
-				for (zaldaNia.Algorithms.Edge edge = ((rAp6)cursor.qjo3()).GApt; edge != null; edge = edge.gAyd)
+				for (zaldaNia.Algorithms.Edge edge = ((rAp6)cursor.Next()).GApt; edge != null; edge = edge.gAyd)
 				{
 					result.Add(edge);
 				}
@@ -120,20 +120,20 @@ namespace qAP9
 
 		private void ResetValues(IList<object> edges, XqXT values)
 		{
-			uV1w cursor = mqf8.c<object>(edges);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(edges);
+			while (cursor.HasNext())
 			{
-				values.SetDouble(cursor.qjo3(), 0.0);
+				values.SetDouble(cursor.Next(), 0.0);
 			}
 		}
 
 		private Lqf3 Copy(Lqf3 source)
 		{
 			Lqf3 copy = new Lqf3();
-			uV1w cursor = source.ri();
-			while (cursor.fh())
+			IIterator cursor = source.ri();
+			while (cursor.HasNext())
 			{
-				copy.Add(cursor.qjo3());
+				copy.Add(cursor.Next());
 			}
 			return copy;
 		}
@@ -210,11 +210,11 @@ namespace qAP9
 		{
 			bool[] reached = new bool[graph.qAm8()];
 			AhRC.HhRw(graph, (rAp6)nodes[0], false, reached, null);
-			uV1w cursor = mqf8.c<object>(nodes);
+			IIterator cursor = mqf8.c<object>(nodes);
 			bool disconnected = false;
-			while (cursor.fh())
+			while (cursor.HasNext())
 			{
-				if (!reached[((rAp6)cursor.qjo3()).mApJ()])
+				if (!reached[((rAp6)cursor.Next()).mApJ()])
 				{
 					disconnected = true;
 					break;
@@ -226,10 +226,10 @@ namespace qAP9
 			}
 			IList<object> newGroup = new Lqf3();
 			IList<object> oldGroup = (Lqf3)groups[components.GetInt((rAp6)nodes[0])];
-			uV1w members = mqf8.c<object>(nodes);
-			while (members.fh())
+			IIterator members = mqf8.c<object>(nodes);
+			while (members.HasNext())
 			{
-				rAp6 node = (rAp6)members.qjo3();
+				rAp6 node = (rAp6)members.Next();
 				if (reached[node.mApJ()])
 				{
 					continue;
@@ -251,10 +251,10 @@ namespace qAP9
 			double max = double.MinValue;
 			EdgeValue result = new EdgeValue();
 			result.value = -1.0;
-			uV1w cursor = mqf8.c<object>(edges);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(edges);
+			while (cursor.HasNext())
 			{
-				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.qjo3();
+				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.Next();
 				if (values.GetDouble(edge) > max)
 				{
 					max = values.GetDouble(edge);
@@ -278,10 +278,10 @@ namespace qAP9
 					EdgeValue inNewGroup = new EdgeValue();
 					inGroup.value = -1.0;
 					inNewGroup.value = -1.0;
-					uV1w cursor = mqf8.c<object>(edges);
-					while (cursor.fh())
+					IIterator cursor = mqf8.c<object>(edges);
+					while (cursor.HasNext())
 					{
-						zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.qjo3();
+						zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.Next();
 						if (components.GetInt(edge.Source) != group)
 						{
 							if (values.GetDouble(edge) > maxInNewGroup)
@@ -306,10 +306,10 @@ namespace qAP9
 					double max = double.MinValue;
 					EdgeValue best = new EdgeValue();
 					best.value = -1.0;
-					uV1w cursor = mqf8.c<object>(edges);
-					while (cursor.fh())
+					IIterator cursor = mqf8.c<object>(edges);
+					while (cursor.HasNext())
 					{
-						zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.qjo3();
+						zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)cursor.Next();
 						if (values.GetDouble(edge) > max)
 						{
 							max = values.GetDouble(edge);
@@ -321,10 +321,10 @@ namespace qAP9
 				}
 			}
 			double bestValue = double.MinValue;
-			uV1w candidateCursor = mqf8.c<object>(candidates);
-			while (candidateCursor.fh())
+			IIterator candidateCursor = mqf8.c<object>(candidates);
+			while (candidateCursor.HasNext())
 			{
-				EdgeValue candidate = (EdgeValue)candidateCursor.qjo3();
+				EdgeValue candidate = (EdgeValue)candidateCursor.Next();
 				if (candidate.value > bestValue)
 				{
 					bestValue = candidate.value;
@@ -357,10 +357,10 @@ namespace qAP9
 			IList<object> groupEdges = null;
 			int group = -1;
 			bool split = false;
-			uV1w groupCursor = mqf8.c<object>(groups);
-			while (groupCursor.fh())
+			IIterator groupCursor = mqf8.c<object>(groups);
+			while (groupCursor.HasNext())
 			{
-				Lqf3 groupNodes = (Lqf3)groupCursor.qjo3();
+				Lqf3 groupNodes = (Lqf3)groupCursor.Next();
 				groupEdges = CollectOutEdges(groupNodes);
 				if (filter != null)
 				{

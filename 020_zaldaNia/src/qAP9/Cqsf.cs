@@ -23,7 +23,7 @@ namespace qAP9
 		/// <summary>
 		/// For internal use only (instantiation in streaming)
 		/// </summary>
-		internal Cqsf([NotNull] uV1w A_0) : base(A_0)
+		internal Cqsf([NotNull] IIterator A_0) : base(A_0)
 		{
 		}
 

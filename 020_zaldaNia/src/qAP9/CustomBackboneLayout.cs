@@ -53,9 +53,9 @@ namespace qAP9
 
 		private static void RemoveSegmentNodes(IList<object> segments, LqyC graph)
 		{
-			uV1w iterator = mqf8.c<object>(segments);
-			while (iterator.fh()) {
-				rAp6 node = ((BackboneSegment)iterator.qjo3()).GetNode();
+			IIterator iterator = mqf8.c<object>(segments);
+			while (iterator.HasNext()) {
+				rAp6 node = ((BackboneSegment)iterator.Next()).GetNode();
 				if (node != null &&
 				    graph.SjbO(node)) {
 					graph.ejbq(node);
@@ -186,9 +186,9 @@ namespace qAP9
 			double boundsSize = bounds.Aj2A + bounds.Vj2V;
 
 			double min = double.MaxValue;
-			uV1w iterator = candidates.b();
-			while (iterator.fh()) {
-				Candidate candidate = (Candidate)iterator.qjo3();
+			IIterator iterator = candidates.b();
+			while (iterator.HasNext()) {
+				Candidate candidate = (Candidate)iterator.Next();
 				double cost = CalculateCost(candidate, nodes, graph, parameters, boundsSize);
 				if (cost < min) {
 					result.Clear();
@@ -202,9 +202,9 @@ namespace qAP9
 
 			zaldaNia.Algorithms.Graph intersectionGraph = new zaldaNia.Algorithms.Graph();
 			NqCc candidateMap = intersectionGraph.IjbT();
-			uV1w candidateIterator = candidates.b();
-			while (candidateIterator.fh()) {
-				Candidate candidate = (Candidate)candidateIterator.qjo3();
+			IIterator candidateIterator = candidates.b();
+			while (candidateIterator.HasNext()) {
+				Candidate candidate = (Candidate)candidateIterator.Next();
 				candidate.Node = intersectionGraph.tjbA();
 				candidateMap.Set(candidate.Node, candidate);
 			}
@@ -246,9 +246,9 @@ namespace qAP9
 							double cost = CalculateCost(combination, nodes, graph, parameters, boundsSize);
 							if (cost < min) {
 								result.Clear();
-								uV1w combinationIterator = combination.ri();
-								while (combinationIterator.fh()) {
-									Candidate candidate = (Candidate)combinationIterator.qjo3();
+								IIterator combinationIterator = combination.ri();
+								while (combinationIterator.HasNext()) {
+									Candidate candidate = (Candidate)combinationIterator.Next();
 									result.Add(candidate.EdgeSegment);
 								}
 								min = cost;
@@ -266,9 +266,9 @@ namespace qAP9
 		{
 			var map = new qqOh();
 			var itr = mqf8.c<object>(segments);
-			while (itr.fh())
+			while (itr.HasNext())
 			{
-				BackboneSegment k = (BackboneSegment)itr.qjo3();
+				BackboneSegment k = (BackboneSegment)itr.Next();
 				map.Add(new Candidate(k));
 			}
 			return map;
@@ -308,9 +308,9 @@ namespace qAP9
 			double distanceSum = 0.0;
 			Lqf3 lines = new Lqf3();
 			double crossingFactor = Math.Min(parameters.Ejd3(), parameters.ijdt());
-			uV1w iterator = mqf8.c<object>(combination);
-			while (iterator.fh()) {
-				Candidate candidate = (Candidate)iterator.qjo3();
+			IIterator iterator = mqf8.c<object>(combination);
+			while (iterator.HasNext()) {
+				Candidate candidate = (Candidate)iterator.Next();
 
 				double length = candidate.Segment.GetLength();
 				if (length < c()) {
@@ -323,9 +323,9 @@ namespace qAP9
 			while (nodes.vj5N()) {
 				vAxE nodeBox = graph.QjaU(nodes.qjnJ);
 				double minDistance = double.MaxValue;
-				uV1w lineIterator = lines.ri();
-				while (lineIterator.fh()) {
-					vAxE line = (vAxE)lineIterator.qjo3();
+				IIterator lineIterator = lines.ri();
+				while (lineIterator.HasNext()) {
+					vAxE line = (vAxE)lineIterator.Next();
 					minDistance = Math.Min(minDistance, nodeBox.bjNm(line));
 				}
 				distanceSum += minDistance;
@@ -345,9 +345,9 @@ namespace qAP9
 			AA4F longestSegment = null;
 			qqOh entries = new qqOh();
 			for (int i = 0; i < segmentGroups.Length; ++i) {
-				uV1w itr = mqf8.c<object>(segmentGroups[i]);
-				while (itr.fh()) {
-					AA4F segment = (AA4F)itr.qjo3();
+				IIterator itr = mqf8.c<object>(segmentGroups[i]);
+				while (itr.HasNext()) {
+					AA4F segment = (AA4F)itr.Next();
 					double length = segment.bjxM();
 					if (length > maximumLength) {
 						maximumLength = length;

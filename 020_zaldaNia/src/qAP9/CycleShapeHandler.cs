@@ -37,10 +37,10 @@ namespace qAP9
 			IDataProvider secondData = graph.ijb7(ElHJ.QlHL);
 			IList<object> found = bhYQ.IhuV(graph, this.limit, secondData, firstData);
 			this.coversWholeGraph = false;
-			uV1w cursor = mqf8.c<object>(found);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(found);
+			while (cursor.HasNext())
 			{
-				thYK cycle = (thYK) cursor.qjo3();
+				thYK cycle = (thYK) cursor.Next();
 				if (found.Count == 1 && cycle.LhYr.Count == graph.yAmf())
 				{
 					this.coversWholeGraph = true;
@@ -58,10 +58,10 @@ namespace qAP9
 				return;
 			}
 			this.hider.xY6i();
-			uV1w cursor = this.cycles.ri();
-			while (cursor.fh())
+			IIterator cursor = this.cycles.ri();
+			while (cursor.HasNext())
 			{
-				CycleShapeHandler.CycleInfo info = (CycleShapeHandler.CycleInfo) cursor.qjo3();
+				CycleShapeHandler.CycleInfo info = (CycleShapeHandler.CycleInfo) cursor.Next();
 				gqJh nodeCursor = info.nodes.iqsw();
 				while (nodeCursor.vj5N())
 				{
@@ -113,10 +113,10 @@ namespace qAP9
 				return;
 			}
 			Edge startEdge = graph.l() != null ? graph.l().b().SjnK : null;
-			uV1w cursor = this.cycles.ri();
-			while (cursor.fh())
+			IIterator cursor = this.cycles.ri();
+			while (cursor.HasNext())
 			{
-				CycleShapeHandler.CycleInfo info = (CycleShapeHandler.CycleInfo) cursor.qjo3();
+				CycleShapeHandler.CycleInfo info = (CycleShapeHandler.CycleInfo) cursor.Next();
 				gqJh hiddenCursor = info.nodes.iqsw();
 				while (hiddenCursor.vj5N())
 				{
@@ -254,10 +254,10 @@ namespace qAP9
 				return Eqfc.sqfd;
 			}
 			Lqf3 result = new Lqf3();
-			uV1w cursor = this.cycles.ri();
-			while (cursor.fh())
+			IIterator cursor = this.cycles.ri();
+			while (cursor.HasNext())
 			{
-				result.Add(((CycleShapeHandler.CycleInfo) cursor.qjo3()).representative);
+				result.Add(((CycleShapeHandler.CycleInfo) cursor.Next()).representative);
 			}
 			return result;
 		}

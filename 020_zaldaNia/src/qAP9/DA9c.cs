@@ -98,10 +98,10 @@ namespace qAP9
 
 		public virtual void c()
 		{
-			uV1w keys = uA9t.b();
-			while(keys.fh())
+			IIterator keys = uA9t.b();
+			while(keys.HasNext())
 			{
-				object key = keys.qjo3();
+				object key = keys.Next();
 				if(graph.ijb7(key) != null)
 				{
 					graph.Ijbk(key);

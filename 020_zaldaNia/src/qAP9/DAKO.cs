@@ -32,10 +32,10 @@ namespace qAP9
 				return 0;
 			}
 			double r = 0;
-			uV1w iterator = mqf8.c(weights);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(weights);
+			while (iterator.HasNext())
 			{
-				r += (double)gqw7.f((System.IConvertible)(System.Nullable<double>)iterator.qjo3()) * this.labelCrossingPenalty;
+				r += (double)gqw7.f((System.IConvertible)(System.Nullable<double>)iterator.Next()) * this.labelCrossingPenalty;
 			}
 			return r;
 		}
@@ -105,10 +105,10 @@ namespace qAP9
 				return 0;
 			}
 			double num = 0;
-			uV1w iterator = mqf8.c(weights);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(weights);
+			while (iterator.HasNext())
 			{
-				num += (double)gqw7.f((System.IConvertible)(System.Nullable<double>)iterator.qjo3()) * this.labelCrossingPenalty;
+				num += (double)gqw7.f((System.IConvertible)(System.Nullable<double>)iterator.Next()) * this.labelCrossingPenalty;
 			}
 			return num;
 		}
@@ -127,10 +127,10 @@ namespace qAP9
 			{
 				return false;
 			}
-			uV1w iterator = mqf8.c(labels);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(labels);
+			while (iterator.HasNext())
 			{
-				PAYe label = iterator.qjo3() as PAYe;
+				PAYe label = iterator.Next() as PAYe;
 				if (label == null)
 				{
 					return false;
@@ -152,10 +152,10 @@ namespace qAP9
 			}
 			oqwb firstSet = new oqwb(first);
 			oqwb secondSet = new oqwb(second);
-			uV1w iterator = firstSet.ri();
-			while (iterator.fh())
+			IIterator iterator = firstSet.ri();
+			while (iterator.HasNext())
 			{
-				if (!secondSet.Contains(iterator.qjo3()))
+				if (!secondSet.Contains(iterator.Next()))
 				{
 					return false;
 				}

@@ -704,10 +704,10 @@ namespace qAP9
 
 		private void AddChainEdges(LqyC graph, Phhn reversedEdges, ISet<object> keptEdges, IList<object> chains)
 		{
-			uV1w chainCursor = mqf8.c<object>(chains);
-			while (chainCursor.fh())
+			IIterator chainCursor = mqf8.c<object>(chains);
+			while (chainCursor.HasNext())
 			{
-				Chain chain = (Chain)chainCursor.qjo3();
+				Chain chain = (Chain)chainCursor.Next();
 				Graph conflictGraph = new Graph();
 				Phhn[] edgesAtPosition = new Phhn[chain.Nodes.Count];
 				IDictionary<object, object> nodeToEdge = new Bqwq();

@@ -494,10 +494,10 @@ namespace qAP9
 				}
 				System.Collections.Generic.IList<object> cheapest = new Lqf3();
 				double minimum = double.MaxValue;
-				uV1w iterator = mqf8.c(matches);
-				while (iterator.fh())
+				IIterator iterator = mqf8.c(matches);
+				while (iterator.HasNext())
 				{
-					Match match = (Match)iterator.qjo3();
+					Match match = (Match)iterator.Next();
 					if (minimum > match.Cost)
 					{
 						minimum = match.Cost;

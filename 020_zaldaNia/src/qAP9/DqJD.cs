@@ -249,10 +249,10 @@ namespace qAP9
 				return null;
 			}
 			Lqf3 best = new Lqf3();
-			uV1w it = touched.ri();
-			while (it.fh())
+			IIterator it = touched.ri();
+			while (it.HasNext())
 			{
-				Community community = (Community)it.qjo3();
+				Community community = (Community)it.Next();
 				if (score == community.Score)
 				{
 					best.Add(community);

@@ -356,10 +356,10 @@ namespace qAP9
             int count = graph.qAm8();
             if (presetCycleNodes != null)
             {
-                uV1w preset = presetCycleNodes.b();
-                while (preset.fh())
+                IIterator preset = presetCycleNodes.b();
+                while (preset.HasNext())
                 {
-                    rAp6 presetNode = (rAp6) preset.qjo3();
+                    rAp6 presetNode = (rAp6) preset.Next();
                     cycleNodes.SetBool(presetNode, true);
                 }
             }
@@ -704,10 +704,10 @@ namespace qAP9
             }
             if (presetCycleNodes != null)
             {
-                uV1w preset = presetCycleNodes.b();
-                while (preset.fh())
+                IIterator preset = presetCycleNodes.b();
+                while (preset.HasNext())
                 {
-                    rAp6 presetNode = (rAp6) preset.qjo3();
+                    rAp6 presetNode = (rAp6) preset.Next();
                     cycleNodes.SetBool(presetNode, true);
                 }
             }

@@ -51,10 +51,10 @@ namespace qAP9
 			{
 				return second;
 			}
-			uV1w cursor = firstChain.b();
-			while (cursor.fh())
+			IIterator cursor = firstChain.b();
+			while (cursor.HasNext())
 			{
-				rAp6 node = (rAp6)cursor.qjo3();
+				rAp6 node = (rAp6)cursor.Next();
 				if (direction == 0 && secondSet.Contains(this.GetNodeInfo(node).GetPartner()))
 				{
 					return node;
@@ -251,16 +251,16 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w forward = points.ri();
-			fhpl first = (fhpl)forward.qjo3();
-			while (forward.fh())
+			IIterator forward = points.ri();
+			fhpl first = (fhpl)forward.Next();
+			while (forward.HasNext())
 			{
-				fhpl next = (fhpl)forward.qjo3();
+				fhpl next = (fhpl)forward.Next();
 				if (!(first.XhpR(next) < minDistance))
 				{
 					break;
 				}
-				forward.hjoO();
+				forward.Remove();
 			}
 			if (points.get_Count() < 3)
 			{
@@ -275,7 +275,7 @@ namespace qAP9
 				{
 					break;
 				}
-				backward.hjoO();
+				backward.Remove();
 			}
 		}
 

@@ -131,7 +131,7 @@ namespace qAP9
 						EdgeGroup predecessor = (EdgeGroup)openSourceGroups[group.Id];
 						if (predecessor != null)
 						{
-							zaldaNia.Algorithms.Edge template = mqf8.b<object>(predecessor.PendingEdges) ? null : (zaldaNia.Algorithms.Edge)mqf8.c<object>(predecessor.PendingEdges).qjo3();
+							zaldaNia.Algorithms.Edge template = mqf8.b<object>(predecessor.PendingEdges) ? null : (zaldaNia.Algorithms.Edge)mqf8.c<object>(predecessor.PendingEdges).Next();
 							zaldaNia.Algorithms.Edge connector = factory.jjtR(predecessor.GroupNode, groupNode, template);
 							for (fqJR cursor = predecessor.GroupNode.mApB(null); cursor.vj5N(); cursor.fj57())
 							{
@@ -145,9 +145,9 @@ namespace qAP9
 							predecessor.EdgeToSuccessor = connector;
 							group.Predecessor = predecessor;
 							predecessor.Successor = group;
-							for (uV1w pending = mqf8.c<object>(predecessor.PendingEdges); pending.fh(); )
+							for (IIterator pending = mqf8.c<object>(predecessor.PendingEdges); pending.HasNext(); )
 							{
-								zaldaNia.Algorithms.Edge pendingEdge = (zaldaNia.Algorithms.Edge)pending.qjo3();
+								zaldaNia.Algorithms.Edge pendingEdge = (zaldaNia.Algorithms.Edge)pending.Next();
 								if (!group.PendingSet.c(pendingEdge))
 								{
 									group.PendingSet.b(pendingEdge);

@@ -119,9 +119,9 @@ namespace qAP9 {
 			if (candidates != null) {
 				ICollection<object> collection = mqfE.b(candidates.Get(edge));
 				if (collection != null) {
-					uV1w iterator = mqf8.c<object>(collection);
-					while (iterator.fh()) {
-						if (((LllN) iterator.qjo3()).XjIk) {
+					IIterator iterator = mqf8.c<object>(collection);
+					while (iterator.HasNext()) {
+						if (((LllN) iterator.Next()).XjIk) {
 							return false;
 						}
 					}

@@ -40,7 +40,7 @@ namespace qAP9
 				sourceCandidates = new Lqf3(1);
 			}
 			LllN source = !mqf8.b<object>(sourceCandidates)
-				? (LllN)mqf8.c<object>(sourceCandidates).qjo3()
+				? (LllN)mqf8.c<object>(sourceCandidates).Next()
 				: LllN.Cll7(lqzF.Any);
 
 			if (targetCandidates == null)
@@ -48,7 +48,7 @@ namespace qAP9
 				targetCandidates = new Lqf3(1);
 			}
 			LllN target = !mqf8.b<object>(targetCandidates)
-				? (LllN)mqf8.c<object>(targetCandidates).qjo3()
+				? (LllN)mqf8.c<object>(targetCandidates).Next()
 				: LllN.Cll7(lqzF.Any);
 
 			if (SharesSide(source, target))

@@ -39,10 +39,10 @@ namespace qAP9
 			int priority = 0;
 			if (candidates != null)
 			{
-				uV1w cursor = mqf8.b(candidates);
-				while (cursor.fh())
+				IIterator cursor = mqf8.b(candidates);
+				while (cursor.HasNext())
 				{
-					LllN candidate = (LllN)cursor.qjo3();
+					LllN candidate = (LllN)cursor.Next();
 					int value = 0;
 					if (candidate.XjIk)
 					{

@@ -335,10 +335,10 @@ namespace qAP9
 				}
 				layerCount++;
 			}
-			uV1w iterator = nodesToAssign.ri();
-			while (iterator.fh())
+			IIterator iterator = nodesToAssign.ri();
+			while (iterator.HasNext())
 			{
-				rAp6 node = (rAp6)iterator.qjo3();
+				rAp6 node = (rAp6)iterator.Next();
 				int layer = layering.GetInt(node);
 				while (layer >= layers.Size())
 				{
@@ -390,10 +390,10 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w edgeIterator = boundaryEdges.ri();
-			while (edgeIterator.fh())
+			IIterator edgeIterator = boundaryEdges.ri();
+			while (edgeIterator.HasNext())
 			{
-				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)edgeIterator.qjo3();
+				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)edgeIterator.Next();
 				if (workGraph.SjbO(edge))
 				{
 					workGraph.kjbl(edge);

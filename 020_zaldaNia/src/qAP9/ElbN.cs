@@ -162,10 +162,10 @@ public class ElbN {
             System.Collections.Generic.IList<object> neighbors = cells.tYqu(current);
             qqOh found = new qqOh();
 
-            uV1w cursor = mqf8.c<object>(neighbors);
+            IIterator cursor = mqf8.c<object>(neighbors);
 
-            while (cursor.fh()) {
-                wlMu neighbor = (wlMu) cursor.qjo3();
+            while (cursor.HasNext()) {
+                wlMu neighbor = (wlMu) cursor.Next();
                 vAxE bounds = neighbor.hj80();
                 if (vAxE.fAxe(bounds.X - 1e-06, bounds.Y - 1e-06, bounds.Width + 2e-06, bounds.Height + 2e-06, x, y, true)) {
                     if (direction.Equals(vlMK.a(current, neighbor))) {
@@ -269,9 +269,9 @@ public class ElbN {
 
     private void ConstrainToNodeInterior(ql7P[] segmentsToCheck) {
         WAXI endInfo = null;
-        uV1w cursor = mqf8.c<object>(pYqn().b());
-        while (cursor.fh()) {
-            endInfo = ((iACM) cursor.qjo3()).Bjk3();
+        IIterator cursor = mqf8.c<object>(pYqn().b());
+        while (cursor.HasNext()) {
+            endInfo = ((iACM) cursor.Next()).Bjk3();
             if (endInfo != null) {
                 break;
             }
@@ -751,9 +751,9 @@ public class ElbN {
         AA4F[] f = new AA4F[SegmentCount()];
         fhpl g = null;
         int h = 0;
-        uV1w i = aYlH().b();
-        while (i.fh()) {
-            fhpl j = (fhpl) i.qjo3();
+        IIterator i = aYlH().b();
+        while (i.HasNext()) {
+            fhpl j = (fhpl) i.Next();
             if (g != null) {
                 f[h++] = new AA4F(g, j);
             }

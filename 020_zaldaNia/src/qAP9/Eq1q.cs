@@ -143,7 +143,7 @@ namespace qAP9
    return (oqm3)layoutNodes[node];
   }
 
-  public virtual uV1w l()
+  public virtual IIterator l()
   {
    return mqf8.c<object>(layoutNodes.Values);
   }
@@ -401,10 +401,10 @@ namespace qAP9
       }
      }
      int edgeCount = 0;
-     uV1w constraintIterator = constraints.ri();
-     while (constraintIterator.fh())
+     IIterator constraintIterator = constraints.ri();
+     while (constraintIterator.HasNext())
      {
-      object[] constraint = (object[])constraintIterator.qjo3();
+      object[] constraint = (object[])constraintIterator.Next();
       oqm3 from = Lookup(constraint[0]);
       oqm3 to = Lookup(constraint[1]);
       if (from == null || to == null || from.AqmX < 0 || from.AqmX >= size || component[from.AqmX] != from || to.AqmX < 0 || to.AqmX >= size || component[to.AqmX] != to || gqw7.b((IConvertible)constraint[2]) <= 0)
@@ -950,10 +950,10 @@ namespace qAP9
    SweepSet active = new SweepSet();
    Segment prevNode = null;
    double begin = ((Switch)switches[0]).Position;
-   uV1w iterator = switches.ri();
-   while (iterator.fh())
+   IIterator iterator = switches.ri();
+   while (iterator.HasNext())
    {
-    Switch sw = (Switch)iterator.qjo3();
+    Switch sw = (Switch)iterator.Next();
     if (begin != sw.Position)
     {
      Segment newNode = active.Top(begin);
@@ -1131,10 +1131,10 @@ namespace qAP9
 
   public virtual void rj5e()
   {
-   uV1w it = mqf8.c<object>(components);
-   while (it.fh())
+   IIterator it = mqf8.c<object>(components);
+   while (it.HasNext())
    {
-    oqm3[] nodes = (oqm3[])it.qjo3();
+    oqm3[] nodes = (oqm3[])it.Next();
     for (int index = 0; index < nodes.Length && nodes[index].Bqmd == 0; ++index)
     {
      Place(upperFrontier, nodes[index]);
@@ -1144,10 +1144,10 @@ namespace qAP9
 
   public virtual void Sj52()
   {
-   uV1w it = mqf8.c<object>(components);
-   while (it.fh())
+   IIterator it = mqf8.c<object>(components);
+   while (it.HasNext())
    {
-    oqm3[] nodes = (oqm3[])it.qjo3();
+    oqm3[] nodes = (oqm3[])it.Next();
     for (int index = nodes.Length - 1; index >= 0 && nodes[index].Bqmd == 3; --index)
     {
      oqm3 first = nodes[index];
@@ -1177,10 +1177,10 @@ namespace qAP9
 
   public virtual void dj5b()
   {
-   uV1w it = mqf8.c<object>(components);
-   while (it.fh())
+   IIterator it = mqf8.c<object>(components);
+   while (it.HasNext())
    {
-    oqm3[] nodes = (oqm3[])it.qjo3();
+    oqm3[] nodes = (oqm3[])it.Next();
     int split = SplitIndex(nodes);
     int index = 0;
     while (index <= split && nodes[index].Bqmd == 0)
@@ -1279,10 +1279,10 @@ namespace qAP9
   private double PlaceScaled(double skipScale, double lowScale, double highScale, double skipMinimum, double lowOffset, double highOffset)
   {
    NjeW();
-   uV1w it = mqf8.c<object>(components);
-   while (it.fh())
+   IIterator it = mqf8.c<object>(components);
+   while (it.HasNext())
    {
-    oqm3[] nodes = (oqm3[])it.qjo3();
+    oqm3[] nodes = (oqm3[])it.Next();
     int split = SplitIndex(nodes);
     for (int index = 0; index <= split; index++)
     {
@@ -1371,10 +1371,10 @@ namespace qAP9
   {
    startTime = gqw7.d();
    NjeW();
-   uV1w it = mqf8.c<object>(components);
-   while (it.fh())
+   IIterator it = mqf8.c<object>(components);
+   while (it.HasNext())
    {
-    oqm3[] nodes = (oqm3[])it.qjo3();
+    oqm3[] nodes = (oqm3[])it.Next();
     int split = SplitIndex(nodes);
     for (int index = 0; index <= split; index++)
     {
@@ -1568,10 +1568,10 @@ namespace qAP9
    {
     lowerBoundary.pY68(offset);
    }
-   uV1w it = mqf8.c<object>(components);
-   while (it.fh())
+   IIterator it = mqf8.c<object>(components);
+   while (it.HasNext())
    {
-    oqm3[] nodes = (oqm3[])it.qjo3();
+    oqm3[] nodes = (oqm3[])it.Next();
     for (int index = SplitIndex(nodes) + 1; index < nodes.Length; index++)
     {
      oqm3 node = nodes[index];
@@ -2396,10 +2396,10 @@ namespace qAP9
     return 0;
    }
    double lift = 0;
-   uV1w it = mqf8.c<object>(slopes);
-   while (it.fh())
+   IIterator it = mqf8.c<object>(slopes);
+   while (it.HasNext())
    {
-    SlopeRange range = (SlopeRange)it.qjo3();
+    SlopeRange range = (SlopeRange)it.Next();
     for (int index = 0; index < positions.Length; index++)
     {
      double x = positions[index];
@@ -2624,10 +2624,10 @@ namespace qAP9
     double maxReach = double.MinValue;
     Segment best = null;
     double bestHeight = double.MinValue;
-    uV1w itr = items.ri();
-    while (itr.fh())
+    IIterator itr = items.ri();
+    while (itr.HasNext())
     {
-     Segment segment = (Segment)itr.qjo3();
+     Segment segment = (Segment)itr.Next();
      double height = segment.Y + segment.Radius;
      if (best == null || height > bestHeight)
      {

@@ -68,9 +68,9 @@ namespace qAP9 {
         qqOh layer = layers[layerIndex];
         bool hasUngrouped = false;
         oqwb distinctGroups = new oqwb();
-        uV1w cursor = layer.b();
-        while (cursor.fh()) {
-          rAp6 node = (rAp6)cursor.qjo3();
+        IIterator cursor = layer.b();
+        while (cursor.HasNext()) {
+          rAp6 node = (rAp6)cursor.Next();
           object group = GetGroup(node);
           groups[node.mApJ()] = group;
           if (group == null) {
@@ -99,9 +99,9 @@ namespace qAP9 {
       for (int layerIndex = 0; layerIndex < layers.Length; layerIndex++) {
         oqwb seen = new oqwb();
         layerGroups[layerIndex] = new Lqf3(5);
-        uV1w cursor = layers[layerIndex].b();
-        while (cursor.fh()) {
-          rAp6 node = (rAp6)cursor.qjo3();
+        IIterator cursor = layers[layerIndex].b();
+        while (cursor.HasNext()) {
+          rAp6 node = (rAp6)cursor.Next();
           object group = GetGroup(node);
           if (group == null) {
             continue;
@@ -126,9 +126,9 @@ namespace qAP9 {
     private void PropagateGroups(int[] states, bool forward) {
       for (int i = 0; i < layers.Length; i++) {
         int layerIndex = forward ? i : layers.Length - 1 - i;
-        uV1w cursor = layers[layerIndex].b();
-        while (cursor.fh()) {
-          rAp6 node = (rAp6)cursor.qjo3();
+        IIterator cursor = layers[layerIndex].b();
+        while (cursor.HasNext()) {
+          rAp6 node = (rAp6)cursor.Next();
           object group = GetGroup(node);
           if (group == null) {
             continue;
@@ -337,9 +337,9 @@ namespace qAP9 {
         return moves;
       }
       bool afterTarget = moving.StartPosition() > target.EndPosition();
-      uV1w cursor = moving.GetCells(!afterTarget).b();
-      while (cursor.fh()) {
-        HhGx cell = (HhGx)cursor.qjo3();
+      IIterator cursor = moving.GetCells(!afterTarget).b();
+      while (cursor.HasNext()) {
+        HhGx cell = (HhGx)cursor.Next();
         int[] targetPositions = GetTargetPositions(target, afterTarget);
         int position = positions[((rAp6)cell.AhGX).mApJ()];
         for (int i = 0; i < targetPositions.Length; i++) {
@@ -389,9 +389,9 @@ namespace qAP9 {
     private Segment FindLargest(Lqf3 segments) {
       int largestSize = 0;
       Segment largest = null;
-      uV1w cursor = segments.ri();
-      while (cursor.fh()) {
-        Segment segment = (Segment)cursor.qjo3();
+      IIterator cursor = segments.ri();
+      while (cursor.HasNext()) {
+        Segment segment = (Segment)cursor.Next();
         int size = segment.Size();
         if (size > largestSize) {
           largest = segment;
@@ -404,9 +404,9 @@ namespace qAP9 {
     private Segment FindNearest(Segment segment, Lqf3 segments) {
       int smallestDistance = int.MaxValue;
       Segment nearest = null;
-      uV1w cursor = segments.ri();
-      while (cursor.fh()) {
-        Segment other = (Segment)cursor.qjo3();
+      IIterator cursor = segments.ri();
+      while (cursor.HasNext()) {
+        Segment other = (Segment)cursor.Next();
         if (other == segment) {
           continue;
         }

@@ -123,17 +123,17 @@ namespace qAP9 {
     void RefineDistances(IList<object> ports) {
       penalties = uhOT.ehOg();
       double minimum = double.MaxValue;
-      uV1w enumerator = mqf8.c<object>(ports);
-      while (enumerator.fh()) {
-        LllN port = (LllN) enumerator.qjo3();
+      IIterator enumerator = mqf8.c<object>(ports);
+      while (enumerator.HasNext()) {
+        LllN port = (LllN) enumerator.Next();
         double distanceToSource = port.EjIW();
         if (distanceToSource < minimum) {
           minimum = distanceToSource;
         }
       }
       enumerator = mqf8.c<object>(ports);
-      while (enumerator.fh()) {
-        LllN port = (LllN) enumerator.qjo3();
+      while (enumerator.HasNext()) {
+        LllN port = (LllN) enumerator.Next();
         penalties.SetDouble(port, port.EjIW() - minimum);
       }
     }
@@ -143,8 +143,8 @@ namespace qAP9 {
     public virtual IList<object> GetRefinedPorts(IList<object> ports) {
       if (ports != null) {
         IList<object> list = new Lqf3(ports.Count);
-        for (uV1w enumerator = mqf8.c<object>(ports); enumerator.fh(); ) {
-          LllN port = (LllN) enumerator.qjo3();
+        for (IIterator enumerator = mqf8.c<object>(ports); enumerator.HasNext(); ) {
+          LllN port = (LllN) enumerator.Next();
           if (port.XjIk) {
             list.Add(port);
           }
@@ -157,8 +157,8 @@ namespace qAP9 {
                                                   wlMu originalTarget, bool source) {
       if (ports != null && !mqf8.b<object>(ports)) {
         IList<object> list = null;
-        for (uV1w enumerator = mqf8.c<object>(ports); enumerator.fh(); ) {
-          var port = (LllN) enumerator.qjo3();
+        for (IIterator enumerator = mqf8.c<object>(ports); enumerator.HasNext(); ) {
+          var port = (LllN) enumerator.Next();
           wlMu from = source ? originalSource : originalTarget;
           wlMu to = source ? originalTarget : originalSource;
           if (AreAligned(from, to, port)) {
@@ -195,8 +195,8 @@ namespace qAP9 {
       }
       IList<object> result = new Lqf3(matching.Count);
       vliw range = compass.wYlE;
-      for (uV1w enumerator = mqf8.c<object>(matching); enumerator.fh(); ) {
-        LllN port = (LllN) enumerator.qjo3();
+      for (IIterator enumerator = mqf8.c<object>(matching); enumerator.HasNext(); ) {
+        LllN port = (LllN) enumerator.Next();
         if (!port.XjIk) {
           result.Add(port);
           continue;
@@ -243,9 +243,9 @@ namespace qAP9 {
         if (direction == null) {
           return false;
         }
-        uV1w e = mqf8.c<object>(candidatePorts[index]);
-        while (e.fh()) {
-          LllN port = (LllN) e.qjo3();
+        IIterator e = mqf8.c<object>(candidatePorts[index]);
+        while (e.HasNext()) {
+          LllN port = (LllN) e.Next();
           if (!port.WjIM(direction.Value)) continue;
           if (!port.XjIk) {
             if (compass.wYlE.vjxN(otherRange, 1d)) {
@@ -273,16 +273,16 @@ namespace qAP9 {
       IList<object> list2 = midPorts[1];
       if (list != null) {
         sourceMidLocations = new Bqwq(list.Count);
-        for (uV1w enumerator = mqf8.c<object>(list); enumerator.fh(); ) {
-          var port = (LllN) enumerator.qjo3();
+        for (IIterator enumerator = mqf8.c<object>(list); enumerator.HasNext(); ) {
+          var port = (LllN) enumerator.Next();
           fhpl location = GetLocation(port, sourceBox);
           sourceMidLocations[port] = location;
         }
       }
       if (list2 != null) {
         targetMidLocations = new Bqwq(list2.Count);
-        for (uV1w enumerator = mqf8.c<object>(list2); enumerator.fh(); ) {
-          var port = (LllN) enumerator.qjo3();
+        for (IIterator enumerator = mqf8.c<object>(list2); enumerator.HasNext(); ) {
+          var port = (LllN) enumerator.Next();
           fhpl location2 = GetLocation(port, targetBox);
           targetMidLocations[port] = location2;
         }
@@ -309,23 +309,23 @@ namespace qAP9 {
       if (portHandler != null) {
         Lqf3 centerPorts = new Lqf3();
         Lqf3 otherPorts = new Lqf3();
-        for (uV1w enumerator = mqf8.c<object>(ports); enumerator.fh(); ) {
-          LllN id = (LllN) enumerator.qjo3();
+        for (IIterator enumerator = mqf8.c<object>(ports); enumerator.HasNext(); ) {
+          LllN id = (LllN) enumerator.Next();
           if (!id.XjIk) {
             otherPorts.Add(id);
           } else {
             centerPorts.Add(id);
           }
         }
-        for (uV1w enumerator = centerPorts.ri(); enumerator.fh(); ) {
-          LllN id = (LllN) enumerator.qjo3();
+        for (IIterator enumerator = centerPorts.ri(); enumerator.HasNext(); ) {
+          LllN id = (LllN) enumerator.Next();
           if (portHandler.b(id)) {
             portHandler.b(path, id);
             return;
           }
         }
-        for (uV1w enumerator = otherPorts.ri(); enumerator.fh(); ) {
-          LllN id = (LllN) enumerator.qjo3();
+        for (IIterator enumerator = otherPorts.ri(); enumerator.HasNext(); ) {
+          LllN id = (LllN) enumerator.Next();
           if (portHandler.b(id)) {
             portHandler.b(path, id);
             return;

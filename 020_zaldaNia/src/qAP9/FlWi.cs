@@ -202,10 +202,10 @@ namespace qAP9
 				double minY = double.MaxValue;
 				double maxX = double.MinValue;
 				double maxY = double.MinValue;
-				uV1w cells = mqf8.b(cellId.MYFw);
-				while (cells.fh())
+				IIterator cells = mqf8.b(cellId.MYFw);
+				while (cells.HasNext())
 				{
-					ihHA.Cell cell = (ihHA.Cell)cells.qjo3();
+					ihHA.Cell cell = (ihHA.Cell)cells.Next();
 					alzP column = cell.EhHR;
 					minX = Math.Min(minX, column.IYFi());
 					maxX = Math.Max(maxX, column.IYFi() + column.wYFT());
@@ -708,10 +708,10 @@ namespace qAP9
 					{
 						qqOh columns = new qqOh();
 						qqOh rows = new qqOh();
-						uV1w cells = mqf8.b(cellId.MYFw);
-						while (cells.fh())
+						IIterator cells = mqf8.b(cellId.MYFw);
+						while (cells.HasNext())
 						{
-							ihHA.Cell cell = (ihHA.Cell)cells.qjo3();
+							ihHA.Cell cell = (ihHA.Cell)cells.Next();
 							zhHu row = (zhHu)((!keepAxes) ? rowSource[cell.EhHR] : rowSource[cell.Row]);
 							rows.Add(row);
 							alzP column = (alzP)((!keepAxes) ? columnSource[cell.Row] : columnSource[cell.EhHR]);

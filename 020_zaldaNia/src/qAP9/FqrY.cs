@@ -92,10 +92,10 @@ namespace qAP9
       BqXD next = new BqXD((BqXD) null, true);
       GhOA partitionHider = new GhOA(graph, partitionIds);
 
-      uV1w iterator = mqf8.c<object>(list);
-      while (iterator.fh())
+      IIterator iterator = mqf8.c<object>(list);
+      while (iterator.HasNext())
       {
-        object partition = iterator.qjo3();
+        object partition = iterator.Next();
         partitionHider.OY6v(NullKey.Equals(partition) ? null : partition);
 
         if (!core.Bjna(graph, nodeData, settings))

@@ -72,9 +72,9 @@ namespace qAP9 {
 
 			int candidateCost = busModel.sj2T().Count + knots.Count;
 
-			uV1w knotIter = mqf8.c(knots);
-			while (knotIter.fh()) {
-				kAbD knot = (kAbD)knotIter.qjo3();
+			IIterator knotIter = mqf8.c(knots);
+			while (knotIter.HasNext()) {
+				kAbD knot = (kAbD)knotIter.Next();
 				knotByNode[knot.Vjew()] = knot;
 				candidates.Set(knot.Vjew(), a(knot, candidateCost));
 			}
@@ -86,9 +86,9 @@ namespace qAP9 {
 				graph.ujeh(LlQv.QlQB, oldProvider);
 			}
 
-			uV1w resetIter = mqf8.c(knots);
-			while (resetIter.fh()) {
-				kAbD knot = (kAbD)resetIter.qjo3();
+			IIterator resetIter = mqf8.c(knots);
+			while (resetIter.HasNext()) {
+				kAbD knot = (kAbD)resetIter.Next();
 				candidates.Set(knot.Vjew(), null);
 			}
 
@@ -121,17 +121,17 @@ namespace qAP9 {
 			Cqsf knotNodes = new Cqsf();
 			int index = 0;
 			
-			uV1w knotIter = mqf8.c(knots);
-			while (knotIter.fh()) {
-				rAp6 knotNode = ((kAbD)knotIter.qjo3()).Vjew();
+			IIterator knotIter = mqf8.c(knots);
+			while (knotIter.HasNext()) {
+				rAp6 knotNode = ((kAbD)knotIter.Next()).Vjew();
 				ranks.SetInt(knotNode, knots.Count - index);
 				knotNodes.Add(knotNode);
 				index++;
 			}
 
-			uV1w pathIter = mqf8.c(busModel.sj2T());
-			while (pathIter.fh()) {
-				lAb4.pAiP path = (lAb4.pAiP)pathIter.qjo3();
+			IIterator pathIter = mqf8.c(busModel.sj2T());
+			while (pathIter.HasNext()) {
+				lAb4.pAiP path = (lAb4.pAiP)pathIter.Next();
 				gqJh nodeCursor = knotNodes.iqsw();
 				while (nodeCursor.vj5N()) {
 					rAp6 knotNode = nodeCursor.qjnJ;
@@ -176,9 +176,9 @@ namespace qAP9 {
 			}
 
 			IComparer<object> costComparer = new CostComparer(connectorInfos);
-			uV1w sortIter = mqf8.c(busModel.sj2T());
-			while (sortIter.fh()) {
-				lAb4.pAiP path = (lAb4.pAiP)sortIter.qjo3();
+			IIterator sortIter = mqf8.c(busModel.sj2T());
+			while (sortIter.HasNext()) {
+				lAb4.pAiP path = (lAb4.pAiP)sortIter.Next();
 				path.a(costComparer);
 				HhGx cell = path.BjeZ().kqOD;
 				while (cell != null) {
@@ -188,9 +188,9 @@ namespace qAP9 {
 			}
 
 			NqCc pathsByKnot = graph.IjbT();
-			uV1w sourceIter = mqf8.c(busModel.sj2T());
-			while (sourceIter.fh()) {
-				lAb4.pAiP path = (lAb4.pAiP)sourceIter.qjo3();
+			IIterator sourceIter = mqf8.c(busModel.sj2T());
+			while (sourceIter.HasNext()) {
+				lAb4.pAiP path = (lAb4.pAiP)sourceIter.Next();
 				rAp6 knotNode = path.i().Source;
 				ISet<object> knotPaths = (ISet<object>)pathsByKnot.Get(knotNode);
 				if (knotPaths == null) {
@@ -240,9 +240,9 @@ namespace qAP9 {
 			}
 
 			IDictionary<object, object> pathsByTarget = new Bqwq();
-			uV1w mergeIter = mqf8.c(busModel.sj2T());
-			while (mergeIter.fh()) {
-				lAb4.pAiP path = (lAb4.pAiP)mergeIter.qjo3();
+			IIterator mergeIter = mqf8.c(busModel.sj2T());
+			while (mergeIter.HasNext()) {
+				lAb4.pAiP path = (lAb4.pAiP)mergeIter.Next();
 				fhpl target = lAb4.a(graph.wjaN(path.i()));
 				if (!pathsByTarget.ContainsKey(target)) {
 					pathsByTarget[target] = path;
@@ -253,9 +253,9 @@ namespace qAP9 {
 
 			graph.Djb6(ranks);
 			graph.Djb6(pathsByKnot);
-			uV1w cleanupIter = mqf8.c(busModel.sj2T());
-			while (cleanupIter.fh()) {
-				lAb4.pAiP path = (lAb4.pAiP)cleanupIter.qjo3();
+			IIterator cleanupIter = mqf8.c(busModel.sj2T());
+			while (cleanupIter.HasNext()) {
+				lAb4.pAiP path = (lAb4.pAiP)cleanupIter.Next();
 				Edge first = path.BjeZ().Ohh8();
 				path.a(lAb4.a(graph.wjaN(first)));
 				fqJR connectorCursor = path.Vjew();
@@ -265,13 +265,13 @@ namespace qAP9 {
 				}
 			}
 
-			uV1w removeIter = mqf8.c(knots);
-			while (removeIter.fh()) {
-				kAbD knot = (kAbD)removeIter.qjo3();
+			IIterator removeIter = mqf8.c(knots);
+			while (removeIter.HasNext()) {
+				kAbD knot = (kAbD)removeIter.Next();
 				if (knot.Vjew().EApx() == 0) {
 					knotByNode.Remove(knot.Vjew());
 					graph.ejbq(knot.Vjew());
-					removeIter.hjoO();
+					removeIter.Remove();
 				}
 			}
 		}
@@ -312,16 +312,16 @@ namespace qAP9 {
 
 		private static void PruneConnectors(LqyC graph, IDictionary<object, object> pathsByTarget, lAb4.pAiP path) {
 			fhpl key = lAb4.a(graph.wjaN(path.i()));
-			uV1w connectorIter = path.BjeZ().b();
-			while (connectorIter.fh()) {
-				Edge edge = (Edge)connectorIter.qjo3();
+			IIterator connectorIter = path.BjeZ().b();
+			while (connectorIter.HasNext()) {
+				Edge edge = (Edge)connectorIter.Next();
 				fhpl edgeKey = lAb4.a(graph.wjaN(edge));
 				if (!key.Equals(edgeKey) && !pathsByTarget.ContainsKey(edgeKey)) {
 					return;
 				}
 
-				if (connectorIter.fh()) {
-					connectorIter.hjoO();
+				if (connectorIter.HasNext()) {
+					connectorIter.Remove();
 				}
 			}
 		}
@@ -448,9 +448,9 @@ namespace qAP9 {
 		}
 
 		private void AlignKnotEdges(LqyC graph, ICollection<object> knots, IDataProvider connectorInfos) {
-			uV1w knotIter = mqf8.c(knots);
-			while (knotIter.fh()) {
-				kAbD knot = (kAbD)knotIter.qjo3();
+			IIterator knotIter = mqf8.c(knots);
+			while (knotIter.HasNext()) {
+				kAbD knot = (kAbD)knotIter.Next();
 				double coordinate = knot.e();
 				fqJR outEdges = knot.Vjew().BApE(null);
 				while (outEdges.vj5N()) {
@@ -517,9 +517,9 @@ namespace qAP9 {
         private Cqsf SplitKnots(LqyC graph, ICollection<object> knots) {
 			Cqsf connectorNodes = new Cqsf();
 
-			uV1w knotIter = mqf8.c(knots);
-			while (knotIter.fh()) {
-				kAbD knot = (kAbD)knotIter.qjo3();
+			IIterator knotIter = mqf8.c(knots);
+			while (knotIter.HasNext()) {
+				kAbD knot = (kAbD)knotIter.Next();
 				rAp6 knotNode = knot.Vjew();
 				if (knotNode.XApW() == 0) {
 					continue;

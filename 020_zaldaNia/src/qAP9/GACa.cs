@@ -922,7 +922,7 @@ namespace qAP9
 			}
 			if (directions.get_Count() == 1)
 			{
-				lastLBDirection = (hqSe)directions.ri().qjo3();
+				lastLBDirection = (hqSe)directions.ri().Next();
 			}
 			return approachCells;
 		}

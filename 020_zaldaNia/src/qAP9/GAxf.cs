@@ -104,10 +104,10 @@ namespace qAP9
             if (areas != null)
             {
                 dummyNodes = new Lqf3(areas.Count);
-                uV1w areaIterator = mqf8.c<object>(areas);
-                while (areaIterator.fh())
+                IIterator areaIterator = mqf8.c<object>(areas);
+                while (areaIterator.HasNext())
                 {
-                    DqDb area = (DqDb) areaIterator.qjo3();
+                    DqDb area = (DqDb) areaIterator.Next();
                     rAp6 dummy = graph.tjbA();
                     dummyNodes.Add(dummy);
                     graph.Mjem(dummy, area.Aj2A, area.Vj2V);
@@ -119,10 +119,10 @@ namespace qAP9
 
             if (dummyNodes != null)
             {
-                uV1w dummyIterator = mqf8.c<object>(dummyNodes);
-                while (dummyIterator.fh())
+                IIterator dummyIterator = mqf8.c<object>(dummyNodes);
+                while (dummyIterator.HasNext())
                 {
-                    graph.ejbq((rAp6) dummyIterator.qjo3());
+                    graph.ejbq((rAp6) dummyIterator.Next());
                 }
             }
 

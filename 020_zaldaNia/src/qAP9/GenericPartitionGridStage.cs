@@ -394,10 +394,10 @@ namespace qAP9
 			double y = double.MaxValue;
 			double maxX = double.MinValue;
 			double maxY = double.MinValue;
-			uV1w rows = mqf8.b((System.Collections.IEnumerable) pos.MYFw);
-			while (rows.fh())
+			IIterator rows = mqf8.b((System.Collections.IEnumerable) pos.MYFw);
+			while (rows.HasNext())
 			{
-				ihHA.Cell column = (ihHA.Cell) rows.qjo3();
+				ihHA.Cell column = (ihHA.Cell) rows.Next();
 				alzP gridColumn = column.EhHR;
 				x = System.Math.Min(x, gridColumn.IYFi());
 				maxX = System.Math.Max(maxX, gridColumn.IYFi() + gridColumn.wYFT());
@@ -547,10 +547,10 @@ namespace qAP9
 					{
 						qqOh rows = new qqOh();
 						qqOh columns = new qqOh();
-						uV1w cellIt = mqf8.b((System.Collections.IEnumerable) cell.MYFw);
-						while (cellIt.fh())
+						IIterator cellIt = mqf8.b((System.Collections.IEnumerable) cell.MYFw);
+						while (cellIt.HasNext())
 						{
-							ihHA.Cell part = (ihHA.Cell) cellIt.qjo3();
+							ihHA.Cell part = (ihHA.Cell) cellIt.Next();
 							rows.Add(subGrid.ToLocal(part.Row));
 							columns.Add(subGrid.ToLocal(part.EhHR));
 						}
@@ -622,10 +622,10 @@ namespace qAP9
 			IList<object> mergedComponents = MergeComponents(components, grid, graph);
 			object[] result = new object[mergedComponents.Count];
 			int index = 0;
-			uV1w componentIt = mqf8.c<object>(mergedComponents);
-			while (componentIt.fh())
+			IIterator componentIt = mqf8.c<object>(mergedComponents);
+			while (componentIt.HasNext())
 			{
-				Component component = (Component) componentIt.qjo3();
+				Component component = (Component) componentIt.Next();
 				object key = component.Key;
 				result[index++] = key;
 				for (gqJh nodeIt = component.Nodes.iqsw(); nodeIt.vj5N(); nodeIt.fj57())
@@ -695,10 +695,10 @@ namespace qAP9
 			rAp6[] componentNodes = new rAp6[components.Count];
 			NqCc componentData = overlapGraph.IjbT();
 			int index = 0;
-			uV1w componentIt = mqf8.c<object>(components);
-			while (componentIt.fh())
+			IIterator componentIt = mqf8.c<object>(components);
+			while (componentIt.HasNext())
 			{
-				Component component = (Component) componentIt.qjo3();
+				Component component = (Component) componentIt.Next();
 				componentNodes[index] = overlapGraph.tjbA();
 				componentData.Set(componentNodes[index], component);
 				GridRange range = new GridRange(component, cellData);
@@ -1093,10 +1093,10 @@ namespace qAP9
 					ihHA cell = (ihHA) cellData.Get(nodeIt.qjnJ);
 					if (cell != null)
 					{
-						uV1w cellIt = mqf8.b((System.Collections.IEnumerable) cell.MYFw);
-						while (cellIt.fh())
+						IIterator cellIt = mqf8.b((System.Collections.IEnumerable) cell.MYFw);
+						while (cellIt.HasNext())
 						{
-							ihHA.Cell part = (ihHA.Cell) cellIt.qjo3();
+							ihHA.Cell part = (ihHA.Cell) cellIt.Next();
 							int row = part.Row.jjg4();
 							minRow = Math.Min(minRow, row);
 							maxRow = Math.Max(maxRow, row);

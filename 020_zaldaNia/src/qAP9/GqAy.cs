@@ -228,9 +228,9 @@ public class GlYB : UAFS {
             groupEdges.Add(edge);
         }
         Phhn result = new Phhn();
-        uV1w groups = mqf8.c<object>(groupOrder);
-        while (groups.fh()) {
-            object groupId = groups.qjo3();
+        IIterator groups = mqf8.c<object>(groupOrder);
+        while (groups.HasNext()) {
+            object groupId = groups.Next();
             IList<object> groupEdges = (IList<object>)edgesByGroup.get_Item(groupId);
             result.WqOY(groupEdges);
         }

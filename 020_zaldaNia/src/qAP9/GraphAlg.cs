@@ -214,10 +214,10 @@ namespace qAP9
 			int id = 0;
 			IComparer<object> comparer = kernel.e3();
 			double bound = 1d;
-			uV1w cursor = mqf8.c<object>(segments);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(segments);
+			while (cursor.HasNext())
 			{
-				mV3u line = (mV3u) cursor.qjo3();
+				mV3u line = (mV3u) cursor.Next();
 				kVu8 first = line.a();
 				kVu8 second = line.b();
 				if (comparer.Compare(first, second) > 0)

@@ -128,10 +128,10 @@ namespace qAP9
 			if (this.hubNode != null)
 			{
 				fhpl hubCenter = this.GVCk.JjK9(this.hubNode);
-				uV1w cursor = mqf8.c<object>(this.IVCc);
-				while (cursor.fh())
+				IIterator cursor = mqf8.c<object>(this.IVCc);
+				while (cursor.HasNext())
 				{
-					aVtX group = (aVtX)cursor.qjo3();
+					aVtX group = (aVtX)cursor.Next();
 					if (group.a() != RVCM.wVCN)
 					{
 						fhpl bend = GenTreeUtils.GetCenter(group.b(), this.GVCk);

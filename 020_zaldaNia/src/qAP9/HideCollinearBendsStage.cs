@@ -33,10 +33,10 @@ namespace qAP9
 				if (length > 0.0)
 				{
 					System.Collections.Generic.IList<object> normalized = new Lqf3();
-					uV1w cursor = mqf8.c(ratios);
-					while (cursor.fh())
+					IIterator cursor = mqf8.c(ratios);
+					while (cursor.HasNext())
 					{
-						double distance = gqw7.f((System.IConvertible)(double?)cursor.qjo3());
+						double distance = gqw7.f((System.IConvertible)(double?)cursor.Next());
 						normalized.Add(distance / length);
 					}
 					ratios = normalized;
@@ -99,10 +99,10 @@ namespace qAP9
 				edgeCursor.fj57();
 			}
 			fjMc.ApplyLayout(graph);
-			uV1w infoCursor = mqf8.c(infos);
-			while (infoCursor.fh())
+			IIterator infoCursor = mqf8.c(infos);
+			while (infoCursor.HasNext())
 			{
-				CollinearBendInfo info = (CollinearBendInfo)infoCursor.qjo3();
+				CollinearBendInfo info = (CollinearBendInfo)infoCursor.Next();
 				qqOh path = graph.njav(info.edge);
 				fhpl start = (fhpl)path.HqOL;
 				HhGx cell = path.kqOD;
@@ -119,10 +119,10 @@ namespace qAP9
 				if (cell != null)
 				{
 					fhpl end = (fhpl)cell.AhGX;
-					uV1w ratioCursor = mqf8.c(info.ratios);
-					while (ratioCursor.fh())
+					IIterator ratioCursor = mqf8.c(info.ratios);
+					while (ratioCursor.HasNext())
 					{
-						double ratio = gqw7.f((System.IConvertible)(double?)ratioCursor.qjo3());
+						double ratio = gqw7.f((System.IConvertible)(double?)ratioCursor.Next());
 						fhpl point = new fhpl(start.rhp3 + ratio * (end.rhp3 - start.rhp3), start.LhpO + ratio * (end.LhpO - start.LhpO));
 						path.qqO3(point, cell);
 					}

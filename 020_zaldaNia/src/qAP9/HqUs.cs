@@ -80,8 +80,8 @@ namespace qAP9 {
                 var groups = (IList<object>)nodeGroups.Get(node);
                 if (groups != null) {
                     var groupCursor = mqf8.c<object>(groups);
-                    while (groupCursor.fh()) {
-                        var group = (UqFH)groupCursor.qjo3();
+                    while (groupCursor.HasNext()) {
+                        var group = (UqFH)groupCursor.Next();
                         if (group.b() <= 1) {
                             continue;
                         }
@@ -221,8 +221,8 @@ namespace qAP9 {
 
                     vqjC side = sides.BjeZ(node);
                     var groupCursor = nodeGroupList.ri();
-                    while (groupCursor.fh()) {
-                        var edgeGroup = (Phhn)groupCursor.qjo3();
+                    while (groupCursor.HasNext()) {
+                        var edgeGroup = (Phhn)groupCursor.Next();
                         if (edgeGroup.Count <= 1) {
                             continue;
                         }
@@ -464,8 +464,8 @@ namespace qAP9 {
                     }
 
                     var groupCursor = nodeGroupList.ri();
-                    while (groupCursor.fh()) {
-                        var edgeGroup = (UqFH)groupCursor.qjo3();
+                    while (groupCursor.HasNext()) {
+                        var edgeGroup = (UqFH)groupCursor.Next();
                         if (edgeGroup.b() <= 1) {
                             continue;
                         }

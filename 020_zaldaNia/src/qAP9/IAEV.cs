@@ -107,10 +107,10 @@ namespace qAP9
 			if (layoutData.f(node) && edgeInfoList != null && edgeCount > 1d)
 			{
 				NqCc nodeData = layoutData.c();
-				uV1w cursor = mqf8.c<object>(edgeInfoList);
-				while (cursor.fh())
+				IIterator cursor = mqf8.c<object>(edgeInfoList);
+				while (cursor.HasNext())
 				{
-					DAEp.UAEg info = (DAEp.UAEg)cursor.qjo3();
+					DAEp.UAEg info = (DAEp.UAEg)cursor.Next();
 					Edge edge = info.a();
 					rAp6 end;
 					if (atSource)
@@ -279,10 +279,10 @@ namespace qAP9
 			}
 			double spacing = layoutData.f();
 			YlRY previous = null;
-			uV1w cursor = mqf8.c<object>(labels);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(labels);
+			while (cursor.HasNext())
 			{
-				YlAN label = (YlAN)cursor.qjo3();
+				YlAN label = (YlAN)cursor.Next();
 				double x = ((fhpl)positions[label]).X;
 				YlRY parameter = label.mj2H;
 				if (previous != null && previous.gjfq() != parameter.gjfq())
@@ -349,10 +349,10 @@ namespace qAP9
 			{
 				offset = 0d;
 			}
-			uV1w finalCursor = mqf8.c<object>(labels);
-			while (finalCursor.fh())
+			IIterator finalCursor = mqf8.c<object>(labels);
+			while (finalCursor.HasNext())
 			{
-				YlAN label = (YlAN)finalCursor.qjo3();
+				YlAN label = (YlAN)finalCursor.Next();
 				label.Hje1(label.X, label.Y + offset);
 				nhmK box = label.zj8T;
 				bounds.b(box);

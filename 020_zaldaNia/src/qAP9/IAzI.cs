@@ -23,8 +23,8 @@ namespace qAP9 {
 
         internal static void a(zh1E border, IList<object> obstacles, hqSe side) {
             var iterator = mqf8.c<object>(obstacles);
-            while (iterator.fh()) {
-                ((tAzZ)iterator.qjo3()).a(border, side);
+            while (iterator.HasNext()) {
+                ((tAzZ)iterator.Next()).a(border, side);
             }
         }
 
@@ -60,8 +60,8 @@ namespace qAP9 {
                     bound = double.MinValue;
                 }
                 var iterator = mqf8.c<object>(obstacles);
-                while (iterator.fh()) {
-                    var bounds = ((tAzZ)iterator.qjo3()).sjev();
+                while (iterator.HasNext()) {
+                    var bounds = ((tAzZ)iterator.Next()).sjev();
                     if (hqSe.Right.Equals(side)) {
                         bound = Math.Min(bound, bounds.BAxN);
                     } else if (hqSe.Left.Equals(side)) {

@@ -88,10 +88,10 @@ namespace qAP9
 				return Eqfc.sqfd;
 			}
 			Lqf3 result = new Lqf3();
-			uV1w iterator = mqf8.c(chains);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(chains);
+			while (iterator.HasNext())
 			{
-				result.Add(((ChainInfo) iterator.qjo3()).EndNode);
+				result.Add(((ChainInfo) iterator.Next()).EndNode);
 			}
 			return result;
 		}
@@ -135,10 +135,10 @@ namespace qAP9
 				}
 			}
 			NqCc marked = graph.IjbT();
-			uV1w found = mqf8.c(foundChains);
-			while (found.fh())
+			IIterator found = mqf8.c(foundChains);
+			while (found.HasNext())
 			{
-				thYK chain = (thYK) found.qjo3();
+				thYK chain = (thYK) found.Next();
 				Cqsf chainNodes = chain.LhYr;
 				marked.SetBool(chainNodes.CqsZ(), true);
 				marked.SetBool(chainNodes.mqsy(), true);
@@ -146,10 +146,10 @@ namespace qAP9
 			}
 			nodeHider = new chOO(graph);
 			singleCycle = chains.Count == 1 && ((ChainInfo) chains[0]).Nodes.Count == nodeCount;
-			uV1w iterator = mqf8.c(chains);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(chains);
+			while (iterator.HasNext())
 			{
-				ChainInfo info = (ChainInfo) iterator.qjo3();
+				ChainInfo info = (ChainInfo) iterator.Next();
 				Cqsf nodes = info.Nodes;
 				rAp6 first = nodes.CqsZ();
 				rAp6 last = nodes.mqsy();
@@ -161,7 +161,7 @@ namespace qAP9
 					{
 						marked.SetBool(first, false);
 						marked.SetBool(last, false);
-						iterator.hjoO();
+						iterator.Remove();
 						singleCycle = false;
 						continue;
 					}
@@ -183,7 +183,7 @@ namespace qAP9
 						{
 							marked.SetBool(first, false);
 							marked.SetBool(last, false);
-							iterator.hjoO();
+							iterator.Remove();
 							continue;
 						}
 					}
@@ -216,7 +216,7 @@ namespace qAP9
 						bool tooLarge = sizeLimitMode != 0 && nodes.Count >= sizeLimit;
 						if (tooLarge || nodes.Count - 2 < minimum)
 						{
-							iterator.hjoO();
+							iterator.Remove();
 							continue;
 						}
 						startNeighbor = nodes.GqsS();
@@ -232,7 +232,7 @@ namespace qAP9
 					{
 						marked.SetBool(innerFirst, false);
 						marked.SetBool(innerLast, false);
-						iterator.hjoO();
+						iterator.Remove();
 						continue;
 					}
 					info.StartEdge = startEdge;
@@ -272,10 +272,10 @@ namespace qAP9
 				return;
 			}
 			nodeHider.xY6i();
-			uV1w iterator = mqf8.c(chains);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(chains);
+			while (iterator.HasNext())
 			{
-				gqJh nodeCursor = ((ChainInfo) iterator.qjo3()).Nodes.iqsw();
+				gqJh nodeCursor = ((ChainInfo) iterator.Next()).Nodes.iqsw();
 				while (nodeCursor.vj5N())
 				{
 					nodeHider.xjbP(nodeCursor.qjnJ);
@@ -325,10 +325,10 @@ namespace qAP9
 				tools.d(tools.cjdR(cycle.Edges.Vhha()));
 				return;
 			}
-			uV1w iterator = mqf8.c(chains);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(chains);
+			while (iterator.HasNext())
 			{
-				ChainInfo info = (ChainInfo) iterator.qjo3();
+				ChainInfo info = (ChainInfo) iterator.Next();
 				fqJR edgeCursor = graph.d().b();
 				if (info.BothEndsAttached)
 				{
@@ -888,10 +888,10 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w iterator = mqf8.c(chains);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(chains);
+			while (iterator.HasNext())
 			{
-				ChainInfo info = (ChainInfo) iterator.qjo3();
+				ChainInfo info = (ChainInfo) iterator.Next();
 				if (info.BothEndsAttached)
 				{
 					graph.xjbP(info.BypassEdge);
@@ -905,10 +905,10 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w iterator = mqf8.c(chains);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c(chains);
+			while (iterator.HasNext())
 			{
-				ChainInfo info = (ChainInfo) iterator.qjo3();
+				ChainInfo info = (ChainInfo) iterator.Next();
 				if (info.BothEndsAttached)
 				{
 					graph.Ajbj(info.BypassEdge);

@@ -51,9 +51,9 @@ namespace qAP9 {
           if (hasFirstData | hasSecondData) {
             RegisterComponentNodes(node, data, false);
           }
-          uV1w inner = ((Lqf3) data[0]).ri();
-          while (inner.fh()) {
-            object innerNode = inner.qjo3();
+          IIterator inner = ((Lqf3) data[0]).ri();
+          while (inner.HasNext()) {
+            object innerNode = inner.Next();
             substitutes[innerNode] = original;
             keys.Add(innerNode);
           }
@@ -254,9 +254,9 @@ namespace qAP9 {
           continue;
         }
         bool nodeConstrained = infoByNode.ContainsKey(node);
-        uV1w iterator = mqf8.c<object>(relations);
-        while (iterator.fh()) {
-          kq0M entry = (kq0M) iterator.qjo3();
+        IIterator iterator = mqf8.c<object>(relations);
+        while (iterator.HasNext()) {
+          kq0M entry = (kq0M) iterator.Next();
           object other = entry.c();
           sbyte relation = entry.b();
           bool otherConstrained = infoByNode.ContainsKey(other);
@@ -285,9 +285,9 @@ namespace qAP9 {
     private bool HasRelation(sbyte relation, rAp6 node, IDataProvider originalNodes) {
       IList<object> relations = (IList<object>) orderRelations.Get(GetOriginal(node, originalNodes));
       if (relations != null) {
-        uV1w iterator = mqf8.c<object>(relations);
-        while (iterator.fh()) {
-          if (relation == ((kq0M) iterator.qjo3()).b()) {
+        IIterator iterator = mqf8.c<object>(relations);
+        while (iterator.HasNext()) {
+          if (relation == ((kq0M) iterator.Next()).b()) {
             return true;
           }
         }

@@ -335,10 +335,10 @@ namespace qAP9
 
             NqCc duplicateNodes = graph.IjbT();
             Bqwq firstNodeAtPoint = new Bqwq(nodesAtPoint.Count);
-            uV1w keys = mqf8.c<object>(nodesAtPoint.Keys);
-            while (keys.fh())
+            IIterator keys = mqf8.c<object>(nodesAtPoint.Keys);
+            while (keys.HasNext())
             {
-                object point = keys.qjo3();
+                object point = keys.Next();
                 Lqf3 list = (Lqf3) nodesAtPoint[point];
                 for (int i = 1; i < list.Count; i++)
                 {
@@ -858,10 +858,10 @@ namespace qAP9
 
             internal virtual void DistributePorts()
             {
-                uV1w entries = mqf8.a<object, object>(this.GetEdgesByPort());
-                while (entries.fh())
+                IIterator entries = mqf8.a<object, object>(this.GetEdgesByPort());
+                while (entries.HasNext())
                 {
-                    YqwA entry = (YqwA) entries.qjo3();
+                    YqwA entry = (YqwA) entries.Next();
                     fhpl port = (fhpl) entry.rz();
                     Phhn edges = (Phhn) entry.r0();
                     if (edges.Count < 2)

@@ -273,10 +273,10 @@ namespace qAP9
 			
 			public virtual void jY6F()
 			{
-				uV1w iterator = backups.b();
-				while (iterator.fh())
+				IIterator iterator = backups.b();
+				while (iterator.HasNext())
 				{
-					ProviderBackup backup = (ProviderBackup) iterator.qjo3();
+					ProviderBackup backup = (ProviderBackup) iterator.Next();
 					graph.Ijbk(backup.Key);
 					if (backup.Provider != null)
 					{

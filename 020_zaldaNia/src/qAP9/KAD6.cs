@@ -127,10 +127,10 @@ namespace qAP9
 				{
 					wlMu cell = context.YYhB(index);
 					JleK start = new JleK(cell);
-					uV1w enumerator = mqf8.c<object>(this.XjNv().AjcI.ijcp.tYqu(cell));
-					while (enumerator.fh())
+					IIterator enumerator = mqf8.c<object>(this.XjNv().AjcI.ijcp.tYqu(cell));
+					while (enumerator.HasNext())
 					{
-						wlMu neighbor = (wlMu)enumerator.qjo3();
+						wlMu neighbor = (wlMu)enumerator.Next();
 						if (!context.wYhE(neighbor))
 						{
 							QlMh interval = vlMK.b(cell, neighbor);
@@ -187,10 +187,10 @@ namespace qAP9
 			double result = 0.0;
 			FAwc rules = HjNB.gYh9().AjkV();
 			bool restricted = false;
-			uV1w enumerator = mqf8.c<object>(rules.a(path.HYAt, next, interval, false));
-			while (enumerator.fh())
+			IIterator enumerator = mqf8.c<object>(rules.a(path.HYAt, next, interval, false));
+			while (enumerator.HasNext())
 			{
-				if (!((LllN)enumerator.qjo3()).XjIk)
+				if (!((LllN)enumerator.Next()).XjIk)
 				{
 					continue;
 				}

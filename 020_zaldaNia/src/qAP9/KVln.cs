@@ -619,10 +619,10 @@ namespace qAP9
                 Eqfc.a(ids, (IComparer<object>)null);
                 for (int i = 0; i < ids.get_Count(); i++)
                 {
-                    uV1w cursor = mqf8.c<object>((IList<object>)nodesById[ids.get_Item(i)]);
-                    while (cursor.fh())
+                    IIterator cursor = mqf8.c<object>((IList<object>)nodesById[ids.get_Item(i)]);
+                    while (cursor.HasNext())
                     {
-                        rAp6 node = (rAp6)cursor.qjo3();
+                        rAp6 node = (rAp6)cursor.Next();
                         compNumber.SetInt(node, i);
                     }
                 }
@@ -641,10 +641,10 @@ namespace qAP9
             }
             for (int i = 0; i < ids.get_Count(); i++)
             {
-                uV1w cursor = mqf8.c<object>((IList<object>)nodesById[ids.get_Item(i)]);
-                while (cursor.fh())
+                IIterator cursor = mqf8.c<object>((IList<object>)nodesById[ids.get_Item(i)]);
+                while (cursor.HasNext())
                 {
-                    rAp6 node = (rAp6)cursor.qjo3();
+                    rAp6 node = (rAp6)cursor.Next();
                     mapping[compNumber.GetInt(node)] = i;
                 }
             }
@@ -656,18 +656,18 @@ namespace qAP9
                     mapping[i] = nextComponent++;
                 }
             }
-            uV1w withoutIdCursor = mqf8.c<object>(nodesWithoutId);
-            while (withoutIdCursor.fh())
+            IIterator withoutIdCursor = mqf8.c<object>(nodesWithoutId);
+            while (withoutIdCursor.HasNext())
             {
-                rAp6 node = (rAp6)withoutIdCursor.qjo3();
+                rAp6 node = (rAp6)withoutIdCursor.Next();
                 compNumber.SetInt(node, mapping[compNumber.GetInt(node)]);
             }
             for (int i = 0; i < ids.get_Count(); i++)
             {
-                uV1w cursor = mqf8.c<object>((IList<object>)nodesById[ids.get_Item(i)]);
-                while (cursor.fh())
+                IIterator cursor = mqf8.c<object>((IList<object>)nodesById[ids.get_Item(i)]);
+                while (cursor.HasNext())
                 {
-                    rAp6 node = (rAp6)cursor.qjo3();
+                    rAp6 node = (rAp6)cursor.Next();
                     compNumber.SetInt(node, i);
                 }
             }
@@ -1155,10 +1155,10 @@ namespace qAP9
             Eqfc.a(ids, new KVln.FrequencyComparer(frequencies));
             CAMh order = uhOT.ehOg();
             int rank = 1;
-            uV1w cursor = ids.ri();
-            while (cursor.fh())
+            IIterator cursor = ids.ri();
+            while (cursor.HasNext())
             {
-                order.SetInt(cursor.qjo3(), rank++);
+                order.SetInt(cursor.Next(), rank++);
             }
             return order;
         }
@@ -1365,10 +1365,10 @@ namespace qAP9
 
             if (labelBoxes != null && !labelBoxes.rr())
             {
-                uV1w labelCursor = labelBoxes.ri();
-                while (labelCursor.fh())
+                IIterator labelCursor = labelBoxes.ri();
+                while (labelCursor.HasNext())
                 {
-                    vAxE labelBox = (vAxE)labelCursor.qjo3();
+                    vAxE labelBox = (vAxE)labelCursor.Next();
                     box.Mjsp(labelBox.X - halfSpacing, labelBox.Y - halfSpacing, labelBox.Width + halfSpacing * 2.0, labelBox.Height + halfSpacing * 2.0);
                     minX = Math.Min(gqw7.c(Math.Floor(box.LqDN / cellWidth)), minX);
                     minY = Math.Min(gqw7.c(Math.Floor(box.xqD7 / cellHeight)), minY);
@@ -1407,10 +1407,10 @@ namespace qAP9
 
             if (labelBoxes != null && !labelBoxes.rr())
             {
-                uV1w labelCursor = labelBoxes.ri();
-                while (labelCursor.fh())
+                IIterator labelCursor = labelBoxes.ri();
+                while (labelCursor.HasNext())
                 {
-                    vAxE labelBox = (vAxE)labelCursor.qjo3();
+                    vAxE labelBox = (vAxE)labelCursor.Next();
                     box.Mjsp(labelBox.X - halfSpacing, labelBox.Y - halfSpacing, labelBox.Width + halfSpacing * 2.0, labelBox.Height + halfSpacing * 2.0);
                     occupancy.FillRect(gqw7.a(Math.Floor(box.LqDN / cellWidth)), gqw7.a(Math.Floor(box.xqD7 / cellHeight)), 1 + gqw7.a(Math.Floor((box.LqDN + box.oqDk) / cellWidth)), 1 + gqw7.a(Math.Floor((box.xqD7 + box.DqDc) / cellHeight)));
                 }

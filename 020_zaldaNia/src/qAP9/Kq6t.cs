@@ -94,7 +94,7 @@ namespace qAP9
 						ICollection<object> origEdges = mqfE.b(originalSourceEdges.Get(edge));
 						if (origEdges != null && origEdges.Count == 1)
 						{
-							LllN originalBendList = (LllN) mqf8.c(origEdges).qjo3();
+							LllN originalBendList = (LllN) mqf8.c(origEdges).Next();
 							if (originalBendList.XjIk)
 							{
 								double srcSourceX = originalBendList.hjIJ((YqQ4) layoutOrientation);
@@ -113,7 +113,7 @@ namespace qAP9
 						ICollection<object> origEdges = mqfE.b(originalTargetEdges.Get(edge));
 						if (origEdges != null && origEdges.Count == 1)
 						{
-							LllN originalBendList = (LllN) mqf8.c(origEdges).qjo3();
+							LllN originalBendList = (LllN) mqf8.c(origEdges).Next();
 							if (originalBendList.XjIk)
 							{
 								double srcTargetX = originalBendList.hjIJ((YqQ4) layoutOrientation);

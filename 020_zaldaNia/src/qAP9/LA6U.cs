@@ -121,8 +121,8 @@ namespace qAP9
                 double firstSegment = 0.0;
                 double lastSegment = 0.0;
                 double bendLength = 0.0;
-                for (uV1w enumerator = mqf8.c<object>(branches); enumerator.fh(); ) {
-                    DAEp.UAEg branch = (DAEp.UAEg)enumerator.qjo3();
+                for (IIterator enumerator = mqf8.c<object>(branches); enumerator.HasNext(); ) {
+                    DAEp.UAEg branch = (DAEp.UAEg)enumerator.Next();
                     zaldaNia.Algorithms.Edge curEdge = branch.a();
                     ylFm edgeData = layout.b(curEdge);
                     firstSegment = Math.Max(firstSegment, edgeData.ljNy());
@@ -149,8 +149,8 @@ namespace qAP9
                 double lastSegment = 0.0;
                 double firstSegment = 0.0;
                 double bendLength = 0.0;
-                for (uV1w enumerator = mqf8.c<object>(branches); enumerator.fh(); ) {
-                    DAEp.UAEg branch = (DAEp.UAEg)enumerator.qjo3();
+                for (IIterator enumerator = mqf8.c<object>(branches); enumerator.HasNext(); ) {
+                    DAEp.UAEg branch = (DAEp.UAEg)enumerator.Next();
                     zaldaNia.Algorithms.Edge curEdge = branch.a();
                     rAp6 source = curEdge.Source;
                     ylFm edgeData = layout.b(curEdge);
@@ -213,9 +213,9 @@ namespace qAP9
         {
             LqyC graph = layout.b();
             IA6J filter = layout.o();
-            uV1w enumerator = mqf8.c<object>(router.ujMe());
-            while (enumerator.fh()) {
-                DAEp.UAEg src = (DAEp.UAEg)enumerator.qjo3();
+            IIterator enumerator = mqf8.c<object>(router.ujMe());
+            while (enumerator.HasNext()) {
+                DAEp.UAEg src = (DAEp.UAEg)enumerator.Next();
                 zaldaNia.Algorithms.Edge edge = src.a();
                 RAY7 path = graph.Pj2h(edge);
                 fhpl start = router.kjMb(graph, src);
@@ -257,9 +257,9 @@ namespace qAP9
             IList<object> list = router.ujMe();
             double offset = layout.s();
             IA6J filter = layout.o();
-            uV1w enumerator = mqf8.c<object>(list);
-            while (enumerator.fh()) {
-                DAEp.UAEg src = (DAEp.UAEg)enumerator.qjo3();
+            IIterator enumerator = mqf8.c<object>(list);
+            while (enumerator.HasNext()) {
+                DAEp.UAEg src = (DAEp.UAEg)enumerator.Next();
                 zaldaNia.Algorithms.Edge edge = src.a();
                 RAY7 path = graph.Pj2h(edge);
                 fhpl start = router.kjMb(graph, src);
@@ -315,9 +315,9 @@ namespace qAP9
         {
             LqyC graph = layout.b();
 
-            for (uV1w enumerator = mqf8.c<object>(router.ujMe()); enumerator.fh(); )
+            for (IIterator enumerator = mqf8.c<object>(router.ujMe()); enumerator.HasNext(); )
             {
-                DAEp.UAEg src = (DAEp.UAEg)enumerator.qjo3();
+                DAEp.UAEg src = (DAEp.UAEg)enumerator.Next();
                 zaldaNia.Algorithms.Edge edge = src.a();
                 fhpl start = router.kjMb(graph, src);
                 fhpl end = router.fjMi(graph, src);
@@ -330,9 +330,9 @@ namespace qAP9
         {
             fhpl previous = start;
 
-            for (uV1w enumerator = mqf8.c<object>(bends); enumerator.fh(); )
+            for (IIterator enumerator = mqf8.c<object>(bends); enumerator.HasNext(); )
             {
-                fhpl bend = (fhpl)enumerator.qjo3();
+                fhpl bend = (fhpl)enumerator.Next();
                 path.ojeF(bend.X, bend.Y);
                 outline.b(previous.X, previous.Y, bend.X, bend.Y);
                 previous = bend;
@@ -344,9 +344,9 @@ namespace qAP9
         {
             double max = 0.0;
 
-            for (uV1w enumerator = mqf8.c<object>(branches); enumerator.fh(); )
+            for (IIterator enumerator = mqf8.c<object>(branches); enumerator.HasNext(); )
             {
-                zaldaNia.Algorithms.Edge edge = ((DAEp.UAEg)enumerator.qjo3()).a();
+                zaldaNia.Algorithms.Edge edge = ((DAEp.UAEg)enumerator.Next()).a();
                 ylFm edgeData = layout.b(edge);
                 max = Math.Max(max, edgeData.ljNy());
             }
@@ -357,9 +357,9 @@ namespace qAP9
         {
             double max = 0.0;
 
-            for (uV1w enumerator = mqf8.c<object>(branches); enumerator.fh(); )
+            for (IIterator enumerator = mqf8.c<object>(branches); enumerator.HasNext(); )
             {
-                zaldaNia.Algorithms.Edge edge = ((DAEp.UAEg)enumerator.qjo3()).a();
+                zaldaNia.Algorithms.Edge edge = ((DAEp.UAEg)enumerator.Next()).a();
                 ylFm edgeData = layout.b(edge);
                 max = Math.Max(max, edgeData.ajN4());
             }
@@ -371,9 +371,9 @@ namespace qAP9
             LqyC graph = layout.b();
             double max = 0.0;
 
-            for (uV1w enumerator = mqf8.c<object>(branches); enumerator.fh(); )
+            for (IIterator enumerator = mqf8.c<object>(branches); enumerator.HasNext(); )
             {
-                DAEp.UAEg src = (DAEp.UAEg)enumerator.qjo3();
+                DAEp.UAEg src = (DAEp.UAEg)enumerator.Next();
                 zaldaNia.Algorithms.Edge edge = src.a();
                 double sourceX = inEdges ? graph.ajbS(edge).X : src.b();
                 double targetX = inEdges ? src.b() : graph.wjaN(edge).X;
@@ -403,9 +403,9 @@ namespace qAP9
             double rightCount = 0.0;
             DAEp.oAE7 boundingLine = tree.r();
 
-            for (uV1w enumerator = mqf8.c<object>(branches); enumerator.fh(); )
+            for (IIterator enumerator = mqf8.c<object>(branches); enumerator.HasNext(); )
             {
-                DAEp.UAEg src = (DAEp.UAEg)enumerator.qjo3();
+                DAEp.UAEg src = (DAEp.UAEg)enumerator.Next();
                 zaldaNia.Algorithms.Edge edge2 = src.a();
                 double sourceX = inEdges ? graph.ajbS(edge2).X : src.b();
                 double targetX = inEdges ? src.b() : graph.wjaN(edge2).X;
@@ -495,9 +495,9 @@ namespace qAP9
         {
             public BranchPositionComparer(IList<object> branches, XqXT edgeOrderMap)
             {
-                uV1w enumerator = mqf8.c<object>(branches);
-                while (enumerator.fh()) {
-                    DAEp.UAEg src = (DAEp.UAEg)enumerator.qjo3();
+                IIterator enumerator = mqf8.c<object>(branches);
+                while (enumerator.HasNext()) {
+                    DAEp.UAEg src = (DAEp.UAEg)enumerator.Next();
                     edgeOrderMap.Set(src.a(), src.d());
                 }
                 this.positionMap = edgeOrderMap;

@@ -538,10 +538,10 @@ namespace qAP9
 			cellOfFace = new Vqa3();
 			cells = new lqaY();
 			cellMatrix = (LAPv.iAP4[][])gqw7.a(typeof(LAPv.iAP4), info.tAPS.Length + 1, info.kAPy.Length + 1);
-			uV1w faceCursor = mqf8.c<System.Collections.Generic.IList<Hhh9>>(faces.uhjy);
-			while (faceCursor.fh())
+			IIterator faceCursor = mqf8.c<System.Collections.Generic.IList<Hhh9>>(faces.uhjy);
+			while (faceCursor.HasNext())
 			{
-				System.Collections.Generic.IList<object> face = (System.Collections.Generic.IList<object>)faceCursor.qjo3();
+				System.Collections.Generic.IList<object> face = (System.Collections.Generic.IList<object>)faceCursor.Next();
 				if ((object)faces.Rhj4 == (object)face)
 				{
 					continue;

@@ -541,10 +541,10 @@ namespace qAP9
 		/// </summary>
 		internal virtual void f()
 		{
-			uV1w splitNodes = mqf8.c<object>(rAdl);
-			while (splitNodes.fh())
+			IIterator splitNodes = mqf8.c<object>(rAdl);
+			while (splitNodes.HasNext())
 			{
-				rAp6 splitNode = (rAp6)splitNodes.qjo3();
+				rAp6 splitNode = (rAp6)splitNodes.Next();
 				zaldaNia.Algorithms.Edge firstEdge = splitNode.GApt;
 				zaldaNia.Algorithms.Edge secondEdge = splitNode.CApn;
 				qqOh firstPoints = graph.njav(firstEdge);

@@ -862,10 +862,10 @@ namespace qAP9
                     continue;
                 }
 
-                uV1w iterator = candidates.b();
-                while (iterator.fh())
+                IIterator iterator = candidates.b();
+                while (iterator.HasNext())
                 {
-                    dq4m candidate = (dq4m)iterator.qjo3();
+                    dq4m candidate = (dq4m)iterator.Next();
                     double area = candidate.FjDe.Vj2V * candidate.FjDe.Aj2A;
                     if (area > maxArea)
                     {

@@ -130,19 +130,19 @@ namespace qAP9
 				XqXT aggregatedWeights = aggregated.Cjb0();
 				Community[] previousCommunities = (Community[])nodeCommunitiesByLevel.get_Item(level - 1);
 				int count = 0;
-				uV1w countIterator = communities.ri();
-				while (countIterator.fh())
+				IIterator countIterator = communities.ri();
+				while (countIterator.HasNext())
 				{
-					if (((Community)countIterator.qjo3()).nodes.Count > 0)
+					if (((Community)countIterator.Next()).nodes.Count > 0)
 					{
 						count++;
 					}
 				}
 				communityOfNode = new Community[count];
-				uV1w communityIterator = communities.ri();
-				while (communityIterator.fh())
+				IIterator communityIterator = communities.ri();
+				while (communityIterator.HasNext())
 				{
-					Community community = (Community)communityIterator.qjo3();
+					Community community = (Community)communityIterator.Next();
 					if (community.nodes.Count <= 0)
 					{
 						continue;
@@ -233,10 +233,10 @@ namespace qAP9
 					communities.Add(community);
 					if (level != 0)
 					{
-						uV1w members = ((Lqf3)membersByNode.get_Item(node)).ri();
-						while (members.fh())
+						IIterator members = ((Lqf3)membersByNode.get_Item(node)).ri();
+						while (members.HasNext())
 						{
-							Community member = (Community)members.qjo3();
+							Community member = (Community)members.Next();
 							community.originalNodes.WqOY(member.originalNodes);
 						}
 					}
@@ -254,10 +254,10 @@ namespace qAP9
 			private void UpdateModularity()
 			{
 				double sum = 0.0;
-				uV1w iterator = communities.ri();
-				while (iterator.fh())
+				IIterator iterator = communities.ri();
+				while (iterator.HasNext())
 				{
-					Community community = (Community)iterator.qjo3();
+					Community community = (Community)iterator.Next();
 					if (totalEdgeWeight > 0.0 && community.nodes.Count > 0)
 					{
 						sum += community.internalWeight / totalEdgeWeight - Math.Pow(community.degreeSum / (2.0 * totalEdgeWeight), 2.0);
@@ -419,10 +419,10 @@ namespace qAP9
 				int clusterId = 0;
 				if (levelCommunities != null)
 				{
-					uV1w iterator = levelCommunities.ri();
-					while (iterator.fh())
+					IIterator iterator = levelCommunities.ri();
+					while (iterator.HasNext())
 					{
-						gqJh members = ((Community)iterator.qjo3()).originalNodes.iqsw();
+						gqJh members = ((Community)iterator.Next()).originalNodes.iqsw();
 						while (members.vj5N())
 						{
 							clusterIds.SetInt(members.qjnJ, clusterId);
@@ -465,10 +465,10 @@ namespace qAP9
 					{
 						continue;
 					}
-					uV1w iterator = levelCommunities.ri();
-					while (iterator.fh())
+					IIterator iterator = levelCommunities.ri();
+					while (iterator.HasNext())
 					{
-						Community community = (Community)iterator.qjo3();
+						Community community = (Community)iterator.Next();
 						largestGroup = Math.Max(largestGroup, community.originalNodes.Count);
 						BqXD group = new BqXD((BqXD)null, true);
 						gqJh members = community.originalNodes.iqsw();

@@ -53,9 +53,9 @@ namespace qAP9
 
             // "bucket" all circle nodes by circle owner id
             IDictionary<object, object> nodeRings = new zqwX();
-            uV1w entryIt = circleBuckets.b();
-            while (entryIt.fh()) {
-                rAp6 circleOwner = (rAp6) entryIt.qjo3();
+            IIterator entryIt = circleBuckets.b();
+            while (entryIt.HasNext()) {
+                rAp6 circleOwner = (rAp6) entryIt.Next();
                 int ownerId = b(circleOwner).BjeZ();
                 if (nodeRings[ownerId] == null) {
                     nodeRings[ownerId] = new lqaY();
@@ -75,9 +75,9 @@ namespace qAP9
             positions.Set(centerNode, new fhpl(layoutCenter.rhp3, layoutCenter.LhpO));
 
             // circle nodes start at the position of the node they represent
-            uV1w circleIt = circleBuckets.b();
-            while (circleIt.fh()) {
-                rAp6 circleNode = (rAp6) circleIt.qjo3();
+            IIterator circleIt = circleBuckets.b();
+            while (circleIt.HasNext()) {
+                rAp6 circleNode = (rAp6) circleIt.Next();
                 rAp6 represented = b(circleNode).Vjew();
                 double x = graph.ajKU(represented);
                 double y = graph.EjKF(represented);
@@ -186,9 +186,9 @@ namespace qAP9
             Cqsf groupNodes = new Cqsf();
             NqCc ownerIds = uhOT.chOk();
 
-            uV1w circleIt = circles.b();
-            while (circleIt.fh()) {
-                rAp6 owner = (rAp6) circleIt.qjo3();
+            IIterator circleIt = circles.b();
+            while (circleIt.HasNext()) {
+                rAp6 owner = (rAp6) circleIt.Next();
                 int ownerId = b(owner).BjeZ();
                 ownerIds.SetInt(owner, ownerId);
             }
@@ -241,9 +241,9 @@ namespace qAP9
 
             // add two further rings and connect the outermost one with the center
             Cqsf secondRing = CreateOuterRing(groupNodes, nodeDistance - 1.5*nodeDistance/3, placementMode, editable);
-            uV1w outerIt = CreateOuterRing(secondRing, nodeDistance - 2.5*nodeDistance/3, placementMode, editable).b();
-            while (outerIt.fh()) {
-                rAp6 outer = (rAp6) outerIt.qjo3();
+            IIterator outerIt = CreateOuterRing(secondRing, nodeDistance - 2.5*nodeDistance/3, placementMode, editable).b();
+            while (outerIt.HasNext()) {
+                rAp6 outer = (rAp6) outerIt.Next();
                 Link(center, outer, placementMode);
             }
             return editable;
@@ -430,8 +430,8 @@ namespace qAP9
             double[] sumRadii = new double[buckets.Keys.Count];
 
             var iter = mqf8.c(buckets.Keys);
-            while (iter.fh()) {
-                int i = gqw7.b((int?) iter.qjo3());
+            while (iter.HasNext()) {
+                int i = gqw7.b((int?) iter.Next());
                 var key = new int?(i);
 
                 lqaY bucket = (lqaY) buckets[key];

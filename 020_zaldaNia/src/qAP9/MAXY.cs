@@ -798,10 +798,10 @@ namespace qAP9
                 return 0;
             }
             bool hasUnfixed = false;
-            uV1w cursor = mqf8.c<object>(ports);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(ports);
+            while (cursor.HasNext())
             {
-                LllN port = (LllN)cursor.qjo3();
+                LllN port = (LllN)cursor.Next();
                 if (port.WjI7() == (lqzF)255)
                 {
                     return 0;

@@ -49,13 +49,13 @@ namespace qAP9
 				{
 					return;
 				}
-				uV1w cursor = pendingActions.ri();
-				while (cursor.fh())
+				IIterator cursor = pendingActions.ri();
+				while (cursor.HasNext())
 				{
 					try
 					{
-						UVXA action = (UVXA)cursor.qjo3();
-						cursor.hjoO();
+						UVXA action = (UVXA)cursor.Next();
+						cursor.Remove();
 						action.TjWg();
 					}
 					catch (Exception ex)
@@ -215,10 +215,10 @@ namespace qAP9
 				bool changed = false;
 				if (!nodeDValues.r1())
 				{
-					uV1w entries = mqf8.c<object>(nodeDValues.r7());
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(nodeDValues.r7());
+					while (entries.HasNext())
 					{
-						YqwA entry = (YqwA)entries.qjo3();
+						YqwA entry = (YqwA)entries.Next();
 						iVD8.DV8p nodeData = LjXQ(data, entry.rz());
 						if (nodeData != null)
 						{
@@ -230,10 +230,10 @@ namespace qAP9
 				}
 				if (!nodeEValues.r1())
 				{
-					uV1w entries = mqf8.c<object>(nodeEValues.r7());
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(nodeEValues.r7());
+					while (entries.HasNext())
 					{
-						YqwA entry = (YqwA)entries.qjo3();
+						YqwA entry = (YqwA)entries.Next();
 						iVD8.DV8p nodeData = LjXQ(data, entry.rz());
 						if (nodeData != null)
 						{
@@ -245,10 +245,10 @@ namespace qAP9
 				}
 				if (!nodeAValues.r1())
 				{
-					uV1w entries = mqf8.c<object>(nodeAValues.r7());
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(nodeAValues.r7());
+					while (entries.HasNext())
 					{
-						YqwA entry = (YqwA)entries.qjo3();
+						YqwA entry = (YqwA)entries.Next();
 						iVD8.DV8p nodeData = LjXQ(data, entry.rz());
 						if (nodeData != null)
 						{
@@ -259,10 +259,10 @@ namespace qAP9
 				}
 				if (!nodeSizes.r1())
 				{
-					uV1w entries = mqf8.c<object>(nodeSizes.r7());
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(nodeSizes.r7());
+					while (entries.HasNext())
 					{
-						YqwA entry = (YqwA)entries.qjo3();
+						YqwA entry = (YqwA)entries.Next();
 						iVD8.DV8p nodeData = LjXQ(data, entry.rz());
 						if (nodeData != null)
 						{
@@ -275,10 +275,10 @@ namespace qAP9
 				}
 				if (!nodeBValues.r1())
 				{
-					uV1w entries = mqf8.c<object>(nodeBValues.r7());
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(nodeBValues.r7());
+					while (entries.HasNext())
 					{
-						YqwA entry = (YqwA)entries.qjo3();
+						YqwA entry = (YqwA)entries.Next();
 						iVD8.DV8p nodeData = LjXQ(data, entry.rz());
 						if (nodeData != null)
 						{
@@ -289,10 +289,10 @@ namespace qAP9
 				}
 				if (!nodeCValues.r1())
 				{
-					uV1w entries = mqf8.c<object>(nodeCValues.r7());
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(nodeCValues.r7());
+					while (entries.HasNext())
 					{
-						YqwA entry = (YqwA)entries.qjo3();
+						YqwA entry = (YqwA)entries.Next();
 						iVD8.DV8p nodeData = LjXQ(data, entry.rz());
 						if (nodeData != null)
 						{
@@ -303,10 +303,10 @@ namespace qAP9
 				}
 				if (!nodeFValues.r1())
 				{
-					uV1w entries = mqf8.c<object>(nodeFValues.r7());
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(nodeFValues.r7());
+					while (entries.HasNext())
 					{
-						YqwA entry = (YqwA)entries.qjo3();
+						YqwA entry = (YqwA)entries.Next();
 						iVD8.DV8p nodeData = LjXQ(data, entry.rz());
 						if (nodeData != null)
 						{
@@ -317,10 +317,10 @@ namespace qAP9
 				}
 				if (!nodeLocations.r1())
 				{
-					uV1w entries = mqf8.c<object>(nodeLocations.r7());
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(nodeLocations.r7());
+					while (entries.HasNext())
 					{
-						YqwA entry = (YqwA)entries.qjo3();
+						YqwA entry = (YqwA)entries.Next();
 						iVD8.DV8p nodeData = LjXQ(data, entry.rz());
 						if (nodeData != null)
 						{
@@ -331,10 +331,10 @@ namespace qAP9
 				}
 				if (!edgeValues.r1())
 				{
-					uV1w entries = mqf8.c<object>(edgeValues.r7());
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(edgeValues.r7());
+					while (entries.HasNext())
 					{
-						YqwA entry = (YqwA)entries.qjo3();
+						YqwA entry = (YqwA)entries.Next();
 						iVD8.DV8P edgeData = njX4(data, entry.rz());
 						if (edgeData != null)
 						{
@@ -345,10 +345,10 @@ namespace qAP9
 				}
 				if (!flaggedNodes.rr())
 				{
-					uV1w cursor = flaggedNodes.ri();
-					while (cursor.fh())
+					IIterator cursor = flaggedNodes.ri();
+					while (cursor.HasNext())
 					{
-						iVD8.DV8p nodeData = LjXQ(data, cursor.qjo3());
+						iVD8.DV8p nodeData = LjXQ(data, cursor.Next());
 						if (nodeData != null)
 						{
 							nodeData.e();

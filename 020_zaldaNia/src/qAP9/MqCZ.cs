@@ -61,10 +61,10 @@ namespace qAP9
 					}
 					if (childrenByType.get_Keys().Count >= 2)
 					{
-						uV1w typeCursor = mqf8.c<object>(childrenByType.get_Keys());
-						while (typeCursor.fh())
+						IIterator typeCursor = mqf8.c<object>(childrenByType.get_Keys());
+						while (typeCursor.HasNext())
 						{
-							Cqsf group = (Cqsf)childrenByType.get_Item(typeCursor.qjo3());
+							Cqsf group = (Cqsf)childrenByType.get_Item(typeCursor.Next());
 							BqXD groupInfo = new BqXD(parentInfo, true);
 							gqJh groupCursor = group.iqsw();
 							while (groupCursor.vj5N())

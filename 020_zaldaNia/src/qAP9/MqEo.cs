@@ -149,10 +149,10 @@ namespace qAP9
 					}
 				}
 			}
-			uV1w rangeCursor = ranges.c();
-			while (rangeCursor.fh())
+			IIterator rangeCursor = ranges.c();
+			while (rangeCursor.HasNext())
 			{
-				((MqEo.LaneRange) ((YqwA) rangeCursor.qjo3()).r0()).AssignLanes(laneIndices);
+				((MqEo.LaneRange) ((YqwA) rangeCursor.Next()).r0()).AssignLanes(laneIndices);
 			}
 		}
 
@@ -332,10 +332,10 @@ namespace qAP9
 					constraints.fjbV(layerNodes[i - 1], layerNodes[i]);
 			}
 			zhHu[] rows = new zhHu[grid.eYFs().Count];
-			uV1w rowCursor = grid.eYFs().b();
-			while (rowCursor.fh())
+			IIterator rowCursor = grid.eYFs().b();
+			while (rowCursor.HasNext())
 			{
-				zhHu row = (zhHu) rowCursor.qjo3();
+				zhHu row = (zhHu) rowCursor.Next();
 				rows[row.jjg4()] = row;
 			}
 			rAp6[] rowNodes = new rAp6[rows.Length + 1];

@@ -1145,19 +1145,19 @@ namespace qAP9
 
 			internal void ApplyGroupConstraints(rAp6 node, int gridDistance, uV02 compactionRepresentation, IDataProvider edgeMap)
 			{
-				uV1w groupCursor = mqf8.c<object>(groups);
-				while (groupCursor.fh())
+				IIterator groupCursor = mqf8.c<object>(groups);
+				while (groupCursor.HasNext())
 				{
-					NodeExpander.PortGroup group = (NodeExpander.PortGroup) groupCursor.qjo3();
+					NodeExpander.PortGroup group = (NodeExpander.PortGroup) groupCursor.Next();
 					double min = double.MaxValue;
 					double max = double.MinValue;
 					double masterOffset = 0.0;
 					zaldaNia.Algorithms.Edge master = null;
 					vVbm groupInfo = group.Group;
-					uV1w entryCursor = mqf8.c<object>(group.GetEntries());
-					while (entryCursor.fh())
+					IIterator entryCursor = mqf8.c<object>(group.GetEntries());
+					while (entryCursor.HasNext())
 					{
-						NodeExpander.PortEntry entry = (NodeExpander.PortEntry) entryCursor.qjo3();
+						NodeExpander.PortEntry entry = (NodeExpander.PortEntry) entryCursor.Next();
 						if (!entry.IsDummy)
 						{
 							masterOffset = entry.Offset;

@@ -131,10 +131,10 @@ namespace qAP9
 			Eqfc.a((IList<object>)keys, new NodeKeyEdgeComparer.DescendingCountComparer(counts));
 			this.keyOrder = uhOT.ehOg();
 			this.nextKeyIndex = 1;
-			uV1w iterator = keys.ri();
-			while (iterator.fh())
+			IIterator iterator = keys.ri();
+			while (iterator.HasNext())
 			{
-				object key = iterator.qjo3();
+				object key = iterator.Next();
 				this.keyOrder.SetInt(key, this.nextKeyIndex++);
 			}
 		}
@@ -155,7 +155,7 @@ namespace qAP9
 						oqwb keys = (oqwb)childKeys[node];
 						if (keys.Count == 1)
 						{
-							object commonKey = keys.ri().qjo3();
+							object commonKey = keys.ri().Next();
 							this.SetKey(node, commonKey);
 							this.AddKeyToParent(node, commonKey, childKeys);
 						}

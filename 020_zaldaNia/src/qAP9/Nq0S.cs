@@ -984,10 +984,10 @@ namespace qAP9
 				return null;
 			}
 			LllN best = null;
-			uV1w iterator = mqf8.c<object>(candidates);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(candidates);
+			while (iterator.HasNext())
 			{
-				LllN candidate = (LllN) iterator.qjo3();
+				LllN candidate = (LllN) iterator.Next();
 				if (best != null)
 				{
 					if (candidate.EjIW() >= best.EjIW())

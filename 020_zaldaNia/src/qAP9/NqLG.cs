@@ -142,9 +142,9 @@ namespace qAP9
 			}
 			Cqsf[] result = new Cqsf[keys.Count];
 			int num = 0;
-			for (uV1w it = keys.b(); it.fh(); num++)
+			for (IIterator it = keys.b(); it.HasNext(); num++)
 			{
-				result[num] = (Cqsf)groups.get_Item(it.qjo3());
+				result[num] = (Cqsf)groups.get_Item(it.Next());
 			}
 			return result;
 		}

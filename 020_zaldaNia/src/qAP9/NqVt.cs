@@ -731,9 +731,9 @@ namespace qAP9
 			qqOh others = null;
 			if (candidates != null && !mqf8.b<object>(candidates))
 			{
-				for (uV1w cursor = mqf8.c<object>(candidates); cursor.fh(); )
+				for (IIterator cursor = mqf8.c<object>(candidates); cursor.HasNext(); )
 				{
-					LllN candidate = (LllN) cursor.qjo3();
+					LllN candidate = (LllN) cursor.Next();
 					if (candidate.XjIk)
 					{
 						if (expanded == null)

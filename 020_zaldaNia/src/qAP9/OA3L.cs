@@ -143,10 +143,10 @@ namespace qAP9
 			{
 				if (OA3R == 2)
 				{
-					uV1w cursor = groupBorders.c();
-					while (cursor.fh())
+					IIterator cursor = groupBorders.c();
+					while (cursor.HasNext())
 					{
-						((aAOj) ((YqwA) cursor.qjo3()).r0()).a();
+						((aAOj) ((YqwA) cursor.Next()).r0()).a();
 					}
 				}
 				if (OA3R == 0 || OA3R == 2)

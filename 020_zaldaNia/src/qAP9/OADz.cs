@@ -83,10 +83,10 @@ namespace qAP9 {
 				return 0.0;
 			}
 			double result = 0.0;
-			uV1w iterator = mqf8.c<object>(weights);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(weights);
+			while (iterator.HasNext())
 			{
-				double? weight = (double?) iterator.qjo3();
+				double? weight = (double?) iterator.Next();
 				result += gqw7.f(weight) * cost;
 			}
 			return result;
@@ -101,9 +101,9 @@ namespace qAP9 {
 			oqwb firstSet = new oqwb(first);
 			oqwb secondSet = new oqwb(second);
 			var iterator = firstSet.ri();
-			while (iterator.fh())
+			while (iterator.HasNext())
 			{
-				if (!secondSet.Contains(iterator.qjo3()))
+				if (!secondSet.Contains(iterator.Next()))
 				{
 					return false;
 				}

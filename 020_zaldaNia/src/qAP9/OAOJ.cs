@@ -82,10 +82,10 @@ namespace qAP9
 			double val2 = double.MaxValue;
 			double val3 = double.MinValue;
 			double val4 = double.MinValue;
-			uV1w gen1 = mqf8.c<object>(this.QAOK.Values);
-			while (gen1.fh())
+			IIterator gen1 = mqf8.c<object>(this.QAOK.Values);
+			while (gen1.HasNext())
 			{
-				eAYX itemp1 = (eAYX) gen1.qjo3();
+				eAYX itemp1 = (eAYX) gen1.Next();
 				double itemp2 = itemp1.X;
 				double itemp3 = itemp1.Y;
 				double idouble4 = itemp1.Aj2A;
@@ -95,10 +95,10 @@ namespace qAP9
 				val3 = Math.Max(itemp2 + idouble4, val3);
 				val4 = Math.Max(itemp3 + idouble5, val4);
 			}
-			uV1w gen2 = mqf8.c<object>(this.aAOC.Values);
-			while (gen2.fh())
+			IIterator gen2 = mqf8.c<object>(this.aAOC.Values);
+			while (gen2.HasNext())
 			{
-				RAY7 iorrect2 = (RAY7) gen2.qjo3();
+				RAY7 iorrect2 = (RAY7) gen2.Next();
 				int i2 = 0;
 				while (i2 < iorrect2.Jjep())
 				{

@@ -83,9 +83,9 @@ namespace qAP9
       if (count <= 0)
         return false;
       this.EnsureCapacity(this.size + count);
-      uV1w cursor = mqf8.c<object>(collection);
-      while (cursor.fh())
-        this.Add(cursor.qjo3());
+      IIterator cursor = mqf8.c<object>(collection);
+      while (cursor.HasNext())
+        this.Add(cursor.Next());
       return true;
     }
 
@@ -145,8 +145,8 @@ namespace qAP9
         if (collection.Count <= 0)
           return false;
         this.EnsureCapacity(this.size + collection.Count);
-        for (uV1w cursor = mqf8.c<object>(collection); cursor.fh(); ++index)
-          this.Insert(index, cursor.qjo3());
+        for (IIterator cursor = mqf8.c<object>(collection); cursor.HasNext(); ++index)
+          this.Insert(index, cursor.Next());
         return true;
       }
       other = (ObjectArrayList) collection;

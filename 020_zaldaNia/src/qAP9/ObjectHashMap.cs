@@ -304,10 +304,10 @@ namespace qAP9
 			}
 			if (!(map is ObjectHashMap) || map == this)
 			{
-				uV1w iterator = CollectionUtil.GetEntryIterator<object, object>(map);
-				while (iterator.fh())
+				IIterator iterator = CollectionUtil.GetEntryIterator<object, object>(map);
+				while (iterator.HasNext())
 				{
-					YqwA entry = (YqwA)iterator.qjo3();
+					YqwA entry = (YqwA)iterator.Next();
 					this[entry.rz()] = entry.r0();
 				}
 				return;
@@ -529,7 +529,7 @@ namespace qAP9
 				}
 			}
 
-			public override uV1w ri()
+			public override IIterator ri()
 			{
 				return new ObjectHashMap.EntrySet.EntrySetIterator(this);
 			}
@@ -541,10 +541,10 @@ namespace qAP9
 
 			private readonly ObjectHashMap map;
 
-			private class EntrySetIterator : uV1w
+			private class EntrySetIterator : IIterator
 			{
 				[System.Runtime.CompilerServices.SpecialName]
-				public virtual bool fh()
+				public virtual bool HasNext()
 				{
 					if (this.expectedModCount != this.owner.map.modCount)
 					{
@@ -553,7 +553,7 @@ namespace qAP9
 					return this.next != null;
 				}
 
-				public virtual object qjo3()
+				public virtual object Next()
 				{
 					if (this.expectedModCount != this.owner.map.modCount)
 					{
@@ -595,7 +595,7 @@ namespace qAP9
 					}
 				}
 
-				public virtual void hjoO()
+				public virtual void Remove()
 				{
 					if (this.expectedModCount != this.owner.map.modCount)
 					{

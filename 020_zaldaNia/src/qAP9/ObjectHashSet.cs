@@ -40,7 +40,7 @@ namespace qAP9
 			return map.r1();
 		}
 
-		public override uV1w ri()
+		public override IIterator ri()
 		{
 			return CollectionUtil.GetIterator<object>(map.Keys);
 		}

@@ -140,10 +140,10 @@ namespace qAP9
 				{
 					continue;
 				}
-				uV1w groupIds = mqf8.c<object>(groups.EdgesByGroupId.Keys);
-				while (groupIds.fh())
+				IIterator groupIds = mqf8.c<object>(groups.EdgesByGroupId.Keys);
+				while (groupIds.HasNext())
 				{
-					object groupId = groupIds.qjo3();
+					object groupId = groupIds.Next();
 					Phhn groupEdges = (Phhn)groups.EdgesByGroupId[groupId];
 					if (groupEdges.Count <= 1)
 					{
@@ -332,10 +332,10 @@ namespace qAP9
 					fhpl originalTarget = graph.ajbS(original);
 					JoinPaths(proxySource, originalPoints, proxyPoints, originalTarget, side, true);
 					proxyPoints.LqOx();
-					uV1w points = proxyPoints.b();
-					while (points.fh())
+					IIterator points = proxyPoints.b();
+					while (points.HasNext())
 					{
-						fhpl point = (fhpl)points.qjo3();
+						fhpl point = (fhpl)points.Next();
 						originalPoints.Insert(0, point);
 					}
 					graph.hjaE(original, originalPoints);
@@ -408,10 +408,10 @@ namespace qAP9
 				else
 				{
 					fhpl previous = null;
-					uV1w cursor = points.b();
-					while (cursor.fh())
+					IIterator cursor = points.b();
+					while (cursor.HasNext())
 					{
-						fhpl point = (fhpl)cursor.qjo3();
+						fhpl point = (fhpl)cursor.Next();
 						if (previous == null)
 						{
 							previous = IsAhead(point, first, side) ? point : oppositePoint;
@@ -430,16 +430,16 @@ namespace qAP9
 						}
 					}
 				}
-				uV1w addedPoints = added.ri();
-				while (addedPoints.fh())
+				IIterator addedPoints = added.ri();
+				while (addedPoints.HasNext())
 				{
-					fhpl point = (fhpl)addedPoints.qjo3();
+					fhpl point = (fhpl)addedPoints.Next();
 					points.Add(point);
 				}
-				uV1w removedPoints = removed.ri();
-				while (removedPoints.fh())
+				IIterator removedPoints = removed.ri();
+				while (removedPoints.HasNext())
 				{
-					fhpl point = (fhpl)removedPoints.qjo3();
+					fhpl point = (fhpl)removedPoints.Next();
 					points.Remove(point);
 				}
 			}
@@ -562,10 +562,10 @@ namespace qAP9
 			}
 			if (crossed)
 			{
-				uV1w cursor = removed.b();
-				while (cursor.fh())
+				IIterator cursor = removed.b();
+				while (cursor.HasNext())
 				{
-					fhpl point = (fhpl)cursor.qjo3();
+					fhpl point = (fhpl)cursor.Next();
 					points.Remove(point);
 				}
 				points.Insert(0, crossing);
@@ -576,10 +576,10 @@ namespace qAP9
 		{
 			Lqf3 inside = new Lqf3();
 			vAxE bounds = graph.QjaU(context.GetBorderNode(node));
-			uV1w cursor = graph.tja0(edge).b();
-			while (cursor.fh())
+			IIterator cursor = graph.tja0(edge).b();
+			while (cursor.HasNext())
 			{
-				fhpl point = (fhpl)cursor.qjo3();
+				fhpl point = (fhpl)cursor.Next();
 				if (bounds.SjbO(point))
 				{
 					inside.Add(point);
@@ -827,15 +827,15 @@ namespace qAP9
 			{
 			}
 
-			internal CandidateSelector(uV1w candidateEntries)
+			internal CandidateSelector(IIterator candidateEntries)
 			{
 				entries = new qqOh();
 				entryByCandidate = new Bqwq();
 				if (candidateEntries != null)
 				{
-					while (candidateEntries.fh())
+					while (candidateEntries.HasNext())
 					{
-						eqUe.zqUN entry = (eqUe.zqUN)candidateEntries.qjo3();
+						eqUe.zqUN entry = (eqUe.zqUN)candidateEntries.Next();
 						CandidateEntry candidateEntry = new CandidateEntry(entry);
 						entries.Add(candidateEntry);
 						entryByCandidate[entry.OjL9] = candidateEntry;
@@ -890,10 +890,10 @@ namespace qAP9
 			private ICollection<object> FilterMatching(ICollection<object> candidates, Jlly constraint, fhpl endPoint)
 			{
 				ICollection<object> matching = new Lqf3();
-				uV1w cursor = mqf8.c<object>(candidates);
-				while (cursor.fh())
+				IIterator cursor = mqf8.c<object>(candidates);
+				while (cursor.HasNext())
 				{
-					LllN candidate = (LllN)cursor.qjo3();
+					LllN candidate = (LllN)cursor.Next();
 					if (constraint == null || Matches(candidate, constraint, endPoint))
 					{
 						matching.Add(candidate);
@@ -910,10 +910,10 @@ namespace qAP9
 					return candidates;
 				}
 				oqwb candidateSet = new oqwb(candidates);
-				uV1w cursor = entries.b();
-				while (cursor.fh())
+				IIterator cursor = entries.b();
+				while (cursor.HasNext())
 				{
-					LllN candidate = ((CandidateEntry)cursor.qjo3()).candidate;
+					LllN candidate = ((CandidateEntry)cursor.Next()).candidate;
 					if (candidateSet.Contains(candidate))
 					{
 						available.Add(candidate);
@@ -947,10 +947,10 @@ namespace qAP9
 			{
 				LllN best = null;
 				double bestScore = double.MinValue;
-				uV1w cursor = mqf8.c<object>(candidates);
-				while (cursor.fh())
+				IIterator cursor = mqf8.c<object>(candidates);
+				while (cursor.HasNext())
 				{
-					LllN candidate = (LllN)cursor.qjo3();
+					LllN candidate = (LllN)cursor.Next();
 					CandidateEntry entry = (CandidateEntry)entryByCandidate[candidate];
 					if (entry != null && entry.remaining <= 0)
 					{
@@ -992,10 +992,10 @@ namespace qAP9
 				if (candidateSet != null)
 				{
 					candidates = new Lqf3();
-					uV1w entryCursor = candidateSet.PjL3;
-					while (entryCursor.fh())
+					IIterator entryCursor = candidateSet.PjL3;
+					while (entryCursor.HasNext())
 					{
-						eqUe.zqUN entry = (eqUe.zqUN)entryCursor.qjo3();
+						eqUe.zqUN entry = (eqUe.zqUN)entryCursor.Next();
 						candidates.Add(entry.OjL9);
 					}
 				}

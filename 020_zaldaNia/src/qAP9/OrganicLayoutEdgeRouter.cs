@@ -28,10 +28,10 @@ namespace qAP9
             nodeGroupProvider = graph.ijb7(TlzK.slza);
             componentIdProvider = graph.ijb7(ElHJ.QlHL);
             groups = CreateGroups(graph);
-            uV1w cursor = mqf8.c(groups);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c(groups);
+            while (cursor.HasNext())
             {
-                ProxyGroup group = (ProxyGroup)cursor.qjo3();
+                ProxyGroup group = (ProxyGroup)cursor.Next();
                 group.Collapse(graphHider);
                 if (group.ProxyNode != null && proxyToGroup != null)
                 {
@@ -111,38 +111,38 @@ namespace qAP9
 
         internal virtual void PreLayoutAll()
         {
-            uV1w cursor = mqf8.c(groups);
-            while (cursor.fh())
-                ((ProxyGroup)cursor.qjo3()).OnPreLayout(graphHider);
+            IIterator cursor = mqf8.c(groups);
+            while (cursor.HasNext())
+                ((ProxyGroup)cursor.Next()).OnPreLayout(graphHider);
         }
 
         internal virtual void LayoutAll()
         {
-            uV1w cursor = mqf8.c(groups);
-            while (cursor.fh())
-                ((ProxyGroup)cursor.qjo3()).OnLayout(graphHider);
+            IIterator cursor = mqf8.c(groups);
+            while (cursor.HasNext())
+                ((ProxyGroup)cursor.Next()).OnLayout(graphHider);
         }
 
         public virtual void RestoreAll()
         {
-            uV1w cursor = mqf8.c(groups);
-            while (cursor.fh())
-                ((ProxyGroup)cursor.qjo3()).Expand(graphHider);
+            IIterator cursor = mqf8.c(groups);
+            while (cursor.HasNext())
+                ((ProxyGroup)cursor.Next()).Expand(graphHider);
         }
 
         internal virtual void PostLayoutAll()
         {
-            uV1w cursor = mqf8.c(groups);
-            while (cursor.fh())
-                ((ProxyGroup)cursor.qjo3()).OnPostLayout(graphHider);
+            IIterator cursor = mqf8.c(groups);
+            while (cursor.HasNext())
+                ((ProxyGroup)cursor.Next()).OnPostLayout(graphHider);
         }
 
         internal virtual void MarkProxies(NqCc movableMap)
         {
-            uV1w cursor = mqf8.c(groups);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c(groups);
+            while (cursor.HasNext())
             {
-                ProxyGroup group = (ProxyGroup)cursor.qjo3();
+                ProxyGroup group = (ProxyGroup)cursor.Next();
                 if (group.ProxyNode != null)
                     movableMap.SetBool(group.ProxyNode, group.IsProxyMovable());
             }
@@ -245,10 +245,10 @@ namespace qAP9
         private int CountGrouped(Lqf3 sideGroups)
         {
             var count = 0;
-            uV1w cursor = sideGroups.ri();
-            while (cursor.fh())
+            IIterator cursor = sideGroups.ri();
+            while (cursor.HasNext())
             {
-                if (!ProxyGroup.NoGroup.Equals(((sVrS) cursor.qjo3()).a()))
+                if (!ProxyGroup.NoGroup.Equals(((sVrS) cursor.Next()).a()))
                     ++count;
             }
             return count;

@@ -132,10 +132,10 @@ namespace qAP9
 			this.graph.ujeh(Ulh1.Wlhm, sourceConstraints);
 			XqXT targetConstraints = this.graph.Cjb0();
 			this.graph.ujeh(Ulh1.Rlhp, targetConstraints);
-			uV1w infoCursor = infos.ri();
-			while (infoCursor.fh())
+			IIterator infoCursor = infos.ri();
+			while (infoCursor.HasNext())
 			{
-				XVRR info = (XVRR)infoCursor.qjo3();
+				XVRR info = (XVRR)infoCursor.Next();
 				selection.SetBool(info.a(), true);
 				this.StoreConstraint(info, sourceConstraints, true);
 				this.StoreConstraint(info, targetConstraints, false);
@@ -171,10 +171,10 @@ namespace qAP9
 			if (this.routingData.j() && !UsesEdgeRouter())
 			{
 				oqwb labels = new oqwb();
-				uV1w labelCursor = infos.ri();
-				while (labelCursor.fh())
+				IIterator labelCursor = infos.ri();
+				while (labelCursor.HasNext())
 				{
-					Edge edge = ((XVRR)labelCursor.qjo3()).a();
+					Edge edge = ((XVRR)labelCursor.Next()).a();
 					PAYe[] edgeLabels = this.graph.tj2G(edge);
 					if (edgeLabels != null)
 					{
@@ -327,10 +327,10 @@ namespace qAP9
 
 		public virtual void e()
 		{
-			uV1w keys = mqf8.c(this.storedProviders.get_Keys());
-			while (keys.fh())
+			IIterator keys = mqf8.c(this.storedProviders.get_Keys());
+			while (keys.HasNext())
 			{
-				Restore(keys.qjo3());
+				Restore(keys.Next());
 			}
 			this.storedProviders = null;
 			this.graph = null;
@@ -473,13 +473,13 @@ namespace qAP9
 			if (mqf8.b(candidates))
 				return null;
 			if (candidates.Count == 1)
-				return (LllN)mqf8.c(candidates).qjo3();
+				return (LllN)mqf8.c(candidates).Next();
 			int direction = GetDirection(this.graph, edge, atSource);
 			System.Collections.Generic.ICollection<object> matching = new Lqf3(candidates.Count);
-			uV1w all = mqf8.c(candidates);
-			while (all.fh())
+			IIterator all = mqf8.c(candidates);
+			while (all.HasNext())
 			{
-				LllN candidate = (LllN)all.qjo3();
+				LllN candidate = (LllN)all.Next();
 				if ((int)candidate.WjI7() == direction)
 				{
 					matching.Add(candidate);
@@ -490,10 +490,10 @@ namespace qAP9
 				matching = candidates;
 			}
 			LllN cheapest = null;
-			uV1w cursor = mqf8.c(matching);
-			while(cursor.fh())
+			IIterator cursor = mqf8.c(matching);
+			while(cursor.HasNext())
 			{
-				LllN candidate = (LllN)cursor.qjo3();
+				LllN candidate = (LllN)cursor.Next();
 				if (cheapest == null || cheapest.EjIW() > candidate.EjIW())
 				{
 					cheapest = candidate;
@@ -579,10 +579,10 @@ namespace qAP9
 				IDataProvider previousStyles = layoutGraph.ijb7(bALm.pALU);
 				layoutGraph.ujeh(bALm.pALU, styles);
 				qAKz defaultStyle = edgeRouter.PjkT;
-				uV1w infos = mqf8.c(data.d());
-				while (infos.fh())
+				IIterator infos = mqf8.c(data.d());
+				while (infos.HasNext())
 				{
-					XVRR info = (XVRR)infos.qjo3();
+					XVRR info = (XVRR)infos.Next();
 					qAKz style = defaultStyle.YjbH();
 					style.OjNS(System.Math.Min(defaultStyle.ljNy(), info.d()));
 					style.IjNQ(System.Math.Min(defaultStyle.ajN4(), info.e()));

@@ -18,16 +18,16 @@ namespace qAP9
                 rows.iqOg(new PartitionGridCellAnnotator.RowComparer());
                 alzP previousColumn = (alzP)null;
                 int columnIndex = 0;
-                for (uV1w columnCursor = columns.b(); columnCursor.fh(); ++columnIndex)
+                for (IIterator columnCursor = columns.b(); columnCursor.HasNext(); ++columnIndex)
                 {
-                    alzP column = (alzP)columnCursor.qjo3();
+                    alzP column = (alzP)columnCursor.Next();
                     double x = previousColumn != null ? previousColumn.IYFi() + previousColumn.wYFT() : column.XYFe();
                     double width = (double)column.MYFv();
                     zhHu previousRow = (zhHu)null;
                     int rowIndex = 0;
-                    for (uV1w rowCursor = rows.b(); rowCursor.fh(); ++rowIndex)
+                    for (IIterator rowCursor = rows.b(); rowCursor.HasNext(); ++rowIndex)
                     {
-                        zhHu row = (zhHu)rowCursor.qjo3();
+                        zhHu row = (zhHu)rowCursor.Next();
                         double y = previousRow != null ? previousRow.IYFi() + previousRow.aYTj() : row.XYFe();
                         double height = (double)row.HYT3();
                         ihHA cell = grid.WYFD(row, column);
@@ -45,10 +45,10 @@ namespace qAP9
 
         public override void YjND(wlMu cell)
         {
-            uV1w cursor = mqf8.c<object>(this.DjNf().HYq3(cell));
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(this.DjNf().HYq3(cell));
+            while (cursor.HasNext())
             {
-                YlMA entry = (YlMA)cursor.qjo3();
+                YlMA entry = (YlMA)cursor.Next();
                 if (!(entry.tYlv() is PartitionGridCellAnnotator.CellInfo))
                     continue;
                 PartitionGridCellAnnotator.CellInfo info = (PartitionGridCellAnnotator.CellInfo)entry.tYlv();

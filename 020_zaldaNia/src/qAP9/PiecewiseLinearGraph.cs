@@ -1183,10 +1183,10 @@ namespace qAP9
 		double position = ((SweepEvent) events.HqOL).position;
 		Segment last = null;
 		HhGx reusableCell = this.segments.kqOD;
-		uV1w cursor = events.b();
-		while (cursor.fh())
+		IIterator cursor = events.b();
+		while (cursor.HasNext())
 		{
-		  SweepEvent current = (SweepEvent) cursor.qjo3();
+		  SweepEvent current = (SweepEvent) cursor.Next();
 		  if (position != current.position)
 		  {
 			double value = active.getCurrentValue();

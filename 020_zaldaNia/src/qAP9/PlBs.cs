@@ -272,10 +272,10 @@ namespace qAP9
         return;
       }
       IList<object> intervalEvents = (IList<object>) new Lqf3(group.Count * 2);
-      uV1w segments = mqf8.c<object>(group);
-      while (segments.fh())
+      IIterator segments = mqf8.c<object>(group);
+      while (segments.HasNext())
       {
-        PlBs.Segment segment = (PlBs.Segment) segments.qjo3();
+        PlBs.Segment segment = (PlBs.Segment) segments.Next();
         if (segment.IsLocked())
         {
           this.AddObstacle(leftObstacles, segment);
@@ -302,10 +302,10 @@ namespace qAP9
       double minY = 0.0;
       double maxY = 0.0;
       IList<object> overlapping = (IList<object>) new Lqf3();
-      uV1w cursor = mqf8.c<object>(intervalEvents);
-      while (cursor.fh())
+      IIterator cursor = mqf8.c<object>(intervalEvents);
+      while (cursor.HasNext())
       {
-        PlBs.IntervalEvent current = (PlBs.IntervalEvent) cursor.qjo3();
+        PlBs.IntervalEvent current = (PlBs.IntervalEvent) cursor.Next();
         if (current.GetKind() == (sbyte) 3)
         {
           if (open == 0)
@@ -346,10 +346,10 @@ namespace qAP9
     private void OrderGroup(IList<object> group, sbyte[][] order)
     {
       IList<object> intervalEvents = (IList<object>) new Lqf3(group.Count * 2);
-      uV1w segments = mqf8.c<object>(group);
-      while (segments.fh())
+      IIterator segments = mqf8.c<object>(group);
+      while (segments.HasNext())
       {
-        PlBs.Segment segment = (PlBs.Segment) segments.qjo3();
+        PlBs.Segment segment = (PlBs.Segment) segments.Next();
         if (!segment.IsLocked())
         {
           AA4F line = segment.GetLine();
@@ -370,10 +370,10 @@ namespace qAP9
       Eqfc.a(intervalEvents, (IComparer<object>) null);
       int open = 0;
       IList<object> overlapping = (IList<object>) new Lqf3();
-      uV1w cursor = mqf8.c<object>(intervalEvents);
-      while (cursor.fh())
+      IIterator cursor = mqf8.c<object>(intervalEvents);
+      while (cursor.HasNext())
       {
-        PlBs.IntervalEvent current = (PlBs.IntervalEvent) cursor.qjo3();
+        PlBs.IntervalEvent current = (PlBs.IntervalEvent) cursor.Next();
         if (current.GetKind() == (sbyte) 3)
         {
           overlapping.Add((object) current.GetSegment());
@@ -396,10 +396,10 @@ namespace qAP9
     {
       int count = group.Count;
       double attachedX = double.MinValue;
-      uV1w segments = mqf8.c<object>(group);
-      while (segments.fh())
+      IIterator segments = mqf8.c<object>(group);
+      while (segments.HasNext())
       {
-        PlBs.Segment segment = (PlBs.Segment) segments.qjo3();
+        PlBs.Segment segment = (PlBs.Segment) segments.Next();
         zaldaNia.Algorithms.Edge edge = segment.GetEdge();
         if (segment.IsFirst())
         {
@@ -469,10 +469,10 @@ namespace qAP9
         do
         {
           distributor.Reset();
-          uV1w segments = mqf8.c<object>(group);
-          while (segments.fh())
+          IIterator segments = mqf8.c<object>(group);
+          while (segments.HasNext())
           {
-            PlBs.Segment segment = (PlBs.Segment) segments.qjo3();
+            PlBs.Segment segment = (PlBs.Segment) segments.Next();
             AA4F line = segment.GetLine();
             distributor.AddSegment((object) segment, 0.0, distance, line.mjxT.Y, segment.ComesFromLeft(), line.djx6.Y, segment.GoesToLeft(), segment.IsZShape());
           }
@@ -489,10 +489,10 @@ namespace qAP9
       while (this.gridEnabled && this.reduceGridSpacing && distributor.GetExcess() > 0.0 && spacing >= 1.0);
       if (distributor.GetExcess() > 0.001)
         return;
-      uV1w placed = mqf8.c<object>(group);
-      while (placed.fh())
+      IIterator placed = mqf8.c<object>(group);
+      while (placed.HasNext())
       {
-        PlBs.Segment segment = (PlBs.Segment) placed.qjo3();
+        PlBs.Segment segment = (PlBs.Segment) placed.Next();
         double x = distributor.GetPosition((object) segment);
         zaldaNia.Algorithms.Edge edge = segment.GetEdge();
         if (segment.IsLocked() || double.IsNaN(x))
@@ -525,10 +525,10 @@ namespace qAP9
       PlBs.SegmentDistributor distributor = new PlBs.SegmentDistributor();
       PlBs.SegmentDistributor.Interval[] intervals = new PlBs.SegmentDistributor.Interval[group.Count];
       int count = 0;
-      uV1w segments = mqf8.c<object>(group);
-      while (segments.fh())
+      IIterator segments = mqf8.c<object>(group);
+      while (segments.HasNext())
       {
-        PlBs.Segment segment = (PlBs.Segment) segments.qjo3();
+        PlBs.Segment segment = (PlBs.Segment) segments.Next();
         AA4F line = segment.GetLine();
         intervals[count] = distributor.AddSegment((object) segment, 0.0, 10.0, line.mjxT.Y, segment.ComesFromLeft(), line.djx6.Y, segment.GoesToLeft());
         ++count;
@@ -645,10 +645,10 @@ namespace qAP9
       System.Collections.IEnumerable candidates = mqfE.a(candidatesProvider.Get(edge));
       if (candidates == null)
         return false;
-      uV1w cursor = mqf8.b(candidates);
-      while (cursor.fh())
+      IIterator cursor = mqf8.b(candidates);
+      while (cursor.HasNext())
       {
-        LllN candidate = (LllN) cursor.qjo3();
+        LllN candidate = (LllN) cursor.Next();
         if (!candidate.XjIk)
           continue;
         eAYX nodeLayout;
@@ -1354,7 +1354,7 @@ namespace qAP9
         return interval;
       }
 
-      public virtual uV1w GetKeys()
+      public virtual IIterator GetKeys()
       {
         return mqf8.c<object>(this.keys);
       }

@@ -275,10 +275,10 @@ namespace qAP9
 
 		private static LllN FindCandidate(int direction, ICollection<object> candidates, fhpl point)
 		{
-			uV1w cursor = mqf8.c<object>(candidates);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(candidates);
+			while (cursor.HasNext())
 			{
-				object current = cursor.qjo3();
+				object current = cursor.Next();
 				LllN candidate;
 				if (!(current is eqUe.zqUN))
 				{

@@ -723,10 +723,10 @@ namespace qAP9
 		private void ClearEnclosingNodePenalties(vAxE area)
 		{
 			oqwb candidates = this.GetGroupNodesInArea(area);
-			uV1w iterator = candidates.ri();
-			while (iterator.fh())
+			IIterator iterator = candidates.ri();
+			while (iterator.HasNext())
 			{
-				rAp6 node = (rAp6)iterator.qjo3();
+				rAp6 node = (rAp6)iterator.Next();
 				if (this.router.XjKM.QjaU(node).SjbO(area))
 				{
 					this.enclosingNodes.Add(node);
@@ -782,10 +782,10 @@ namespace qAP9
 					{
 						object source = this.edgeData.gYh9().Xj78.tYlv();
 						object target = this.edgeData.gYh9().Target.tYlv();
-						uV1w iterator = coveringNodes.ri();
-						while (iterator.fh())
+						IIterator iterator = coveringNodes.ri();
+						while (iterator.HasNext())
 						{
-							rAp6 coveringNode = (rAp6)iterator.qjo3();
+							rAp6 coveringNode = (rAp6)iterator.Next();
 							if (!this.enclosingNodes.Contains(coveringNode) && !object.ReferenceEquals(source, coveringNode) && !object.ReferenceEquals(target, coveringNode))
 							{
 								passable = false;
@@ -1320,10 +1320,10 @@ namespace qAP9
 				{
 					return false;
 				}
-				uV1w iterator = firstNodes.ri();
-				while (iterator.fh())
+				IIterator iterator = firstNodes.ri();
+				while (iterator.HasNext())
 				{
-					if (!secondNodes.Contains(iterator.qjo3()))
+					if (!secondNodes.Contains(iterator.Next()))
 					{
 						return false;
 					}
@@ -1341,10 +1341,10 @@ namespace qAP9
 			{
 				return false;
 			}
-			uV1w iterator = firstObstacles.ri();
-			while (iterator.fh())
+			IIterator iterator = firstObstacles.ri();
+			while (iterator.HasNext())
 			{
-				if (!secondObstacles.Contains(iterator.qjo3()))
+				if (!secondObstacles.Contains(iterator.Next()))
 				{
 					return false;
 				}

@@ -355,7 +355,7 @@ namespace qAP9
 		}
 
 		[NotNull]
-		public uV1w c()
+		public IIterator c()
 		{
 			return new mqf8.hqfy<object, object>(map.Select(entry => new System.Collections.Generic.KeyValuePair<object, object>(entry.Key.Target, entry.Value)).GetEnumerator());
 		}
@@ -427,7 +427,7 @@ namespace qAP9
 		}
 
 		[NotNull]
-		public uV1w c()
+		public IIterator c()
 		{
 			return mqf8.c(items);
 		}
@@ -743,7 +743,7 @@ namespace qAP9
 			return c(tail);
 		}
 
-		internal virtual uV1w BjeZ()
+		internal virtual IIterator BjeZ()
 		{
 			return new Cursor(this, head);
 		}
@@ -833,14 +833,14 @@ namespace qAP9
 			builder.Append("SkipList{ size: ");
 			builder.Append(d());
 			builder.Append("; ");
-			uV1w cursor = BjeZ();
+			IIterator cursor = BjeZ();
 			while (true)
 			{
-				if (!cursor.fh())
+				if (!cursor.HasNext())
 				{
 					break;
 				}
-				object item = cursor.qjo3();
+				object item = cursor.Next();
 				builder.Append(item).Append(", ");
 			}
 			builder.Append("}");
@@ -878,7 +878,7 @@ namespace qAP9
 			}
 		}
 
-		private class Cursor : uV1w
+		private class Cursor : IIterator
 		{
 			private Nqab current;
 			private readonly aqaU list;
@@ -888,19 +888,19 @@ namespace qAP9
 				current = this.list.b(start);
 			}
 
-			public virtual bool fh()
+			public virtual bool HasNext()
 			{
 				return current != null;
 			}
 
-			public virtual object qjo3()
+			public virtual object Next()
 			{
 				object item = current.uqak;
 				current = list.b(current);
 				return item;
 			}
 
-			public virtual void hjoO()
+			public virtual void Remove()
 			{
 				list.a(current != null ? list.c(current) : list.Vjew());
 			}
@@ -934,14 +934,14 @@ namespace qAP9
 			{
 				public virtual void ljsV(System.Collections.Generic.IList<object> tasks)
 				{
-					uV1w cursor = mqf8.c(tasks);
+					IIterator cursor = mqf8.c(tasks);
 					while (true)
 					{
-						if (!cursor.fh())
+						if (!cursor.HasNext())
 						{
 							break;
 						}
-						((UVXA)cursor.qjo3()).TjWg();
+						((UVXA)cursor.Next()).TjWg();
 					}
 				}
 

@@ -55,10 +55,10 @@ namespace qAP9
 			if (pendingGroups != null)
 			{
 				CAMh pathMap = (CAMh)step.XjNv().XjKM.ijb7(bALm.DALB);
-				uV1w groupIt = pendingGroups.ri();
-				while (groupIt.fh())
+				IIterator groupIt = pendingGroups.ri();
+				while (groupIt.HasNext())
 				{
-					Lqf3 list = (Lqf3)groupIt.qjo3();
+					Lqf3 list = (Lqf3)groupIt.Next();
 					object owner = list.rm(list.get_Count() - 1);
 					for (int i = 0; i < list.get_Count(); i++)
 					{
@@ -87,10 +87,10 @@ namespace qAP9
 						mhpm bendList = graph.hja6(edge);
 						bool noneMarked = true;
 						bool[] marked = new bool[bendList.Khp2()];
-						uV1w indexIt = crossingIndices.ri();
-						while (indexIt.fh())
+						IIterator indexIt = crossingIndices.ri();
+						while (indexIt.HasNext())
 						{
-							int? boxedIndex = (int?)indexIt.qjo3();
+							int? boxedIndex = (int?)indexIt.Next();
 							int index = gqw7.b(boxedIndex);
 							if (index >= 0 && index < bendList.Khp2())
 							{
@@ -206,10 +206,10 @@ namespace qAP9
 			{
 				graph.ujeh(DlAc.flAd, new ChainedHelpEdgeProvider(helpEdgeMap, helpEdgeProvider));
 			}
-			uV1w infoIt = result.ri();
-			while (infoIt.fh())
+			IIterator infoIt = result.ri();
+			while (infoIt.HasNext())
 			{
-				QAab.TAag info = (QAab.TAag)infoIt.qjo3();
+				QAab.TAag info = (QAab.TAag)infoIt.Next();
 				if (layoutData.Ejkv() || layoutData.njM3())
 				{
 					sA54 originalSegments = layoutData.Fjc3(info.zAa5);
@@ -569,10 +569,10 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w infoIt = dummyInfos.ri();
-			while (infoIt.fh())
+			IIterator infoIt = dummyInfos.ri();
+			while (infoIt.HasNext())
 			{
-				QAab.TAag dummyInfo = (QAab.TAag)infoIt.qjo3();
+				QAab.TAag dummyInfo = (QAab.TAag)infoIt.Next();
 				for (int i = 0; i < dummyInfo.nAao.get_Count(); i++)
 				{
 					Edge edge = ((QAab.TAaX)dummyInfo.nAao.get_Item(i)).GAaJ;
@@ -596,10 +596,10 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w infoIt = dummyInfos.ri();
-			while (infoIt.fh())
+			IIterator infoIt = dummyInfos.ri();
+			while (infoIt.HasNext())
 			{
-				QAab.TAag dummyInfo = (QAab.TAag)infoIt.qjo3();
+				QAab.TAag dummyInfo = (QAab.TAag)infoIt.Next();
 				Edge sourceEdge = dummyInfo.zAa5;
 				graph.Ajbj(sourceEdge);
 				qqOh sourceBends = new qqOh();

@@ -131,10 +131,10 @@ namespace qAP9
 							GroupInfo virtualGroup = null;
 							if (virtualGroups.Get(current) != null)
 							{
-								uV1w candidates = mqf8.c<object>((IList<object>)virtualGroups.Get(current));
-								while (candidates.fh())
+								IIterator candidates = mqf8.c<object>((IList<object>)virtualGroups.Get(current));
+								while (candidates.HasNext())
 								{
-									GroupInfo candidate = (GroupInfo)candidates.qjo3();
+									GroupInfo candidate = (GroupInfo)candidates.Next();
 									if (candidate.childCount < maxChildCount - 1)
 									{
 										virtualGroup = candidate;

@@ -157,17 +157,17 @@ namespace qAP9
 			klQi grouping = new klQi(graph);
 			VisitGroups(grouping, new GroupContentMover(this, graph, grouping));
 			XqXT changedEdges = graph.Cjb0();
-			for (uV1w e = mqf8.c<object>(originalSources.Keys); e.fh();)
+			for (IIterator e = mqf8.c<object>(originalSources.Keys); e.HasNext();)
 			{
-				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) e.qjo3();
+				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) e.Next();
 				fhpl sourcePoint = graph.ajbS(edge);
 				graph.xjbG(edge, (rAp6) originalSources[edge], edge.Target);
 				graph.Ija7(edge, sourcePoint);
 				changedEdges.SetBool(edge, true);
 			}
-			for (uV1w e = mqf8.c<object>(originalTargets.Keys); e.fh();)
+			for (IIterator e = mqf8.c<object>(originalTargets.Keys); e.HasNext();)
 			{
-				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) e.qjo3();
+				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) e.Next();
 				fhpl targetPoint = graph.wjaN(edge);
 				graph.xjbG(edge, edge.Source, (rAp6) originalTargets[edge]);
 				graph.djak(edge, targetPoint);
@@ -202,18 +202,18 @@ namespace qAP9
 			else if (interEdgeRoutingStyle == AdoptRoutingStyle)
 			{
 				IDataProvider portConstraints = graph.ijb7(Ulh1.Wlhm);
-				for (uV1w k = mqf8.c<object>(originalSources.Keys); k.fh();)
+				for (IIterator k = mqf8.c<object>(originalSources.Keys); k.HasNext();)
 				{
-					zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) k.qjo3();
+					zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) k.Next();
 					if (!BYUX(edge, portConstraints))
 					{
 						graph.sjai(edge, fhpl.qhp1);
 					}
 				}
 				portConstraints = graph.ijb7(Ulh1.Rlhp);
-				for (uV1w k = mqf8.c<object>(originalTargets.Keys); k.fh();)
+				for (IIterator k = mqf8.c<object>(originalTargets.Keys); k.HasNext();)
 				{
-					zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) k.qjo3();
+					zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) k.Next();
 					if (!BYUX(edge, portConstraints))
 					{
 						graph.PjaM(edge, fhpl.qhp1);

@@ -691,16 +691,16 @@ namespace qAP9
                 TlzK grid = (TlzK)groupPartitionGrids.Get(group);
                 if (grid != null)
                 {
-                    uV1w columns = grid.DYFa().b();
-                    while (columns.fh())
+                    IIterator columns = grid.DYFa().b();
+                    while (columns.HasNext())
                     {
-                        alzP column = (alzP)columns.qjo3();
+                        alzP column = (alzP)columns.Next();
                         column.LYFM(column.IYFi() + dx);
                     }
-                    uV1w rows = grid.eYFs().b();
-                    while (rows.fh())
+                    IIterator rows = grid.eYFs().b();
+                    while (rows.HasNext())
                     {
-                        zhHu row = (zhHu)rows.qjo3();
+                        zhHu row = (zhHu)rows.Next();
                         row.LYFM(row.IYFi() + dy);
                     }
                 }
@@ -1438,10 +1438,10 @@ namespace qAP9
             {
                 double halfWidth = layoutGraph.rjam(node) * 0.5;
                 double halfHeight = layoutGraph.Cjap(node) * 0.5;
-                uV1w cursor = candidateSet.PjL3;
-                while (cursor.fh())
+                IIterator cursor = candidateSet.PjL3;
+                while (cursor.HasNext())
                 {
-                    LllN candidate = ((eqUe.zqUN)cursor.qjo3()).OjL9;
+                    LllN candidate = ((eqUe.zqUN)cursor.Next()).OjL9;
                     if (candidate.Qjx2() == halfWidth || candidate.VjIx() == halfHeight)
                     {
                         candidates.Add(candidate);
@@ -1680,19 +1680,19 @@ namespace qAP9
                 {
                     positions = uhOT.ehOg();
                     sizes = uhOT.ehOg();
-                    uV1w rows = grid.eYFs().b();
-                    while (rows.fh())
+                    IIterator rows = grid.eYFs().b();
+                    while (rows.HasNext())
                     {
-                        zhHu row = (zhHu)rows.qjo3();
+                        zhHu row = (zhHu)rows.Next();
                         positions.SetDouble(row, row.XYFe());
                         sizes.SetDouble(row, row.HYT3());
                         row.CYF2(row.IYFi());
                         row.uYTO(row.aYTj());
                     }
-                    uV1w columns = grid.DYFa().b();
-                    while (columns.fh())
+                    IIterator columns = grid.DYFa().b();
+                    while (columns.HasNext())
                     {
-                        alzP column = (alzP)columns.qjo3();
+                        alzP column = (alzP)columns.Next();
                         positions.SetDouble(column, column.XYFe());
                         sizes.SetDouble(column, column.MYFv());
                         column.CYF2(column.IYFi());
@@ -1704,17 +1704,17 @@ namespace qAP9
                 {
                     return;
                 }
-                uV1w restoredRows = grid.eYFs().b();
-                while (restoredRows.fh())
+                IIterator restoredRows = grid.eYFs().b();
+                while (restoredRows.HasNext())
                 {
-                    zhHu row = (zhHu)restoredRows.qjo3();
+                    zhHu row = (zhHu)restoredRows.Next();
                     row.CYF2(positions.GetDouble(row));
                     row.uYTO(sizes.GetDouble(row));
                 }
-                uV1w restoredColumns = grid.DYFa().b();
-                while (restoredColumns.fh())
+                IIterator restoredColumns = grid.DYFa().b();
+                while (restoredColumns.HasNext())
                 {
-                    alzP column = (alzP)restoredColumns.qjo3();
+                    alzP column = (alzP)restoredColumns.Next();
                     column.CYF2(positions.GetDouble(column));
                     column.WYFB(sizes.GetDouble(column));
                 }

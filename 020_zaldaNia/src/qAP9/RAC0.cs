@@ -42,9 +42,9 @@ namespace qAP9 {
 			FAwc candidates = request.AjkV();
 			IList<object> targetCandidates = candidates != null ? candidates.a(false) : null;
 			if (targetCandidates != null && !mqf8.b<object>(targetCandidates)) {
-				uV1w iterator = mqf8.c<object>(targetCandidates);
-				while (iterator.fh()) {
-					LllN candidate = (LllN) iterator.qjo3();
+				IIterator iterator = mqf8.c<object>(targetCandidates);
+				while (iterator.HasNext()) {
+					LllN candidate = (LllN) iterator.Next();
 					if (candidate.WjI7() == lqzF.Any) {
 						// an unrestricted candidate: fall back to all sides
 						intervals.b();

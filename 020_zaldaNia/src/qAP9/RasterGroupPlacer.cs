@@ -355,9 +355,9 @@ namespace qAP9
 			result[1] = new qqOh();
 			int horizontalCount = 0;
 			int verticalCount = 0;
-			uV1w enumerator = mqf8.c<object>(lines);
-			while (enumerator.fh()) {
-				AA4F line = (AA4F)enumerator.qjo3();
+			IIterator enumerator = mqf8.c<object>(lines);
+			while (enumerator.HasNext()) {
+				AA4F line = (AA4F)enumerator.Next();
 				bool accepted;
 				if (line.mjxT.X == line.djx6.X) {
 					verticalCount++;

@@ -903,15 +903,15 @@ namespace qAP9
             {
                 qhqb lastLayer = (qhqb)result[result.Count - 1];
                 bool added = false;
-                uV1w iterator = queue.ri();
-                while (iterator.fh())
+                IIterator iterator = queue.ri();
+                while (iterator.HasNext())
                 {
-                    NodeGroup group = (NodeGroup)iterator.qjo3();
+                    NodeGroup group = (NodeGroup)iterator.Next();
                     if (group.GetRequiredLength(lastLayer) < lastLayer.OhqN)
                     {
                         AddGroup(group, result);
                         added = true;
-                        iterator.hjoO();
+                        iterator.Remove();
                         break;
                     }
                 }

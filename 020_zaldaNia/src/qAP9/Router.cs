@@ -48,10 +48,10 @@ namespace qAP9
 				{
 					if (buckets[j] != null)
 					{
-						uV1w cursor = buckets[j].b();
-						while (cursor.fh())
+						IIterator cursor = buckets[j].b();
+						while (cursor.HasNext())
 						{
-							this.wVmx[position] = (rAp6)cursor.qjo3();
+							this.wVmx[position] = (rAp6)cursor.Next();
 							position--;
 						}
 					}
@@ -68,7 +68,7 @@ namespace qAP9
 		{
 		}
 
-		internal override uV1w ajol()
+		internal override IIterator ajol()
 		{
 			if (this.wVmx == null)
 			{
@@ -77,7 +77,7 @@ namespace qAP9
 			return new WVmc.ArrayCursor(this);
 		}
 
-		private sealed class ArrayCursor : uV1w
+		private sealed class ArrayCursor : IIterator
 		{
 			internal int position;
 
@@ -90,18 +90,18 @@ namespace qAP9
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			public bool fh()
+			public bool HasNext()
 			{
 				return this.position < this.owner.wVmx.Length;
 			}
 
-			public object qjo3()
+			public object Next()
 			{
 				this.position++;
 				return this.owner.wVmx[this.position - 1];
 			}
 
-			public void hjoO()
+			public void Remove()
 			{
 			}
 		}
@@ -120,17 +120,17 @@ namespace qAP9
 		{
 		}
 
-		internal override uV1w Mjoq(rAp6 node)
+		internal override IIterator Mjoq(rAp6 node)
 		{
 			return new KVmg.EdgeCursor(node);
 		}
 
-		internal override uV1w ajol()
+		internal override IIterator ajol()
 		{
 			return new KVmg.NodeCursor(this);
 		}
 
-		private sealed class EdgeCursor : uV1w
+		private sealed class EdgeCursor : IIterator
 		{
 			internal fqJR edges;
 
@@ -143,25 +143,25 @@ namespace qAP9
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			public bool fh()
+			public bool HasNext()
 			{
 				return this.edges.vj5N();
 			}
 
-			public object qjo3()
+			public object Next()
 			{
 				Edge result = this.edges.SjnK;
 				this.edges.fj57();
 				return result;
 			}
 
-			public void hjoO()
+			public void Remove()
 			{
 				throw new NotSupportedException("You cannot remove an element from a tree ordering!");
 			}
 		}
 
-		private sealed class NodeCursor : uV1w
+		private sealed class NodeCursor : IIterator
 		{
 			internal gqJh nodes;
 
@@ -174,19 +174,19 @@ namespace qAP9
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			public bool fh()
+			public bool HasNext()
 			{
 				return this.nodes.vj5N();
 			}
 
-			public object qjo3()
+			public object Next()
 			{
 				rAp6 result = this.nodes.qjnJ;
 				this.nodes.fj57();
 				return result;
 			}
 
-			public void hjoO()
+			public void Remove()
 			{
 				throw new NotSupportedException("You cannot remove an element from a tree ordering!");
 			}
@@ -223,10 +223,10 @@ namespace qAP9
 				total = 0;
 				if (node.d() != null)
 				{
-					uV1w children = node.d().b();
-					while (children.fh())
+					IIterator children = node.d().b();
+					while (children.HasNext())
 					{
-						JVmj junction = (JVmj)children.qjo3();
+						JVmj junction = (JVmj)children.Next();
 						jV1J edge = junction.DjeX();
 						bV1W current = edge.a((bV1W)junction);
 						total += edge.Djou();
@@ -453,10 +453,10 @@ namespace qAP9
 				else
 				{
 					finished = true;
-					uV1w cursor = this.wVmM.d();
-					while (cursor.fh())
+					IIterator cursor = this.wVmM.d();
+					while (cursor.HasNext())
 					{
-						jV1J item = (jV1J)cursor.qjo3();
+						jV1J item = (jV1J)cursor.Next();
 						item.b((bV1W)lastJunction);
 						item.BjeZ();
 					}

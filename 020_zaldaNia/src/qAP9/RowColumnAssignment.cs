@@ -665,10 +665,10 @@ namespace qAP9
 				if (assigned)
 				{
 					int otherIndex = IsRow ? item.ColumnIndex : item.RowIndex;
-					uV1w iterator = Items.ri();
-					while (iterator.fh())
+					IIterator iterator = Items.ri();
+					while (iterator.HasNext())
 					{
-						AlignmentItem other = (AlignmentItem)iterator.qjo3();
+						AlignmentItem other = (AlignmentItem)iterator.Next();
 						bool otherAssigned = IsRow ? other.InColumn : other.InRow;
 						if (!otherAssigned)
 						{

@@ -925,10 +925,10 @@ namespace qAP9
 			while (!pending.rr())
 			{
 				Ul7q current = (Ul7q)pending.rm(pending.Count - 1);
-				uV1w children = mqf8.c<object>(current.JYhS());
-				while (children.fh())
+				IIterator children = mqf8.c<object>(current.JYhS());
+				while (children.HasNext())
 				{
-					ql7P child = (ql7P)children.qjo3();
+					ql7P child = (ql7P)children.Next();
 					if (child.SjnK != null)
 					{
 						distance = Math.Max(distance, descriptors.Ljk0(child.SjnK).KjNz());

@@ -136,10 +136,10 @@ namespace qAP9
 		private void applyPositions()
 		{
 			NAB6 expansions = KqGK.c(graph);
-			uV1w cursor = ports.ri();
-			while (cursor.fh())
+			IIterator cursor = ports.ri();
+			while (cursor.HasNext())
 			{
-				YlAN port = (YlAN)cursor.qjo3();
+				YlAN port = (YlAN)cursor.Next();
 				fhpl offset = (fhpl)portOffsets.b(port);
 				port.Hje1(segmentX + offset.X, segmentY + offset.Y);
 				if (expansions != null)
@@ -155,10 +155,10 @@ namespace qAP9
 			NAB6 expansions = KqGK.c(graph);
 			double above = 0d;
 			double below = 0d;
-			uV1w cursor = ports.ri();
-			while (cursor.fh())
+			IIterator cursor = ports.ri();
+			while (cursor.HasNext())
 			{
-				YlAN port = (YlAN)cursor.qjo3();
+				YlAN port = (YlAN)cursor.Next();
 				if (expansions != null)
 				{
 					expansions.cjMW(graph, port, side);
@@ -184,10 +184,10 @@ namespace qAP9
 			Lqf3 centered = new Lqf3(ports.Count);
 			double aboveWidth = 0d;
 			double belowWidth = 0d;
-			uV1w portCursor = ports.ri();
-			while (portCursor.fh())
+			IIterator portCursor = ports.ri();
+			while (portCursor.HasNext())
 			{
-				YlAN port = (YlAN)portCursor.qjo3();
+				YlAN port = (YlAN)portCursor.Next();
 				YlRY constraint = port.mj2H;
 				if (constraint.Ljfx())
 				{
@@ -239,10 +239,10 @@ namespace qAP9
 
 		private bool hasBlockingPort()
 		{
-			uV1w cursor = ports.ri();
-			while (cursor.fh())
+			IIterator cursor = ports.ri();
+			while (cursor.HasNext())
 			{
-				if (((YlAN)cursor.qjo3()).mj2H.LjfJ())
+				if (((YlAN)cursor.Next()).mj2H.LjfJ())
 				{
 					return true;
 				}
@@ -254,10 +254,10 @@ namespace qAP9
 		{
 			bool first = true;
 			bool second = true;
-			uV1w cursor = ports.ri();
-			while (cursor.fh() & first & second)
+			IIterator cursor = ports.ri();
+			while (cursor.HasNext() & first & second)
 			{
-				DqQL flags = ((YlAN)cursor.qjo3()).mj2H.gjfq();
+				DqQL flags = ((YlAN)cursor.Next()).mj2H.gjfq();
 				if ((flags & DqQL.Left) == 0)
 				{
 					first = false;

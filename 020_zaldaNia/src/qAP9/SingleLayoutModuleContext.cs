@@ -88,10 +88,10 @@ namespace qAP9
 
 		private void PlaceGroupBends(System.Collections.Generic.IList<object> groups)
 		{
-			uV1w cursor = mqf8.c<object>(groups);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(groups);
+			while (cursor.HasNext())
 			{
-				sVrS group = (sVrS)cursor.qjo3();
+				sVrS group = (sVrS)cursor.Next();
 				if (!RVCM.wVCN.Equals(group.a()))
 				{
 					fhpl center = GenTreeUtils.GetCenter(group.d(), this.GVCk);

@@ -366,10 +366,10 @@ namespace qAP9
 						obstacles.Add(new AA4F(points[i - 1], points[i]));
 					}
 				}
-				uV1w trunkCursor = mqf8.c<object>(trunks);
-				while (trunkCursor.fh())
+				IIterator trunkCursor = mqf8.c<object>(trunks);
+				while (trunkCursor.HasNext())
 				{
-					PA5Z segment = ((kAbD)trunkCursor.qjo3()).b();
+					PA5Z segment = ((kAbD)trunkCursor.Next()).b();
 					obstacles.Add(new AA4F(new fhpl(segment.b(), segment.c()), new fhpl(segment.e(), segment.f())));
 				}
 			}
@@ -404,10 +404,10 @@ namespace qAP9
 			hider.XY6N(new Phhn(descriptor.e()));
 			Phhn unroutedEdges = vlT1.a(descriptor, busEdges, obstacles);
 
-			uV1w trunkIterator = mqf8.c<object>(trunks);
-			while (trunkIterator.fh())
+			IIterator trunkIterator = mqf8.c<object>(trunks);
+			while (trunkIterator.HasNext())
 			{
-				graph.ejbq(((kAbD)trunkIterator.qjo3()).Vjew());
+				graph.ejbq(((kAbD)trunkIterator.Next()).Vjew());
 			}
 			for (gqJh nodeCursor = busGraph.iqsw(); nodeCursor.vj5N(); nodeCursor.fj57())
 			{
@@ -918,10 +918,10 @@ namespace qAP9
 					}
 					else
 					{
-						uV1w candidateCursor = ((eqUe)candidateProvider.Get(node)).PjL3;
-						while (candidateCursor.fh())
+						IIterator candidateCursor = ((eqUe)candidateProvider.Get(node)).PjL3;
+						while (candidateCursor.HasNext())
 						{
-							LllN candidate = ((eqUe.zqUN)candidateCursor.qjo3()).OjL9;
+							LllN candidate = ((eqUe.zqUN)candidateCursor.Next()).OjL9;
 							if (candidate.XjIk || edgeCount <= 1)
 							{
 								candidates.Add(candidate, 1);
@@ -978,10 +978,10 @@ namespace qAP9
 					double max = lAb4.a(lAb4.a(side.d(), vertical));
 					double costFactor = 0.2 / (max - min);
 					double[] blocked = lAb4.a(side, blockedSegments);
-					uV1w lineCursor = mqf8.c<object>(DistributeLines(A_2, blocked, min, max, vertical));
-					while (lineCursor.fh())
+					IIterator lineCursor = mqf8.c<object>(DistributeLines(A_2, blocked, min, max, vertical));
+					while (lineCursor.HasNext())
 					{
-						double offset = gqw7.f((IConvertible)lineCursor.qjo3()) - lAb4.a(center, vertical);
+						double offset = gqw7.f((IConvertible)lineCursor.Next()) - lAb4.a(center, vertical);
 						double cost = costFactor * Math.Abs(offset) + 0.2;
 						if (vertical)
 						{

@@ -766,10 +766,10 @@ namespace qAP9
 				{
 					return;
 				}
-				uV1w cursor = pending.GetCursor();
-				while (cursor.fh())
+				IIterator cursor = pending.GetCursor();
+				while (cursor.HasNext())
 				{
-					EnqueueEdges((Cqsf) cursor.qjo3());
+					EnqueueEdges((Cqsf) cursor.Next());
 				}
 				removals = 0;
 				pending.Clear();
@@ -811,7 +811,7 @@ namespace qAP9
 				}
 			}
 
-			internal virtual uV1w GetCursor()
+			internal virtual IIterator GetCursor()
 			{
 				return order.b();
 			}

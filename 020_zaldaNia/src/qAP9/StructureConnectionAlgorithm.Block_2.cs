@@ -904,9 +904,9 @@ namespace qAP9
 			{
 				System.Collections.IEnumerable candidates = mqfE.a(provider.Get(edge));
 				LllN result = null;
-				for (uV1w enumerator = mqf8.b(candidates); enumerator.fh(); )
+				for (IIterator enumerator = mqf8.b(candidates); enumerator.HasNext(); )
 				{
-					LllN candidate = (LllN)enumerator.qjo3();
+					LllN candidate = (LllN)enumerator.Next();
 					if (result == null)
 					{
 						result = candidate;

@@ -76,43 +76,43 @@ namespace qAP9
 			int tmp = Math.Max(3, options.f());
 			if (treesEnabled)
 			{
-				for (uV1w it = mqf8.c<object>(bhYQ.Uhuq(graph, tmp, dataProvider, substructureDataProvider)); it.fh();)
+				for (IIterator it = mqf8.c<object>(bhYQ.Uhuq(graph, tmp, dataProvider, substructureDataProvider)); it.HasNext();)
 				{
-					layers.bqOR(new AggregatedSubstructure(this, (thYK)it.qjo3(), graph, 3));
+					layers.bqOR(new AggregatedSubstructure(this, (thYK)it.Next(), graph, 3));
 				}
 			}
 			if (starsEnabled)
 			{
-				for (uV1w it = mqf8.c<object>(bhYQ.phuA(graph, tmp, dataProvider, substructureDataProvider)); it.fh();)
+				for (IIterator it = mqf8.c<object>(bhYQ.phuA(graph, tmp, dataProvider, substructureDataProvider)); it.HasNext();)
 				{
-					layers.bqOR(new AggregatedSubstructure(this, (thYK)it.qjo3(), graph, 2));
+					layers.bqOR(new AggregatedSubstructure(this, (thYK)it.Next(), graph, 2));
 				}
 			}
 			if (chainsEnabled)
 			{
-				for (uV1w it = mqf8.c<object>(bhYQ.IhuV(graph, tmp, dataProvider, substructureDataProvider)); it.fh();)
+				for (IIterator it = mqf8.c<object>(bhYQ.IhuV(graph, tmp, dataProvider, substructureDataProvider)); it.HasNext();)
 				{
-					layers.bqOR(new AggregatedSubstructure(this, (thYK)it.qjo3(), graph, 4));
+					layers.bqOR(new AggregatedSubstructure(this, (thYK)it.Next(), graph, 4));
 				}
 			}
 			if (cliquesEnabled)
 			{
-				for (uV1w it = mqf8.c<object>(bhYQ.BhYz(graph, tmp, dataProvider)); it.fh();)
+				for (IIterator it = mqf8.c<object>(bhYQ.BhYz(graph, tmp, dataProvider)); it.HasNext();)
 				{
-					layers.bqOR(new AggregatedSubstructure(this, (thYK)it.qjo3(), graph, 1));
+					layers.bqOR(new AggregatedSubstructure(this, (thYK)it.Next(), graph, 1));
 				}
 			}
 			if (treesEnabled)
 			{
-				for (uV1w it = mqf8.c<object>(bhYQ.Uhuq(graph, tmp, dataProvider, substructureDataProvider)); it.fh();)
+				for (IIterator it = mqf8.c<object>(bhYQ.Uhuq(graph, tmp, dataProvider, substructureDataProvider)); it.HasNext();)
 				{
-					layers.bqOR(new AggregatedSubstructure(this, (thYK)it.qjo3(), graph, 3));
+					layers.bqOR(new AggregatedSubstructure(this, (thYK)it.Next(), graph, 3));
 				}
 			}
 			bool result = this.core.Bjna(graph, nodeData, options);
-			for (uV1w it = layers.b(); it.fh();)
+			for (IIterator it = layers.b(); it.HasNext();)
 			{
-				((AggregatedSubstructure)it.qjo3()).Restore(graph, nodeData, options);
+				((AggregatedSubstructure)it.Next()).Restore(graph, nodeData, options);
 			}
 			return result;
 		}
@@ -143,9 +143,9 @@ namespace qAP9
 					}
 					nodeData.Set(next, new BqXD(currentHierarchyDepth));
 				}
-				for (uV1w it = this.edgeRestorers.ri(); it.fh();)
+				for (IIterator it = this.edgeRestorers.ri(); it.HasNext();)
 				{
-					EdgeRestorer handler = (EdgeRestorer)it.qjo3();
+					EdgeRestorer handler = (EdgeRestorer)it.Next();
 					handler.Restore(graph);
 				}
 				if (options.e() && type == 2)

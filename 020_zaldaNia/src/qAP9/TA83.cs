@@ -36,10 +36,10 @@ namespace qAP9
 			}
 			double num = 0.0;
 			var hashSet = new oqwb(list2);
-			uV1w iterator = mqf8.c<object>(list);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(list);
+			while (iterator.HasNext())
 			{
-				var obstacle = (YlMA)iterator.qjo3();
+				var obstacle = (YlMA)iterator.Next();
 				if (!hashSet.Contains(obstacle))
 				{
 					num += obstacle.EjIW();

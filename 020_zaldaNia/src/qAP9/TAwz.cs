@@ -103,10 +103,10 @@ namespace qAP9
 				cheapestPaths.Add(path);
 				paths.fj57();
 			}
-			uV1w pathIterator = cheapestPaths.ri();
-			while (pathIterator.fh())
+			IIterator pathIterator = cheapestPaths.ri();
+			while (pathIterator.HasNext())
 			{
-				Phhn path = (Phhn)pathIterator.qjo3();
+				Phhn path = (Phhn)pathIterator.Next();
 				int middle = path.Count / 2;
 				result.a(c(result.a()), middle);
 				result.a(c(result.b()), 0);
@@ -118,10 +118,10 @@ namespace qAP9
 					rAp6 node = edges.SjnK.Target;
 					if ((object)node != (object)target)
 					{
-						uV1w members = ((qqOh)componentMembers.Get(node)).b();
-						while (members.fh())
+						IIterator members = ((qqOh)componentMembers.Get(node)).b();
+						while (members.HasNext())
 						{
-							wlMu member = (wlMu)members.qjo3();
+							wlMu member = (wlMu)members.Next();
 							result.e(member);
 							AddAttachments(result, member, true);
 							result.a(c(member), rank);
@@ -198,10 +198,10 @@ namespace qAP9
 			componentMembers = uhOT.chOk();
 			componentGraph = new Graph();
 			NqCc attached = uhOT.chOk();
-			uV1w nodeIterator = nodes.b();
-			while (nodeIterator.fh())
+			IIterator nodeIterator = nodes.b();
+			while (nodeIterator.HasNext())
 			{
-				wlMu node = (wlMu)nodeIterator.qjo3();
+				wlMu node = (wlMu)nodeIterator.Next();
 				object root = c(node);
 				rAp6 component = (rAp6)componentNodes.Get(root);
 				if (component != null)
@@ -224,14 +224,14 @@ namespace qAP9
 				rAp6 component = components.qjnJ;
 				qqOh members = (qqOh)componentMembers.Get(component);
 				oqwb seenRoots = new oqwb();
-				uV1w memberIterator = members.b();
-				while (memberIterator.fh())
+				IIterator memberIterator = members.b();
+				while (memberIterator.HasNext())
 				{
-					wlMu member = (wlMu)memberIterator.qjo3();
-					uV1w neighbors = mqf8.c<object>(graph.tYqu(member));
-					while (neighbors.fh())
+					wlMu member = (wlMu)memberIterator.Next();
+					IIterator neighbors = mqf8.c<object>(graph.tYqu(member));
+					while (neighbors.HasNext())
 					{
-						wlMu neighbor = (wlMu)neighbors.qjo3();
+						wlMu neighbor = (wlMu)neighbors.Next();
 						object neighborRoot = c(neighbor);
 						if (!seenRoots.Add(neighborRoot))
 						{
@@ -321,10 +321,10 @@ namespace qAP9
 				wlMu current = (wlMu)queue.WqO9();
 				members.Add(current);
 				bool currentAttached = HasAttachments(current);
-				uV1w neighbors = mqf8.c<object>(graph.tYqu(current));
-				while (neighbors.fh())
+				IIterator neighbors = mqf8.c<object>(graph.tYqu(current));
+				while (neighbors.HasNext())
 				{
-					wlMu neighbor = (wlMu)neighbors.qjo3();
+					wlMu neighbor = (wlMu)neighbors.Next();
 					if (!visited.Add(neighbor))
 					{
 						continue;
@@ -379,19 +379,19 @@ namespace qAP9
 				return true;
 			}
 			FAwc candidates = edge.AjkV();
-			uV1w sources = mqf8.c<object>(candidates.b(true));
-			while (sources.fh())
+			IIterator sources = mqf8.c<object>(candidates.b(true));
+			while (sources.HasNext())
 			{
-				LllN candidate = (LllN)sources.qjo3();
+				LllN candidate = (LllN)sources.Next();
 				if (UACt.a(sourcePort.hj80(), candidate))
 				{
 					return true;
 				}
 			}
-			uV1w targets = mqf8.c<object>(candidates.b(false));
-			while (targets.fh())
+			IIterator targets = mqf8.c<object>(candidates.b(false));
+			while (targets.HasNext())
 			{
-				LllN candidate = (LllN)targets.qjo3();
+				LllN candidate = (LllN)targets.Next();
 				if (UACt.a(targetPort.hj80(), candidate))
 				{
 					return true;
@@ -428,10 +428,10 @@ namespace qAP9
 				return true;
 			}
 			ISet<object> firstSet = (ISet<object>)attachments.get_Item(first);
-			uV1w secondItems = mqf8.c<object>((ISet<object>)attachments.get_Item(second));
-			while (secondItems.fh())
+			IIterator secondItems = mqf8.c<object>((ISet<object>)attachments.get_Item(second));
+			while (secondItems.HasNext())
 			{
-				object item = secondItems.qjo3();
+				object item = secondItems.Next();
 				if (!firstSet.Contains(item))
 				{
 					return true;
@@ -468,10 +468,10 @@ namespace qAP9
 			{
 				return false;
 			}
-			uV1w items = mqf8.c<object>(first);
-			while (items.fh())
+			IIterator items = mqf8.c<object>(first);
+			while (items.HasNext())
 			{
-				if (!second.Contains(items.qjo3()))
+				if (!second.Contains(items.Next()))
 				{
 					return false;
 				}
@@ -541,10 +541,10 @@ namespace qAP9
 				{
 					unattachedSeen = !HasAttachments(current.HYAt);
 				}
-				uV1w neighbors = mqf8.c<object>(graph.tYqu(current.HYAt));
-				while (neighbors.fh())
+				IIterator neighbors = mqf8.c<object>(graph.tYqu(current.HYAt));
+				while (neighbors.HasNext())
 				{
-					wlMu neighbor = (wlMu)neighbors.qjo3();
+					wlMu neighbor = (wlMu)neighbors.Next();
 					bool excluded = directed ? context.wYhE(neighbor) : context.yYhN(neighbor);
 					if (excluded)
 					{
@@ -610,10 +610,10 @@ namespace qAP9
 			for (int i = 0; i < (directed ? context.qYh6() : context.DYhb()); i++)
 			{
 				wlMu node = directed ? context.YYhB(i) : context.pYhM(i);
-				uV1w neighbors = mqf8.c<object>(graph.tYqu(node));
-				while (neighbors.fh())
+				IIterator neighbors = mqf8.c<object>(graph.tYqu(node));
+				while (neighbors.HasNext())
 				{
-					wlMu neighbor = (wlMu)neighbors.qjo3();
+					wlMu neighbor = (wlMu)neighbors.Next();
 					bool excluded = directed ? context.wYhE(neighbor) : context.yYhN(neighbor);
 					if (visited.Contains(neighbor) || excluded)
 					{
@@ -678,10 +678,10 @@ namespace qAP9
 			for (int i = 0; i < (directed ? context.DYhb() : context.qYh6()); i++)
 			{
 				wlMu node = directed ? context.pYhM(i) : context.YYhB(i);
-				uV1w neighbors = mqf8.c<object>(graph.tYqu(node));
-				while (neighbors.fh())
+				IIterator neighbors = mqf8.c<object>(graph.tYqu(node));
+				while (neighbors.HasNext())
 				{
-					wlMu neighbor = (wlMu)neighbors.qjo3();
+					wlMu neighbor = (wlMu)neighbors.Next();
 					bool excluded = directed ? context.yYhN(neighbor) : context.wYhE(neighbor);
 					if (placed.Contains(neighbor) || excluded)
 					{
@@ -720,10 +720,10 @@ namespace qAP9
 			qqOh bestPaths = new qqOh();
 			double bestCost = double.MaxValue;
 			chOO pathFinder = new chOO(searchGraph);
-			uV1w pendingIterator = pending.b();
-			while (pendingIterator.fh())
+			IIterator pendingIterator = pending.b();
+			while (pendingIterator.HasNext())
 			{
-				wlMu candidate = (wlMu)pendingIterator.qjo3();
+				wlMu candidate = (wlMu)pendingIterator.Next();
 				rAp6 source = (rAp6)nodeMap.Get(candidate);
 				int count = 0;
 				Phhn path = JhYG.FhYU(searchGraph, sink, source, true, costs);
@@ -754,10 +754,10 @@ namespace qAP9
 				}
 				pathFinder.xY6i();
 			}
-			uV1w pathIterator = bestPaths.b();
-			while (pathIterator.fh())
+			IIterator pathIterator = bestPaths.b();
+			while (pathIterator.HasNext())
 			{
-				fqJR edges = ((Phhn)pathIterator.qjo3()).thhs();
+				fqJR edges = ((Phhn)pathIterator.Next()).thhs();
 				while (edges.vj5N())
 				{
 					rAp6 pathNode = edges.SjnK.Target;
@@ -803,10 +803,10 @@ namespace qAP9
 		private rAp6 BuildWeightedGraph(Graph searchGraph, IList<object> nodes, CAMh nodeMap, NqCc memberMap, XqXT costs, Bqwq weights, bool directed)
 		{
 			qqOh queue = new qqOh();
-			uV1w nodeIterator = mqf8.c<object>(nodes);
-			while (nodeIterator.fh())
+			IIterator nodeIterator = mqf8.c<object>(nodes);
+			while (nodeIterator.HasNext())
 			{
-				wlMu node = (wlMu)nodeIterator.qjo3();
+				wlMu node = (wlMu)nodeIterator.Next();
 				if (nodeMap.Get(node) != null)
 				{
 					continue;
@@ -822,10 +822,10 @@ namespace qAP9
 				wlMu current = (wlMu)queue.WqO9();
 				rAp6 currentCopy = (rAp6)nodeMap.Get(current);
 				bool sinkConnected = false;
-				uV1w neighbors = mqf8.c<object>(graph.tYqu(current));
-				while (neighbors.fh())
+				IIterator neighbors = mqf8.c<object>(graph.tYqu(current));
+				while (neighbors.HasNext())
 				{
-					wlMu neighbor = (wlMu)neighbors.qjo3();
+					wlMu neighbor = (wlMu)neighbors.Next();
 					bool excluded = directed ? context.yYhN(neighbor) : context.wYhE(neighbor);
 					if (excluded)
 					{
@@ -875,10 +875,10 @@ namespace qAP9
 		/// </summary>
 		private void AddAttachments(BAZ3 result, wlMu node, bool include)
 		{
-			uV1w ports = mqf8.c<object>(graph.HYq3(node));
-			while (ports.fh())
+			IIterator ports = mqf8.c<object>(graph.HYq3(node));
+			while (ports.HasNext())
 			{
-				object owner = ((YlMA)ports.qjo3()).tYlv();
+				object owner = ((YlMA)ports.Next()).tYlv();
 				if (owner is rAp6)
 				{
 					if (include)
@@ -980,10 +980,10 @@ namespace qAP9
 			bool found = false;
 			IList<object> ports = graph.HYq3(node);
 			eAsJ ignored = layout.Hjkq();
-			uV1w portIterator = mqf8.c<object>(ports);
-			while (portIterator.fh())
+			IIterator portIterator = mqf8.c<object>(ports);
+			while (portIterator.HasNext())
 			{
-				object owner = ((YlMA)portIterator.qjo3()).tYlv();
+				object owner = ((YlMA)portIterator.Next()).tYlv();
 				if (nodeWeight > 0d && owner is rAp6 && !ignored.b((rAp6)owner))
 				{
 					rAp6 ownerNode = (rAp6)owner;

@@ -106,9 +106,9 @@ namespace qAP9
 				double maxX = double.MinValue;
 				double maxY = double.MinValue;
 
-				for (uV1w cells = mqf8.b(table.MYFw); cells.fh(); )
+				for (IIterator cells = mqf8.b(table.MYFw); cells.HasNext(); )
 				{
-					ihHA.Cell cell = (ihHA.Cell) cells.qjo3();
+					ihHA.Cell cell = (ihHA.Cell) cells.Next();
 					alzP column = cell.EhHR;
 					minX = Math.Min(minX, column.IYFi());
 					maxX = Math.Max(maxX, column.IYFi() + column.wYFT());

@@ -53,7 +53,7 @@ using SketchKeys = Lq3O;
 using SketchGraphs = tq6k;
 using NodeMapping = Vqa3;
 using Iterators = mqf8;
-using EntryIterator = uV1w;
+using EntryIterator = IIterator;
 using MapEntry = YqwA;
 using AbortHandlers = khli;
 
@@ -738,9 +738,9 @@ internal class TabularGroupSupport
 
 		NodeMap sketchData = (NodeMap) (object) sketch.ijb7(SketchGraphKeys.BqPi);
 		EntryIterator entries = Iterators.c<object>(changes.originalValues.r7());
-		while (entries.fh())
+		while (entries.HasNext())
 		{
-			MapEntry entry = (MapEntry) entries.qjo3();
+			MapEntry entry = (MapEntry) entries.Next();
 			Node node = (Node) entry.rz();
 			sketchData.Set(node, entry.r0());
 		}

@@ -356,7 +356,7 @@ namespace qAP9 {
             if (nodeCells.Count() > 1) {
               throw new System.ArgumentException("Multi-cells are not allowed.");
             }
-            ihHA.Cell cell = (ihHA.Cell)mqf8.b(nodeCells).qjo3();
+            ihHA.Cell cell = (ihHA.Cell)mqf8.b(nodeCells).Next();
             int index = GetInt(numberOfCols, cell.Row.jjg4(), cell.EhHR.jjg4());
             if (preplacedNodes[index]) {
               throw new System.ArgumentException("Multiple nodes mapped to same partition cell.");
@@ -446,9 +446,9 @@ namespace qAP9 {
     private void CalculateRowHeights(LqyC graph, TlzK cells) {
       qqOh rows = cells.eYFs();
       int numberOfCols = cells.DYFa().Count;
-      uV1w rowIterator = rows.b();
-      while (rowIterator.fh()) {
-        zhHu row = (zhHu)rowIterator.qjo3();
+      IIterator rowIterator = rows.b();
+      while (rowIterator.HasNext()) {
+        zhHu row = (zhHu)rowIterator.Next();
         int rowStart = GetInt(numberOfCols, row.jjg4(), 0);
 
         // --- first pass: find out maximum node height -----------------------------------
@@ -508,9 +508,9 @@ namespace qAP9 {
       qqOh columns = cells.DYFa();
       int numberOfCols = columns.Count;
       int numberOfRows = cells.eYFs().Count;
-      uV1w colIterator = columns.b();
-      while (colIterator.fh()) {
-        alzP column = (alzP)colIterator.qjo3();
+      IIterator colIterator = columns.b();
+      while (colIterator.HasNext()) {
+        alzP column = (alzP)colIterator.Next();
         int columnIndex = GetInt(numberOfCols, 0, column.jjg4());
 
         // --- first pass: find out maximum node width -----------------------------------
@@ -647,14 +647,14 @@ namespace qAP9 {
         colCount = 0;
         if (rowDifference >= colDifference) {
           int col = 0;
-          uV1w colIterator = columns.ri();
-          while (colIterator.fh()) {
-            Lqf3 columnNodes = (Lqf3)colIterator.qjo3();
+          IIterator colIterator = columns.ri();
+          while (colIterator.HasNext()) {
+            Lqf3 columnNodes = (Lqf3)colIterator.Next();
             Eqfc.a(columnNodes, new VerticalComparer(graph));
             int row = 0;
-            uV1w nodeIterator = columnNodes.ri();
-            while (nodeIterator.fh()) {
-              rAp6 v = (rAp6)nodeIterator.qjo3();
+            IIterator nodeIterator = columnNodes.ri();
+            while (nodeIterator.HasNext()) {
+              rAp6 v = (rAp6)nodeIterator.Next();
               cellContents[GetInt(columns.Count, row, col)] = v;
               rowCount = System.Math.Max(row + 1, rowCount);
               colCount = System.Math.Max(col + 1, colCount);
@@ -664,14 +664,14 @@ namespace qAP9 {
           }
         } else {
           int row = 0;
-          uV1w rowIterator = rows.ri();
-          while (rowIterator.fh()) {
-            Lqf3 rowNodes = (Lqf3)rowIterator.qjo3();
+          IIterator rowIterator = rows.ri();
+          while (rowIterator.HasNext()) {
+            Lqf3 rowNodes = (Lqf3)rowIterator.Next();
             Eqfc.a(rowNodes, new HorizontalComparer(graph));
             int col = 0;
-            uV1w nodeIterator = rowNodes.ri();
-            while (nodeIterator.fh()) {
-              rAp6 v = (rAp6)nodeIterator.qjo3();
+            IIterator nodeIterator = rowNodes.ri();
+            while (nodeIterator.HasNext()) {
+              rAp6 v = (rAp6)nodeIterator.Next();
               cellContents[GetInt(maxRowSize, row, col)] = v;
               rowCount = System.Math.Max(row + 1, rowCount);
               colCount = System.Math.Max(col + 1, colCount);

@@ -44,12 +44,12 @@ namespace qAP9
 			return new CollectionNodeCursor<T>(c);
 		}
 		
-		internal static uV1w CreateForwardIterator(WVYw cursor)
+		internal static IIterator CreateForwardIterator(WVYw cursor)
 		{
 			return new ForwardCursorIterator(cursor);
 		}
 		
-		internal static uV1w CreateBackwardIterator(WVYw cursor)
+		internal static IIterator CreateBackwardIterator(WVYw cursor)
 		{
 			return new BackwardCursorIterator(cursor);
 		}
@@ -64,7 +64,7 @@ namespace qAP9
 		{
 			private System.Collections.Generic.ICollection<T> collection;
 			
-			private uV1w iterator;
+			private IIterator iterator;
 			
 			private bool hasCurrent;
 			
@@ -82,7 +82,7 @@ namespace qAP9
 					return current;
 				hasCurrent = true;
 				
-				return current = iterator.qjo3();
+				return current = iterator.Next();
 			}
 			
 			public virtual object sj55
@@ -103,7 +103,7 @@ namespace qAP9
 			[System.Runtime.CompilerServices.SpecialName]
 			public virtual bool vj5N()
 			{
-				return hasCurrent || iterator.fh();
+				return hasCurrent || iterator.HasNext();
 			}
 			
 			public virtual void pj5k()
@@ -175,7 +175,7 @@ namespace qAP9
 			}
 		}
 		
-		private sealed class ForwardCursorIterator: uV1w
+		private sealed class ForwardCursorIterator: IIterator
 		{
 			private readonly WVYw cursor;
 			
@@ -185,12 +185,12 @@ namespace qAP9
 			}
 			
 			[System.Runtime.CompilerServices.SpecialName]
-			public bool fh()
+			public bool HasNext()
 			{
 				return cursor.vj5N();
 			}
 			
-			public object qjo3()
+			public object Next()
 			{
 				if (cursor.vj5N())
 				{
@@ -201,13 +201,13 @@ namespace qAP9
 				throw new System.InvalidOperationException();
 			}
 			
-			public void hjoO()
+			public void Remove()
 			{
 				throw new System.NotSupportedException("Removal not supported in Cursors!");
 			}
 		}
 		
-		private sealed class BackwardCursorIterator: uV1w
+		private sealed class BackwardCursorIterator: IIterator
 		{
 			private readonly WVYw cursor;
 			
@@ -218,12 +218,12 @@ namespace qAP9
 			}
 			
 			[System.Runtime.CompilerServices.SpecialName]
-			public bool fh()
+			public bool HasNext()
 			{
 				return cursor.vj5N();
 			}
 			
-			public object qjo3()
+			public object Next()
 			{
 				if (cursor.vj5N())
 				{
@@ -234,7 +234,7 @@ namespace qAP9
 				throw new System.InvalidOperationException();
 			}
 			
-			public void hjoO()
+			public void Remove()
 			{
 				throw new System.NotSupportedException("Removal not supported in Cursors!");
 			}

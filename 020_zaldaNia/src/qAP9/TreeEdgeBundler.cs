@@ -512,16 +512,16 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w forward = points.ri();
-			fhpl first = (fhpl)forward.qjo3();
-			while (forward.fh())
+			IIterator forward = points.ri();
+			fhpl first = (fhpl)forward.Next();
+			while (forward.HasNext())
 			{
-				fhpl next = (fhpl)forward.qjo3();
+				fhpl next = (fhpl)forward.Next();
 				if (!(first.XhpR(next) < minDistance))
 				{
 					break;
 				}
-				forward.hjoO();
+				forward.Remove();
 			}
 			if (points.Count < 3)
 			{
@@ -536,7 +536,7 @@ namespace qAP9
 				{
 					break;
 				}
-				backward.hjoO();
+				backward.Remove();
 			}
 		}
 
@@ -665,10 +665,10 @@ namespace qAP9
 			}
 			else
 			{
-				uV1w iterator = firstChain.b();
-				while (iterator.fh())
+				IIterator iterator = firstChain.b();
+				while (iterator.HasNext())
 				{
-					rAp6 node = (rAp6)iterator.qjo3();
+					rAp6 node = (rAp6)iterator.Next();
 					if (mode != 0)
 					{
 						if (secondNodes.Contains(node))

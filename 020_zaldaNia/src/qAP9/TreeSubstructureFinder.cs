@@ -25,9 +25,9 @@ namespace qAP9
 				IDataProvider partitionIds = graph.ijb7(bhYQ.RhuR);
 				partitionView = new GhOA(graph, partitionIds);
 			}
-			for (uV1w it = mqf8.c<object>(partitions); it.fh();)
+			for (IIterator it = mqf8.c<object>(partitions); it.HasNext();)
 			{
-				System.Object partition = it.qjo3();
+				System.Object partition = it.Next();
 				if (partitionView != null)
 				{
 					partitionView.OY6v(partition);

@@ -45,16 +45,16 @@ namespace qAP9 {
 				} else if (HasMappedCandidates(edge, candidateMap)) {
 					eqUe sourceEntry = (eqUe) candidateMap.Get(source);
 					if (sourceEntry != null) {
-						uV1w iterator = sourceEntry.PjL3;
-						while (iterator.fh()) {
-							sourceCandidates.Add(((eqUe.zqUN) iterator.qjo3()).OjL9);
+						IIterator iterator = sourceEntry.PjL3;
+						while (iterator.HasNext()) {
+							sourceCandidates.Add(((eqUe.zqUN) iterator.Next()).OjL9);
 						}
 					}
 					eqUe targetEntry = (eqUe) candidateMap.Get(target);
 					if (targetEntry != null) {
-						uV1w iterator = targetEntry.PjL3;
-						while (iterator.fh()) {
-							targetCandidates.Add(((eqUe.zqUN) iterator.qjo3()).OjL9);
+						IIterator iterator = targetEntry.PjL3;
+						while (iterator.HasNext()) {
+							targetCandidates.Add(((eqUe.zqUN) iterator.Next()).OjL9);
 						}
 					}
 				}

@@ -51,10 +51,10 @@ namespace qAP9
             if (infos != null && !mqf8.b<object>((ICollection<object>) infos))
             {
                 this.d().xY6i();
-                uV1w cursorEnum = mqf8.c<object>(infos);
-                while (cursorEnum.fh())
+                IIterator cursorEnum = mqf8.c<object>(infos);
+                while (cursorEnum.HasNext())
                 {
-                    SubtreeInfo info = (SubtreeInfo) cursorEnum.qjo3();
+                    SubtreeInfo info = (SubtreeInfo) cursorEnum.Next();
                     gqJh nodeCursor = info.Nodes.iqsw();
                     while (nodeCursor.vj5N())
                     {
@@ -92,10 +92,10 @@ namespace qAP9
                 subtrees = new Lqf3();
                 IList<object> candidates = bhYQ.ChuH(graph, i(), filterProvider, markProvider);
                 ((CVEw) this).a(this.a((zaldaNia.Algorithms.Graph) graph, candidates));
-                uV1w candidateEnum = mqf8.c<object>(candidates);
-                while (candidateEnum.fh())
+                IIterator candidateEnum = mqf8.c<object>(candidates);
+                while (candidateEnum.HasNext())
                 {
-                    thYK candidate = (thYK) candidateEnum.qjo3();
+                    thYK candidate = (thYK) candidateEnum.Next();
                     if (!this.a(candidate.LhYr, markProvider, filterProvider))
                     {
                         subtrees.Add(candidate.LhYr);
@@ -202,10 +202,10 @@ namespace qAP9
                 return Eqfc.sqfd;
             }
             Lqf3 nodes = new Lqf3();
-            uV1w cursorEnum = mqf8.c<object>(this.c());
-            while (cursorEnum.fh())
+            IIterator cursorEnum = mqf8.c<object>(this.c());
+            while (cursorEnum.HasNext())
             {
-                SubtreeInfo info = (SubtreeInfo) cursorEnum.qjo3();
+                SubtreeInfo info = (SubtreeInfo) cursorEnum.Next();
                 if (info.DummyNode != null)
                 {
                     nodes.Add(info.DummyNode);
@@ -233,10 +233,10 @@ namespace qAP9
         {
             chOO hider = this.d();
             hider.bY6B();
-            uV1w cursorEnum = mqf8.c<object>(this.c());
-            while (cursorEnum.fh())
+            IIterator cursorEnum = mqf8.c<object>(this.c());
+            while (cursorEnum.HasNext())
             {
-                SubtreeInfo info = (SubtreeInfo) cursorEnum.qjo3();
+                SubtreeInfo info = (SubtreeInfo) cursorEnum.Next();
                 rAp6 root = info.Root;
                 chOO.HhO1(graph, info.Edges.thhs());
                 info.ReversedEdges = CVEw.a((zaldaNia.Algorithms.Graph) graph, root);
@@ -274,10 +274,10 @@ namespace qAP9
                 hider.bY6B();
             }
             hider.xY6i();
-            uV1w hideEnum = mqf8.c<object>(this.c());
-            while (hideEnum.fh())
+            IIterator hideEnum = mqf8.c<object>(this.c());
+            while (hideEnum.HasNext())
             {
-                SubtreeInfo info = (SubtreeInfo) hideEnum.qjo3();
+                SubtreeInfo info = (SubtreeInfo) hideEnum.Next();
                 gqJh nodeCursor = info.Nodes.iqsw();
                 while (nodeCursor.vj5N())
                 {
@@ -822,10 +822,10 @@ namespace qAP9
                 return;
             }
             this.d().xY6i();
-            uV1w cursorEnum = mqf8.c<object>(this.c());
-            while (cursorEnum.fh())
+            IIterator cursorEnum = mqf8.c<object>(this.c());
+            while (cursorEnum.HasNext())
             {
-                SubtreeInfo info = (SubtreeInfo) cursorEnum.qjo3();
+                SubtreeInfo info = (SubtreeInfo) cursorEnum.Next();
                 zaldaNia.Algorithms.Edge edgeToRemove = info.ConnectingEdge;
 
                 qqOh bends = graph.tja0(edgeToRemove);
@@ -851,10 +851,10 @@ namespace qAP9
                         if (!bends.kqOp())
                         {
                             qqOh points2 = graph.tja0(edge5);
-                            uV1w iter = bends.b();
-                            while (iter.fh())
+                            IIterator iter = bends.b();
+                            while (iter.HasNext())
                             {
-                                points2.bqOR(iter.qjo3());
+                                points2.bqOR(iter.Next());
                             }
                             graph.hjaE(edge5, points2);
                         }
@@ -1043,10 +1043,10 @@ namespace qAP9
                 graph.ujeh(Wlql.LlqP,
                     new NodeMarginProvider(this));
 
-                uV1w cursorEnum = mqf8.c<object>(this.c());
-                while (cursorEnum.fh())
+                IIterator cursorEnum = mqf8.c<object>(this.c());
+                while (cursorEnum.HasNext())
                 {
-                    SubtreeInfo info = (SubtreeInfo) cursorEnum.qjo3();
+                    SubtreeInfo info = (SubtreeInfo) cursorEnum.Next();
                     zaldaNia.Algorithms.Edge refEdge = info.DummyNode.CApn;
                     if (refEdge.Source == info.Root)
                     {
@@ -1226,10 +1226,10 @@ namespace qAP9
                 if (markerProvider is IDataAcceptor)
                 {
                     IDataAcceptor famg = (IDataAcceptor) (object) markerProvider;
-                    uV1w infoEnum = mqf8.c<object>(infos);
-                    while (infoEnum.fh())
+                    IIterator infoEnum = mqf8.c<object>(infos);
+                    while (infoEnum.HasNext())
                     {
-                        fqJR enum2 = ((SubtreeInfo) infoEnum.qjo3()).Edges.thhs();
+                        fqJR enum2 = ((SubtreeInfo) infoEnum.Next()).Edges.thhs();
                         while (enum2.vj5N())
                         {
                             famg.SetBool(enum2.SjnK, true);
@@ -1237,10 +1237,10 @@ namespace qAP9
                         }
                     }
                 }
-                uV1w iter = mqf8.c<object>(infos);
-                while (iter.fh())
+                IIterator iter = mqf8.c<object>(infos);
+                while (iter.HasNext())
                 {
-                    SubtreeInfo info = (SubtreeInfo) iter.qjo3();
+                    SubtreeInfo info = (SubtreeInfo) iter.Next();
                     graph.ejbq(info.DummyNode);
                     Phhn reversedEdges = info.ReversedEdges;
                     if (reversedEdges != null && !reversedEdges.kqOp())

@@ -34,8 +34,8 @@ namespace qAP9 {
             double secondMax = double.MinValue;
             bool anyMarked = false;
             var cursor = mqf8.c<object>(members);
-            while (cursor.fh()) {
-                var member = (ql7P)cursor.qjo3();
+            while (cursor.HasNext()) {
+                var member = (ql7P)cursor.Next();
                 anyMarked |= member.rl71;
                 sameMode &= mode == (sbyte)member.NYVv();
                 vliw memberFirst = member.jYVm();

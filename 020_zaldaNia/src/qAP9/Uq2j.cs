@@ -109,10 +109,10 @@ namespace qAP9
 				allNodes.fj57();
 			}
 			IList<object> connectingEdges = new Lqf3(incrementalNodes.get_Count() + 32);
-			uV1w incrementalCursor = incrementalNodes.ri();
-			while (incrementalCursor.fh())
+			IIterator incrementalCursor = incrementalNodes.ri();
+			while (incrementalCursor.HasNext())
 			{
-				rAp6 node = (rAp6)incrementalCursor.qjo3();
+				rAp6 node = (rAp6)incrementalCursor.Next();
 				if (componentIds.GetInt(node) != fixedComponent)
 				{
 					continue;
@@ -187,10 +187,10 @@ namespace qAP9
 			XqXT reversedEdges = uhOT.ahOd();
 			MarkEdgesToReverse(componentGraph, reversedEdges, (IDataProvider)cycleCosts);
 			Phhn reversedList = new Phhn();
-			uV1w edgeCursor = mqf8.c<object>(connectingEdges);
-			while (edgeCursor.fh())
+			IIterator edgeCursor = mqf8.c<object>(connectingEdges);
+			while (edgeCursor.HasNext())
 			{
-				Edge edge = (Edge)edgeCursor.qjo3();
+				Edge edge = (Edge)edgeCursor.Next();
 				if (reversedEdges.GetBool(edge))
 				{
 					componentGraph.ReverseEdge(edge);
@@ -222,10 +222,10 @@ namespace qAP9
 				}
 				targetLayer++;
 			}
-			uV1w placementCursor = incrementalNodes.ri();
-			while (placementCursor.fh())
+			IIterator placementCursor = incrementalNodes.ri();
+			while (placementCursor.HasNext())
 			{
-				rAp6 node = (rAp6)placementCursor.qjo3();
+				rAp6 node = (rAp6)placementCursor.Next();
 				if (componentIds.GetInt(node) != fixedComponent)
 				{
 					continue;

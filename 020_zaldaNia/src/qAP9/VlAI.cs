@@ -377,10 +377,10 @@ namespace qAP9
                 edges.fj57();
             }
 
-            uV1w iterator = mqf8.c<object>(endNodes);
-            while (iterator.fh())
+            IIterator iterator = mqf8.c<object>(endNodes);
+            while (iterator.HasNext())
             {
-                rAp6 node = (rAp6)iterator.qjo3();
+                rAp6 node = (rAp6)iterator.Next();
                 HlVh(graph, node, dx, dy);
             }
         }
@@ -2065,15 +2065,15 @@ namespace qAP9
 
             if (((IList<object>)groups).Count < 2)
                 return null;
-            uV1w groupIterator = groups.ri();
-            while (groupIterator.fh())
+            IIterator groupIterator = groups.ri();
+            while (groupIterator.HasNext())
             {
-                object group = groupIterator.qjo3();
+                object group = groupIterator.Next();
                 Lqf3 list = (Lqf3)members.Get(group);
                 double heightSum = 0.0;
-                uV1w memberIterator = list.ri();
-                while (memberIterator.fh())
-                    heightSum += ((DqDb)memberIterator.qjo3()).Vj2V;
+                IIterator memberIterator = list.ri();
+                while (memberIterator.HasNext())
+                    heightSum += ((DqDb)memberIterator.Next()).Vj2V;
                 double averageHeight = heightSum / ((IList<object>)list).Count;
                 members.SetDouble(group, averageHeight);
             }
@@ -2108,9 +2108,9 @@ namespace qAP9
         {
             CAMh ranks = uhOT.ehOg();
             int rank = 1;
-            uV1w iterator = groups.ri();
-            while (iterator.fh())
-                ranks.SetInt(iterator.qjo3(), rank++);
+            IIterator iterator = groups.ri();
+            while (iterator.HasNext())
+                ranks.SetInt(iterator.Next(), rank++);
             return ranks;
         }
 
@@ -2424,10 +2424,10 @@ namespace qAP9
             IDataProvider groupNodes = graph.ijb7(LlQv.KlQe);
             if (groupNodes == null)
                 groupNodes = Jh3E.oh3x((object)false);
-            uV1w iterator = mqf8.a(graph);
-            while (iterator.fh())
+            IIterator iterator = mqf8.a(graph);
+            while (iterator.HasNext())
             {
-                object node = iterator.qjo3();
+                object node = iterator.Next();
                 if (groupNodes.GetBool(node))
                     a(layouts, node);
                 else

@@ -131,10 +131,10 @@ namespace qAP9
           double minY = double.MaxValue;
           double maxX = double.MinValue;
           double maxY = double.MinValue;
-          uV1w cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
-          while (cells.fh())
+          IIterator cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
+          while (cells.HasNext())
           {
-            ihHA.Cell cell = (ihHA.Cell) cells.qjo3();
+            ihHA.Cell cell = (ihHA.Cell) cells.Next();
             alzP column = cell.EhHR;
             minX = Math.Min(minX, column.IYFi());
             maxX = Math.Max(maxX, column.IYFi() + column.wYFT());
@@ -290,10 +290,10 @@ namespace qAP9
       qqOh columns = grid.DYFa();
       if (columns == null)
         return;
-      uV1w cursor = columns.b();
-      while (cursor.fh())
+      IIterator cursor = columns.b();
+      while (cursor.HasNext())
       {
-        alzP column = (alzP) cursor.qjo3();
+        alzP column = (alzP) cursor.Next();
         NlyK node = (NlyK) this.columnNodes.b((object) column);
         if (node == null)
           continue;
@@ -419,10 +419,10 @@ namespace qAP9
         ihHA cellId = (ihHA) cellIds.Get(node);
         if (cellId != null && !Vlf9.IsMarked(node, graph))
         {
-          uV1w cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
-          while (cells.fh())
+          IIterator cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
+          while (cells.HasNext())
           {
-            ihHA.Cell cell = (ihHA.Cell) cells.qjo3();
+            ihHA.Cell cell = (ihHA.Cell) cells.Next();
             ihHA existing = cellMatrix[cell.EhHR.jjg4()][cell.Row.jjg4()];
             if (existing == null)
               cellMatrix[cell.EhHR.jjg4()][cell.Row.jjg4()] = cellId;
@@ -459,19 +459,19 @@ namespace qAP9
       if (columns == null || columns.kqOp())
         return;
       Eqfc.a((IList<object>) columns, (IComparer<object>) null);
-      uV1w cursor = columns.b();
-      while (cursor.fh())
+      IIterator cursor = columns.b();
+      while (cursor.HasNext())
       {
         qqOh merged = new qqOh();
         double mergedWidth = 0d;
-        alzP column = (alzP) cursor.qjo3();
+        alzP column = (alzP) cursor.Next();
         while (!boundaries.c((object) column))
         {
           mergedWidth += column.IYFu();
           merged.Add(column);
-          if (!cursor.fh())
+          if (!cursor.HasNext())
             break;
-          column = (alzP) cursor.qjo3();
+          column = (alzP) cursor.Next();
         }
         if (!boundaries.c((object) column))
         {
@@ -489,10 +489,10 @@ namespace qAP9
         columnsByNode.a((object) columnNode, (object) column);
         this.lastBoundaryColumn = column;
       }
-      uV1w columnNodeCursor = mqf8.c<object>(factory.GetNodes());
-      while (columnNodeCursor.fh())
+      IIterator columnNodeCursor = mqf8.c<object>(factory.GetNodes());
+      while (columnNodeCursor.HasNext())
       {
-        NlyK columnNode = (NlyK) columnNodeCursor.qjo3();
+        NlyK columnNode = (NlyK) columnNodeCursor.Next();
         NlyK.ilyw[] intervals = Vlf9.ComputeRowIntervals((alzP) columnsByNode.b((object) columnNode), this.columnNodes, cellMatrix);
         columnNode.nY9x(intervals);
       }
@@ -525,10 +525,10 @@ namespace qAP9
         {
           alzP first = null;
           alzP last = null;
-          uV1w cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
-          while (cells.fh())
+          IIterator cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
+          while (cells.HasNext())
           {
-            alzP candidate = ((ihHA.Cell) cells.qjo3()).EhHR;
+            alzP candidate = ((ihHA.Cell) cells.Next()).EhHR;
             if (columnNodes.c((object) candidate))
             {
               if (first == null || first.jjg4() > candidate.jjg4())
@@ -622,10 +622,10 @@ namespace qAP9
               qqOh spannedColumns = new qqOh();
               Iqap seenRows = new Iqap();
               qqOh spannedRows = new qqOh();
-              uV1w cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
-              while (cells.fh())
+              IIterator cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
+              while (cells.HasNext())
               {
-                ihHA.Cell cell = (ihHA.Cell) cells.qjo3();
+                ihHA.Cell cell = (ihHA.Cell) cells.Next();
                 zhHu row = (zhHu) this.rowMap.b((object) cell.Row);
                 if (!seenRows.c((object) row))
                 {
@@ -704,10 +704,10 @@ namespace qAP9
               qqOh spannedColumns = new qqOh();
               Iqap seenRows = new Iqap();
               qqOh spannedRows = new qqOh();
-              uV1w cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
-              while (cells.fh())
+              IIterator cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
+              while (cells.HasNext())
               {
-                ihHA.Cell cell = (ihHA.Cell) cells.qjo3();
+                ihHA.Cell cell = (ihHA.Cell) cells.Next();
                 zhHu row = (zhHu) this.columnMap.b((object) cell.EhHR);
                 if (!seenRows.c((object) row))
                 {
@@ -787,10 +787,10 @@ namespace qAP9
               qqOh spannedColumns = new qqOh();
               Iqap seenRows = new Iqap();
               qqOh spannedRows = new qqOh();
-              uV1w cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
-              while (cells.fh())
+              IIterator cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
+              while (cells.HasNext())
               {
-                ihHA.Cell cell = (ihHA.Cell) cells.qjo3();
+                ihHA.Cell cell = (ihHA.Cell) cells.Next();
                 zhHu row = (zhHu) this.columnMap.b((object) cell.EhHR);
                 if (!seenRows.c((object) row))
                 {
@@ -870,10 +870,10 @@ namespace qAP9
               qqOh spannedColumns = new qqOh();
               Iqap seenRows = new Iqap();
               qqOh spannedRows = new qqOh();
-              uV1w cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
-              while (cells.fh())
+              IIterator cells = mqf8.b((System.Collections.IEnumerable) cellId.MYFw);
+              while (cells.HasNext())
               {
-                ihHA.Cell cell = (ihHA.Cell) cells.qjo3();
+                ihHA.Cell cell = (ihHA.Cell) cells.Next();
                 zhHu row = (zhHu) this.rowMap.b((object) cell.Row);
                 if (!seenRows.c((object) row))
                 {

@@ -84,10 +84,10 @@ namespace qAP9
 
 		private void AlignPaths(Lqf3 paths, int index)
 		{
-			uV1w groupCursor = GroupBySegment(paths, index).ri();
-			while (groupCursor.fh())
+			IIterator groupCursor = GroupBySegment(paths, index).ri();
+			while (groupCursor.HasNext())
 			{
-				Lqf3 group = (Lqf3)groupCursor.qjo3();
+				Lqf3 group = (Lqf3)groupCursor.Next();
 				UnifyRanges(group, index);
 				AlignPaths(group, index + 1);
 			}
@@ -108,10 +108,10 @@ namespace qAP9
 			Lqf3 groups = new Lqf3();
 			EdgePath previous = null;
 			Lqf3 group = new Lqf3();
-			uV1w cursor = candidates.ri();
-			while (cursor.fh())
+			IIterator cursor = candidates.ri();
+			while (cursor.HasNext())
 			{
-				EdgePath item = (EdgePath)cursor.qjo3();
+				EdgePath item = (EdgePath)cursor.Next();
 				if (previous != null && (item.orientations[index] != previous.orientations[index] || Math.Abs(item.coordinates[index] - previous.coordinates[index]) >= 1E-06))
 				{
 					if (group.Count >= 2)

@@ -185,10 +185,10 @@ namespace qAP9 {
 		} 
 
 		private bool HasNewOverlaps(LqyC graph) { 
-			uV1w cursor = nodeInfos.b(); 
-			while (cursor.fh())
+			IIterator cursor = nodeInfos.b(); 
+			while (cursor.HasNext())
 			{ 
-				NodeInfo info = (NodeInfo) cursor.qjo3(); 
+				NodeInfo info = (NodeInfo) cursor.Next(); 
 				info.SetBounds(graph.QjaU(info.GetNode())); 
 			} 
 			OverlapHandler handler = new OverlapHandler(true); 
@@ -302,10 +302,10 @@ namespace qAP9 {
 
 		private void RestoreEdges(LqyC graph){ 
 			if (reroutedEdges != null) { 
-				uV1w cursor; 
-				for (cursor = reroutedEdges.ri(); cursor.fh(); )
+				IIterator cursor; 
+				for (cursor = reroutedEdges.ri(); cursor.HasNext(); )
 				{ 
-					zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) cursor.qjo3(); 
+					zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge) cursor.Next(); 
 					RAY7 edgeLayout = graph.Pj2h(edge); 
 					edgeLayout.tjeT(); 
 					edgeLayout.SourcePoint = (fhpl) sourcePoints.Get(edge); 

@@ -263,10 +263,10 @@ namespace qAP9
 					}
 				}
 			}
-			uV1w iterator = sequence[startIndex].ri();
-			while (iterator.fh())
+			IIterator iterator = sequence[startIndex].ri();
+			while (iterator.HasNext())
 			{
-				int edgeIndex = gqw7.b((System.IConvertible)iterator.qjo3());
+				int edgeIndex = gqw7.b((System.IConvertible)iterator.Next());
 				metrics.a(edgeIndex, !metrics.a(edgeIndex));
 			}
 			rAp6 startNode = eulerCircuit[startIndex];
@@ -288,10 +288,10 @@ namespace qAP9
 			{
 				metrics.a(i2, router.qYHM(edgeOrder[i2]));
 			}
-			uV1w iterator3 = sequence[startIndex].ri();
-			while (iterator3.fh())
+			IIterator iterator3 = sequence[startIndex].ri();
+			while (iterator3.HasNext())
 			{
-				int edgeIndex = gqw7.b((System.IConvertible)iterator3.qjo3());
+				int edgeIndex = gqw7.b((System.IConvertible)iterator3.Next());
 				metrics.a(edgeIndex, !metrics.a(edgeIndex));
 			}
 			return metrics;
@@ -318,11 +318,11 @@ namespace qAP9
 				{
 					return i;
 				}
-				uV1w iterator = mqf8.c<object>(bundles[i]);
+				IIterator iterator = mqf8.c<object>(bundles[i]);
 				int cost = 0;
-				while (iterator.fh())
+				while (iterator.HasNext())
 				{
-					int index = gqw7.b((System.IConvertible)iterator.qjo3());
+					int index = gqw7.b((System.IConvertible)iterator.Next());
 					int forwardDistance = ForwardDistance(edgeOrder[index], circle, positions);
 					int backwardDistance = circle.Length - forwardDistance;
 					cost += Math.Abs(forwardDistance - backwardDistance);

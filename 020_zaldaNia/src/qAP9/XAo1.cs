@@ -197,10 +197,10 @@ namespace qAP9
 			if (ports != null && !mqf8.b<object>(ports))
 			{
 				bool unconstrained = false;
-				uV1w iterator = mqf8.c<object>(ports);
-				while (iterator.fh())
+				IIterator iterator = mqf8.c<object>(ports);
+				while (iterator.HasNext())
 				{
-					LllN port = (LllN)iterator.qjo3();
+					LllN port = (LllN)iterator.Next();
 					if (!port.XjIk && port.WjI7() == AnySide)
 					{
 						unconstrained = true;
@@ -210,10 +210,10 @@ namespace qAP9
 				if (!unconstrained)
 				{
 					this.portCandidates = new Lqf3(ports.Count);
-					uV1w candidates = mqf8.c<object>(ports);
-					while (candidates.fh())
+					IIterator candidates = mqf8.c<object>(ports);
+					while (candidates.HasNext())
 					{
-						LllN port = (LllN)candidates.qjo3();
+						LllN port = (LllN)candidates.Next();
 						this.portCandidates.Add(new PortCandidate(this, port, resolver));
 					}
 				}
@@ -239,10 +239,10 @@ namespace qAP9
 					Mqfm.a(this.openSides, true);
 					return;
 				}
-				uV1w iterator = mqf8.c<object>(ports);
-				while (iterator.fh())
+				IIterator iterator = mqf8.c<object>(ports);
+				while (iterator.HasNext())
 				{
-					LllN port = (LllN)iterator.qjo3();
+					LllN port = (LllN)iterator.Next();
 					if (port.WjI7() == AnySide)
 					{
 						Mqfm.a(this.openSides, true);
@@ -741,10 +741,10 @@ namespace qAP9
 			{
 				return limit;
 			}
-			uV1w iterator = this.portCandidates.ri();
-			while (iterator.fh())
+			IIterator iterator = this.portCandidates.ri();
+			while (iterator.HasNext())
 			{
-				PortCandidate candidate = (PortCandidate)iterator.qjo3();
+				PortCandidate candidate = (PortCandidate)iterator.Next();
 				int index = 0;
 				while (index < candidate.Segments.Length)
 				{
@@ -827,10 +827,10 @@ namespace qAP9
 			{
 				return false;
 			}
-			uV1w iterator = mqf8.c<object>(ports);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(ports);
+			while (iterator.HasNext())
 			{
-				if (((LllN)iterator.qjo3()).WjI7() != AnySide)
+				if (((LllN)iterator.Next()).WjI7() != AnySide)
 				{
 					return true;
 				}

@@ -248,10 +248,10 @@ namespace qAP9
 		  Lqf3 originalEdgeWeights = new Lqf3();
 		  Lqf3 mappedEdgeWeights = new Lqf3();
 
-		  uV1w eit = edgeWeights.ri();
-		  while (eit.fh())
+		  IIterator eit = edgeWeights.ri();
+		  while (eit.HasNext())
 		  {
-		YlAN edgeWeight = (YlAN) eit.qjo3();
+		YlAN edgeWeight = (YlAN) eit.Next();
 		  YlRY edgeWeightPriority = edgeWeight.mj2H;
 		  if (alternativeRule)
 		  {

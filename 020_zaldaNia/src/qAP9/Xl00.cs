@@ -74,7 +74,7 @@ namespace qAP9
             }
             groupByKey[key] = group;
         }
-        internal virtual uV1w SYHv()
+        internal virtual IIterator SYHv()
         {
             return mqf8.c<object>(keys);
         }

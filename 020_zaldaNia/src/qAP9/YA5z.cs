@@ -115,10 +115,10 @@ namespace qAP9
             {
                 return;
             }
-            uV1w cellCursor = mqf8.c<object>(cells);
-            while (cellCursor.fh())
+            IIterator cellCursor = mqf8.c<object>(cells);
+            while (cellCursor.HasNext())
             {
-                dleg cell = (dleg)cellCursor.qjo3();
+                dleg cell = (dleg)cellCursor.Next();
                 Phhn cellEdges = (Phhn)groups[cell];
                 mhpm cellSegments = cell.lYAc;
                 var fixedEdges = new Phhn();

@@ -722,10 +722,10 @@ namespace qAP9
             {
                 return false;
             }
-            uV1w cursor = mqf8.c<object>(items);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(items);
+            while (cursor.HasNext())
             {
-                LllN item = (LllN)cursor.qjo3();
+                LllN item = (LllN)cursor.Next();
                 if (item.XjIk)
                 {
                     return true;

@@ -124,9 +124,9 @@ namespace qAP9
 			internal yAcu(eqUe source)
 				: this()
 			{
-				for (uV1w cursor = source.PjL3; cursor.fh(); )
+				for (IIterator cursor = source.PjL3; cursor.HasNext(); )
 				{
-					eqUe.zqUN entry = (eqUe.zqUN)cursor.qjo3();
+					eqUe.zqUN entry = (eqUe.zqUN)cursor.Next();
 					LllN port = entry.OjL9;
 					ports.Add(port);
 					if (!port.XjIk)

@@ -194,9 +194,9 @@ namespace qAP9
             bool result = true;
             bool sameSide = sourceSide == flipped;
 
-            for (uV1w j = mqf8.c(list); j.fh();)
+            for (IIterator j = mqf8.c(list); j.HasNext();)
             {
-                LllN st = (LllN) j.qjo3();
+                LllN st = (LllN) j.Next();
                 if (ports)
                     result &= st.WjIM(sameSide ? DIR_LEFT : DIR_RIGHT) || st.WjIM(DIR_TREE_EDGE_LEFT) || st.WjIM(DIR_TREE_EDGE_RIGHT);
                 else

@@ -700,10 +700,10 @@ namespace qAP9
                 return null;
             }
             LllN result = null;
-            uV1w cursor = mqf8.b(A_0);
-            while (cursor.fh())
+            IIterator cursor = mqf8.b(A_0);
+            while (cursor.HasNext())
             {
-                LllN candidate = (LllN)cursor.qjo3();
+                LllN candidate = (LllN)cursor.Next();
                 if (result == null)
                 {
                     result = candidate;

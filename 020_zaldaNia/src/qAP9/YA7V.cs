@@ -571,10 +571,10 @@ namespace qAP9
          {
             if (!mqf8.b<object>(ports))
             {
-               uV1w iterator = mqf8.c<object>(ports);
-               while (iterator.fh())
+               IIterator iterator = mqf8.c<object>(ports);
+               while (iterator.HasNext())
                {
-                  if (((LllN)iterator.qjo3()).XjIk)
+                  if (((LllN)iterator.Next()).XjIk)
                   {
                      return true;
                   }

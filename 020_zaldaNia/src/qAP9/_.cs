@@ -148,10 +148,10 @@ lAu0.MAu6(boxes, handler);
 }
 if (!handler.GetLabelBoxes().rr())
 {
-uV1w candidates = handler.GetLabelBoxes().ri();
-while (candidates.fh())
+IIterator candidates = handler.GetLabelBoxes().ri();
+while (candidates.HasNext())
 {
-EdgeLabelBox labelBox = (EdgeLabelBox) candidates.qjo3();
+EdgeLabelBox labelBox = (EdgeLabelBox) candidates.Next();
 Lqf3 overlaps = labelBox.GetOverlaps();
 if (overlaps != null)
 {
@@ -160,10 +160,10 @@ AAEX info = PjMr(edge);
 int segmentIndex = info.c(labelBox.GetIndex());
 if (!this.c(segments[edge.nAyb()][segmentIndex]))
 {
-uV1w others = overlaps.ri();
-while (others.fh())
+IIterator others = overlaps.ri();
+while (others.HasNext())
 {
-pAuO other = (pAuO) others.qjo3();
+pAuO other = (pAuO) others.Next();
 if (LabelOverlaps(labelBox, other))
 {
 if (HAeY)
@@ -261,10 +261,10 @@ IList<object>[] groups = GetEdgeGroups(nodes.qjnJ, sourceGroups, targetGroups);
 for (int k = 0; k < groups.Length; k++)
 {
 IList<object> open = new Lqf3();
-uV1w ends = mqf8.c<object>(groups[k]);
-while (ends.fh())
+IIterator ends = mqf8.c<object>(groups[k]);
+while (ends.HasNext())
 {
-EdgeEnd end = (EdgeEnd) ends.qjo3();
+EdgeEnd end = (EdgeEnd) ends.Next();
 AAEX info = PjMr(end.edge);
 if (info.c() || info.d() != null)
 {
@@ -288,10 +288,10 @@ void CheckEdgeGroup(LqyC graph, IList<object> group)
 qqOh boxes = new qqOh();
 zaldaNia.Algorithms.Graph components = new zaldaNia.Algorithms.Graph();
 NqCc nodeMap = components.IjbT();
-uV1w ends = mqf8.c<object>(group);
-while (ends.fh())
+IIterator ends = mqf8.c<object>(group);
+while (ends.HasNext())
 {
-EdgeEnd end = (EdgeEnd) ends.qjo3();
+EdgeEnd end = (EdgeEnd) ends.Next();
 mhpm path = graph.hja6(end.edge);
 AA4F line = end.atSource ? path.chp0(0) : path.chp0(path.Khp2() - 1);
 AAEX info = PjMr(end.edge);
@@ -567,10 +567,10 @@ else
 {
 int lastIndex = graph.hja6(edge).EhpF() - 2;
 int? min = null, max = null;
-uV1w values = indices.ri();
-while (values.fh())
+IIterator values = indices.ri();
+while (values.HasNext())
 {
-int? value = (int?) values.qjo3();
+int? value = (int?) values.Next();
 if (!min.HasValue || gqw7.b((IConvertible) value) < gqw7.b((IConvertible) min))
 {
 min = value;
@@ -1457,10 +1457,10 @@ rAp6 node = components.tjbA();
 YAef[] pathSegments = new YAef[points.Count - 1];
 fhpl previous = null;
 int count = 0;
-uV1w pointCursor = points.b();
-while (pointCursor.fh())
+IIterator pointCursor = points.b();
+while (pointCursor.HasNext())
 {
-fhpl point = (fhpl) pointCursor.qjo3();
+fhpl point = (fhpl) pointCursor.Next();
 if (previous != null)
 {
 pathSegments[count++] = new YAef(edge, new AA4F(previous, point), node);

@@ -57,10 +57,10 @@ namespace qAP9
                }
                else
                {
-                   uV1w cursor = mqf8.c<System.Object>(sink.j());
-                   while (cursor.fh())
+                   IIterator cursor = mqf8.c<System.Object>(sink.j());
+                   while (cursor.HasNext())
                    {
-                       DAEp.UAEg entry = (DAEp.UAEg)cursor.qjo3();
+                       DAEp.UAEg entry = (DAEp.UAEg)cursor.Next();
                        entry.a(context.ajbS(entry.a()));
                    }
                }
@@ -78,10 +78,10 @@ namespace qAP9
                }
                else
                {
-                   uV1w cursor = mqf8.c<System.Object>(source.i());
-                   while (cursor.fh())
+                   IIterator cursor = mqf8.c<System.Object>(source.i());
+                   while (cursor.HasNext())
                    {
-                       DAEp.UAEg entry = (DAEp.UAEg)cursor.qjo3();
+                       DAEp.UAEg entry = (DAEp.UAEg)cursor.Next();
                        entry.a(context.wjaN(entry.a()));
                    }
                }

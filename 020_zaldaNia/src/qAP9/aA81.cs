@@ -106,10 +106,10 @@ namespace qAP9
 					groups.Add(edgeGroup);
 				}
 			}
-			uV1w iterator = groups.ri();
-			while (iterator.fh())
+			IIterator iterator = groups.ri();
+			while (iterator.HasNext())
 			{
-				var group = (EdgeGroup)iterator.qjo3();
+				var group = (EdgeGroup)iterator.Next();
 				if (group.processed)
 				{
 					continue;
@@ -206,10 +206,10 @@ namespace qAP9
 
 		private void RestoreOriginalEntrances(System.Collections.Generic.IList<object> groups)
 		{
-			uV1w iterator = mqf8.c<object>(groups);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(groups);
+			while (iterator.HasNext())
 			{
-				var group = (EdgeGroup)iterator.qjo3();
+				var group = (EdgeGroup)iterator.Next();
 				for (var i = 0; i < group.edges.Count; i++)
 				{
 					var edge = (zaldaNia.Algorithms.Edge)group.edges[i];
@@ -218,10 +218,10 @@ namespace qAP9
 					{
 						continue;
 					}
-					uV1w copies = mqf8.c<object>((System.Collections.Generic.IList<object>)copiedEntrancesByPath[path]);
-					while (copies.fh())
+					IIterator copies = mqf8.c<object>((System.Collections.Generic.IList<object>)copiedEntrancesByPath[path]);
+					while (copies.HasNext())
 					{
-						var copy = (JleK)copies.qjo3();
+						var copy = (JleK)copies.Next();
 						var original = (JleK)originalEntrances[copy];
 						var index = path.TYlr(copy);
 						path.uYlC(index, original);
@@ -236,18 +236,18 @@ namespace qAP9
 
 		private void UpdateOriginalEntrances(System.Collections.Generic.IList<object> groups)
 		{
-			uV1w iterator = mqf8.c<object>(groups);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(groups);
+			while (iterator.HasNext())
 			{
-				var entrances = ((EdgeGroup)iterator.qjo3()).entrances;
+				var entrances = ((EdgeGroup)iterator.Next()).entrances;
 				if (mqf8.b<object>(entrances))
 				{
 					continue;
 				}
-				uV1w entranceIterator = mqf8.c<object>(entrances);
-				while (entranceIterator.fh())
+				IIterator entranceIterator = mqf8.c<object>(entrances);
+				while (entranceIterator.HasNext())
 				{
-					var entrance = (JleK)entranceIterator.qjo3();
+					var entrance = (JleK)entranceIterator.Next();
 					if (originalEntrances.ContainsKey(entrance))
 					{
 						((JleK)originalEntrances[entrance]).EYAI(entrance.PYA8());
@@ -259,10 +259,10 @@ namespace qAP9
 		private void MergeSharedPaths(DlNB context, System.Collections.Generic.IList<object> groups)
 		{
 			var grid = XjNv().AjcI.mjkI;
-			uV1w iterator = mqf8.c<object>(groups);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(groups);
+			while (iterator.HasNext())
 			{
-				var group = (EdgeGroup)iterator.qjo3();
+				var group = (EdgeGroup)iterator.Next();
 				var paths = new Lqf3(group.edges.Count);
 				for (var i = 0; i < group.edges.Count; i++)
 				{
@@ -345,10 +345,10 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w iterator = mqf8.c<object>(currentGroup.entrances);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(currentGroup.entrances);
+			while (iterator.HasNext())
 			{
-				var entrance = (JleK)iterator.qjo3();
+				var entrance = (JleK)iterator.Next();
 				if (!HjNB.yYhN(entrance.HYAt) || HjNB.wYhE(entrance.HYAt))
 				{
 					entrance.kYVl(false);
@@ -395,10 +395,10 @@ namespace qAP9
 			{
 				return info;
 			}
-			uV1w iterator = mqf8.c<object>((System.Collections.Generic.IList<object>)copiedEntrancesByPath[path]);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>((System.Collections.Generic.IList<object>)copiedEntrancesByPath[path]);
+			while (iterator.HasNext())
 			{
-				var copy = (JleK)iterator.qjo3();
+				var copy = (JleK)iterator.Next();
 				if (originalEntrances[copy].Equals(entrance))
 				{
 					return edgeInfo.kYqD(copy);

@@ -114,10 +114,10 @@ namespace qAP9
 						s = f.UjJ3();
 					}
 					s.ljsV(h);
-					uV1w m = h.ri();
-					while (m.fh())
+					IIterator m = h.ri();
+					while (m.HasNext())
 					{
-						iVD8.DV8p n = ((DVyi) m.qjo3()).a();
+						iVD8.DV8p n = ((DVyi) m.Next()).a();
 						UpdateNode(n, f);
 					}
 					Reorder(i, j, f);

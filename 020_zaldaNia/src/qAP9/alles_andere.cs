@@ -438,7 +438,7 @@ namespace qAP9
         None = -2
     }
 
-    internal interface hqIn : uV1w
+    internal interface hqIn : IIterator
     {
         void rjsc(object p0);
         [System.Runtime.CompilerServices.SpecialName]

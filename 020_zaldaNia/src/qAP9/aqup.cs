@@ -104,10 +104,10 @@ namespace qAP9
 
         internal virtual void a(TVhJ layers, NqCc excluded)
         {
-            uV1w items = this.qquT.ri();
-            while (items.fh())
+            IIterator items = this.qquT.ri();
+            while (items.HasNext())
             {
-                vqjC item = (vqjC) items.qjo3();
+                vqjC item = (vqjC) items.Next();
                 item.Hqjn = null;
                 item.Jqjs = null;
                 item.wqYO = null;

@@ -147,10 +147,10 @@ namespace qAP9
 			}
 			if (hasCandidates)
 			{
-				uV1w candidateCursor = mqf8.c<object>(edgeCandidates);
-				while (candidateCursor.fh())
+				IIterator candidateCursor = mqf8.c<object>(edgeCandidates);
+				while (candidateCursor.HasNext())
 				{
-					if (((LllN)candidateCursor.qjo3()).WjIM((lqzF)side))
+					if (((LllN)candidateCursor.Next()).WjIM((lqzF)side))
 					{
 						return true;
 					}
@@ -159,10 +159,10 @@ namespace qAP9
 			}
 			if (nodeCandidates != null)
 			{
-				uV1w entryCursor = nodeCandidates.PjL3;
-				while (entryCursor.fh())
+				IIterator entryCursor = nodeCandidates.PjL3;
+				while (entryCursor.HasNext())
 				{
-					eqUe.zqUN entry = (eqUe.zqUN)entryCursor.qjo3();
+					eqUe.zqUN entry = (eqUe.zqUN)entryCursor.Next();
 					LllN candidate = entry.OjL9;
 					if (candidate.WjI7() != (lqzF)255 && this.MatchesSide(candidate, side) && entry.djLR() >= node.EApx())
 					{
@@ -256,10 +256,10 @@ namespace qAP9
 			{
 				foreach (int side in restriction.GetAllowedSides(atSource))
 				{
-					uV1w candidateCursor = mqf8.c<object>(edgeCandidates);
-					while (candidateCursor.fh())
+					IIterator candidateCursor = mqf8.c<object>(edgeCandidates);
+					while (candidateCursor.HasNext())
 					{
-						LllN candidate = (LllN)candidateCursor.qjo3();
+						LllN candidate = (LllN)candidateCursor.Next();
 						if (candidate.WjI7() == (lqzF)255)
 						{
 							if (candidate.XjIk)
@@ -282,10 +282,10 @@ namespace qAP9
 			{
 				foreach (int side in restriction.GetAllowedSides(atSource))
 				{
-					uV1w entryCursor = nodeCandidates.PjL3;
-					while (entryCursor.fh())
+					IIterator entryCursor = nodeCandidates.PjL3;
+					while (entryCursor.HasNext())
 					{
-						eqUe.zqUN entry = (eqUe.zqUN)entryCursor.qjo3();
+						eqUe.zqUN entry = (eqUe.zqUN)entryCursor.Next();
 						LllN candidate = entry.OjL9;
 						if (candidate.WjI7() != (lqzF)255 && entry.djLR() >= node.EApx() && this.MatchesSide(candidate, side))
 						{

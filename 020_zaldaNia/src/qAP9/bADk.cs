@@ -52,10 +52,10 @@ namespace qAP9
 
 		private static bool HasRestrictedRule(FAwc ruleSet)
 		{
-			uV1w enumerator = mqf8.c<object>(ruleSet.a(false));
-			while (enumerator.fh())
+			IIterator enumerator = mqf8.c<object>(ruleSet.a(false));
+			while (enumerator.HasNext())
 			{
-				LllN rule = (LllN)enumerator.qjo3();
+				LllN rule = (LllN)enumerator.Next();
 				if (rule != null && rule.WjI7() != (lqzF)255)
 				{
 					return true;
@@ -264,10 +264,10 @@ namespace qAP9
 				return false;
 			}
 			vAxE bounds = XjNv().XjKM.QjaU(node);
-			uV1w enumerator = mqf8.c<object>(areaRules);
-			while (enumerator.fh())
+			IIterator enumerator = mqf8.c<object>(areaRules);
+			while (enumerator.HasNext())
 			{
-				LllN rule = (LllN)enumerator.qjo3();
+				LllN rule = (LllN)enumerator.Next();
 				fhpl area = rules.a(rule, false);
 				if (bounds.SjbO(area))
 				{

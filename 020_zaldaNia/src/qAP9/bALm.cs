@@ -457,19 +457,19 @@ namespace qAP9
         return new AA4F[0];
       Lqf3 result = new Lqf3();
       Lqf3 keptValues = new Lqf3(values.Count);
-      uV1w valueIterator = mqf8.c<object>(values);
-      uV1w segmentIterator = mqf8.c<object>(segments);
-      while (segmentIterator.fh())
+      IIterator valueIterator = mqf8.c<object>(values);
+      IIterator segmentIterator = mqf8.c<object>(segments);
+      while (segmentIterator.HasNext())
       {
-        AA4F segment = (AA4F) segmentIterator.qjo3();
+        AA4F segment = (AA4F) segmentIterator.Next();
         if (segment.bjxM() > 1E-06)
         {
           result.Add((object) segment);
-          if (valueIterator.fh())
-            keptValues.Add(valueIterator.qjo3());
+          if (valueIterator.HasNext())
+            keptValues.Add(valueIterator.Next());
         }
-        else if (valueIterator.fh())
-          valueIterator.qjo3();
+        else if (valueIterator.HasNext())
+          valueIterator.Next();
       }
       values.Clear();
       mqf8.b<object>((ICollection<object>) values, (IEnumerable<object>) keptValues);
@@ -644,20 +644,20 @@ namespace qAP9
 
     protected virtual void OjkQ([NotNull] Plic partition)
     {
-      uV1w uV1w = mqf8.c<object>(this.tjcH);
-      while (uV1w.fh())
+      IIterator IIterator = mqf8.c<object>(this.tjcH);
+      while (IIterator.HasNext())
       {
-        BliK extension = (BliK) uV1w.qjo3();
+        BliK extension = (BliK) IIterator.Next();
         partition.IYqV(extension);
       }
     }
 
     protected virtual void Ajkz([NotNull] Plic partition)
     {
-      uV1w uV1w = mqf8.c<object>(this.tjcH);
-      while (uV1w.fh())
+      IIterator IIterator = mqf8.c<object>(this.tjcH);
+      while (IIterator.HasNext())
       {
-        BliK extension = (BliK) uV1w.qjo3();
+        BliK extension = (BliK) IIterator.Next();
         extension.ajeM();
         partition.IYqq(extension);
       }
@@ -691,10 +691,10 @@ namespace qAP9
 
     protected virtual void rjcq([NotNull] vlMK pathSearch)
     {
-      uV1w uV1w = mqf8.c<object>(this.Fjcl);
-      while (uV1w.fh())
+      IIterator IIterator = mqf8.c<object>(this.Fjcl);
+      while (IIterator.HasNext())
       {
-        qAoN extension = (qAoN) uV1w.qjo3();
+        qAoN extension = (qAoN) IIterator.Next();
         pathSearch.JYln(extension);
       }
     }
@@ -779,10 +779,10 @@ namespace qAP9
       }
       Bqwq groupEdges = new Bqwq();
       qqOh result = new qqOh();
-      uV1w uV1w = mqf8.c<object>(infos.n());
-      while (uV1w.fh())
+      IIterator IIterator = mqf8.c<object>(infos.n());
+      while (IIterator.HasNext())
       {
-        nAJd group = (nAJd) uV1w.qjo3();
+        nAJd group = (nAJd) IIterator.Next();
         Phhn members = new Phhn();
         groupEdges.set_Item(group, members);
         if (group.f())
@@ -804,10 +804,10 @@ namespace qAP9
             ((Phhn) groupEdges.get_Item(group)).Add((object) edge);
         }
       }
-      uV1w = mqf8.c<object>(infos.n());
-      while (uV1w.fh())
+      IIterator = mqf8.c<object>(infos.n());
+      while (IIterator.HasNext())
       {
-        nAJd group = (nAJd) uV1w.qjo3();
+        nAJd group = (nAJd) IIterator.Next();
         Phhn members = (Phhn) groupEdges.get_Item(group);
         if (!members.kqOp())
         {
@@ -869,10 +869,10 @@ namespace qAP9
           continue;
         bool flag = false;
         qqOh candidates = new qqOh();
-        uV1w uV1w = mqf8.c<object>(collection);
-        while (uV1w.fh())
+        IIterator IIterator = mqf8.c<object>(collection);
+        while (IIterator.HasNext())
         {
-          LllN candidate = (LllN) uV1w.qjo3();
+          LllN candidate = (LllN) IIterator.Next();
           int[] numArray = bALm.GetDirections(candidate);
           if (numArray.Length > 1)
           {
@@ -1033,10 +1033,10 @@ namespace qAP9
         XqXT storedPaths = g.Cjb0();
         DqDb DqDb = VlAI.slVu(g, g.Vjbm());
         double num = DqDb.Aj2A + DqDb.Vj2V;
-        uV1w uV1w = mqf8.c<object>(buses);
-        while (uV1w.fh())
+        IIterator IIterator = mqf8.c<object>(buses);
+        while (IIterator.HasNext())
         {
-          jAWH bus = (jAWH) uV1w.qjo3();
+          jAWH bus = (jAWH) IIterator.Next();
           this.edgeInfos.a(bus);
           hider.XY6N(bus.f());
           cAWI.a(g, this.edgeInfos, this, bus, val1);
@@ -1127,10 +1127,10 @@ namespace qAP9
       GAIK gaik = infos.b(first).xj7x;
       double num1 = 0.0;
       double num2 = 0.0;
-      uV1w uV1w = mqf8.c<object>(bus.sj2T());
-      while (uV1w.fh())
+      IIterator IIterator = mqf8.c<object>(bus.sj2T());
+      while (IIterator.HasNext())
       {
-        PAWL pawl = (PAWL) uV1w.qjo3();
+        PAWL pawl = (PAWL) IIterator.Next();
         num2 += pawl.d().bjxM();
         fqJR edges = pawl.e().QApv();
         while (edges.vj5N())
@@ -1172,18 +1172,18 @@ namespace qAP9
 
     private void RouteBusComponents(jAWH bus, LqyC graph, eAsJ infos)
     {
-      uV1w parts = mqf8.c<object>(bus.sj2T());
-      while (parts.fh())
+      IIterator parts = mqf8.c<object>(bus.sj2T());
+      while (parts.HasNext())
       {
-        if (((PAWL) parts.qjo3()).b() == null)
+        if (((PAWL) parts.Next()).b() == null)
           return;
       }
       Bqwq groupsByKey = new Bqwq();
       Lqf3 groups = new Lqf3();
-      uV1w uV1w1 = mqf8.c<object>(bus.sj2T());
-      while (uV1w1.fh())
+      IIterator uV1w1 = mqf8.c<object>(bus.sj2T());
+      while (uV1w1.HasNext())
       {
-        PAWL pawl = (PAWL) uV1w1.qjo3();
+        PAWL pawl = (PAWL) uV1w1.Next();
         object key = pawl.b();
         bALm.EdgeGroup group = (bALm.EdgeGroup) groupsByKey.get_Item(key);
         if (group == null)
@@ -1195,10 +1195,10 @@ namespace qAP9
         group.AddPart(pawl);
       }
       Lqf3 singleEdgeGroups = new Lqf3();
-      uV1w uV1w2 = groups.ri();
-      while (uV1w2.fh())
+      IIterator uV1w2 = groups.ri();
+      while (uV1w2.HasNext())
       {
-        bALm.EdgeGroup group = (bALm.EdgeGroup) uV1w2.qjo3();
+        bALm.EdgeGroup group = (bALm.EdgeGroup) uV1w2.Next();
         if (group.GetCount() != 1)
         {
           group.MarkEdges(false, infos);
@@ -1214,9 +1214,9 @@ namespace qAP9
       infos.a(bus);
       this.Route(graph, gqw7.d());
       infos.a((jAWH) null);
-      uV1w uV1w3 = singleEdgeGroups.ri();
-      while (uV1w3.fh())
-        ((bALm.EdgeGroup) uV1w3.qjo3()).MarkParts(true);
+      IIterator uV1w3 = singleEdgeGroups.ri();
+      while (uV1w3.HasNext())
+        ((bALm.EdgeGroup) uV1w3.Next()).MarkParts(true);
     }
 
     private void RunSubLayout(LqyC graph, bool includeLabels)
@@ -1315,11 +1315,11 @@ namespace qAP9
         }
         XqXT routedEdges = uhOT.ahOd();
         Phhn routedList = new Phhn();
-        uV1w groups = mqf8.c<object>(this.CreateEdgeGroups(graph.Cjbp(), this.edgeInfos, false));
-        while (groups.fh())
+        IIterator groups = mqf8.c<object>(this.CreateEdgeGroups(graph.Cjbp(), this.edgeInfos, false));
+        while (groups.HasNext())
         {
           this.abortHandler.nYq9();
-          Phhn group = (Phhn) groups.qjo3();
+          Phhn group = (Phhn) groups.Next();
           router.zYh3(group);
           if (unlimited)
           {
@@ -1496,10 +1496,10 @@ namespace qAP9
       for (fqJR edges = restoredEdges.thhs(); edges.vj5N(); edges.fj57())
       {
         Edge edge = edges.SjnK;
-        uV1w pointIterator = mqf8.c<object>(this.Ljk0(edge).Ej75);
-        while (pointIterator.fh())
+        IIterator pointIterator = mqf8.c<object>(this.Ljk0(edge).Ej75);
+        while (pointIterator.HasNext())
         {
-          fhpl point = (fhpl) pointIterator.qjo3();
+          fhpl point = (fhpl) pointIterator.Next();
           bool found = false;
           for (ohmq segments = graph.hja6(edge).ShpT(); segments.vj5N(); segments.fj57())
           {
@@ -1594,10 +1594,10 @@ namespace qAP9
       }
       else
       {
-        uV1w candidates = mqf8.c<object>(sourceCandidates);
-        while (candidates.fh())
+        IIterator candidates = mqf8.c<object>(sourceCandidates);
+        while (candidates.HasNext())
         {
-          LllN candidate = (LllN) candidates.qjo3();
+          LllN candidate = (LllN) candidates.Next();
           hqSe side = this.ToSide((int) candidate.WjI7());
           if (candidate.XjIk)
           {
@@ -1627,10 +1627,10 @@ namespace qAP9
       }
       else
       {
-        uV1w candidates = mqf8.c<object>(targetCandidates);
-        while (candidates.fh())
+        IIterator candidates = mqf8.c<object>(targetCandidates);
+        while (candidates.HasNext())
         {
-          LllN candidate = (LllN) candidates.qjo3();
+          LllN candidate = (LllN) candidates.Next();
           hqSe side = this.ToSide((int) candidate.WjI7()).HqSk;
           if (candidate.XjIk)
           {
@@ -1759,10 +1759,10 @@ namespace qAP9
           previousResult.wYhr(edge).tYqL();
       }
       Phhn reroutedEdges = new Phhn();
-      uV1w groups = mqf8.c<object>(this.CreateEdgeGroups(edges.thhs(), this.edgeInfos, true));
-      while (groups.fh())
+      IIterator groups = mqf8.c<object>(this.CreateEdgeGroups(edges.thhs(), this.edgeInfos, true));
+      while (groups.HasNext())
       {
-        Phhn group = (Phhn) groups.qjo3();
+        Phhn group = (Phhn) groups.Next();
         CAMh previousInfos = uhOT.ehOg();
         for (fqJR fqJr = group.thhs(); fqJr.vj5N(); fqJr.fj57())
         {
@@ -1929,9 +1929,9 @@ namespace qAP9
 
       internal virtual void MarkParts(bool value)
       {
-        uV1w uV1w = this.parts.ri();
-        while (uV1w.fh())
-          ((PAWL) uV1w.qjo3()).a(value);
+        IIterator IIterator = this.parts.ri();
+        while (IIterator.HasNext())
+          ((PAWL) IIterator.Next()).a(value);
       }
     }
 

@@ -56,16 +56,16 @@ namespace qAP9
         Ul7q group = (Ul7q) groups.get_Item(index);
         int position = 0;
         IList<object> members = group.JYhS();
-        uV1w iterator = mqf8.c<object>(members);
-        while (iterator.fh())
-          position += System.Math.Max(0, list.c(iterator.qjo3()));
+        IIterator iterator = mqf8.c<object>(members);
+        while (iterator.HasNext())
+          position += System.Math.Max(0, list.c(iterator.Next()));
 
         position /= members.Count;
         ql7P representative = group.DYhQ();
         list.b(position, (object) representative);
         iterator = mqf8.c<object>(members);
-        while (iterator.fh())
-          list.b(iterator.qjo3());
+        while (iterator.HasNext())
+          list.b(iterator.Next());
         channel.GYVJ(group);
       }
     }
@@ -82,10 +82,10 @@ namespace qAP9
         if (position > -1)
         {
           list.a(position);
-          uV1w iterator = mqf8.c<object>(group.JYhS());
-          while (iterator.fh())
+          IIterator iterator = mqf8.c<object>(group.JYhS());
+          while (iterator.HasNext())
           {
-            ql7P segment = (ql7P) iterator.qjo3();
+            ql7P segment = (ql7P) iterator.Next();
             if (!segment.XjIk)
               channel.kYVL(segment, channel.dYVt(representative));
             list.b(position++, (object) segment);
@@ -151,10 +151,10 @@ namespace qAP9
       double min = double.MaxValue;
       double max = double.MinValue;
       int index = 0;
-      uV1w iterator = bundle.b();
-      while (iterator.fh())
+      IIterator iterator = bundle.b();
+      while (iterator.HasNext())
       {
-        ql7P segment = (ql7P) iterator.qjo3();
+        ql7P segment = (ql7P) iterator.Next();
         min = System.Math.Min(min, segment.dYVT().fYlu());
         max = System.Math.Max(max, segment.dYVT().BYlO());
         this.segments[index] = segment;

@@ -165,17 +165,17 @@ namespace qAP9
 			double maxX = double.MinValue;
 			double minY = double.MaxValue;
 			double maxY = double.MinValue;
-			uV1w stationCursor = timeline.DYFa().b();
-			while (stationCursor.fh())
+			IIterator stationCursor = timeline.DYFa().b();
+			while (stationCursor.HasNext())
 			{
-				alzP station = (alzP) stationCursor.qjo3();
+				alzP station = (alzP) stationCursor.Next();
 				minX = Math.Min(minX, station.XYFe());
 				maxX = Math.Max(maxX, station.XYFe() + station.MYFv());
 			}
-			uV1w trackCursor = timeline.eYFs().b();
-			while (trackCursor.fh())
+			IIterator trackCursor = timeline.eYFs().b();
+			while (trackCursor.HasNext())
 			{
-				zhHu track = (zhHu) trackCursor.qjo3();
+				zhHu track = (zhHu) trackCursor.Next();
 				minY = Math.Min(minY, track.XYFe());
 				maxY = Math.Max(maxY, track.XYFe() + track.HYT3());
 			}
@@ -204,10 +204,10 @@ namespace qAP9
 			zhHu previousTrack = null;
 
 			// loop through the tracks
-			uV1w trackCursor = tracks.b();
-			while (trackCursor.fh())
+			IIterator trackCursor = tracks.b();
+			while (trackCursor.HasNext())
 			{
-				zhHu track = (zhHu) trackCursor.qjo3();
+				zhHu track = (zhHu) trackCursor.Next();
 				double height = track.HYTq();
 				double y = track.XYFe();
 				if (previousTrack != null)
@@ -234,10 +234,10 @@ namespace qAP9
 			alzP previousStation = null;
 
 			// loop through the stations
-			uV1w stationCursor = stations.b();
-			while (stationCursor.fh())
+			IIterator stationCursor = stations.b();
+			while (stationCursor.HasNext())
 			{
-				alzP station = (alzP) stationCursor.qjo3();
+				alzP station = (alzP) stationCursor.Next();
 				double width = station.sYF1();
 				double x = station.XYFe();
 				if (previousStation != null)
@@ -292,11 +292,11 @@ namespace qAP9
 
 			// the track anchors
 			zhHu previousTrack = null;
-			uV1w trackCursor = timeline.eYFs().b();
+			IIterator trackCursor = timeline.eYFs().b();
 			int trackIndex = 0;
-			while (trackCursor.fh())
+			while (trackCursor.HasNext())
 			{
-				zhHu track = (zhHu) trackCursor.qjo3();
+				zhHu track = (zhHu) trackCursor.Next();
 				double start = graph.yj2l(trackNodes[trackIndex]).Y;
 				if (previousTrack != null)
 				{
@@ -311,11 +311,11 @@ namespace qAP9
 
 			// the station anchors
 			alzP previousStation = null;
-			uV1w stationCursor = timeline.DYFa().b();
+			IIterator stationCursor = timeline.DYFa().b();
 			int stationIndex = 0;
-			while (stationCursor.fh())
+			while (stationCursor.HasNext())
 			{
-				alzP station = (alzP) stationCursor.qjo3();
+				alzP station = (alzP) stationCursor.Next();
 				double start = graph.yj2l(stationNodes[stationIndex]).X;
 				if (previousStation != null)
 				{
@@ -433,10 +433,10 @@ namespace qAP9
 			// get the height above the first track
 			double y = graph.rjaO(trackNodes[0]);
 			int index = 0;
-			uV1w stationCursor = timeline.DYFa().b();
-			while (stationCursor.fh())
+			IIterator stationCursor = timeline.DYFa().b();
+			while (stationCursor.HasNext())
 			{
-				alzP station = (alzP) stationCursor.qjo3();
+				alzP station = (alzP) stationCursor.Next();
 				rAp6 separator;
 				if (stationSeparators[index] == null)
 				{
@@ -476,10 +476,10 @@ namespace qAP9
 			// get the width left of the first station
 			double x = graph.nja3(stationNodes[0]);
 			int index = 0;
-			uV1w trackCursor = timeline.eYFs().b();
-			while (trackCursor.fh())
+			IIterator trackCursor = timeline.eYFs().b();
+			while (trackCursor.HasNext())
 			{
-				zhHu track = (zhHu) trackCursor.qjo3();
+				zhHu track = (zhHu) trackCursor.Next();
 				rAp6 separator;
 				if (trackSeparators[index] == null)
 				{

@@ -166,18 +166,18 @@ namespace qAP9
 
                 var seen = new oqwb();
 
-                uV1w busCursor = mqf8.c<object>(busStructure.sj2T());
-                while (busCursor.fh())
+                IIterator busCursor = mqf8.c<object>(busStructure.sj2T());
+                while (busCursor.HasNext())
                 {
-                    var busNode = (PAWL) busCursor.qjo3();
+                    var busNode = (PAWL) busCursor.Next();
 
                     if (busNode.a())
                     {
-                        uV1w edgeCursor = mqf8.c<object>(edgeMap.kYqO(busNode.e()));
+                        IIterator edgeCursor = mqf8.c<object>(edgeMap.kYqO(busNode.e()));
 
-                        while (edgeCursor.fh())
+                        while (edgeCursor.HasNext())
                         {
-                            var edge = (wlMu) edgeCursor.qjo3();
+                            var edge = (wlMu) edgeCursor.Next();
                             if (seen.Add(edge))
                             {
                                 crossingEdges.Add(edge);
@@ -195,10 +195,10 @@ namespace qAP9
             {
                 candidates.BYhc();
                 YlMA group = candidates.gYh9().Target;
-                uV1w cursor = crossingEdges.ri();
-                while (cursor.fh())
+                IIterator cursor = crossingEdges.ri();
+                while (cursor.HasNext())
                 {
-                    var edge = (wlMu) cursor.qjo3();
+                    var edge = (wlMu) cursor.Next();
                     if (!IsEdgeOfGroup(edge, group))
                     {
                         candidates.RYhv(edge);
@@ -207,10 +207,10 @@ namespace qAP9
 
                 if (candidates.qYh6() == 0)
                 {
-                    uV1w allCursor = crossingEdges.ri();
-                    while (allCursor.fh())
+                    IIterator allCursor = crossingEdges.ri();
+                    while (allCursor.HasNext())
                     {
-                        candidates.RYhv((wlMu) allCursor.qjo3());
+                        candidates.RYhv((wlMu) allCursor.Next());
                     }
                 }
             }
@@ -343,10 +343,10 @@ namespace qAP9
             var groupEdges = new Bqwq();
             IList<object> groups = a(graph, groupEdges);
             var result = new Lqf3(groups.Count);
-            uV1w cursor = mqf8.c<object>(groups);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(groups);
+            while (cursor.HasNext())
             {
-                var group = (dleg) cursor.qjo3();
+                var group = (dleg) cursor.Next();
                 var edges = (Phhn) groupEdges.get_Item(group);
                 if (!HasFixedEdge(edges, edgeData))
                 {
@@ -585,10 +585,10 @@ namespace qAP9
 
         private static bool IsInsideBus(LqyC graph, jAWH bus, fhpl point)
         {
-            uV1w cursor = mqf8.c<object>(bus.sj2T());
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(bus.sj2T());
+            while (cursor.HasNext())
             {
-                var busNode = (PAWL) cursor.qjo3();
+                var busNode = (PAWL) cursor.Next();
                 if (graph.QjaU(busNode.e()).SjbO(point))
                 {
                     return true;
@@ -603,10 +603,10 @@ namespace qAP9
             BusHit closest = null;
             var start = segment.mjxT;
 
-            uV1w cursor = mqf8.c<object>(bus.sj2T());
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(bus.sj2T());
+            while (cursor.HasNext())
             {
-                var busNode = (PAWL) cursor.qjo3();
+                var busNode = (PAWL) cursor.Next();
                 fhpl hit = nhmK.ehmI(new nhmK(graph.QjaU(busNode.e())), segment, 1e-06);
                 if (hit == null)
                 {
@@ -632,7 +632,7 @@ namespace qAP9
             IDictionary<object, object> busEdges = new Bqwq();
             XqXT originalEdges = uhOT.ahOd();
 
-            rAp6 busNode = ((PAWL) mqf8.c<object>(bus.sj2T()).qjo3()).e();
+            rAp6 busNode = ((PAWL) mqf8.c<object>(bus.sj2T()).Next()).e();
 
             fqJR freeCursor = CollectFreeEdges(bus, edgeData, graph).thhs();
             while (freeCursor.vj5N())
@@ -921,10 +921,10 @@ namespace qAP9
             IList<object> crossingPaths = bus.a(crossings, nodeToEdge);
             if (crossingPaths != null)
             {
-                uV1w pathCursor = mqf8.c<object>(crossingPaths);
-                while (pathCursor.fh())
+                IIterator pathCursor = mqf8.c<object>(crossingPaths);
+                while (pathCursor.HasNext())
                 {
-                    var crossingPath = (Cqsf) pathCursor.qjo3();
+                    var crossingPath = (Cqsf) pathCursor.Next();
 
                     rAp6 crossingNode = crossingPath.GqsS();
                     zaldaNia.Algorithms.Edge crossedEdge = (zaldaNia.Algorithms.Edge) nodeToEdge.Get(crossingNode);

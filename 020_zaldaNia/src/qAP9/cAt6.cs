@@ -91,10 +91,10 @@ namespace qAP9
 
 		private bool HasForeignNode(wlMu nodes)
 		{
-			uV1w cursor = mqf8.c<object>(wlMu.a(nodes));
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(wlMu.a(nodes));
+			while (cursor.HasNext())
 			{
-				rAp6 node = (rAp6)cursor.qjo3();
+				rAp6 node = (rAp6)cursor.Next();
 				if (!groupNodes.vYUD(node) || (object)node == sourceNode)
 				{
 					continue;

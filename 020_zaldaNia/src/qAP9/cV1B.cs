@@ -159,9 +159,9 @@ namespace qAP9
 		{
 			if (trackedBundles != null)
 			{
-				for (uV1w iterator = trackedBundles.b(); iterator.fh(); )
+				for (IIterator iterator = trackedBundles.b(); iterator.HasNext(); )
 				{
-					LinkBundle bundle = (LinkBundle)iterator.qjo3();
+					LinkBundle bundle = (LinkBundle)iterator.Next();
 					WV1X.a(bundle.NjeW());
 					bundle.MarkRemoved();
 				}
@@ -358,7 +358,7 @@ namespace qAP9
 			return head.GetNext() == head;
 		}
 
-		public virtual uV1w CreateIterator()
+		public virtual IIterator CreateIterator()
 		{
 			return new BundleList.Iterator(this);
 		}
@@ -469,19 +469,19 @@ namespace qAP9
 		public override string ToString()
 		{
 			string text = "[";
-			uV1w iterator = CreateIterator();
-			while (iterator.fh())
+			IIterator iterator = CreateIterator();
+			while (iterator.HasNext())
 			{
 				if (text != "[")
 				{
 					text += ", ";
 				}
-				text = text + "(" + iterator.qjo3().ToString() + ")";
+				text = text + "(" + iterator.Next().ToString() + ")";
 			}
 			return text + "]";
 		}
 
-		private sealed class Iterator : uV1w
+		private sealed class Iterator : IIterator
 		{
 			internal BundleListNode current;
 
@@ -494,18 +494,18 @@ namespace qAP9
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			public bool fh()
+			public bool HasNext()
 			{
 				return current.next != list.head;
 			}
 
-			public object qjo3()
+			public object Next()
 			{
 				current = current.next;
 				return current.GetBundle();
 			}
 
-			public void hjoO()
+			public void Remove()
 			{
 				BundleListNode previous = current.previous;
 				current.Remove();

@@ -468,10 +468,10 @@ namespace qAP9
             {
                 groups = ComputeGroups();
                 Cqsf result = new Cqsf();
-                uV1w keys = mqf8.c<object>(groups.Keys);
-                while (keys.fh())
+                IIterator keys = mqf8.c<object>(groups.Keys);
+                while (keys.HasNext())
                 {
-                    Lqf3 group = (Lqf3)groups[keys.qjo3()];
+                    Lqf3 group = (Lqf3)groups[keys.Next()];
                     Eqfc.a(group, new cVfv.rhl0.NodePositionComparer());
                     result.WqOY(group);
                 }

@@ -58,7 +58,7 @@ namespace qAP9
                 AssignPositions(graph, layers, ldp, itemFactory, false);
             }
             else {
-                vqjC group = (vqjC)fixedGroups.ri().qjo3();
+                vqjC group = (vqjC)fixedGroups.ri().Next();
                 CAMh layerAssignment = uhOT.ehOg();
                 Rl8D.zlIX groupLayers = new Rl8D.zlIX(ldp);
                 chOO hider = new chOO(graph);

@@ -49,10 +49,10 @@ namespace qAP9
 				IDataProvider componentMap = graph.ijb7(bhYQ.RhuR);
 				componentHider = new GhOA(graph, componentMap);
 			}
-			uV1w componentCursor = mqf8.c<object>(components);
-			while (componentCursor.fh())
+			IIterator componentCursor = mqf8.c<object>(components);
+			while (componentCursor.HasNext())
 			{
-				object component = componentCursor.qjo3();
+				object component = componentCursor.Next();
 				if (componentHider != null)
 				{
 					componentHider.OY6v(component);

@@ -68,10 +68,10 @@ namespace qAP9
 			aACe edgeInfo = HjNB.CYhF();
 			if (!HjNB.yYhN(cell) && edgeInfo.e() != null && !mqf8.b<object>(edgeInfo.e()))
 			{
-				uV1w cursor = mqf8.c<object>(XjNv().AjcI.ijcp.HYq3(cell));
-				while (cursor.fh())
+				IIterator cursor = mqf8.c<object>(XjNv().AjcI.ijcp.HYq3(cell));
+				while (cursor.HasNext())
 				{
-					YlMA obstacle = (YlMA)cursor.qjo3();
+					YlMA obstacle = (YlMA)cursor.Next();
 					if (obstacle.tYlv() is IntermediatePointData data && data.EdgeInfo == edgeInfo)
 					{
 						return 1000.0;
@@ -116,10 +116,10 @@ namespace qAP9
 				}
 				iACM segment = (iACM)edgeInfo.b()[0];
 				fhpl previousPoint = null;
-				uV1w cursor = mqf8.c<object>(points);
-				while (cursor.fh())
+				IIterator cursor = mqf8.c<object>(points);
+				while (cursor.HasNext())
 				{
-					fhpl point = (fhpl)cursor.qjo3();
+					fhpl point = (fhpl)cursor.Next();
 					if (previousPoint != null && previousPoint.XhpR(point) < 0.1)
 					{
 						continue;

@@ -65,17 +65,17 @@ namespace qAP9
 					double maxX = double.MinValue;
 					double maxY = double.MinValue;
 					double minY = double.MaxValue;
-					uV1w columnCursor = grid.DYFa().b();
-					while (columnCursor.fh())
+					IIterator columnCursor = grid.DYFa().b();
+					while (columnCursor.HasNext())
 					{
-						alzP column = (alzP)columnCursor.qjo3();
+						alzP column = (alzP)columnCursor.Next();
 						minX = Math.Min(minX, column.IYFi());
 						maxX = Math.Max(maxX, column.IYFi() + column.wYFT());
 					}
-					uV1w rowCursor = grid.eYFs().b();
-					while (rowCursor.fh())
+					IIterator rowCursor = grid.eYFs().b();
+					while (rowCursor.HasNext())
 					{
-						zhHu row = (zhHu)rowCursor.qjo3();
+						zhHu row = (zhHu)rowCursor.Next();
 						minY = Math.Min(minY, row.IYFi());
 						maxY = Math.Max(maxY, row.IYFi() + row.aYTj());
 					}

@@ -79,9 +79,9 @@ namespace qAP9
       {
         if (this.uVmb[index].cjdR() != null)
         {
-          uV1w cursor = this.uVmb[index].cjdR().b();
-          while (cursor.fh())
-            this.kVm2.Ajbj((Edge) cursor.qjo3());
+          IIterator cursor = this.uVmb[index].cjdR().b();
+          while (cursor.HasNext())
+            this.kVm2.Ajbj((Edge) cursor.Next());
         }
       }
     }
@@ -106,10 +106,10 @@ namespace qAP9
       for (int index = 0; index < backEdges.Length; ++index)
         backEdges[index] = new qqOh();
 
-      uV1w roots = adjacency.ajol();
-      while (roots.fh())
+      IIterator roots = adjacency.ajol();
+      while (roots.HasNext())
       {
-        rAp6 root = (rAp6) roots.qjo3();
+        rAp6 root = (rAp6) roots.Next();
         if (this.uVmb[root.mApJ()].vjoR() == -1)
         {
           pending.Add(null);
@@ -151,10 +151,10 @@ namespace qAP9
           }
           ordered[number] = vertex;
           ++number;
-          uV1w neighbours = adjacency.Mjoq(vertex.e());
-          while (neighbours.fh())
+          IIterator neighbours = adjacency.Mjoq(vertex.e());
+          while (neighbours.HasNext())
           {
-            Edge edge = (Edge) neighbours.qjo3();
+            Edge edge = (Edge) neighbours.Next();
             if (this.IsExcluded(edge) || edge.Source == edge.Target)
               continue;
             vV1Q neighbour = this.uVmb[edge.jAye(vertex.e()).mApJ()];
@@ -205,10 +205,10 @@ namespace qAP9
       {
         if (buckets[index] == null)
           continue;
-        uV1w cursor = buckets[index].b();
-        while (cursor.fh())
+        IIterator cursor = buckets[index].b();
+        while (cursor.HasNext())
         {
-          JVmj bridge = (JVmj) cursor.qjo3();
+          JVmj bridge = (JVmj) cursor.Next();
           if (bridge.a().BjeZ() == bridge.a().vjoR() || bridge.a().BjeZ() == bridge.vjoR())
           {
             bridge.a((OVmF) null);
@@ -226,20 +226,20 @@ namespace qAP9
         while (!pending.rr())
         {
           vV1Q vertex = (vV1Q) pending.rm(pending.Count - 1);
-          uV1w items = vertex.i().b();
-          while (items.fh())
+          IIterator items = vertex.i().b();
+          while (items.HasNext())
           {
-            jV1J item = (jV1J) items.qjo3();
+            jV1J item = (jV1J) items.Next();
             item.b().qjoP().a(item);
           }
-          uV1w children = vertex.a().b();
-          while (children.fh())
-            pending.Add(((JVmj) children.qjo3()).a());
+          IIterator children = vertex.a().b();
+          while (children.HasNext())
+            pending.Add(((JVmj) children.Next()).a());
           if (vertex.d() != null)
           {
-            uV1w others = vertex.d().b();
-            while (others.fh())
-              pending.Add(((JVmj) others.qjo3()).a());
+            IIterator others = vertex.d().b();
+            while (others.HasNext())
+              pending.Add(((JVmj) others.Next()).a());
           }
         }
       }
@@ -423,10 +423,10 @@ namespace qAP9
         else
         {
           done = true;
-          uV1w cursor = this.wVmM.d();
-          while (cursor.fh())
+          IIterator cursor = this.wVmM.d();
+          while (cursor.HasNext())
           {
-            jV1J item = (jV1J) cursor.qjo3();
+            jV1J item = (jV1J) cursor.Next();
             item.b((bV1W) boundary);
             item.BjeZ();
           }
@@ -444,10 +444,10 @@ namespace qAP9
 
     private void DetachItems(CV1n list, vV1Q owner)
     {
-      uV1w cursor = list.d();
-      while (cursor.fh())
+      IIterator cursor = list.d();
+      while (cursor.HasNext())
       {
-        jV1J item = (jV1J) cursor.qjo3();
+        jV1J item = (jV1J) cursor.Next();
         if ((object) item.c() != (object) owner)
           item.c().f(item);
         item.BjeZ();
@@ -619,10 +619,10 @@ namespace qAP9
             target.d(edge);
           else
             target.e(edge);
-          uV1w cursor = this.wVmM.d();
-          while (cursor.fh())
+          IIterator cursor = this.wVmM.d();
+          while (cursor.HasNext())
           {
-            jV1J item = (jV1J) cursor.qjo3();
+            jV1J item = (jV1J) cursor.Next();
             item.b((bV1W) boundary);
             item.BjeZ();
           }
@@ -660,10 +660,10 @@ namespace qAP9
           int sign = orientation[vertex.vjoR()];
           if (sign < 0)
             vertex.NjeW().c();
-          uV1w cursor = vertex.NjeW().d();
-          while (cursor.fh())
+          IIterator cursor = vertex.NjeW().d();
+          while (cursor.HasNext())
           {
-            jV1J item = (jV1J) cursor.qjo3();
+            jV1J item = (jV1J) cursor.Next();
             if (item.a() == null || !item.i())
               continue;
             vV1Q child = item.a((bV1W) vertex).qjoP();
@@ -687,25 +687,25 @@ namespace qAP9
       for (int index = 0; index < this.uVmb.Length; ++index)
       {
         vV1Q vertex = this.uVmb[index];
-        uV1w cursor = vertex.NjeW().d();
-        while (cursor.fh())
+        IIterator cursor = vertex.NjeW().d();
+        while (cursor.HasNext())
         {
-          jV1J item = (jV1J) cursor.qjo3();
+          jV1J item = (jV1J) cursor.Next();
           if (item.a() == null || !item.i())
             continue;
-          uV1w originals = item.a().b();
-          while (originals.fh())
+          IIterator originals = item.a().b();
+          while (originals.HasNext())
           {
-            Edge original = (Edge) originals.qjo3();
+            Edge original = (Edge) originals.Next();
             if (original.Source == vertex.e())
               this.kVm2.Ajbj(original);
           }
         }
         if (vertex.cjdR() != null)
         {
-          uV1w selfLoops = vertex.cjdR().b();
-          while (selfLoops.fh())
-            this.kVm2.Ajbj((Edge) selfLoops.qjo3());
+          IIterator selfLoops = vertex.cjdR().b();
+          while (selfLoops.HasNext())
+            this.kVm2.Ajbj((Edge) selfLoops.Next());
         }
       }
     }
@@ -715,36 +715,36 @@ namespace qAP9
       qqOh mapped = new qqOh();
       for (int index = 0; index < this.uVmb.Length; ++index)
       {
-        uV1w cursor = this.uVmb[index].NjeW().d();
-        while (cursor.fh())
+        IIterator cursor = this.uVmb[index].NjeW().d();
+        while (cursor.HasNext())
         {
-          jV1J item = (jV1J) cursor.qjo3();
+          jV1J item = (jV1J) cursor.Next();
           if (item.a() == null)
             continue;
           if (item.a((bV1W) this.uVmb[index]).vjoR() <= index)
             continue;
           if (!item.i())
           {
-            uV1w removed = item.a().b();
-            while (removed.fh())
-              this.kVm2.xjbP((Edge) removed.qjo3());
+            IIterator removed = item.a().b();
+            while (removed.HasNext())
+              this.kVm2.xjbP((Edge) removed.Next());
           }
           else
           {
             mapped.Clear();
-            uV1w originals = item.a().b();
-            while (originals.fh())
-              mapped.bqOR(this.MapEdge((Edge) originals.qjo3()));
+            IIterator originals = item.a().b();
+            while (originals.HasNext())
+              mapped.bqOR(this.MapEdge((Edge) originals.Next()));
             item.a().WqOY(mapped);
           }
         }
         if (this.uVmb[index].cjdR() != null)
         {
           qqOh selfLoops = new qqOh();
-          uV1w loops = this.uVmb[index].cjdR().b();
-          while (loops.fh())
+          IIterator loops = this.uVmb[index].cjdR().b();
+          while (loops.HasNext())
           {
-            Edge loop = (Edge) loops.qjo3();
+            Edge loop = (Edge) loops.Next();
             selfLoops.XqOG(loop);
             selfLoops.XqOG(this.MapEdge(loop));
           }
@@ -768,10 +768,10 @@ namespace qAP9
       this.Ojo1();
       for (int index = this.uVmb.Length - 1; index >= 0; --index)
       {
-        uV1w cursor = this.uVmb[index].b().b();
-        while (cursor.fh())
+        IIterator cursor = this.uVmb[index].b().b();
+        while (cursor.HasNext())
         {
-          jV1J item = (jV1J) cursor.qjo3();
+          jV1J item = (jV1J) cursor.Next();
           if (item.i())
             continue;
           if (!this.Vjop(this.uVmb[index], item.a((bV1W) this.uVmb[index]).qjoP(), item))
@@ -797,10 +797,10 @@ namespace qAP9
       bool result = true;
       for (int index = this.uVmb.Length - 1; index >= 0; --index)
       {
-        uV1w cursor = this.uVmb[index].b().b();
-        while (cursor.fh())
+        IIterator cursor = this.uVmb[index].b().b();
+        while (cursor.HasNext())
         {
-          jV1J item = (jV1J) cursor.qjo3();
+          jV1J item = (jV1J) cursor.Next();
           if (item.i())
             continue;
           if (!this.TryEmbedEdge(this.uVmb[index], item.a((bV1W) this.uVmb[index]).qjoP(), item))
@@ -858,9 +858,9 @@ namespace qAP9
     public virtual Phhn h()
     {
       Phhn edges = new Phhn();
-      uV1w cursor = this.collectedList.d();
-      while (cursor.fh())
-        edges.WqOY(((jV1J) cursor.qjo3()).a());
+      IIterator cursor = this.collectedList.d();
+      while (cursor.HasNext())
+        edges.WqOY(((jV1J) cursor.Next()).a());
       return edges;
     }
 

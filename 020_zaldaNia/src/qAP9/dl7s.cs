@@ -723,12 +723,12 @@ namespace qAP9
 				}
 				if (!adjustedEdges.rr())
 				{
-					uV1w items = edgesToRoute.ri();
-					while (items.fh())
+					IIterator items = edgesToRoute.ri();
+					while (items.HasNext())
 					{
-						if (adjustedEdges.Contains(((XVRR)items.qjo3()).a()))
+						if (adjustedEdges.Contains(((XVRR)items.Next()).a()))
 						{
-							items.hjoO();
+							items.Remove();
 						}
 					}
 				}

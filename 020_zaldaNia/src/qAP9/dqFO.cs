@@ -125,7 +125,7 @@ namespace qAP9
 			return this.labelGroups.Count();
 		}
 
-		public virtual uV1w fjbI()
+		public virtual IIterator fjbI()
 		{
 			return this.labelGroups.Labels();
 		}
@@ -160,10 +160,10 @@ namespace qAP9
 			this.offsetX = x - center.X;
 			this.offsetY = y - center.Y;
 			dqFO.LabelLayout layout = this.layoutCache.Current();
-			uV1w labels = this.labelGroups.Labels();
-			while (labels.fh())
+			IIterator labels = this.labelGroups.Labels();
+			while (labels.HasNext())
 			{
-				YlAN label = (YlAN)labels.qjo3();
+				YlAN label = (YlAN)labels.Next();
 				fhpl position = layout.Position(label);
 				label.Hje1(x + position.X - center.X, y + position.Y - center.Y);
 			}
@@ -215,10 +215,10 @@ namespace qAP9
 		{
 			this.NjeW();
 			this.direction = newDirection;
-			uV1w labels = this.labelGroups.Labels();
-			while (labels.fh())
+			IIterator labels = this.labelGroups.Labels();
+			while (labels.HasNext())
 			{
-				YlAN label = (YlAN)labels.qjo3();
+				YlAN label = (YlAN)labels.Next();
 				bool inverted = this.invertedLabels.GetBool(label);
 				this.labelHandler.cjMW(this.graph, label, inverted ? newDirection.HqSk : newDirection);
 			}
@@ -233,10 +233,10 @@ namespace qAP9
 
 		public virtual void NjeW()
 		{
-			uV1w labels = this.labelGroups.Labels();
-			while (labels.fh())
+			IIterator labels = this.labelGroups.Labels();
+			while (labels.HasNext())
 			{
-				this.labelHandler.QjMX(this.graph, (YlAN)labels.qjo3());
+				this.labelHandler.QjMX(this.graph, (YlAN)labels.Next());
 			}
 		}
 
@@ -251,10 +251,10 @@ namespace qAP9
 
 		public virtual void DjeX()
 		{
-			uV1w labels = this.labelGroups.Labels();
-			while (labels.fh())
+			IIterator labels = this.labelGroups.Labels();
+			while (labels.HasNext())
 			{
-				YlAN label = (YlAN)labels.qjo3();
+				YlAN label = (YlAN)labels.Next();
 				this.labelHandler.GjMJ(label);
 			}
 			this.enabled = false;
@@ -430,10 +430,10 @@ namespace qAP9
 				this.trailingExtent = this.bounds.Y + this.bounds.Height;
 				double originX = this.bounds.X;
 				double originY = this.bounds.Y;
-				uV1w labels = groups.Labels();
-				while (labels.fh())
+				IIterator labels = groups.Labels();
+				while (labels.HasNext())
 				{
-					YlAN label = (YlAN)labels.qjo3();
+					YlAN label = (YlAN)labels.Next();
 					fhpl position = (fhpl)this.positions.Get(label);
 					fhpl shifted = new fhpl(position.X - originX, position.Y - originY);
 					this.positions.Set(label, shifted);
@@ -499,10 +499,10 @@ namespace qAP9
 				this.trailingExtent = this.bounds.X + this.bounds.Width;
 				double originX = this.bounds.X;
 				double originY = this.bounds.Y;
-				uV1w labels = groups.Labels();
-				while (labels.fh())
+				IIterator labels = groups.Labels();
+				while (labels.HasNext())
 				{
-					YlAN label = (YlAN)labels.qjo3();
+					YlAN label = (YlAN)labels.Next();
 					fhpl position = (fhpl)this.positions.Get(label);
 					fhpl shifted = new fhpl(position.X - originX, position.Y - originY);
 					this.positions.Set(label, shifted);
@@ -537,7 +537,7 @@ namespace qAP9
 				return this.negativeSide;
 			}
 
-			public virtual uV1w Labels()
+			public virtual IIterator Labels()
 			{
 				return this.all.b();
 			}

@@ -266,14 +266,14 @@ namespace qAP9
 		{
 			bool removed = false;
 			fhpl previous = null;
-			uV1w cursor = mqf8.c<object>(points);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(points);
+			while (cursor.HasNext())
 			{
-				fhpl current = (fhpl)cursor.qjo3();
+				fhpl current = (fhpl)cursor.Next();
 				if (previous != null && current.XhpR(previous) < 1e-06)
 				{
 					removed = true;
-					cursor.hjoO();
+					cursor.Remove();
 				}
 				previous = current;
 			}
@@ -288,10 +288,10 @@ namespace qAP9
 			int mirrorMask = (int)orientation.rjNV();
 			sbyte orientationValue = (sbyte)orientation.JjMQ;
 			qqOh result = new qqOh();
-			uV1w cursor = mqf8.c<object>(points);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(points);
+			while (cursor.HasNext())
 			{
-				fhpl point = (fhpl)cursor.qjo3();
+				fhpl point = (fhpl)cursor.Next();
 				result.Add(TransformPoint(point.X, point.Y, orientationValue, mirrorMask));
 			}
 			transformed[0] = true;
@@ -366,10 +366,10 @@ namespace qAP9
 		{
 			if (reshapedNodes != null)
 			{
-				uV1w nodeCursor = mqf8.c<object>(reshapedNodes);
-				while (nodeCursor.fh())
+				IIterator nodeCursor = mqf8.c<object>(reshapedNodes);
+				while (nodeCursor.HasNext())
 				{
-					dleg owner = (dleg)nodeCursor.qjo3();
+					dleg owner = (dleg)nodeCursor.Next();
 					owner.lYAc = (mhpm)originalShapes[owner];
 				}
 				reshapedNodes = null;
@@ -527,10 +527,10 @@ namespace qAP9
 				boxes.Add(new eAsJ.NodeBox(graph, candidateCursor.qjnJ, false));
 			}
 			lAu0.MAu6(boxes, new eAsJ.ContainmentHandler());
-			uV1w boxCursor = boxes.b();
-			while (boxCursor.fh())
+			IIterator boxCursor = boxes.b();
+			while (boxCursor.HasNext())
 			{
-				eAsJ.NodeBox box = (eAsJ.NodeBox)boxCursor.qjo3();
+				eAsJ.NodeBox box = (eAsJ.NodeBox)boxCursor.Next();
 				if (box.IsGroup())
 				{
 					continue;

@@ -345,10 +345,10 @@ namespace qAP9
 
         private void ReinsertExcludedElements(LqyC graph, TVhJ layers, pVhg layerData, Rl8D.ilI8 excluded, klQi grouping, rAp6 group)
         {
-            uV1w nodes = mqf8.c<object>(excluded.tlII);
-            while (nodes.fh())
+            IIterator nodes = mqf8.c<object>(excluded.tlII);
+            while (nodes.HasNext())
             {
-                rAp6 node = (rAp6) nodes.qjo3();
+                rAp6 node = (rAp6) nodes.Next();
                 if (grouping.MYUt(node) == group)
                 {
                     graph.Ajbj(node);

@@ -346,10 +346,10 @@ namespace qAP9
 				}
 				else
 				{
-					uV1w cursor = mqf8.c<object>(segment.LYVk().JYhS());
-					while (cursor.fh())
+					IIterator cursor = mqf8.c<object>(segment.LYVk().JYhS());
+					while (cursor.HasNext())
 					{
-						object grouped = cursor.qjo3();
+						object grouped = cursor.Next();
 						seen.Add(grouped);
 						result.a(grouped);
 					}

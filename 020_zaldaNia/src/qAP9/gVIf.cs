@@ -32,7 +32,7 @@ namespace qAP9
 
 			public virtual double a(double maxDistance, double factor)
 			{
-				uV1w cursor;
+				IIterator cursor;
 				hAuk layout;
 				if (graph is rqyb)
 				{
@@ -47,9 +47,9 @@ namespace qAP9
 				}
 
 				double maxMove = 0.0;
-				while (cursor.fh())
+				while (cursor.HasNext())
 				{
-					object node = cursor.qjo3();
+					object node = cursor.Next();
 					XV8d item = layouter.a(node);
 					if (item == null)
 					{
@@ -86,7 +86,7 @@ namespace qAP9
 
 			public virtual void a()
 			{
-				uV1w cursor;
+				IIterator cursor;
 				hAuk layout;
 				if (graph is rqyb)
 				{
@@ -100,9 +100,9 @@ namespace qAP9
 					layout = graph;
 				}
 
-				while (cursor.fh())
+				while (cursor.HasNext())
 				{
-					object node = cursor.qjo3();
+					object node = cursor.Next();
 					XV8d item = layouter.a(node);
 					if (item == null)
 					{

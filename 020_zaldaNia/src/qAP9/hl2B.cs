@@ -296,10 +296,10 @@ namespace qAP9
                 Lqf3 shiftedSegments = new Lqf3(group.JYhS().Count);
                 Ul7q shiftedGroup = new Ul7q(null, shiftedSegments);
                 double min = Double.MaxValue, max = Double.MinValue;
-                uV1w iterator = mqf8.c(group.JYhS());
-                while (iterator.fh())
+                IIterator iterator = mqf8.c(group.JYhS());
+                while (iterator.HasNext())
                 {
-                    ql7P member = (ql7P)iterator.qjo3();
+                    ql7P member = (ql7P)iterator.Next();
                     zaldaNia.Algorithms.Edge edge = member.SjnK;
                     ElbN route = routes.wYhr(edge);
                     ql7P first = route.VYq8(segmentIndex), second = route.VYq8(adjacentIndex);
@@ -370,10 +370,10 @@ namespace qAP9
             {
                 return false;
             }
-            uV1w iterator = mqf8.c(group.JYhS());
-            while (iterator.fh())
+            IIterator iterator = mqf8.c(group.JYhS());
+            while (iterator.HasNext())
             {
-                ql7P member = (ql7P)iterator.qjo3();
+                ql7P member = (ql7P)iterator.Next();
                 ElbN route = routes.wYhr(member.SjnK);
                 if (route.SegmentCount() <= index)
                 {
@@ -508,10 +508,10 @@ namespace qAP9
         {
             Eqfc.a(segments, startComparer);
             qqOh finished = new qqOh(), active = new qqOh();
-            uV1w iterator = mqf8.c(segments);
-            while (iterator.fh())
+            IIterator iterator = mqf8.c(segments);
+            while (iterator.HasNext())
             {
-                ql7P segment = (ql7P)iterator.qjo3();
+                ql7P segment = (ql7P)iterator.Next();
                 vliw range = segment.dYVT(), extent = segment.tYVU();
                 sl2m merged = null;
                 HhGx first = null, node = active.kqOD;
@@ -574,10 +574,10 @@ namespace qAP9
                 }
             }
             finished.sqOo(active);
-            uV1w channels = finished.b();
-            while (channels.fh())
+            IIterator channels = finished.b();
+            while (channels.HasNext())
             {
-                sl2m channel = (sl2m)channels.qjo3();
+                sl2m channel = (sl2m)channels.Next();
                 bool allFixed = true;
                 lqaY channelSegments = channel.lYVo();
                 for (int i = 0; i < channelSegments.a(); i++)
@@ -677,10 +677,10 @@ namespace qAP9
         protected virtual void cYVa(IList<object> segments, IComparer<object> comparer)
         {
             qqOh sorted = new qqOh();
-            uV1w iterator = mqf8.c(segments);
-            while (iterator.fh())
+            IIterator iterator = mqf8.c(segments);
+            while (iterator.HasNext())
             {
-                ql7P segment = (ql7P)iterator.qjo3();
+                ql7P segment = (ql7P)iterator.Next();
                 HhGx insertBefore = null;
                 for (HhGx node = sorted.TqOI; node != null; node = node.dhG5())
                 {
@@ -709,10 +709,10 @@ namespace qAP9
 
         private void AssignCoordinates(qqOh channels)
         {
-            uV1w iterator = channels.b();
-            while (iterator.fh())
+            IIterator iterator = channels.b();
+            while (iterator.HasNext())
             {
-                sl2m channel = (sl2m)iterator.qjo3();
+                sl2m channel = (sl2m)iterator.Next();
                 this.AssignSegmentCoordinates(channel);
                 this.ExpandSegmentGroups(channel);
             }
@@ -747,15 +747,15 @@ namespace qAP9
             }
             GroupSegments(candidates, groups, groupMap);
             candidates.Clear();
-            uV1w groupIterator = groups.ri();
-            while (groupIterator.fh())
+            IIterator groupIterator = groups.ri();
+            while (groupIterator.HasNext())
             {
-                Ul7q group = (Ul7q)groupIterator.qjo3();
+                Ul7q group = (Ul7q)groupIterator.Next();
                 double spacing = group.DYhQ().kYRl();
-                uV1w memberIterator = mqf8.c(group.JYhS());
-                while (memberIterator.fh())
+                IIterator memberIterator = mqf8.c(group.JYhS());
+                while (memberIterator.HasNext())
                 {
-                    ql7P member = (ql7P)memberIterator.qjo3();
+                    ql7P member = (ql7P)memberIterator.Next();
                     spacing = Math.Max(spacing, member.kYRl());
                 }
                 group.DYhQ().JYRh(spacing);
@@ -765,20 +765,20 @@ namespace qAP9
                 Ul7q group = (Ul7q)groups.get_Item(i);
                 int position = 0;
                 IList<object> members = group.JYhS();
-                uV1w memberIterator = mqf8.c(members);
-                while (memberIterator.fh())
+                IIterator memberIterator = mqf8.c(members);
+                while (memberIterator.HasNext())
                 {
-                    ql7P member = (ql7P)memberIterator.qjo3();
+                    ql7P member = (ql7P)memberIterator.Next();
                     position += Math.Max(0, segments.c(member));
                 }
                 position /= members.Count;
                 ql7P representative = group.DYhQ();
                 segmentToChannel.set_Item(representative, channel);
                 segments.b(position, representative);
-                uV1w removalIterator = mqf8.c(members);
-                while (removalIterator.fh())
+                IIterator removalIterator = mqf8.c(members);
+                while (removalIterator.HasNext())
                 {
-                    segments.b(removalIterator.qjo3());
+                    segments.b(removalIterator.Next());
                 }
                 channel.GYVJ(group);
             }
@@ -794,10 +794,10 @@ namespace qAP9
             Eqfc.a(candidates, new SegmentPositionComparer());
             Lqf3 current = new Lqf3();
             double min = Double.MaxValue, max = Double.MinValue;
-            uV1w iterator = candidates.ri();
-            while (iterator.fh())
+            IIterator iterator = candidates.ri();
+            while (iterator.HasNext())
             {
-                ql7P segment = (ql7P)iterator.qjo3();
+                ql7P segment = (ql7P)iterator.Next();
                 if (segment.jYVm() != null)
                 {
                     if (segment.jYVm().fYlu() - max > 1E-06)
@@ -845,10 +845,10 @@ namespace qAP9
             Ul7q group = new Ul7q(range, new qqOh());
             groupMap.set_Item(group, group);
             groups.Add(group);
-            uV1w iterator = mqf8.c(segments);
-            while (iterator.fh())
+            IIterator iterator = mqf8.c(segments);
+            while (iterator.HasNext())
             {
-                ql7P segment = (ql7P)iterator.qjo3();
+                ql7P segment = (ql7P)iterator.Next();
                 Ul7q existing = segment.LYVk();
                 if (existing != null)
                 {
@@ -856,10 +856,10 @@ namespace qAP9
                     {
                         groupMap.set_Item(existing, group);
                         groups.Remove(existing);
-                        uV1w memberIterator = mqf8.c(existing.JYhS());
-                        while (memberIterator.fh())
+                        IIterator memberIterator = mqf8.c(existing.JYhS());
+                        while (memberIterator.HasNext())
                         {
-                            ql7P member = (ql7P)memberIterator.qjo3();
+                            ql7P member = (ql7P)memberIterator.Next();
                             member.mYRA(group);
                             group.JYhS().Add(member);
                         }
@@ -925,10 +925,10 @@ namespace qAP9
                     continue;
                 }
                 segments.a(position);
-                uV1w memberIterator = mqf8.c(group.JYhS());
-                while (memberIterator.fh())
+                IIterator memberIterator = mqf8.c(group.JYhS());
+                while (memberIterator.HasNext())
                 {
-                    ql7P member = (ql7P)memberIterator.qjo3();
+                    ql7P member = (ql7P)memberIterator.Next();
                     if (!member.XjIk)
                     {
                         member.NjDB = representative.NjDB;

@@ -121,9 +121,9 @@ namespace qAP9
                     }
                 }
 
-                for (uV1w gc = mqf8.c<object>(groups.Values); gc.fh(); )
+                for (IIterator gc = mqf8.c<object>(groups.Values); gc.HasNext(); )
                 {
-                    Phhn group = (Phhn)gc.qjo3();
+                    Phhn group = (Phhn)gc.Next();
 
                     if (group.Count > 1)
                     {
@@ -472,11 +472,11 @@ namespace qAP9
             {
                 LllN result = null;
 
-                uV1w f = mqf8.b(e);
+                IIterator f = mqf8.b(e);
 
-                while (f.fh())
+                while (f.HasNext())
                 {
-                    LllN g = (LllN)f.qjo3();
+                    LllN g = (LllN)f.Next();
 
                     if (result == null)
                     {

@@ -169,10 +169,10 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w dendriteCursor = dendrites.ri();
-			while (dendriteCursor.fh())
+			IIterator dendriteCursor = dendrites.ri();
+			while (dendriteCursor.HasNext())
 			{
-				vVbm dendrite = (vVbm)dendriteCursor.qjo3();
+				vVbm dendrite = (vVbm)dendriteCursor.Next();
 				if (!dendrite.d())
 				{
 					int levels = dendrite.i();
@@ -330,10 +330,10 @@ namespace qAP9
 			Phhn result = new Phhn();
 			if (hasDendrites)
 			{
-				uV1w cursor = dendrites.ri();
-				while (cursor.fh())
+				IIterator cursor = dendrites.ri();
+				while (cursor.HasNext())
 				{
-					vVbm dendrite = (vVbm)cursor.qjo3();
+					vVbm dendrite = (vVbm)cursor.Next();
 					result.WqOY(dendrite.g());
 				}
 			}
@@ -513,10 +513,10 @@ namespace qAP9
 			{
 				postProcessor = processor;
 			}
-			uV1w cursor = dendrites.ri();
-			while (cursor.fh())
+			IIterator cursor = dendrites.ri();
+			while (cursor.HasNext())
 			{
-				vVbm dendrite = (vVbm)cursor.qjo3();
+				vVbm dendrite = (vVbm)cursor.Next();
 				Phhn hooks = CollectHookEdges(dendrite);
 				int bends = CountBends(hooks, extractor);
 				dendrite.a(bends);
@@ -1142,10 +1142,10 @@ namespace qAP9
 				return;
 			}
 			qqOh items = new qqOh();
-			uV1w cursor = dendrites.ri();
-			while (cursor.fh())
+			IIterator cursor = dendrites.ri();
+			while (cursor.HasNext())
 			{
-				vVbm dendrite = (vVbm)cursor.qjo3();
+				vVbm dendrite = (vVbm)cursor.Next();
 				if (dendrite.rj5e())
 				{
 					CollectBentHooks(graph, items, dendrite);
@@ -1178,10 +1178,10 @@ namespace qAP9
 			}
 			lAu0.MAu6(items, new SweepHookComparer());
 			hooksByDendrite = new Bqwq();
-			uV1w itemCursor = items.b();
-			while (itemCursor.fh())
+			IIterator itemCursor = items.b();
+			while (itemCursor.HasNext())
 			{
-				SweepHook hook = (SweepHook)itemCursor.qjo3();
+				SweepHook hook = (SweepHook)itemCursor.Next();
 				if (IsRoutedHook(hook))
 				{
 					if (!hooksByDendrite.ContainsKey(hook.Dendrite))
@@ -1218,10 +1218,10 @@ namespace qAP9
 					IList<object> bends = postProcessor.c(edge);
 					if (bends != null)
 					{
-						uV1w bendCursor = mqf8.c<object>(bends);
-						while (bendCursor.fh())
+						IIterator bendCursor = mqf8.c<object>(bends);
+						while (bendCursor.HasNext())
 						{
-							YlAN bend = (YlAN)bendCursor.qjo3();
+							YlAN bend = (YlAN)bendCursor.Next();
 							items.Add(new SweepHook(bend.zj8T.Oje4));
 						}
 					}
@@ -1242,19 +1242,19 @@ namespace qAP9
 				return;
 			}
 			IDataProvider weights = graph.ijb7(YldG.VldY);
-			uV1w cursor = dendrites.ri();
-			while (cursor.fh())
+			IIterator cursor = dendrites.ri();
+			while (cursor.HasNext())
 			{
-				vVbm dendrite = (vVbm)cursor.qjo3();
+				vVbm dendrite = (vVbm)cursor.Next();
 				IList<object> hooks = (IList<object>)hooksByDendrite[dendrite];
 				if (hooks != null)
 				{
 					XqXT forwardHooks = null;
 					XqXT backwardHooks = null;
-					uV1w hookCursor = mqf8.c<object>(hooks);
-					while (hookCursor.fh())
+					IIterator hookCursor = mqf8.c<object>(hooks);
+					while (hookCursor.HasNext())
 					{
-						SweepHook hook = (SweepHook)hookCursor.qjo3();
+						SweepHook hook = (SweepHook)hookCursor.Next();
 						if (hook.Type == 1 || hook.Forward)
 						{
 							if (forwardHooks == null)
@@ -1723,10 +1723,10 @@ namespace qAP9
 			if (corner == null)
 			{
 				int index = 0;
-				uV1w pointCursor = oldPoints.b();
-				while (pointCursor.fh())
+				IIterator pointCursor = oldPoints.b();
+				while (pointCursor.HasNext())
 				{
-					fhpl point = (fhpl)pointCursor.qjo3();
+					fhpl point = (fhpl)pointCursor.Next();
 					if (index > 3 || index == 0)
 					{
 						newPoints.Add(point);
@@ -1741,10 +1741,10 @@ namespace qAP9
 				double length = -1.0;
 				if (!hook.FirstLonger)
 				{
-					uV1w pointCursor = oldPoints.b();
-					while (pointCursor.fh())
+					IIterator pointCursor = oldPoints.b();
+					while (pointCursor.HasNext())
 					{
-						fhpl point = (fhpl)pointCursor.qjo3();
+						fhpl point = (fhpl)pointCursor.Next();
 						if (index == 0)
 						{
 							newPoints.Add(point);
@@ -1763,10 +1763,10 @@ namespace qAP9
 				}
 				else
 				{
-					uV1w pointCursor = oldPoints.b();
-					while (pointCursor.fh())
+					IIterator pointCursor = oldPoints.b();
+					while (pointCursor.HasNext())
 					{
-						fhpl point = (fhpl)pointCursor.qjo3();
+						fhpl point = (fhpl)pointCursor.Next();
 						if (index == 1)
 						{
 							newPoints.Add(point);
@@ -1810,10 +1810,10 @@ namespace qAP9
 				oldPoints.LqOx();
 			}
 			int index = 0;
-			uV1w cursor = oldPoints.b();
-			while (cursor.fh())
+			IIterator cursor = oldPoints.b();
+			while (cursor.HasNext())
 			{
-				fhpl point = (fhpl)cursor.qjo3();
+				fhpl point = (fhpl)cursor.Next();
 				if (index == 0)
 				{
 					newPoints.Add(point);
@@ -1841,10 +1841,10 @@ namespace qAP9
 		private void MoveBends(SweepHook hook, IList<object> bends)
 		{
 			double offset = hook.Offset;
-			uV1w cursor = mqf8.c<object>(bends);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(bends);
+			while (cursor.HasNext())
 			{
-				YlAN bend = (YlAN)cursor.qjo3();
+				YlAN bend = (YlAN)cursor.Next();
 				double dx = hook.Horizontal ? offset : 0.0;
 				double dy = !hook.Horizontal ? offset : 0.0;
 				if (!hook.Positive)
@@ -1862,10 +1862,10 @@ namespace qAP9
 		/// <param name="processor">The post processor.</param>
 		public virtual void a(BV6y processor)
 		{
-			uV1w cursor = dendrites.ri();
-			while (cursor.fh())
+			IIterator cursor = dendrites.ri();
+			while (cursor.HasNext())
 			{
-				vVbm dendrite = (vVbm)cursor.qjo3();
+				vVbm dendrite = (vVbm)cursor.Next();
 				if (dendrite.rj5e())
 				{
 					MergeBends(processor, dendrite.h().Vhha(), skeleton);
@@ -1990,10 +1990,10 @@ namespace qAP9
 
 		internal virtual void a(Tlcn weight)
 		{
-			uV1w cursor = dendrites.ri();
-			while (cursor.fh())
+			IIterator cursor = dendrites.ri();
+			while (cursor.HasNext())
 			{
-				((vVbm)cursor.qjo3()).a(hookData, weight);
+				((vVbm)cursor.Next()).a(hookData, weight);
 			}
 		}
 

@@ -20,10 +20,10 @@ namespace qAP9
 			SortBySizeDescending(substructure.IVCc);
 			NqCc indices = uhOT.chOk();
 			int index = 1;
-			uV1w groups = mqf8.c<object>(substructure.IVCc);
-			while (groups.fh())
+			IIterator groups = mqf8.c<object>(substructure.IVCc);
+			while (groups.HasNext())
 			{
-				gqJh nodes = ((aVtX)groups.qjo3()).b();
+				gqJh nodes = ((aVtX)groups.Next()).b();
 				while (nodes.vj5N())
 				{
 					indices.SetInt(nodes.qjnJ, index);

@@ -355,15 +355,15 @@ namespace qAP9
 				ElbN collapsed = handler.wYhr(edgeIter.SjnK);
 				if (collapsed != null)
 				{
-					uV1w points = collapsed.aYlH().b();
-					points.qjo3();
+					IIterator points = collapsed.aYlH().b();
+					points.Next();
 					for (int i = 1; i < collapsed.SegmentCount(); i++)
 					{
-						if (!points.fh())
+						if (!points.HasNext())
 						{
 							break;
 						}
-						fhpl point = (fhpl) points.qjo3();
+						fhpl point = (fhpl) points.Next();
 						ql7P segment = collapsed.VYq8(i);
 						if (!segmentsByPoint.ContainsKey(point))
 						{
@@ -433,10 +433,10 @@ namespace qAP9
 						}
 						else if (previousSegment.LYVk() != currentGroup)
 						{
-							uV1w previousMembers = mqf8.c<object>(previousSegment.LYVk().JYhS());
-							while (previousMembers.fh())
+							IIterator previousMembers = mqf8.c<object>(previousSegment.LYVk().JYhS());
+							while (previousMembers.HasNext())
 							{
-								ql7P member = (ql7P) previousMembers.qjo3();
+								ql7P member = (ql7P) previousMembers.Next();
 								member.IYVc(currentGroup);
 								currentGroup.JYhS().Add(member);
 							}
@@ -453,10 +453,10 @@ namespace qAP9
 					}
 					else
 					{
-						uV1w members = mqf8.c<object>(segment.LYVk().JYhS());
-						while (members.fh())
+						IIterator members = mqf8.c<object>(segment.LYVk().JYhS());
+						while (members.HasNext())
 						{
-							ql7P member = (ql7P) members.qjo3();
+							ql7P member = (ql7P) members.Next();
 							member.IYVc(currentGroup);
 							currentGroup.JYhS().Add(member);
 						}
@@ -505,10 +505,10 @@ namespace qAP9
 			internal override vAxE oYlh(LqyC graph, IList<object> elements)
 			{
 				DqDb d = VlAI.qlVj(graph, graph.Vjbm(), graph.Cjbp());
-				uV1w iterator = mqf8.c<object>(elements);
-				while (iterator.fh())
+				IIterator iterator = mqf8.c<object>(elements);
+				while (iterator.HasNext())
 				{
-					vAxE e = ((YlMA) iterator.qjo3()).hj80();
+					vAxE e = ((YlMA) iterator.Next()).hj80();
 					DqDb f = new DqDb(e.X, e.Y, e.Width, e.Height);
 					DqDb.zqDM(d, f, d);
 				}

@@ -651,10 +651,10 @@ namespace qAP9
                 edgeMap.Set(node, edge);
             }
 
-            uV1w cursor = mqf8.c<object>(conflicts);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(conflicts);
+            while (cursor.HasNext())
             {
-                kAt7.Conflict conflict = (kAt7.Conflict) cursor.qjo3();
+                kAt7.Conflict conflict = (kAt7.Conflict) cursor.Next();
 
                 rAp6 first = (rAp6) nodeMap.Get(conflict.GetFirstElement());
                 int firstWeight = conflict.GetFirstWeight();

@@ -202,10 +202,10 @@ namespace qAP9
 
 		private void OrientConnectorEdges()
 		{
-			uV1w pageCursor = pages.ri();
-			while (pageCursor.fh())
+			IIterator pageCursor = pages.ri();
+			while (pageCursor.HasNext())
 			{
-				LqyC page = (LqyC)pageCursor.qjo3();
+				LqyC page = (LqyC)pageCursor.Next();
 				for (fqJR edges = page.Cjbp(); edges.vj5N(); edges.fj57())
 				{
 					zaldaNia.Algorithms.Edge edge = edges.SjnK;

@@ -169,10 +169,10 @@ namespace qAP9
 				{
 					this.edgeDataOverrides = graph.Cjb0();
 				}
-				uV1w routedEdges = result.ri();
-				while (routedEdges.fh())
+				IIterator routedEdges = result.ri();
+				while (routedEdges.HasNext())
 				{
-					zaldaNia.Algorithms.Edge routedEdge = (zaldaNia.Algorithms.Edge)routedEdges.qjo3();
+					zaldaNia.Algorithms.Edge routedEdge = (zaldaNia.Algorithms.Edge)routedEdges.Next();
 					PlTG marked;
 					if (this.edgeData.Get(routedEdge) == null)
 					{

@@ -29,10 +29,10 @@ namespace qAP9
 				Lqf3 groups = GroupNodes(graph, groupIds);
 				chOO nodeHider = new chOO(graph);
 				nodeHider.bY6B();
-				uV1w cursor = groups.ri();
-				while (cursor.fh())
+				IIterator cursor = groups.ri();
+				while (cursor.HasNext())
 				{
-					Cqsf group = (Cqsf)cursor.qjo3();
+					Cqsf group = (Cqsf)cursor.Next();
 					nodeHider.vY6M(group, true);
 					resultNodes.LqOu(innerAlgorithm.BjW4(graph));
 					nodeHider.xjbP(group);

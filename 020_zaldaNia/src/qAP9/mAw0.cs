@@ -286,10 +286,10 @@ internal class mAw0 : gAOt
 				}
 			}
 		}
-		uV1w keys = mqf8.c<object>(edgeGroups.get_Keys());
-		while (keys.fh())
+		IIterator keys = mqf8.c<object>(edgeGroups.get_Keys());
+		while (keys.HasNext())
 		{
-			dleg group = (dleg)keys.qjo3();
+			dleg group = (dleg)keys.Next();
 			Phhn groupEdges = (Phhn)edgeGroups.get_Item(group);
 			mhpm segments = group.hYAg;
 			if (segments == null)

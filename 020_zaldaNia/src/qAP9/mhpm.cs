@@ -37,9 +37,9 @@ namespace qAP9
             FhpM = new qqOh();
             if (l != null && !mqf8.b<object>(l))
             {
-                for (uV1w cursor = mqf8.c<object>(l); cursor.fh();)
+                for (IIterator cursor = mqf8.c<object>(l); cursor.HasNext();)
                 {
-                    FhpM.Add(cursor.qjo3());
+                    FhpM.Add(cursor.Next());
                 }
             }
         }
@@ -83,7 +83,7 @@ namespace qAP9
         /// Access to the underlying collection.
         /// </summary>
         [NotNull]
-        internal uV1w a()
+        internal IIterator a()
         {
             return FhpM.b();
         }

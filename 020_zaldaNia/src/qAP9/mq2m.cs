@@ -41,7 +41,7 @@ namespace qAP9
 {
 	internal class mq2m : UqAo
 	{
-		private class ShuffledNodeCursor : uV1w
+		private class ShuffledNodeCursor : IIterator
 		{
 			private readonly rAp6[] entries;
 
@@ -68,16 +68,16 @@ namespace qAP9
 				removed = new bool[graph.yAmf()];
 			}
 
-			public virtual object qjo3()
+			public virtual object Next()
 			{
-				if (fh())
+				if (HasNext())
 				{
 					return entries[position++];
 				}
 				throw new InvalidOperationException();
 			}
 
-			public virtual void hjoO()
+			public virtual void Remove()
 			{
 				if (position == 0)
 				{
@@ -87,7 +87,7 @@ namespace qAP9
 				removed[node.mApJ()] = true;
 			}
 
-			public virtual bool fh()
+			public virtual bool HasNext()
 			{
 				while (position < entries.Length)
 				{
@@ -351,15 +351,15 @@ namespace qAP9
 				maxLayerSize = Math.Max(maxLayerSize, layerSizes[layer]);
 				sizeCursor.fj57();
 			}
-			uV1w firstPass = new mq2m.ShuffledNodeCursor(graph, 1);
-			while (firstPass.fh())
+			IIterator firstPass = new mq2m.ShuffledNodeCursor(graph, 1);
+			while (firstPass.HasNext())
 			{
-				rAp6 node = (rAp6)firstPass.qjo3();
+				rAp6 node = (rAp6)firstPass.Next();
 				rAp6 auxNode = (rAp6)auxNodes.Get(node);
 				int[] range = this.GetLayerRange(auxNode, (IDataProvider)auxLayers, fixedEdges);
 				if (range[1] <= range[0])
 				{
-					firstPass.hjoO();
+					firstPass.Remove();
 					continue;
 				}
 				int currentLayer = auxLayers.GetInt(auxNode);
@@ -392,15 +392,15 @@ namespace qAP9
 					}
 				}
 			}
-			uV1w secondPass = new mq2m.ShuffledNodeCursor(graph, 3);
-			while (secondPass.fh())
+			IIterator secondPass = new mq2m.ShuffledNodeCursor(graph, 3);
+			while (secondPass.HasNext())
 			{
-				rAp6 node = (rAp6)secondPass.qjo3();
+				rAp6 node = (rAp6)secondPass.Next();
 				rAp6 auxNode = (rAp6)auxNodes.Get(node);
 				int[] range = this.GetLayerRange(auxNode, (IDataProvider)auxLayers, fixedEdges);
 				if (range[1] <= range[0])
 				{
-					secondPass.hjoO();
+					secondPass.Remove();
 					continue;
 				}
 				int currentLayer = auxLayers.GetInt(auxNode);
@@ -451,10 +451,10 @@ namespace qAP9
 				}
 				nextLayer++;
 			}
-			uV1w newNodeCursor = newNodes.ri();
-			while (newNodeCursor.fh())
+			IIterator newNodeCursor = newNodes.ri();
+			while (newNodeCursor.HasNext())
 			{
-				rAp6 node = (rAp6)newNodeCursor.qjo3();
+				rAp6 node = (rAp6)newNodeCursor.Next();
 				int layer = finalLayers.GetInt(node);
 				while (layer >= layers.Size())
 				{
@@ -1108,10 +1108,10 @@ namespace qAP9
 				return 2;
 			}
 			sbyte direction = -1;
-			uV1w cursor = mqf8.c<object>(candidates);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(candidates);
+			while (cursor.HasNext())
 			{
-				Jlly candidate = ((LllN)cursor.qjo3()).ijIg();
+				Jlly candidate = ((LllN)cursor.Next()).ijIg();
 				if (!candidate.JjIa() && !candidate.XjI8())
 				{
 					return 2;

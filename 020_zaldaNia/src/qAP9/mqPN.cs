@@ -327,7 +327,7 @@ namespace qAP9
 			return maximumDuration > gqw7.d() - startTime;
 		}
 
-		private bool ApplyConstraints(uV1w sequences, int[] order, IDataProvider assigned, bool incremental)
+		private bool ApplyConstraints(IIterator sequences, int[] order, IDataProvider assigned, bool incremental)
 		{
 			zaldaNia.Algorithms.Graph sequenceGraph = constraints.graph;
 			bool changed = false;
@@ -342,9 +342,9 @@ namespace qAP9
 			}
 			IList<object> addedEdges = new qqOh();
 			Lqf3 chains = new Lqf3();
-			while (sequences.fh())
+			while (sequences.HasNext())
 			{
-				qqOh sequence = (qqOh)sequences.qjo3();
+				qqOh sequence = (qqOh)sequences.Next();
 				if (sequence.Count < 2)
 				{
 					continue;
@@ -388,25 +388,25 @@ namespace qAP9
 				}
 				if (rebuild)
 				{
-					for (uV1w it = mqf8.c<object>(addedEdges); it.fh();)
+					for (IIterator it = mqf8.c<object>(addedEdges); it.HasNext();)
 					{
-						sequenceGraph.kjbl((zaldaNia.Algorithms.Edge)it.qjo3());
+						sequenceGraph.kjbl((zaldaNia.Algorithms.Edge)it.Next());
 					}
 					addedEdges.Clear();
 				}
 				else
 				{
-					for (uV1w it = mqf8.c<object>(addedEdges); it.fh();)
+					for (IIterator it = mqf8.c<object>(addedEdges); it.HasNext();)
 					{
-						constraintEdges.SetBool(it.qjo3(), true);
+						constraintEdges.SetBool(it.Next(), true);
 					}
 				}
 				XqXT fixedEdges = sequenceGraph.Cjb0();
 				if (rebuild || assigned != null)
 				{
-					for (uV1w it = chains.ri(); it.fh();)
+					for (IIterator it = chains.ri(); it.HasNext();)
 					{
-						rAp6[] nodes = (rAp6[])it.qjo3();
+						rAp6[] nodes = (rAp6[])it.Next();
 						for (int i = 0; i < nodes.Length - 1; i++)
 						{
 							rAp6 first = nodes[i];
@@ -437,9 +437,9 @@ namespace qAP9
 				khjP.Bhjj(sequenceGraph, ranks);
 			}
 			constraints.ranks = ranks;
-			for (uV1w it = mqf8.c<object>(addedEdges); it.fh();)
+			for (IIterator it = mqf8.c<object>(addedEdges); it.HasNext();)
 			{
-				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)it.qjo3();
+				zaldaNia.Algorithms.Edge edge = (zaldaNia.Algorithms.Edge)it.Next();
 				if (edge.Graph != null)
 				{
 					sequenceGraph.kjbl(edge);
@@ -586,7 +586,7 @@ namespace qAP9
 			}
 		}
 
-		private sealed class ArrayIterator : uV1w
+		private sealed class ArrayIterator : IIterator
 		{
 			private readonly object[] items;
 			private int position;
@@ -597,27 +597,27 @@ namespace qAP9
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			public bool fh()
+			public bool HasNext()
 			{
 				return this.position < this.items.Length;
 			}
 
-			public object qjo3()
+			public object Next()
 			{
-				if (!fh())
+				if (!HasNext())
 				{
 					throw new InvalidOperationException();
 				}
 				return this.items[this.position++];
 			}
 
-			public void hjoO()
+			public void Remove()
 			{
 				throw new NotSupportedException();
 			}
 		}
 
-		private sealed class LayerIterator : uV1w
+		private sealed class LayerIterator : IIterator
 		{
 			private readonly TVhJ layers;
 			private int position;
@@ -628,21 +628,21 @@ namespace qAP9
 			}
 
 			[System.Runtime.CompilerServices.SpecialName]
-			public bool fh()
+			public bool HasNext()
 			{
 				return this.position < this.layers.Size();
 			}
 
-			public object qjo3()
+			public object Next()
 			{
-				if (!fh())
+				if (!HasNext())
 				{
 					throw new InvalidOperationException();
 				}
 				return this.layers.Hjgy(this.position++).fj5h;
 			}
 
-			public void hjoO()
+			public void Remove()
 			{
 				throw new NotSupportedException();
 			}
@@ -1656,11 +1656,11 @@ namespace qAP9
 				return result;
 			}
 
-			private static void AddNew(qqOh list, uV1w items, Iqap seen)
+			private static void AddNew(qqOh list, IIterator items, Iqap seen)
 			{
-				while (items.fh())
+				while (items.HasNext())
 				{
-					object item = items.qjo3();
+					object item = items.Next();
 					if (!seen.c(item))
 					{
 						seen.b(item);

@@ -64,15 +64,15 @@ namespace qAP9
 
         private void LinkClasses(BVMF source, BVMF target)
         {
-            uV1w classes = source.d();
+            IIterator classes = source.d();
             while (true)
             {
-                if (!classes.fh())
+                if (!classes.HasNext())
                 {
                     break;
                 }
 
-                CVN3 nodeClass = (CVN3)classes.qjo3();
+                CVN3 nodeClass = (CVN3)classes.Next();
                 WVYw members = nodeClass.k().Cursor();
 
                 rAp6 firstNode = (rAp6)members.sj55;

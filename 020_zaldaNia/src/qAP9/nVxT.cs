@@ -323,9 +323,9 @@ namespace qAP9
                     nodes.@fj57();
                 }
 
-                uV1w entries = constraintsByShape.c();
-                while (entries.fh())
-                    shapeConstraints.a(((YqwA)entries.qjo3()).r0());
+                IIterator entries = constraintsByShape.c();
+                while (entries.HasNext())
+                    shapeConstraints.a(((YqwA)entries.Next()).r0());
             }
 
             if (detectCycles)

@@ -380,10 +380,10 @@ namespace qAP9
 
 			Lqf3 firstLayouters = new Lqf3();
 			int i = 0;
-			uV1w it = mqf8.c<object>(pLayouters);
-			while (it.fh() && i < maximumNumberOfLayouters)
+			IIterator it = mqf8.c<object>(pLayouters);
+			while (it.HasNext() && i < maximumNumberOfLayouters)
 			{
-				firstLayouters.Add(it.qjo3());
+				firstLayouters.Add(it.Next());
 				i++;
 			}
 			return firstLayouters;
@@ -392,10 +392,10 @@ namespace qAP9
 		internal virtual System.Collections.Generic.IList<object> OY6p(RqtS graginator)
 		{
 			Lqf3 possibleLayouters = new Lqf3();
-			uV1w it = mqf8.c<object>(_layoutAlgorithms);
-			while (it.fh())
+			IIterator it = mqf8.c<object>(_layoutAlgorithms);
+			while (it.HasNext())
 			{
-				UqJ3 al = (UqJ3) it.qjo3();
+				UqJ3 al = (UqJ3) it.Next();
 				if (al.Gjns(graginator))
 				{
 					possibleLayouters.Add(al);
@@ -407,14 +407,14 @@ namespace qAP9
 		internal virtual Lqf3 OY69(System.Collections.Generic.IList<object> flayouters, LayoutJob fTaskLayouts)
 		{
 			Lqf3 layoutTasks = new Lqf3(flayouters.Count);
-			uV1w it = mqf8.c<object>(flayouters);
+			IIterator it = mqf8.c<object>(flayouters);
 			while (true)
 			{
-				if (!it.fh())
+				if (!it.HasNext())
 				{
 					break;
 				}
-				UqJ3 alg = (UqJ3) it.qjo3();
+				UqJ3 alg = (UqJ3) it.Next();
 				layoutTasks.Add(new LayoutTask(alg, fTaskLayouts));
 			}
 			return layoutTasks;
@@ -633,14 +633,14 @@ namespace qAP9
 
 			internal virtual void Cleanup()
 			{
-				uV1w it = _tasks.ri();
+				IIterator it = _tasks.ri();
 				while (true)
 				{
-					if (!it.fh())
+					if (!it.HasNext())
 					{
 						break;
 					}
-					((LayoutTask) it.qjo3()).Cleanup();
+					((LayoutTask) it.Next()).Cleanup();
 				}
 			}
 

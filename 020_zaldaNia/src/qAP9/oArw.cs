@@ -17,10 +17,10 @@ namespace qAP9
       System.Collections.Generic.IList<object> parts = (System.Collections.Generic.IList<object>) this.partsByCell.get_Item((object) b);
       if (parts != null)
       {
-        uV1w iterator = mqf8.c<object>(parts);
-        while (iterator.fh())
+        IIterator iterator = mqf8.c<object>(parts);
+        while (iterator.HasNext())
         {
-          PathPart part = (PathPart) iterator.qjo3();
+          PathPart part = (PathPart) iterator.Next();
           zaldaNia.Algorithms.Edge edge = part.Edge;
           wlMu cell = (wlMu) null;
           int start = 0;
@@ -55,10 +55,10 @@ namespace qAP9
     private wlMu FindNextCell(System.Collections.Generic.IList<object> cells, AA4F segment, wlMu current, int index, zaldaNia.Algorithms.Edge edge)
     {
       wlMu next = (wlMu) null;
-      uV1w iterator = mqf8.c<object>(GetIntersectingCells(cells, segment));
-      while (iterator.fh())
+      IIterator iterator = mqf8.c<object>(GetIntersectingCells(cells, segment));
+      while (iterator.HasNext())
       {
-        wlMu cell = (wlMu) iterator.qjo3();
+        wlMu cell = (wlMu) iterator.Next();
         if (TouchesBorder(cell, segment, true) || TouchesBorder(cell, segment, false))
           continue;
         if (cell.hj80().SjbO(segment.djx6))
@@ -90,10 +90,10 @@ namespace qAP9
     private static System.Collections.Generic.IList<object> GetIntersectingCells(System.Collections.Generic.IList<object> cells, AA4F segment)
     {
       Lqf3 result = new Lqf3();
-      uV1w iterator = mqf8.c<object>(cells);
-      while (iterator.fh())
+      IIterator iterator = mqf8.c<object>(cells);
+      while (iterator.HasNext())
       {
-        wlMu cell = (wlMu) iterator.qjo3();
+        wlMu cell = (wlMu) iterator.Next();
         if (segment.vjxN(cell.hj80()))
           result.Add((object) cell);
       }
@@ -126,10 +126,10 @@ namespace qAP9
       if (parts != null && parts.Count > 0)
       {
         MAXY maxy = b.sYlc();
-        uV1w iterator = mqf8.c<object>(parts);
-        while (iterator.fh())
+        IIterator iterator = mqf8.c<object>(parts);
+        while (iterator.HasNext())
         {
-          PathPart part = (PathPart) iterator.qjo3();
+          PathPart part = (PathPart) iterator.Next();
           vAxE bounds = b.hj80();
           AA4F first = part.Segments[0];
           AA4F last = part.Segments[part.Segments.Length - 1];

@@ -78,10 +78,10 @@ namespace qAP9
 
 		public virtual void a(System.Collections.Generic.ICollection<object> elements)
 		{
-			uV1w cursor = mqf8.c<object>(elements);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(elements);
+			while (cursor.HasNext())
 			{
-				oqCD.OqC8 element = (oqCD.OqC8)cursor.qjo3();
+				oqCD.OqC8 element = (oqCD.OqC8)cursor.Next();
 				this.b(element);
 			}
 		}

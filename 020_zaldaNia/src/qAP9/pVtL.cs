@@ -78,10 +78,10 @@ namespace qAP9
 			SortByNodeCount(types, nodesByType);
 			NqCc indices = uhOT.chOk();
 			int index = 1;
-			uV1w typeCursor = types.ri();
-			while (typeCursor.fh())
+			IIterator typeCursor = types.ri();
+			while (typeCursor.HasNext())
 			{
-				object type = typeCursor.qjo3();
+				object type = typeCursor.Next();
 				gqJh typeNodes = ((Cqsf)nodesByType[type]).iqsw();
 				while (typeNodes.vj5N())
 				{

@@ -52,10 +52,10 @@ namespace qAP9
 		/// </summary>
 		/// <param name="source">source queue</param>
 		/// <param name="capacity">the capacity of the queue</param>
-		internal pqnz(uV1w source, int capacity):this(capacity)
+		internal pqnz(IIterator source, int capacity):this(capacity)
 		{
-			while (source.fh() == true)
-				b(source.qjo3());
+			while (source.HasNext() == true)
+				b(source.Next());
 		}
 		
 		/// <summary>

@@ -76,10 +76,10 @@ namespace qAP9
 				Eqfc.a((IList<object>)labels, (IComparer<object>)new NqpY());
 				IqGv previous = null;
 				Bqu6 settings = config.a();
-				uV1w cursor = labels.ri();
-				while (cursor.fh())
+				IIterator cursor = labels.ri();
+				while (cursor.HasNext())
 				{
-					IqGv label = (IqGv)cursor.qjo3();
+					IqGv label = (IqGv)cursor.Next();
 					IqGv.wqGk position = label.b();
 					if (previous != null && previous.b().c() != position.c())
 					{
@@ -145,18 +145,18 @@ namespace qAP9
 			double halfHeight = layout.Vj2V * 0.5;
 			double halfWidth = layout.Aj2A * 0.5;
 			Bqu6 settings = config.a();
-			uV1w cursor = portLabels.ri();
-			while (cursor.fh())
+			IIterator cursor = portLabels.ri();
+			while (cursor.HasNext())
 			{
-				dqFO portLabel = (dqFO)cursor.qjo3();
+				dqFO portLabel = (dqFO)cursor.Next();
 				double top = double.MaxValue;
 				double bottom = double.Epsilon;
 				double left = double.MaxValue;
 				double right = double.Epsilon;
-				uV1w boxCursor = portLabel.fjbI();
-				while (boxCursor.fh())
+				IIterator boxCursor = portLabel.fjbI();
+				while (boxCursor.HasNext())
 				{
-					YlAN box = (YlAN)boxCursor.qjo3();
+					YlAN box = (YlAN)boxCursor.Next();
 					a(nodeInfo, layout, box.X + halfWidth, box.Y + halfHeight, box.Aj2A, box.Vj2V, true);
 					top = Math.Min(top, box.Y);
 					bottom = Math.Max(bottom, box.Y + box.Vj2V);

@@ -87,10 +87,10 @@ namespace qAP9
         {
             IList<object> collection = inEdges ? tree.i() : tree.j();
             DAEp.UAEg best = null;
-            uV1w enumerator = mqf8.c<object>(collection);
-            while (enumerator.fh())
+            IIterator enumerator = mqf8.c<object>(collection);
+            while (enumerator.HasNext())
             {
-                DAEp.UAEg src = (DAEp.UAEg)enumerator.qjo3();
+                DAEp.UAEg src = (DAEp.UAEg)enumerator.Next();
                 if (best == null || best.b() > src.b()) {
                     best = src;
                 }
@@ -102,9 +102,9 @@ namespace qAP9
         {
             IList<object> collection = inEdges ? tree.i() : tree.j();
             DAEp.UAEg best = null;
-            uV1w enumerator = mqf8.c<object>(collection);
-            while (enumerator.fh()) {
-                DAEp.UAEg src = (DAEp.UAEg)enumerator.qjo3();
+            IIterator enumerator = mqf8.c<object>(collection);
+            while (enumerator.HasNext()) {
+                DAEp.UAEg src = (DAEp.UAEg)enumerator.Next();
                 if (best == null || best.b() < src.b()) {
                     best = src;
                 }

@@ -159,10 +159,10 @@ namespace qAP9
 					System.Collections.Generic.IList<object> points = routingData.b(edge).Ej75;
 					if (points != null && !mqf8.b<object>(points))
 					{
-						uV1w pointCursor = mqf8.c<object>(points);
-						while (pointCursor.fh())
+						IIterator pointCursor = mqf8.c<object>(points);
+						while (pointCursor.HasNext())
 						{
-							fhpl point = (fhpl)pointCursor.qjo3();
+							fhpl point = (fhpl)pointCursor.Next();
 							obstacleNodes.Add(CreateObstacle(graph, routingData, point.X - 0.5, point.Y - 0.5, 1, 1));
 						}
 					}
@@ -319,10 +319,10 @@ namespace qAP9
 			if (points != null && !mqf8.b<object>(points))
 			{
 				vAxE sourceBox = A_0.c().Xj78.hj80();
-				uV1w pointCursor = mqf8.c<object>(points);
-				while (pointCursor.fh())
+				IIterator pointCursor = mqf8.c<object>(points);
+				while (pointCursor.HasNext())
 				{
-					fhpl point = (fhpl)pointCursor.qjo3();
+					fhpl point = (fhpl)pointCursor.Next();
 					if (sourceBox.GjNp(new vAxE(point.X, point.Y, 1, 1)) < GetLabelsSize(A_1) + 10.0)
 					{
 						count++;
@@ -413,10 +413,10 @@ namespace qAP9
 			double leftWidth = 0;
 			double rightWidth = 0;
 			double centerWidth = 0;
-			uV1w labelCursor = mqf8.c<object>(A_1);
-			while (labelCursor.fh())
+			IIterator labelCursor = mqf8.c<object>(A_1);
+			while (labelCursor.HasNext())
 			{
-				YlAN label = (YlAN)labelCursor.qjo3();
+				YlAN label = (YlAN)labelCursor.Next();
 				A_3.cjMW(A_0, label, A_7 ? direction.HqSk : direction);
 				YlRY model = label.mj2H;
 				double extent = GetThickness(label, direction) + GetDistance(label);
@@ -463,10 +463,10 @@ namespace qAP9
 				leftLabels.Clear();
 				rightLabels.Clear();
 				centerLabels.Clear();
-				uV1w placementCursor = mqf8.c<object>(A_1);
-				while (placementCursor.fh())
+				IIterator placementCursor = mqf8.c<object>(A_1);
+				while (placementCursor.HasNext())
 				{
-					YlAN label = (YlAN)placementCursor.qjo3();
+					YlAN label = (YlAN)placementCursor.Next();
 					YlRY model = label.mj2H;
 					if (GetPlacementOrder(model) == placement)
 					{
@@ -709,10 +709,10 @@ namespace qAP9
 		private static double GetLabelsSize(System.Collections.Generic.IList<object> A_0)
 		{
 			double size = 0;
-			uV1w labelCursor = mqf8.c<object>(A_0);
-			while (labelCursor.fh())
+			IIterator labelCursor = mqf8.c<object>(A_0);
+			while (labelCursor.HasNext())
 			{
-				YlAN label = (YlAN)labelCursor.qjo3();
+				YlAN label = (YlAN)labelCursor.Next();
 				size += System.Math.Max(label.Aj2A, label.Vj2V) * qALQ.Sqrt2;
 			}
 			return size;
@@ -764,10 +764,10 @@ namespace qAP9
 			vAxE targetBox = A_0.Target.hj80();
 			vAxE bounds = qALQ.a(sourceBox, targetBox);
 			bounds = qALQ.a(bounds, A_2);
-			uV1w segmentCursor = mqf8.c<object>(A_1);
-			while (segmentCursor.fh())
+			IIterator segmentCursor = mqf8.c<object>(A_1);
+			while (segmentCursor.HasNext())
 			{
-				RouteSegment segment = (RouteSegment)segmentCursor.qjo3();
+				RouteSegment segment = (RouteSegment)segmentCursor.Next();
 				bounds = qALQ.a(bounds, segment.Bounds);
 			}
 			bounds = new vAxE(bounds.X - A_2.Width, bounds.Y - A_2.Height, bounds.Width + 2 * A_2.Width, bounds.Height + 2 * A_2.Height);
@@ -938,10 +938,10 @@ namespace qAP9
 			{
 				double dx = A_0.X - location.X;
 				double dy = A_0.Y - location.Y;
-				uV1w labelCursor = mqf8.c<object>(labels);
-				while (labelCursor.fh())
+				IIterator labelCursor = mqf8.c<object>(labels);
+				while (labelCursor.HasNext())
 				{
-					YlAN label = (YlAN)labelCursor.qjo3();
+					YlAN label = (YlAN)labelCursor.Next();
 					fhpl labelLocation = label.zj8T.Oje4.Location;
 					label.Hje1(labelLocation.X + dx, labelLocation.Y + dy);
 				}

@@ -404,10 +404,10 @@ namespace qAP9
 
 		internal virtual AVsX JYjn(SVDe a)
 		{
-			uV1w iterator = mqf8.c<object>(a.ad());
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(a.ad());
+			while (iterator.HasNext())
 			{
-				XVsv item = (XVsv)iterator.qjo3();
+				XVsv item = (XVsv)iterator.Next();
 				if (item is AVsX)
 				{
 					return (AVsX)item;

@@ -313,17 +313,17 @@ namespace qAP9
                 }
                 edgeCursor.fj57();
             }
-            uV1w sourceCursor = mqf8.c<object>(sourcePorts);
-            while (sourceCursor.fh())
+            IIterator sourceCursor = mqf8.c<object>(sourcePorts);
+            while (sourceCursor.HasNext())
             {
-                PortLocation port = (PortLocation)sourceCursor.qjo3();
+                PortLocation port = (PortLocation)sourceCursor.Next();
                 port.SetX(port.GetX() + dx);
                 port.SetY(port.GetY() + dy);
             }
-            uV1w targetCursor = mqf8.c<object>(targetPorts);
-            while (targetCursor.fh())
+            IIterator targetCursor = mqf8.c<object>(targetPorts);
+            while (targetCursor.HasNext())
             {
-                PortLocation port = (PortLocation)targetCursor.qjo3();
+                PortLocation port = (PortLocation)targetCursor.Next();
                 port.SetX(port.GetX() + dx);
                 port.SetY(port.GetY() + dy);
             }

@@ -117,10 +117,10 @@ namespace qAP9
 			{
 				Candidate candidate = (Candidate)cell.AhGX;
 				candidate.UpdateCost();
-				uV1w cursor = candidate.paths.b();
-				while (cursor.fh())
+				IIterator cursor = candidate.paths.b();
+				while (cursor.HasNext())
 				{
-					ElbN path = (ElbN)cursor.qjo3();
+					ElbN path = (ElbN)cursor.Next();
 					IList<object> list;
 					if (cellsByPath.ContainsKey(path))
 					{
@@ -151,10 +151,10 @@ namespace qAP9
 		private static bool ContainsDuplicateEdges(Candidate candidate)
 		{
 			oqwb seen = new oqwb();
-			uV1w cursor = candidate.paths.b();
-			while (cursor.fh())
+			IIterator cursor = candidate.paths.b();
+			while (cursor.HasNext())
 			{
-				ElbN path = (ElbN)cursor.qjo3();
+				ElbN path = (ElbN)cursor.Next();
 				if (!seen.Add(new EndpointPair(path.SjnK)))
 				{
 					return true;
@@ -171,10 +171,10 @@ namespace qAP9
 			IList<object> segments = new Lqf3(5);
 			Ul7q group = new Ul7q(candidate.interval, segments);
 			bool distinctEdges = !ContainsDuplicateEdges(candidate);
-			uV1w cursor = candidate.paths.b();
-			while (cursor.fh())
+			IIterator cursor = candidate.paths.b();
+			while (cursor.HasNext())
 			{
-				ElbN path = (ElbN)cursor.qjo3();
+				ElbN path = (ElbN)cursor.Next();
 				ql7P segment = path.VYq8(segmentIndex);
 				if (candidate.paths.Count > 1)
 				{
@@ -200,10 +200,10 @@ namespace qAP9
 						nextPaths.Add(path);
 					}
 				}
-				uV1w cellCursor = mqf8.c<object>((IList<object>)cellsByPath[path]);
-				while (cellCursor.fh())
+				IIterator cellCursor = mqf8.c<object>((IList<object>)cellsByPath[path]);
+				while (cellCursor.HasNext())
 				{
-					HhGx cell = (HhGx)cellCursor.qjo3();
+					HhGx cell = (HhGx)cellCursor.Next();
 					if (cell.AhGX == candidate)
 					{
 						continue;
@@ -239,10 +239,10 @@ namespace qAP9
 			hqSe firstDirection = null;
 			Lqf3 sameDirection = new Lqf3(paths.Count);
 			Lqf3 otherDirection = new Lqf3(paths.Count);
-			uV1w cursor = mqf8.c<object>(paths);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(paths);
+			while (cursor.HasNext())
 			{
-				ElbN path = (ElbN)cursor.qjo3();
+				ElbN path = (ElbN)cursor.Next();
 				hqSe direction = path.VYq8(segmentIndex).WjI7();
 				if (firstDirection == null)
 				{
@@ -528,10 +528,10 @@ namespace qAP9
 
 			public virtual void AddPaths(qqOh added)
 			{
-				uV1w cursor = added.b();
-				while (cursor.fh())
+				IIterator cursor = added.b();
+				while (cursor.HasNext())
 				{
-					ElbN path = (ElbN)cursor.qjo3();
+					ElbN path = (ElbN)cursor.Next();
 					AddPath(path);
 				}
 			}
@@ -561,10 +561,10 @@ namespace qAP9
 					gridPenalty = 1.0;
 				}
 				double distancePenalty = 0.0;
-				uV1w cursor = paths.b();
-				while (cursor.fh())
+				IIterator cursor = paths.b();
+				while (cursor.HasNext())
 				{
-					ql7P segment = ((ElbN)cursor.qjo3()).VYq8(owner.segmentIndex);
+					ql7P segment = ((ElbN)cursor.Next()).VYq8(owner.segmentIndex);
 					vliw segmentInterval = segment.dYVT();
 					if (segmentInterval.lj5o == 0.0)
 					{

@@ -402,9 +402,9 @@ namespace qAP9
 		
 		internal virtual void a() {
 			if (temporaryProviders != null) {
-				uV1w cursor = temporaryProviders.ri();
-				while (cursor.fh()) {
-					((OverlayDataProvider) cursor.qjo3()).Restore();
+				IIterator cursor = temporaryProviders.ri();
+				while (cursor.HasNext()) {
+					((OverlayDataProvider) cursor.Next()).Restore();
 				}
 				temporaryProviders = null;
 			}
@@ -426,9 +426,9 @@ namespace qAP9
 			qqOh result = null;
 			double offsetX = graph.nja3(originalNode);
 			double offsetY = graph.rjaO(originalNode);
-			uV1w cursor = path.b();
-			while (cursor.fh()) {
-				fhpl point = (fhpl) cursor.qjo3();
+			IIterator cursor = path.b();
+			while (cursor.HasNext()) {
+				fhpl point = (fhpl) cursor.Next();
 				if (!containsPoint(bounds, point)) {
 					break;
 				}

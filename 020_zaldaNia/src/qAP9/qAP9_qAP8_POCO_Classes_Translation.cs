@@ -57,7 +57,7 @@ namespace qAP9
             classArray = null;
         }
 
-        internal virtual uV1w d()
+        internal virtual IIterator d()
         {
             return classList.b();
         }
@@ -270,10 +270,10 @@ namespace qAP9
             }
 
             classArray = new CVN3[classCount];
-            uV1w classCursor = classList.b();
-            while (classCursor.fh())
+            IIterator classCursor = classList.b();
+            while (classCursor.HasNext())
             {
-                CVN3 nodeClass = (CVN3)classCursor.qjo3();
+                CVN3 nodeClass = (CVN3)classCursor.Next();
                 classArray[nodeClass.c()] = nodeClass;
             }
             distanceMap = matrixGraph.Cjb0();

@@ -573,10 +573,10 @@ namespace qAP9
 		{
 		  case 1:
 		  {
-			uV1w edges = g.kjac.b();
-			while (edges.fh())
+			IIterator edges = g.kjac.b();
+			while (edges.HasNext())
 			{
-			  Edge edge = (Edge) edges.qjo3();
+			  Edge edge = (Edge) edges.Next();
 			  qqOh path = g.njav(edge);
 			  if (path.Count <= 2)
 			  {
@@ -1211,10 +1211,10 @@ namespace qAP9
 
 		object firstRootLayer = null;
 		oqwb rootLayers = new oqwb(roots.Count);
-		uV1w rootIt = mqf8.c<object>(roots);
-		while (rootIt.fh())
+		IIterator rootIt = mqf8.c<object>(roots);
+		while (rootIt.HasNext())
 		{
-		  object root = rootIt.qjo3();
+		  object root = rootIt.Next();
 		  object layerId = layerIds.Get(root);
 		  if (layerId == null)
 		  {
@@ -1529,10 +1529,10 @@ namespace qAP9
 			{
 			  qqOh edgeDummies = (qqOh) dummies.Get(bestEdge);
 			  EAzF current = bestParent;
-			  uV1w dummyIt = edgeDummies.b();
-			  while (dummyIt.fh())
+			  IIterator dummyIt = edgeDummies.b();
+			  while (dummyIt.HasNext())
 			  {
-				qAzk dummy = (qAzk) dummyIt.qjo3();
+				qAzk dummy = (qAzk) dummyIt.Next();
 				current.a(dummy);
 				dummy.IAzM = current;
 				current = dummy;
@@ -2388,10 +2388,10 @@ namespace qAP9
 		  if (!mqf8.b<object>(bends))
 		  {
 			RAY7 edgeBends = g.Pj2h(e);
-			uV1w path = mqf8.c<object>(bends);
-			while (path.fh())
+			IIterator path = mqf8.c<object>(bends);
+			while (path.HasNext())
 			{
-			  fhpl bend = (fhpl) path.qjo3();
+			  fhpl bend = (fhpl) path.Next();
 			  edgeBends.ojeF(bend.X, bend.Y);
 			}
 		  }

@@ -120,10 +120,10 @@ namespace qAP9
 					}
 				}
 			}
-			uV1w filterCursor = filters.ri();
-			while (filterCursor.fh())
+			IIterator filterCursor = filters.ri();
+			while (filterCursor.HasNext())
 			{
-				((XVCj)filterCursor.qjo3()).b(A_0);
+				((XVCj)filterCursor.Next()).b(A_0);
 			}
 			if (movable != null)
 			{

@@ -16,8 +16,8 @@ namespace qAP9 {
             this.parts = parts;
             if (parts != null) {
                 var cursor = mqf8.c<object>(parts);
-                while (cursor.fh()) {
-                    var part = (sl2H)cursor.qjo3();
+                while (cursor.HasNext()) {
+                    var part = (sl2H)cursor.Next();
                     if (part.wl2V) {
                         rl71 = true;
                         break;

@@ -32,10 +32,10 @@ namespace qAP9
 			}
 			chOO hider = this.d();
 			hider.xY6i();
-			uV1w iterator = mqf8.c<object>(trees);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(trees);
+			while (iterator.HasNext())
 			{
-				rV2D.TreeInfo tree = (rV2D.TreeInfo)iterator.qjo3();
+				rV2D.TreeInfo tree = (rV2D.TreeInfo)iterator.Next();
 				gqJh nodes = tree.Nodes.iqsw();
 				while (nodes.vj5N())
 				{
@@ -72,10 +72,10 @@ namespace qAP9
 				candidates = new Lqf3();
 				System.Collections.Generic.IList<object> components = bhYQ.ChuH(graph, this.i(), secondProvider, firstProvider);
 				this.a(this.a((zaldaNia.Algorithms.Graph)graph, components));
-				uV1w componentIterator = mqf8.c<object>(components);
-				while (componentIterator.fh())
+				IIterator componentIterator = mqf8.c<object>(components);
+				while (componentIterator.HasNext())
 				{
-					thYK component = (thYK)componentIterator.qjo3();
+					thYK component = (thYK)componentIterator.Next();
 					if (!this.a(component.LhYr, firstProvider, secondProvider))
 					{
 						candidates.Add(component.LhYr);
@@ -198,10 +198,10 @@ namespace qAP9
 			{
 				return false;
 			}
-			uV1w iterator = mqf8.c<object>(c());
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(c());
+			while (iterator.HasNext())
 			{
-				rV2D.TreeInfo tree = (rV2D.TreeInfo)iterator.qjo3();
+				rV2D.TreeInfo tree = (rV2D.TreeInfo)iterator.Next();
 				rAp6 connector = graph.tjbA();
 				graph.fjbV(tree.Root, connector);
 				tree.Connector = connector;
@@ -221,10 +221,10 @@ namespace qAP9
 				return Eqfc.sqfd;
 			}
 			Lqf3 nodes = new Lqf3();
-			uV1w iterator = mqf8.c<object>(c());
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(c());
+			while (iterator.HasNext())
 			{
-				rV2D.TreeInfo tree = (rV2D.TreeInfo)iterator.qjo3();
+				rV2D.TreeInfo tree = (rV2D.TreeInfo)iterator.Next();
 				if (tree.Connector != null)
 				{
 					nodes.Add(tree.Connector);
@@ -240,10 +240,10 @@ namespace qAP9
 			if (c() != null && !mqf8.b<object>((System.Collections.Generic.ICollection<object>)c()))
 			{
 				oqwb roots = new oqwb();
-				uV1w iterator = mqf8.c<object>(c());
-				while (iterator.fh())
+				IIterator iterator = mqf8.c<object>(c());
+				while (iterator.HasNext())
 				{
-					roots.Add(((rV2D.TreeInfo)iterator.qjo3()).Root);
+					roots.Add(((rV2D.TreeInfo)iterator.Next()).Root);
 				}
 				return roots;
 			}
@@ -272,10 +272,10 @@ namespace qAP9
 
 		private void ProcessTrees(LqyC graph)
 		{
-			uV1w iterator = mqf8.c<object>(c());
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(c());
+			while (iterator.HasNext())
 			{
-				rV2D.TreeInfo tree = (rV2D.TreeInfo)iterator.qjo3();
+				rV2D.TreeInfo tree = (rV2D.TreeInfo)iterator.Next();
 				rAp6 root = tree.Root;
 				rAp6 connector = tree.Connector;
 				zaldaNia.Algorithms.Edge rootEdge;
@@ -541,10 +541,10 @@ namespace qAP9
 					CVEw.a(node, parentEdge, children.Vhha(), false);
 				}
 			}
-			uV1w pairs = siblingPairs.ri();
-			while (pairs.fh())
+			IIterator pairs = siblingPairs.ri();
+			while (pairs.HasNext())
 			{
-				rV2D.NodePair pair = (rV2D.NodePair)pairs.qjo3();
+				rV2D.NodePair pair = (rV2D.NodePair)pairs.Next();
 				AddSiblingEdge(pair.First, pair.Second, depths, direction);
 			}
 			layerStructure.cjdR();
@@ -946,10 +946,10 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w iterator = mqf8.c<object>(trees);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(trees);
+			while (iterator.HasNext())
 			{
-				fqJR edges = ((rV2D.TreeInfo)iterator.qjo3()).Edges.thhs();
+				fqJR edges = ((rV2D.TreeInfo)iterator.Next()).Edges.thhs();
 				while (edges.vj5N())
 				{
 					marker.SetBool(edges.SjnK, true);
@@ -969,10 +969,10 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w iterator = mqf8.c<object>(trees);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(trees);
+			while (iterator.HasNext())
 			{
-				rV2D.TreeInfo tree = (rV2D.TreeInfo)iterator.qjo3();
+				rV2D.TreeInfo tree = (rV2D.TreeInfo)iterator.Next();
 				System.Collections.Generic.ISet<object> directedEdges = tree.DirectedEdges;
 				gqJh dummies = tree.DummyNodes.iqsw();
 				while (dummies.vj5N())

@@ -208,9 +208,9 @@ namespace qAP9 {
 		}
 
 		private void copyEdges([NotNull] ti graph) {
-			uV1w it = mqf8.b(graph);
-			while (it.fh()) {
-				fjbV(it.qjo3());
+			IIterator it = mqf8.b(graph);
+			while (it.HasNext()) {
+				fjbV(it.Next());
 			}
 		}
 
@@ -246,9 +246,9 @@ namespace qAP9 {
 		}
 
 		private void copyNodes(ti graph) {
-			uV1w it = mqf8.a(graph);
-			while (it.fh()) {
-				tjbA(it.qjo3());
+			IIterator it = mqf8.a(graph);
+			while (it.HasNext()) {
+				tjbA(it.Next());
 			}
 		}
 
@@ -516,9 +516,9 @@ namespace qAP9 {
 
 		private void updateEdges() {
 			oqwb origEdges = new oqwb(vAmy());
-			uV1w it = mqf8.b(originalGraph);
-			while (it.fh()) {
-				origEdges.Add(it.qjo3());
+			IIterator it = mqf8.b(originalGraph);
+			while (it.HasNext()) {
+				origEdges.Add(it.Next());
 			}
 
 			// remove copies whose original edge no longer exists
@@ -533,9 +533,9 @@ namespace qAP9 {
 			}
 
 			// copy original edges which have no copy yet
-			uV1w origIt = origEdges.ri();
-			while (origIt.fh()) {
-				object origEdge = origIt.qjo3();
+			IIterator origIt = origEdges.ri();
+			while (origIt.HasNext()) {
+				object origEdge = origIt.Next();
 				zaldaNia.Algorithms.Edge edge = PjaR(origEdge);
 				if (edge == null || edge.Graph == null) {
 					fjbV(origEdge);
@@ -545,9 +545,9 @@ namespace qAP9 {
 
 		private void updateNodes() {
 			oqwb origNodes = new oqwb(yAmf());
-			uV1w it = mqf8.a(originalGraph);
-			while (it.fh()) {
-				origNodes.Add(it.qjo3());
+			IIterator it = mqf8.a(originalGraph);
+			while (it.HasNext()) {
+				origNodes.Add(it.Next());
 			}
 
 			// remove copies whose original node no longer exists
@@ -562,9 +562,9 @@ namespace qAP9 {
 			}
 
 			// copy original nodes which have no copy yet
-			uV1w origIt = origNodes.ri();
-			while (origIt.fh()) {
-				object node = origIt.qjo3();
+			IIterator origIt = origNodes.ri();
+			while (origIt.HasNext()) {
+				object node = origIt.Next();
 				rAp6 cn = Ajah(node);
 				if (cn == null || cn.Graph == null) {
 					tjbA(node);

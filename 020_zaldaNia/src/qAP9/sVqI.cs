@@ -87,10 +87,10 @@ namespace qAP9
 					}
 				}
 				grouping.TjeK();
-				uV1w hidden = groupEdges.ri();
-				while (hidden.fh())
+				IIterator hidden = groupEdges.ri();
+				while (hidden.HasNext())
 				{
-					g.xjbP(((XVRR)hidden.qjo3()).a());
+					g.xjbP(((XVRR)hidden.Next()).a());
 				}
 			}
 			originalMarginProvider = g.ijb7(Wlql.LlqP);
@@ -101,10 +101,10 @@ namespace qAP9
 			if (groupPath != null)
 			{
 				ProcessGroupPath(groupPath.Mqs4());
-				uV1w restored = groupEdges.ri();
-				while (restored.fh())
+				IIterator restored = groupEdges.ri();
+				while (restored.HasNext())
 				{
-					g.Ajbj(((XVRR)restored.qjo3()).a());
+					g.Ajbj(((XVRR)restored.Next()).a());
 				}
 				RouteEdges(groupEdges);
 				settings.BYRo(groupPath.CqsZ());
@@ -354,12 +354,12 @@ namespace qAP9
 				if (!ComponentsOverlap(components))
 				{
 					bool horizontal = PreferHorizontal(components, hider, A_1);
-					uV1w directions = A_1.ri();
-					while (directions.fh())
+					IIterator directions = A_1.ri();
+					while (directions.HasNext())
 					{
-						if (((hqSe)directions.qjo3()).Horizontal != horizontal)
+						if (((hqSe)directions.Next()).Horizontal != horizontal)
 						{
-							directions.hjoO();
+							directions.Remove();
 						}
 					}
 					Mqfm.a((Array)components, (IComparer<object>)new ComponentBoundsComparer(horizontal));
@@ -388,10 +388,10 @@ namespace qAP9
 						backward = FindBestCandidate(SingleDirection(horizontal ? hqSe.Left : hqSe.cqSx));
 						mementos = ApplyCandidate(backward, false);
 						reroutedEdges = backward.reroutedEdges;
-						uV1w rerouted = reroutedEdges.ri();
-						while (rerouted.fh())
+						IIterator rerouted = reroutedEdges.ri();
+						while (rerouted.HasNext())
 						{
-							handledEdges.Add(((XVRR)rerouted.qjo3()).a());
+							handledEdges.Add(((XVRR)rerouted.Next()).a());
 						}
 					}
 					if (firstForward < count)
@@ -416,10 +416,10 @@ namespace qAP9
 							}
 						}
 						hider.xY6i();
-						uV1w hidden = reroutedEdges.ri();
-						while (hidden.fh())
+						IIterator hidden = reroutedEdges.ri();
+						while (hidden.HasNext())
 						{
-							hider.xjbP(((XVRR)hidden.qjo3()).a());
+							hider.xjbP(((XVRR)hidden.Next()).a());
 						}
 						Candidate forward = FindBestCandidate(SingleDirection(horizontal ? hqSe.Right : hqSe.nqSg));
 						if (backward != null)
@@ -430,10 +430,10 @@ namespace qAP9
 								{
 									hider.xY6i();
 									A_0.Djb6(componentIds);
-									uV1w undo = mqf8.c<object>(mementos);
-									while (undo.fh())
+									IIterator undo = mqf8.c<object>(mementos);
+									while (undo.HasNext())
 									{
-										((IRestorable)undo.qjo3()).Restore(A_0);
+										((IRestorable)undo.Next()).Restore(A_0);
 									}
 									return false;
 								}
@@ -891,10 +891,10 @@ namespace qAP9
 		{
 			oqwb result = new oqwb();
 			NVqW range = new NVqW(A_1.a(), A_1.b());
-			uV1w items = A_0.ri();
-			while (items.fh())
+			IIterator items = A_0.ri();
+			while (items.HasNext())
 			{
-				pAuO item = (pAuO)items.qjo3();
+				pAuO item = (pAuO)items.Next();
 				if (!(item is zVhq))
 				{
 					continue;
@@ -926,10 +926,10 @@ namespace qAP9
 			}
 			zh1E profile = settings.tYRE() ? null : IAzI.a(clearArea, direction);
 			bool nodeSeen = false;
-			uV1w items = A_0.ri();
-			while (items.fh())
+			IIterator items = A_0.ri();
+			while (items.HasNext())
 			{
-				pAuO item = (pAuO)items.qjo3();
+				pAuO item = (pAuO)items.Next();
 				vAxE bounds = item.Oje4;
 				NVqW extent = NVqW.a(bounds, !direction.Horizontal);
 				if (!A_2.a(extent))

@@ -656,7 +656,7 @@ namespace qAP9
 				return map.r2(value);
 			}
 
-			public override uV1w ri()
+			public override IIterator ri()
 			{
 				return new ValueIterator(new EntryIterator(map, map.root));
 			}
@@ -680,9 +680,9 @@ namespace qAP9
 				{
 				}
 
-				public override object qjo3()
+				public override object Next()
 				{
-					return ((YqwA)oqfP.qjo3()).r0();
+					return ((YqwA)oqfP.Next()).r0();
 				}
 			}
 		}
@@ -827,7 +827,7 @@ namespace qAP9
 		{
 			private readonly TreeMap map;
 
-			public override uV1w ri()
+			public override IIterator ri()
 			{
 				return new EntryIterator(map, map.root);
 			}
@@ -871,7 +871,7 @@ namespace qAP9
 		{
 			private readonly TreeMap map;
 
-			public override uV1w ri()
+			public override IIterator ri()
 			{
 				return new KeyIterator(new EntryIterator(map, map.root));
 			}
@@ -900,14 +900,14 @@ namespace qAP9
 				{
 				}
 
-				public override object qjo3()
+				public override object Next()
 				{
-					return ((YqwA)oqfP.qjo3()).rz();
+					return ((YqwA)oqfP.Next()).rz();
 				}
 			}
 		}
 
-		private class EntryIterator : uV1w
+		private class EntryIterator : IIterator
 		{
 			private bool removed;
 
@@ -941,15 +941,15 @@ namespace qAP9
 				}
 			}
 
-			public virtual bool fh()
+			public virtual bool HasNext()
 			{
 				return !mqf8.b<object>((ICollection<object>)pending);
 			}
 
-			public virtual object qjo3()
+			public virtual object Next()
 			{
 				removed = false;
-				if (!this.fh())
+				if (!this.HasNext())
 				{
 					throw new InvalidOperationException();
 				}
@@ -957,7 +957,7 @@ namespace qAP9
 				return current;
 			}
 
-			public virtual void hjoO()
+			public virtual void Remove()
 			{
 				if (removed)
 				{
@@ -1041,7 +1041,7 @@ namespace qAP9
 			return map.r1();
 		}
 
-		public override uV1w ri()
+		public override IIterator ri()
 		{
 			return mqf8.c<object>(map.Keys);
 		}

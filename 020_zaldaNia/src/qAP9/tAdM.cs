@@ -1343,9 +1343,9 @@ namespace qAP9
                 return false;
             }
             var cursor = mqf8.b(candidates);
-            while (cursor.fh())
+            while (cursor.HasNext())
             {
-                var candidate = (LllN)cursor.qjo3();
+                var candidate = (LllN)cursor.Next();
                 if (!candidate.XjIk || !candidate.WjIM((lqzF)direction))
                 {
                     continue;

@@ -51,10 +51,10 @@ namespace qAP9
                     {
                         CAf8 segmentInfo = new CAf8(this, path, isFixed);
                         segmentInfos.Set(edge, segmentInfo);
-                        uV1w segmentCursor = mqf8.c<object>(segmentInfo.a());
-                        while (segmentCursor.fh())
+                        IIterator segmentCursor = mqf8.c<object>(segmentInfo.a());
+                        while (segmentCursor.HasNext())
                         {
-                            xAfw segment = (xAfw)segmentCursor.qjo3();
+                            xAfw segment = (xAfw)segmentCursor.Next();
                             if (segment.e())
                             {
                                 risingSegments.Add(segment);
@@ -136,10 +136,10 @@ namespace qAP9
                 return;
             }
             Lqf3 points = null;
-            uV1w cursor = mqf8.c<object>(groups);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(groups);
+            while (cursor.HasNext())
             {
-                iACM group = (iACM)cursor.qjo3();
+                iACM group = (iACM)cursor.Next();
                 if (group.Xj78.tYlv() is VAKp.gAKv)
                 {
                     FAwc shape = group.AjkV();
@@ -449,10 +449,10 @@ namespace qAP9
                 IList<object> secondObstacles = secondSegment.c9();
                 if (!mqf8.b<object>(firstObstacles) && !mqf8.b<object>(secondObstacles))
                 {
-                    uV1w cursor = mqf8.c<object>(firstObstacles);
-                    while (cursor.fh())
+                    IIterator cursor = mqf8.c<object>(firstObstacles);
+                    while (cursor.HasNext())
                     {
-                        if (secondObstacles.Contains(cursor.qjo3()))
+                        if (secondObstacles.Contains(cursor.Next()))
                         {
                             return;
                         }
@@ -489,7 +489,7 @@ namespace qAP9
                 Lqf3 result = new Lqf3();
                 double diagonalLength = owner.b(path.SjnK) / 2.0 * Sqrt2;
                 vAwj pending = null;
-                uV1w fixedLengths = (isFixed && path.rlbC != null) ? mqf8.c<object>(path.rlbC) : mqf8.c<object>(Eqfc.sqfd);
+                IIterator fixedLengths = (isFixed && path.rlbC != null) ? mqf8.c<object>(path.rlbC) : mqf8.c<object>(Eqfc.sqfd);
                 int index = 0;
                 while (index < pathSegments.Length - 1)
                 {
@@ -500,7 +500,7 @@ namespace qAP9
                         vAwj segment;
                         if (isFixed)
                         {
-                            double length = fixedLengths.fh() ? gqw7.f((IConvertible)(double?)fixedLengths.qjo3()) : 0.0;
+                            double length = fixedLengths.HasNext() ? gqw7.f((IConvertible)(double?)fixedLengths.Next()) : 0.0;
                             segment = vAwj.a(current, next, path, index, length);
                         }
                         else
@@ -599,10 +599,10 @@ namespace qAP9
                 qqOh points = new qqOh();
                 if (segments != null && !mqf8.b<object>(segments))
                 {
-                    uV1w cursor = mqf8.c<object>(segments);
-                    while (cursor.fh())
+                    IIterator cursor = mqf8.c<object>(segments);
+                    while (cursor.HasNext())
                     {
-                        points.sqOo(((xAfw)cursor.qjo3()).da());
+                        points.sqOo(((xAfw)cursor.Next()).da());
                     }
                 }
                 return points;
@@ -945,10 +945,10 @@ namespace qAP9
                 IList<object> obstaclePoints = GetObstaclePoints(path);
                 if (obstaclePoints != null)
                 {
-                    uV1w cursor = mqf8.c<object>(obstaclePoints);
-                    while (cursor.fh())
+                    IIterator cursor = mqf8.c<object>(obstaclePoints);
+                    while (cursor.HasNext())
                     {
-                        fhpl point = (fhpl)cursor.qjo3();
+                        fhpl point = (fhpl)cursor.Next();
                         if (qAwu.SjbO(point))
                         {
                             double distance = qAwu.djx6.XhpR(point);

@@ -86,7 +86,7 @@ namespace qAP9
             }
             else
             {
-                candidate = (LllN)mqf8.c<object>(candidates).qjo3();
+                candidate = (LllN)mqf8.c<object>(candidates).Next();
             }
 
             if (candidate != null && candidate.WjI7() == lqzF.Any)
@@ -111,7 +111,7 @@ namespace qAP9
             }
             if (candidates.Count == 1)
             {
-                return ((LllN)mqf8.c<object>(candidates).qjo3()).WjI7() != lqzF.Any;
+                return ((LllN)mqf8.c<object>(candidates).Next()).WjI7() != lqzF.Any;
             }
             return true;
         }

@@ -21,9 +21,9 @@ namespace qAP9 {
             qqOh undoActions = new qqOh();
             wqYi portGroups = (wqYi)graph.ijb7(Rl8D.IlIj).Get(graph);
             bool changed;
-            for (uV1w layerCursor = mqf8.c<object>(GetNormalLayers(layers)); layerCursor.fh(); )
+            for (IIterator layerCursor = mqf8.c<object>(GetNormalLayers(layers)); layerCursor.HasNext(); )
             {
-                UVhs layer = (UVhs)layerCursor.qjo3();
+                UVhs layer = (UVhs)layerCursor.Next();
                 int layerIndex = layer.jjg4();
                 Bqwq groupsByKey = new Bqwq();
                 IList<object> groups = new Lqf3();
@@ -65,10 +65,10 @@ namespace qAP9 {
                 }
                 IList<object> targetGroups = new Lqf3();
                 IList<object> sourceGroups = new Lqf3();
-                uV1w groupCursor = mqf8.c<object>(groups);
-                while (groupCursor.fh())
+                IIterator groupCursor = mqf8.c<object>(groups);
+                while (groupCursor.HasNext())
                 {
-                    EdgeGroup group = (EdgeGroup)groupCursor.qjo3();
+                    EdgeGroup group = (EdgeGroup)groupCursor.Next();
                     if (group.IsConstrained(layoutData))
                     {
                         undoActions.Add(group);
@@ -86,10 +86,10 @@ namespace qAP9 {
                 {
                     UVhs layerBefore = layers.HjgS((olD3)3, layerIndex);
                     NqCc dummiesBefore = uhOT.chOk();
-                    uV1w targetCursor = mqf8.c<object>(targetGroups);
-                    while (targetCursor.fh())
+                    IIterator targetCursor = mqf8.c<object>(targetGroups);
+                    while (targetCursor.HasNext())
                     {
-                        rAp6 dummy = ((EdgeGroup)targetCursor.qjo3()).InsertDummy(graph, layerBefore, itemFactory);
+                        rAp6 dummy = ((EdgeGroup)targetCursor.Next()).InsertDummy(graph, layerBefore, itemFactory);
                         dummiesBefore.SetBool(dummy, true);
                     }
                     if (layerIndex > 0)
@@ -109,10 +109,10 @@ namespace qAP9 {
                 {
                     UVhs layerAfter = layers.HjgS((olD3)2, layerIndex + 1);
                     NqCc dummiesAfter = uhOT.chOk();
-                    uV1w sourceCursor = mqf8.c<object>(sourceGroups);
-                    while (sourceCursor.fh())
+                    IIterator sourceCursor = mqf8.c<object>(sourceGroups);
+                    while (sourceCursor.HasNext())
                     {
-                        rAp6 dummy = ((EdgeGroup)sourceCursor.qjo3()).InsertDummy(graph, layerAfter, itemFactory);
+                        rAp6 dummy = ((EdgeGroup)sourceCursor.Next()).InsertDummy(graph, layerAfter, itemFactory);
                         dummiesAfter.SetBool(dummy, true);
                     }
                     WVYw edgeInfoCursor = ((NqVt)itemFactory).a(layers.Hjgy(layerIndex), true, layerAfter, new FollowingNodeFilter(dummiesAfter)).Cursor();

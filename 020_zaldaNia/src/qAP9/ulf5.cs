@@ -377,10 +377,10 @@ namespace qAP9
 		private System.Collections.Generic.ICollection<object> FilterCandidates(eqUe candidateSet, Jlly constraint, fhpl point)
 		{
 			Lqf3 result = new Lqf3();
-			uV1w entries = candidateSet.PjL3;
-			while (entries.fh())
+			IIterator entries = candidateSet.PjL3;
+			while (entries.HasNext())
 			{
-				LllN candidate = ((eqUe.zqUN)entries.qjo3()).OjL9;
+				LllN candidate = ((eqUe.zqUN)entries.Next()).OjL9;
 				if (this.MatchesConstraint(candidate, constraint, point))
 				{
 					result.Add(candidate);
@@ -439,10 +439,10 @@ namespace qAP9
 		private System.Collections.Generic.ICollection<object> FilterCandidates(System.Collections.Generic.ICollection<object> given, Jlly constraint, fhpl point)
 		{
 			Lqf3 result = new Lqf3();
-			uV1w entries = mqf8.c<object>(given);
-			while (entries.fh())
+			IIterator entries = mqf8.c<object>(given);
+			while (entries.HasNext())
 			{
-				LllN candidate = (LllN)entries.qjo3();
+				LllN candidate = (LllN)entries.Next();
 				if (this.MatchesConstraint(candidate, constraint, point))
 				{
 					result.Add(candidate);
@@ -525,10 +525,10 @@ namespace qAP9
 			eqUe candidateSet = ulf5.GetCandidateSet(node, graph);
 			if (candidateSet != null)
 			{
-				uV1w entries = candidateSet.PjL3;
-				while (entries.fh())
+				IIterator entries = candidateSet.PjL3;
+				while (entries.HasNext())
 				{
-					eqUe.zqUN entry = (eqUe.zqUN)entries.qjo3();
+					eqUe.zqUN entry = (eqUe.zqUN)entries.Next();
 					rAp6 sharedNode = flowGraph.tjbA();
 					candidateOf.Set(sharedNode, entry.OjL9);
 					sharedNodes.Add(sharedNode);
@@ -623,10 +623,10 @@ namespace qAP9
 				System.Collections.Generic.IDictionary<object, object> candidateNodes = new Bqwq();
 				if (hasCandidates)
 				{
-					uV1w entries = mqf8.c<object>(candidates);
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(candidates);
+					while (entries.HasNext())
 					{
-						LllN candidate = (LllN)entries.qjo3();
+						LllN candidate = (LllN)entries.Next();
 						rAp6 candidateNode = (rAp6)candidateNodes[NodeKey.Of(candidate)];
 						if (candidateNode == null)
 						{
@@ -858,10 +858,10 @@ namespace qAP9
 					bySide[i] = new Lqf3();
 				}
 				qqOh unsided = new qqOh();
-				uV1w entries = assigned.ri();
-				while (entries.fh())
+				IIterator entries = assigned.ri();
+				while (entries.HasNext())
 				{
-					LllN candidate = (LllN)entries.qjo3();
+					LllN candidate = (LllN)entries.Next();
 					if (!ulf5.HasFixedSide(candidate))
 					{
 						unsided.Add(candidate);
@@ -907,10 +907,10 @@ namespace qAP9
 				{
 					this.ApplyPort(graph, inEdges[nextIn++], (LllN)bySide[3].get_Item(i), false, constraints);
 				}
-				uV1w firstGroup = bySide[0].ri();
-				while (firstGroup.fh())
+				IIterator firstGroup = bySide[0].ri();
+				while (firstGroup.HasNext())
 				{
-					this.ApplyPort(graph, inEdges[nextIn++], (LllN)firstGroup.qjo3(), false, constraints);
+					this.ApplyPort(graph, inEdges[nextIn++], (LllN)firstGroup.Next(), false, constraints);
 				}
 				int taken = 0;
 				while (nextIn < inEdges.Length)
@@ -922,15 +922,15 @@ namespace qAP9
 				{
 					this.ApplyPort(graph, outEdges[nextOut++], (LllN)bySide[1].get_Item(i), true, constraints);
 				}
-				uV1w thirdGroup = bySide[2].ri();
-				while (thirdGroup.fh())
+				IIterator thirdGroup = bySide[2].ri();
+				while (thirdGroup.HasNext())
 				{
-					this.ApplyPort(graph, outEdges[nextOut++], (LllN)thirdGroup.qjo3(), true, constraints);
+					this.ApplyPort(graph, outEdges[nextOut++], (LllN)thirdGroup.Next(), true, constraints);
 				}
-				uV1w lastGroup = bySide[3].ri();
-				while (lastGroup.fh() && nextOut < outEdges.Length)
+				IIterator lastGroup = bySide[3].ri();
+				while (lastGroup.HasNext() && nextOut < outEdges.Length)
 				{
-					this.ApplyPort(graph, outEdges[nextOut++], (LllN)lastGroup.qjo3(), true, constraints);
+					this.ApplyPort(graph, outEdges[nextOut++], (LllN)lastGroup.Next(), true, constraints);
 				}
 				return;
 			}
@@ -949,7 +949,7 @@ namespace qAP9
 				System.Collections.Generic.ICollection<object> candidates = this.GetCandidates(edge, false, layers, graph);
 				if (candidates != null && candidates.Count > 0)
 				{
-					LllN first = (LllN)mqf8.c<object>(candidates).qjo3();
+					LllN first = (LllN)mqf8.c<object>(candidates).Next();
 					this.ApplyPort(graph, edge, first, false, constraints);
 					continue;
 				}
@@ -976,7 +976,7 @@ namespace qAP9
 				System.Collections.Generic.ICollection<object> candidates = this.GetCandidates(edge, true, layers, graph);
 				if (candidates != null && candidates.Count > 0)
 				{
-					LllN first = (LllN)mqf8.c<object>(candidates).qjo3();
+					LllN first = (LllN)mqf8.c<object>(candidates).Next();
 					this.ApplyPort(graph, edge, first, true, constraints);
 					continue;
 				}
@@ -1019,10 +1019,10 @@ namespace qAP9
 				eqUe candidateSet = (eqUe)candidateSets.Get(node);
 				if (candidateSet != null)
 				{
-					uV1w entries = candidateSet.PjL3;
-					while (entries.fh())
+					IIterator entries = candidateSet.PjL3;
+					while (entries.HasNext())
 					{
-						eqUe.zqUN entry = (eqUe.zqUN)entries.qjo3();
+						eqUe.zqUN entry = (eqUe.zqUN)entries.Next();
 						if (candidateNodes[NodeKey.Of(entry.OjL9)] == null)
 						{
 							rAp6 sharedNode = choiceGraph.tjbA();
@@ -1073,7 +1073,7 @@ namespace qAP9
 				bool undefined = false;
 				if (candidates != null && candidates.Count == 1)
 				{
-					LllN single = (LllN)mqf8.c<object>(candidates).qjo3();
+					LllN single = (LllN)mqf8.c<object>(candidates).Next();
 					Jlly constraint;
 					if (atTarget)
 					{
@@ -1091,10 +1091,10 @@ namespace qAP9
 				int matches = 0;
 				if (candidates != null && candidates.Count > 0 && !undefined)
 				{
-					uV1w entries = mqf8.c<object>(candidates);
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(candidates);
+					while (entries.HasNext())
 					{
-						LllN candidate = (LllN)entries.qjo3();
+						LllN candidate = (LllN)entries.Next();
 						if (!candidate.WjIM((lqzF)side))
 						{
 							continue;
@@ -1190,7 +1190,7 @@ namespace qAP9
 				bool undefined = false;
 				if (candidates != null && candidates.Count == 1)
 				{
-					LllN single = (LllN)mqf8.c<object>(candidates).qjo3();
+					LllN single = (LllN)mqf8.c<object>(candidates).Next();
 					Jlly constraint;
 					if (atTarget)
 					{
@@ -1207,10 +1207,10 @@ namespace qAP9
 				}
 				if (candidates != null && candidates.Count > 0 && !undefined)
 				{
-					uV1w entries = mqf8.c<object>(candidates);
-					while (entries.fh())
+					IIterator entries = mqf8.c<object>(candidates);
+					while (entries.HasNext())
 					{
-						LllN candidate = (LllN)entries.qjo3();
+						LllN candidate = (LllN)entries.Next();
 						if (!candidate.WjIM((lqzF)side))
 						{
 							continue;
@@ -1399,10 +1399,10 @@ namespace qAP9
 			eqUe candidateSet = ulf5.GetCandidateSet(node, graph);
 			if (candidateSet != null)
 			{
-				uV1w entries = candidateSet.PjL3;
-				while (entries.fh())
+				IIterator entries = candidateSet.PjL3;
+				while (entries.HasNext())
 				{
-					eqUe.zqUN entry = (eqUe.zqUN)entries.qjo3();
+					eqUe.zqUN entry = (eqUe.zqUN)entries.Next();
 					rAp6 entryNode = matchGraph.tjbA();
 					zaldaNia.Algorithms.Edge toSink = matchGraph.fjbV(entryNode, sink);
 					capacities.SetInt(toSink, entry.djLR());

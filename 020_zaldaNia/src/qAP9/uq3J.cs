@@ -880,9 +880,9 @@ namespace qAP9
 			{
 				return false;
 			}
-			for (uV1w cell = nodeConstraints.b(); cell.fh(); cell = cell.b())
+			for (IIterator cell = nodeConstraints.b(); cell.HasNext(); cell = cell.b())
 			{
-				if (((kq0M)cell.qjo3()).b() == type)
+				if (((kq0M)cell.Next()).b() == type)
 				{
 					return true;
 				}

@@ -142,10 +142,10 @@ namespace qAP9
 			if (beforeEntries != null)
 			{
 				Cqsf result = new Cqsf();
-				uV1w pIt = beforeEntries.ri();
-				while (pIt.fh())
+				IIterator pIt = beforeEntries.ri();
+				while (pIt.HasNext())
 				{
-					wqvj.cqvs eqp = (wqvj.cqvs) pIt.qjo3();
+					wqvj.cqvs eqp = (wqvj.cqvs) pIt.Next();
 					result.Add(eqp.pqvD());
 				}
 				return result;
@@ -158,10 +158,10 @@ namespace qAP9
 			if (afterEntries != null)
 			{
 				Cqsf result = new Cqsf();
-				uV1w pIt = afterEntries.ri();
-				while (pIt.fh())
+				IIterator pIt = afterEntries.ri();
+				while (pIt.HasNext())
 				{
-					wqvj.cqvs eqp = (wqvj.cqvs) pIt.qjo3();
+					wqvj.cqvs eqp = (wqvj.cqvs) pIt.Next();
 					result.Add(eqp.Kqv8());
 				}
 				return result;

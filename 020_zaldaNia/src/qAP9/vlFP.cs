@@ -109,10 +109,10 @@ public class vlFP : mlF1
 			if (northEdges.Count > 1)
 			{
 				IDictionary<object, object> infos = new Bqwq();
-				uV1w infoCursor = mqf8.c(gjzO());
-				while (infoCursor.fh())
+				IIterator infoCursor = mqf8.c(gjzO());
+				while (infoCursor.HasNext())
 				{
-					DAEp.UAEg info = (DAEp.UAEg)infoCursor.qjo3();
+					DAEp.UAEg info = (DAEp.UAEg)infoCursor.Next();
 					infos[info.a()] = info;
 				}
 				Phhn laterEdges = new Phhn();
@@ -141,10 +141,10 @@ public class vlFP : mlF1
 			if (southEdges.Count > 1)
 			{
 				IDictionary<object, object> infos = new Bqwq();
-				uV1w infoCursor = mqf8.c(bjzm());
-				while (infoCursor.fh())
+				IIterator infoCursor = mqf8.c(bjzm());
+				while (infoCursor.HasNext())
 				{
-					DAEp.UAEg info = (DAEp.UAEg)infoCursor.qjo3();
+					DAEp.UAEg info = (DAEp.UAEg)infoCursor.Next();
 					infos[info.a()] = info;
 				}
 				Phhn laterEdges = new Phhn();

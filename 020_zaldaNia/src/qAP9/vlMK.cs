@@ -267,10 +267,10 @@ namespace qAP9
 						aborted = true;
 						break;
 					}
-					uV1w starts = CollectStartEntrances(segment).b();
-					while (starts.fh())
+					IIterator starts = CollectStartEntrances(segment).b();
+					while (starts.HasNext())
 					{
-						JleK start = (JleK) starts.qjo3();
+						JleK start = (JleK) starts.Next();
 						start.DYAz(start.lYAQ() + ComputeExtraCost(start));
 						start.NYVV(Math.Max(EstimateDistance(start), SjN0(start, segment)));
 						queue.a(start, start.lYAQ() + start.UYVA());
@@ -412,10 +412,10 @@ namespace qAP9
 		}
 		private static bool HasPendingConflict(IList<object> parts)
 		{
-			uV1w cursor = mqf8.c<object>(parts);
-			while (cursor.fh())
+			IIterator cursor = mqf8.c<object>(parts);
+			while (cursor.HasNext())
 			{
-				BAZ3 data = ((iACM) cursor.qjo3()).pj7n();
+				BAZ3 data = ((iACM) cursor.Next()).pj7n();
 				if (data != null)
 				{
 					if (data.Vjew())
@@ -571,10 +571,10 @@ namespace qAP9
 			{
 				wlMu cell = segment.YYhB(h);
 				JleK source = new JleK(cell);
-				uV1w neighbors = mqf8.c<object>(llMf.AjcI.ijcp.tYqu(cell));
-				while (neighbors.fh())
+				IIterator neighbors = mqf8.c<object>(llMf.AjcI.ijcp.tYqu(cell));
+				while (neighbors.HasNext())
 				{
-					wlMu neighbor = (wlMu) neighbors.qjo3();
+					wlMu neighbor = (wlMu) neighbors.Next();
 					if (!segment.wYhE(neighbor))
 					{
 						JleK entrance = new JleK(neighbor);

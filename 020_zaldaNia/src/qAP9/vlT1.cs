@@ -271,8 +271,8 @@ namespace qAP9 {
             var lookup = new lAb4.WAi5();
             if (segments != null) {
                 var segmentCursor = mqf8.c<object>(segments);
-                while (segmentCursor.fh()) {
-                    var segment = (AA4F) segmentCursor.qjo3();
+                while (segmentCursor.HasNext()) {
+                    var segment = (AA4F) segmentCursor.Next();
                     lookup.a(segment.mjxT, segment.djx6, true);
                 }
             }
@@ -580,7 +580,7 @@ namespace qAP9 {
                 var parentEdgeMap = CalculateParentEdges(graph, pointToEdge);
                 if (attachPending) {
                     while (!pendingEdges.IsEmpty())
-                        Attach((Edge) pendingEdges.GetCursor().qjo3(), pointToEdge, parentEdgeMap);
+                        Attach((Edge) pendingEdges.GetCursor().Next(), pointToEdge, parentEdgeMap);
                 }
                 Cleanup();
             }
@@ -883,7 +883,7 @@ namespace qAP9 {
                 }
             }
 
-            internal virtual uV1w GetCursor() {
+            internal virtual IIterator GetCursor() {
                 return order.b();
             }
 

@@ -565,9 +565,9 @@ namespace qAP9 {
 					double end = length - info.GetBorderGap(side);
 					double start = startGap;
 					Lqf3 pending = new Lqf3();
-					uV1w groups = sideGroups[side].ri();
-					while (groups.fh()) {
-						PortGroup group = (PortGroup)groups.qjo3();
+					IIterator groups = sideGroups[side].ri();
+					while (groups.HasNext()) {
+						PortGroup group = (PortGroup)groups.Next();
 						if (group.IsFlexible) {
 							pending.Add(group);
 							continue;
@@ -607,9 +607,9 @@ namespace qAP9 {
 			double maxDistance = double.MinValue;
 			PortGroup previous = null;
 			bool hasFlexible = false;
-			uV1w iterator = groups.ri();
-			while (iterator.fh()) {
-				PortGroup group = (PortGroup)iterator.qjo3();
+			IIterator iterator = groups.ri();
+			while (iterator.HasNext()) {
+				PortGroup group = (PortGroup)iterator.Next();
 				if (group.IsFlexible) {
 					hasFlexible = true;
 				}
@@ -661,9 +661,9 @@ namespace qAP9 {
 		}
 
 		private void ApplyGroupPorts(LqyC graph, Lqf3 groups, OVzP segment) {
-			uV1w iterator = groups.ri();
-			while (iterator.fh()) {
-				PortGroup group = (PortGroup)iterator.qjo3();
+			IIterator iterator = groups.ri();
+			while (iterator.HasNext()) {
+				PortGroup group = (PortGroup)iterator.Next();
 				double index = segment.ajCS();
 				group.Apply(segment.JjrV(index), graph);
 			}
@@ -715,12 +715,12 @@ namespace qAP9 {
 
 		private static double GetGroupsThickness(Lqf3 groups, pVhg ldp) {
 			double total = 0.0;
-			uV1w iterator = groups.ri();
+			IIterator iterator = groups.ri();
 			while (true) {
-				if (!iterator.fh()) {
+				if (!iterator.HasNext()) {
 					break;
 				}
-				vlsS.PortGroup group = (vlsS.PortGroup)iterator.qjo3();
+				vlsS.PortGroup group = (vlsS.PortGroup)iterator.Next();
 				double maxThickness = 0.0;
 				fqJR edges = group.Edges.thhs();
 				while (true) {
@@ -1064,9 +1064,9 @@ namespace qAP9 {
 		}
 
 		private static void AddGroupEdges(qqjk segment, Lqf3 groups) {
-			uV1w iterator = groups.ri();
-			while (iterator.fh()) {
-				vlsS.PortGroup group = (vlsS.PortGroup)iterator.qjo3();
+			IIterator iterator = groups.ri();
+			while (iterator.HasNext()) {
+				vlsS.PortGroup group = (vlsS.PortGroup)iterator.Next();
 				segment.YjCz(group.Edges.Vhha());
 			}
 		}

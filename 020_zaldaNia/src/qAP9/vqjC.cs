@@ -718,10 +718,10 @@ namespace qAP9
 				index = -1;
 				if (group.YqYh != null)
 				{
-					uV1w iterator = group.YqYh.c();
-					while (iterator.fh())
+					IIterator iterator = group.YqYh.c();
+					while (iterator.HasNext())
 					{
-						vqjC other = (vqjC)iterator.qjo3();
+						vqjC other = (vqjC)iterator.Next();
 						if (vqjC.ExtendsBeyond(other, layer, upward))
 						{
 							index = Math.Max(index, other.kqjS);
@@ -744,10 +744,10 @@ namespace qAP9
 				index = int.MaxValue;
 				if (group.bqYl != null)
 				{
-					uV1w iterator = group.bqYl.c();
-					while (iterator.fh())
+					IIterator iterator = group.bqYl.c();
+					while (iterator.HasNext())
 					{
-						vqjC other = (vqjC)iterator.qjo3();
+						vqjC other = (vqjC)iterator.Next();
 						if (vqjC.ExtendsBeyond(other, layer, upward))
 						{
 							index = Math.Min(index, other.kqjS);
@@ -760,10 +760,10 @@ namespace qAP9
 
 		internal virtual void d()
 		{
-			uV1w iterator = this.members.b();
-			while (iterator.fh())
+			IIterator iterator = this.members.b();
+			while (iterator.HasNext())
 			{
-				object item = iterator.qjo3();
+				object item = iterator.Next();
 				if (item is vqjC)
 				{
 					vqjC child = (vqjC)item;
@@ -825,10 +825,10 @@ namespace qAP9
 				{
 					this.uqjZ[i - firstLayer] = new RqOq();
 				}
-				uV1w iterator = this.members.b();
-				while (iterator.fh())
+				IIterator iterator = this.members.b();
+				while (iterator.HasNext())
 				{
-					object item = iterator.qjo3();
+					object item = iterator.Next();
 					if (item is rAp6)
 					{
 						rAp6 node = (rAp6)item;
@@ -913,10 +913,10 @@ namespace qAP9
 		{
 			this.Aqja = (this.JqjD = (this.aqjf = 0f));
 			this.Qqj8 = (this.sqjI = (this.Cqjw = 0));
-			uV1w iterator = this.b(layer).b();
-			while (iterator.fh())
+			IIterator iterator = this.b(layer).b();
+			while (iterator.HasNext())
 			{
-				object item = iterator.qjo3();
+				object item = iterator.Next();
 				if (item is vqjC)
 				{
 					vqjC child = (vqjC)item;
@@ -1035,10 +1035,10 @@ namespace qAP9
 
 		public virtual void d(pVhg layoutData)
 		{
-			uV1w iterator = this.members.b();
-			while (iterator.fh())
+			IIterator iterator = this.members.b();
+			while (iterator.HasNext())
 			{
-				object item = iterator.qjo3();
+				object item = iterator.Next();
 				if (!(item is rAp6))
 				{
 					((vqjC)item).d(layoutData);
@@ -1049,7 +1049,7 @@ namespace qAP9
 					oVhv nodeData = layoutData.rjgw(node);
 					if (nodeData.Wjg7 == KlD9.GroupBegin || nodeData.Wjg7 == KlD9.GroupEnd)
 					{
-						iterator.hjoO();
+						iterator.Remove();
 						this.eqYp.a(item);
 					}
 				}
@@ -1466,10 +1466,10 @@ namespace qAP9
 			if (this.xqYm.GjMK())
 			{
 				int layerIndex = atTop ? this.wqYO.jjg4() : this.BqY1.jjg4();
-				uV1w iterator = this.b(layerIndex).b();
-				while (iterator.fh())
+				IIterator iterator = this.b(layerIndex).b();
+				while (iterator.HasNext())
 				{
-					object item = iterator.qjo3();
+					object item = iterator.Next();
 					if (item is rAp6)
 					{
 						rAp6 node = (rAp6)item;

@@ -71,11 +71,11 @@ namespace qAP9
 				}
 			}
 			entries.SqO5();
-			uV1w cursor = entries.b();
-			while (cursor.fh())
+			IIterator cursor = entries.b();
+			while (cursor.HasNext())
 			{
-				YlAN current = ((wATn.LabelEntry)cursor.qjo3()).Label;
-				bool isLast = !cursor.fh();
+				YlAN current = ((wATn.LabelEntry)cursor.Next()).Label;
+				bool isLast = !cursor.HasNext();
 				double width = current.Aj2A;
 				double height = current.Vj2V;
 				double offset = Math.Max(0.0, current.mj2H.ejf0());
@@ -211,11 +211,11 @@ namespace qAP9
 				}
 			}
 			entries.SqO5();
-			uV1w cursor = entries.b();
-			while (cursor.fh())
+			IIterator cursor = entries.b();
+			while (cursor.HasNext())
 			{
-				YlAN current = ((wATn.LabelEntry)cursor.qjo3()).Label;
-				bool isLast = !cursor.fh();
+				YlAN current = ((wATn.LabelEntry)cursor.Next()).Label;
+				bool isLast = !cursor.HasNext();
 				double width = current.Aj2A;
 				double height = current.Vj2V;
 				double offset = Math.Max(0.0, current.mj2H.ejf0());

@@ -1008,10 +1008,10 @@ namespace qAP9
                 if (cellProvider.Get(node) != null)
                 {
                     double minColumn = double.MaxValue, minRow = double.MaxValue, maxColumn = double.MinValue, maxRow = double.MinValue;
-                    uV1w cells = mqf8.b((System.Collections.IEnumerable)((ihHA) cellProvider.Get(node)).MYFw);
-                    while (cells.fh())
+                    IIterator cells = mqf8.b((System.Collections.IEnumerable)((ihHA) cellProvider.Get(node)).MYFw);
+                    while (cells.HasNext())
                     {
-                        ihHA.Cell cell = (ihHA.Cell)cells.qjo3();
+                        ihHA.Cell cell = (ihHA.Cell)cells.Next();
                         alzP column = cell.EhHR;
                         minColumn = System.Math.Min(minColumn, GetColumnPosition(column) + column.sYF1());
                         maxColumn = System.Math.Max(maxColumn, GetColumnPosition(column) + column.wYFT() - column.IYF9());
@@ -1321,10 +1321,10 @@ namespace qAP9
             if (component.b()) { placedChildren = ExtractPlaced(grouping.wYUa(component.f()), placed); }
             else { placedChildren = null; }
             bool success = false;
-            uV1w cursor = mqf8.c<object>(candidates);
-            while (!success && cursor.fh())
+            IIterator cursor = mqf8.c<object>(candidates);
+            while (!success && cursor.HasNext())
             {
-                fhpl candidate = (fhpl)cursor.qjo3();
+                fhpl candidate = (fhpl)cursor.Next();
                 component.a(candidate);
                 success = TryPlace(graph, placed, component, area);
             }
@@ -1359,10 +1359,10 @@ namespace qAP9
                 {
                     if (GetRemainingTime(timer) > 0)
                     {
-                        uV1w alternatives = mqf8.c<object>(GetAlternativeCenters(graph, component, preferred));
-                        while (alternatives.fh())
+                        IIterator alternatives = mqf8.c<object>(GetAlternativeCenters(graph, component, preferred));
+                        while (alternatives.HasNext())
                         {
-                            fhpl alternative = (fhpl)alternatives.qjo3();
+                            fhpl alternative = (fhpl)alternatives.Next();
                             result.Add(AdjustPosition(alternative, graph, placed, component, area));
                         }
                     }
@@ -1636,10 +1636,10 @@ namespace qAP9
 
             ICollection<object> candidates = mqfE.b(A_1.Get(A_0));
             if (candidates == null) return false;
-            uV1w cursor = mqf8.c<object>(candidates);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(candidates);
+            while (cursor.HasNext())
             {
-                LllN candidate = (LllN)cursor.qjo3();
+                LllN candidate = (LllN)cursor.Next();
                 if (candidate.XjIk) { return true; }
                 if (candidate.WjI7() != lqzF.Any) { return true; }
             }
@@ -2120,12 +2120,12 @@ namespace qAP9
             if (candidates == null) return null;
             if (mqf8.a(candidates)) return null;
 
-            uV1w cursor = mqf8.b(candidates);
-            LllN best = (LllN)cursor.qjo3();
+            IIterator cursor = mqf8.b(candidates);
+            LllN best = (LllN)cursor.Next();
             double bestCost = best.EjIW();
-            while (cursor.fh())
+            while (cursor.HasNext())
             {
-                LllN candidate = (LllN)cursor.qjo3();
+                LllN candidate = (LllN)cursor.Next();
                 double cost = candidate.EjIW();
                 if (cost < bestCost)
                 {
@@ -2369,7 +2369,7 @@ namespace qAP9
                 component.a(candidates);
                 if (candidates.Count > 0)
                 {
-                    AA4F first = (AA4F)mqf8.c<object>(candidates).qjo3();
+                    AA4F first = (AA4F)mqf8.c<object>(candidates).Next();
                     if (first != null)
                     {
                         y = first.mjxT.Y;

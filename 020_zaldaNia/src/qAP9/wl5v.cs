@@ -723,16 +723,16 @@ namespace qAP9
 			{
 				return;
 			}
-			uV1w columns = grid.DYFa().b();
-			while (columns.fh())
+			IIterator columns = grid.DYFa().b();
+			while (columns.HasNext())
 			{
-				alzP column = (alzP)columns.qjo3();
+				alzP column = (alzP)columns.Next();
 				column.LYFM(column.IYFi() + dx);
 			}
-			uV1w rows = grid.eYFs().b();
-			while (rows.fh())
+			IIterator rows = grid.eYFs().b();
+			while (rows.HasNext())
 			{
-				zhHu row = (zhHu)rows.qjo3();
+				zhHu row = (zhHu)rows.Next();
 				row.LYFM(row.IYFi() + dy);
 			}
 		}

@@ -209,10 +209,10 @@ namespace qAP9
                     }
                 }
             }
-            uV1w groups = this.rootGroup.qquT.ri();
-            while (groups.fh())
+            IIterator groups = this.rootGroup.qquT.ri();
+            while (groups.HasNext())
             {
-                vqjC group = (vqjC)groups.qjo3();
+                vqjC group = (vqjC)groups.Next();
                 if (group == this.rootGroup)
                 {
                     continue;
@@ -231,10 +231,10 @@ namespace qAP9
             IList<object> topLevelNodes = new Cqsf();
             this.VisitMembers(this.rootGroup, new TopLevelCollector(this, topLevelNodes));
             Iqap handled = new Iqap();
-            uV1w cursor = mqf8.c<object>(topLevelNodes);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(topLevelNodes);
+            while (cursor.HasNext())
             {
-                rAp6 node = (rAp6)cursor.qjo3();
+                rAp6 node = (rAp6)cursor.Next();
                 if (handled.c(node))
                 {
                     continue;
@@ -358,10 +358,10 @@ namespace qAP9
                         inside.b(bucket[j]);
                     }
                 }
-                uV1w outlierCursor = mqf8.c<object>(outliers);
-                while (outlierCursor.fh())
+                IIterator outlierCursor = mqf8.c<object>(outliers);
+                while (outlierCursor.HasNext())
                 {
-                    rAp6 outlier = (rAp6)outlierCursor.qjo3();
+                    rAp6 outlier = (rAp6)outlierCursor.Next();
                     rAp6 outlierParent = this.Kj26(outlier);
                     if (outlierParent != null && outlierParent != parent)
                     {
@@ -393,10 +393,10 @@ namespace qAP9
                     upperParts[i] = new qqOh();
                     lowerParts[i] = new qqOh();
                 }
-                uV1w groupCursor = mqf8.c<object>(movedGroups);
-                while (groupCursor.fh())
+                IIterator groupCursor = mqf8.c<object>(movedGroups);
+                while (groupCursor.HasNext())
                 {
-                    rAp6 movedGroup = (rAp6)groupCursor.qjo3();
+                    rAp6 movedGroup = (rAp6)groupCursor.Next();
                     if (this.HasAncestorIn(movedGroup, movedGroupSet))
                     {
                         continue;
@@ -925,10 +925,10 @@ namespace qAP9
         internal virtual void sj2T()
         {
             this.rootGroup.b();
-            uV1w groups = this.rootGroup.qquT.ri();
-            while (groups.fh())
+            IIterator groups = this.rootGroup.qquT.ri();
+            while (groups.HasNext())
             {
-                ((vqjC)groups.qjo3()).b();
+                ((vqjC)groups.Next()).b();
             }
         }
 
@@ -3017,17 +3017,17 @@ namespace qAP9
                 }
                 if (conflicting)
                 {
-                    uV1w upperCursor = mqf8.c<object>(upper);
-                    while (upperCursor.fh())
+                    IIterator upperCursor = mqf8.c<object>(upper);
+                    while (upperCursor.HasNext())
                     {
-                        rAp6 node = (rAp6)upperCursor.qjo3();
+                        rAp6 node = (rAp6)upperCursor.Next();
                         rAp6 group = layoutData.rjgw(node).kjge();
                         ((Cqsf)upperByGroup.b(group)).Add(node);
                     }
-                    uV1w lowerCursor = mqf8.c<object>(lower);
-                    while (lowerCursor.fh())
+                    IIterator lowerCursor = mqf8.c<object>(lower);
+                    while (lowerCursor.HasNext())
                     {
-                        rAp6 node = (rAp6)lowerCursor.qjo3();
+                        rAp6 node = (rAp6)lowerCursor.Next();
                         rAp6 group = layoutData.rjgw(node).kjge();
                         ((Cqsf)lowerByGroup.b(group)).Add(node);
                     }
@@ -3123,10 +3123,10 @@ namespace qAP9
         private void MoveToNewLayer(IList<object> nodes, int layerIndex, UVhs layer, zhHu layerInfo, Iqqv factory, bool above)
         {
             UVhs[] newLayers = this.CreateLayers(1, layerIndex, layerInfo, factory, above);
-            uV1w cursor = mqf8.c<object>(nodes);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(nodes);
+            while (cursor.HasNext())
             {
-                rAp6 node = (rAp6)cursor.qjo3();
+                rAp6 node = (rAp6)cursor.Next();
                 layer.Remove(node);
                 newLayers[0].Add(node);
             }
@@ -3137,10 +3137,10 @@ namespace qAP9
             NqCc subLayers = uhOT.chOk();
             int count = this.AssignSubLayers(nodes, subLayers, above, splitAll);
             UVhs[] newLayers = this.CreateLayers(count, layerIndex, layerInfo, factory, above);
-            uV1w cursor = mqf8.c<object>(nodes);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(nodes);
+            while (cursor.HasNext())
             {
-                rAp6 node = (rAp6)cursor.qjo3();
+                rAp6 node = (rAp6)cursor.Next();
                 int subLayer = subLayers.GetInt(node);
                 if (subLayer >= 0)
                 {
@@ -3159,10 +3159,10 @@ namespace qAP9
             NqCc forced = uhOT.chOk();
             Iqap nodeSet = new Iqap((IEnumerable<object>)nodes);
             zaldaNia.Algorithms.Graph order = new zaldaNia.Algorithms.Graph();
-            uV1w cursor = mqf8.c<object>(nodes);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(nodes);
+            while (cursor.HasNext())
             {
-                rAp6 node = (rAp6)cursor.qjo3();
+                rAp6 node = (rAp6)cursor.Next();
                 oVhv nodeData = this.YqYk.rjgw(node);
                 rAp6 group = nodeData.kjge();
                 rAp6 groupNode = (rAp6)groupToNode.Get(group);
@@ -3286,10 +3286,10 @@ namespace qAP9
             }
             if (above)
             {
-                uV1w nodeCursor = mqf8.c<object>(nodes);
-                while (nodeCursor.fh())
+                IIterator nodeCursor = mqf8.c<object>(nodes);
+                while (nodeCursor.HasNext())
                 {
-                    rAp6 node = (rAp6)nodeCursor.qjo3();
+                    rAp6 node = (rAp6)nodeCursor.Next();
                     int level = subLayers.GetInt(node);
                     if (level >= 0)
                     {
@@ -3324,10 +3324,10 @@ namespace qAP9
             {
                 return;
             }
-            uV1w cursor = mqf8.c<object>(this.insertedLayers);
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(this.insertedLayers);
+            while (cursor.HasNext())
             {
-                ((UVhs)cursor.qjo3()).Remove();
+                ((UVhs)cursor.Next()).Remove();
             }
             this.insertedLayers = null;
         }
@@ -3387,10 +3387,10 @@ namespace qAP9
             {
                 return;
             }
-            uV1w cursor = mqf8.c<object>(group.f());
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(group.f());
+            while (cursor.HasNext())
             {
-                object member = cursor.qjo3();
+                object member = cursor.Next();
                 if (member is rAp6)
                 {
                     rAp6 node = (rAp6)member;
@@ -3425,10 +3425,10 @@ namespace qAP9
             }
             vqjC groupInfo = this.BjeZ(group);
             Cqsf children = new Cqsf();
-            uV1w cursor = mqf8.c<object>(groupInfo.f());
-            while (cursor.fh())
+            IIterator cursor = mqf8.c<object>(groupInfo.f());
+            while (cursor.HasNext())
             {
-                object member = cursor.qjo3();
+                object member = cursor.Next();
                 if (member is rAp6)
                 {
                     children.Add(member);

@@ -994,10 +994,10 @@ namespace qAP9
 					qqOh path = graph.tja0(edge);
 					fhpl farEnd = edge.Source == node ? graph.wjaN(edge) : graph.ajbS(edge);
 					path.Add(farEnd);
-					uV1w pointCursor = path.b();
-					while (pointCursor.fh())
+					IIterator pointCursor = path.b();
+					while (pointCursor.HasNext())
 					{
-						fhpl point = (fhpl) pointCursor.qjo3();
+						fhpl point = (fhpl) pointCursor.Next();
 						minX = System.Math.Min(minX, point.X);
 						maxX = System.Math.Max(maxX, point.X);
 						minY = System.Math.Min(minY, point.Y);
@@ -1109,10 +1109,10 @@ namespace qAP9
 				}
 				Bqwq edgesByGroup = new Bqwq();
 				Lqf3 keys = new Lqf3();
-				uV1w pairCursor = sideNode.Edges.ri();
-				while (pairCursor.fh())
+				IIterator pairCursor = sideNode.Edges.ri();
+				while (pairCursor.HasNext())
 				{
-					EdgePair pair = (EdgePair) pairCursor.qjo3();
+					EdgePair pair = (EdgePair) pairCursor.Next();
 					rAp6 opposite = pair.Replacement.jAye(sideNode.Node);
 					object groupId = pair.Replacement.Source != sideNode.Node ? GetGroupId(pair.Original, true) : GetGroupId(pair.Original, false);
 					if (groupId != null)
@@ -1130,10 +1130,10 @@ namespace qAP9
 				{
 					continue;
 				}
-				uV1w keyCursor = keys.ri();
-				while (keyCursor.fh())
+				IIterator keyCursor = keys.ri();
+				while (keyCursor.HasNext())
 				{
-					GroupKey key = (GroupKey) keyCursor.qjo3();
+					GroupKey key = (GroupKey) keyCursor.Next();
 					Phhn edges = (Phhn) edgesByGroup.get_Item(key);
 					if (edges.Count < 2)
 					{
@@ -1228,10 +1228,10 @@ namespace qAP9
 
 		private void ConfigureEdgeDescriptors(SideNode sideNode, qAKz descriptor, XqXT edgeDescriptors, int[] sideCounts)
 		{
-			uV1w pairCursor = sideNode.Edges.ri();
-			while (pairCursor.fh())
+			IIterator pairCursor = sideNode.Edges.ri();
+			while (pairCursor.HasNext())
 			{
-				EdgePair pair = (EdgePair) pairCursor.qjo3();
+				EdgePair pair = (EdgePair) pairCursor.Next();
 				Edge original = pair.Original;
 				qAKz edgeDescriptor = descriptor.YjbH();
 				ula6 portData = GetPortData(original);
@@ -1250,10 +1250,10 @@ namespace qAP9
 
 		private void StorePortData(LqyC graph, SideNode sideNode)
 		{
-			uV1w pairCursor = sideNode.Edges.ri();
-			while (pairCursor.fh())
+			IIterator pairCursor = sideNode.Edges.ri();
+			while (pairCursor.HasNext())
 			{
-				EdgePair pair = (EdgePair) pairCursor.qjo3();
+				EdgePair pair = (EdgePair) pairCursor.Next();
 				Edge original = pair.Original;
 				Edge replacement = pair.Replacement;
 				qqOh path = graph.tja0(replacement);
@@ -1414,19 +1414,19 @@ namespace qAP9
 				if (!groups.rr())
 				{
 					groupAssignments = new Vqa3();
-					uV1w groupCursor = groups.ri();
-					while (groupCursor.fh())
+					IIterator groupCursor = groups.ri();
+					while (groupCursor.HasNext())
 					{
-						Lqf3 group = (Lqf3) groupCursor.qjo3();
+						Lqf3 group = (Lqf3) groupCursor.Next();
 						if (group.get_Count() >= 2)
 						{
 							int[] sideVotes = new int[4];
 							int downstream = DownstreamSide().xqS2();
 							int upstream = UpstreamSide().xqS2();
-							uV1w memberCursor = group.ri();
-							while (memberCursor.fh())
+							IIterator memberCursor = group.ri();
+							while (memberCursor.HasNext())
 							{
-								cqvs member = (cqvs) memberCursor.qjo3();
+								cqvs member = (cqvs) memberCursor.Next();
 								bool atSource = member.e() == component;
 								int sourceLayer = SourceLayer(member);
 								int targetLayer = TargetLayer(member);
@@ -1459,10 +1459,10 @@ namespace qAP9
 								}
 							}
 							PortAssignment groupAssignment = new PortAssignment(null, null, MostFrequentSide(sideVotes));
-							uV1w constraintCursor = group.ri();
-							while (constraintCursor.fh())
+							IIterator constraintCursor = group.ri();
+							while (constraintCursor.HasNext())
 							{
-								cqvs member = (cqvs) constraintCursor.qjo3();
+								cqvs member = (cqvs) constraintCursor.Next();
 								bool atSource = member.e() == component;
 								PortAssignment memberAssignment = GetPortConstraint(member.Iqva(), atSource);
 								if (memberAssignment != null && !memberAssignment.Constraint.vjIS())
@@ -1472,10 +1472,10 @@ namespace qAP9
 									break;
 								}
 							}
-							uV1w assignCursor = group.ri();
-							while (assignCursor.fh())
+							IIterator assignCursor = group.ri();
+							while (assignCursor.HasNext())
 							{
-								groupAssignments.a(assignCursor.qjo3(), groupAssignment);
+								groupAssignments.a(assignCursor.Next(), groupAssignment);
 							}
 						}
 					}
@@ -1642,10 +1642,10 @@ namespace qAP9
 			System.Collections.Generic.ICollection<object> candidates = c(edge, atSource);
 			if (candidates != null)
 			{
-				uV1w candidateCursor = mqf8.c<object>(candidates);
-				while (candidateCursor.fh())
+				IIterator candidateCursor = mqf8.c<object>(candidates);
+				while (candidateCursor.HasNext())
 				{
-					LllN candidate = (LllN) candidateCursor.qjo3();
+					LllN candidate = (LllN) candidateCursor.Next();
 					if (candidate.WjI7() == lqzF.ANY)
 					{
 						return new PortAssignment(Jlly.Create(Nqzi.ANY, candidate.XjIk), candidate, null);

@@ -710,10 +710,10 @@ namespace qAP9
 					current = GetNextEdge(current, dual);
 				}
 				Segment[] segments = (Segment[])mqf8.a<object>(allSegments, (Array)new Segment[allSegments.Count]);
-				uV1w faceIterator = mqf8.c<object>(neighborFaces);
-				while (faceIterator.fh())
+				IIterator faceIterator = mqf8.c<object>(neighborFaces);
+				while (faceIterator.HasNext())
 				{
-					VVY4 otherFace = (VVY4)faceIterator.qjo3();
+					VVY4 otherFace = (VVY4)faceIterator.Next();
 					if (otherFace == face)
 					{
 						continue;

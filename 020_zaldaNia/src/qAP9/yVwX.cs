@@ -1115,9 +1115,9 @@ namespace qAP9
 						int maxColumn = System.Int32.MinValue;
 						int minRow = System.Int32.MaxValue;
 						int maxRow = System.Int32.MinValue;
-						for (uV1w cells = mqf8.b(cellId.MYFw); cells.fh(); )
+						for (IIterator cells = mqf8.b(cellId.MYFw); cells.HasNext(); )
 						{
-							ihHA.Cell cell = (ihHA.Cell) cells.qjo3();
+							ihHA.Cell cell = (ihHA.Cell) cells.Next();
 							int column = cell.EhHR.jjg4();
 							minColumn = System.Math.Min(minColumn, column);
 							maxColumn = System.Math.Max(maxColumn, column);

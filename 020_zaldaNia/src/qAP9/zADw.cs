@@ -174,10 +174,10 @@ namespace qAP9
 				return false;
 			}
 			vAxE bounds = XjNv().XjKM.QjaU(node);
-			uV1w iterator = mqf8.c<object>(targetCandidates);
-			while (iterator.fh())
+			IIterator iterator = mqf8.c<object>(targetCandidates);
+			while (iterator.HasNext())
 			{
-				LllN candidate = (LllN) iterator.qjo3();
+				LllN candidate = (LllN) iterator.Next();
 				fhpl location = candidates.a(candidate, false);
 				if (bounds.SjbO(location))
 				{

@@ -155,10 +155,10 @@ namespace qAP9
             }
             int num = 0x7fffffff;
             int num2 = -2147483648;
-            uV1w cursor = mqf8.b((IEnumerable)cellId.MYFw);
-            while (cursor.fh())
+            IIterator cursor = mqf8.b((IEnumerable)cellId.MYFw);
+            while (cursor.HasNext())
             {
-                int num3 = ((ihHA.Cell)cursor.qjo3()).Row.jjg4();
+                int num3 = ((ihHA.Cell)cursor.Next()).Row.jjg4();
                 num = Math.Min(num, num3);
                 num2 = Math.Max(num2, num3);
             }

@@ -613,10 +613,10 @@ namespace qAP9
       IList<object> secondary = constraints.a(false);
       if (PortSideCost.HasFixedSide(primary) || !PortSideCost.HasFixedSide(secondary))
         return 0.0;
-      uV1w cursor = mqf8.c<object>(secondary);
-      while (cursor.fh())
+      IIterator cursor = mqf8.c<object>(secondary);
+      while (cursor.HasNext())
       {
-        if (PortSideCost.MatchesSide((int) ((LllN) cursor.qjo3()).WjI7(), context.VYAw()))
+        if (PortSideCost.MatchesSide((int) ((LllN) cursor.Next()).WjI7(), context.VYAw()))
           return this.HjNB.NYh0().xj7x.XjdJ();
       }
       return 0.0;
@@ -643,10 +643,10 @@ namespace qAP9
     {
       if (constraints == null || mqf8.b<object>(constraints))
         return false;
-      uV1w cursor = mqf8.c<object>(constraints);
-      while (cursor.fh())
+      IIterator cursor = mqf8.c<object>(constraints);
+      while (cursor.HasNext())
       {
-        if (((LllN) cursor.qjo3()).WjI7() != lqzF.Any)
+        if (((LllN) cursor.Next()).WjI7() != lqzF.Any)
           return true;
       }
       return false;

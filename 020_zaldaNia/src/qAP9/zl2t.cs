@@ -359,10 +359,10 @@ namespace qAP9
 
 		internal virtual void ojSx(IList<object> c)
 		{
-			uV1w enumerator = mqf8.c<object>(c);
-			while (enumerator.fh())
+			IIterator enumerator = mqf8.c<object>(c);
+			while (enumerator.HasNext())
 			{
-				jl1W other = (jl1W)enumerator.qjo3();
+				jl1W other = (jl1W)enumerator.Next();
 				ojSx(other);
 			}
 		}

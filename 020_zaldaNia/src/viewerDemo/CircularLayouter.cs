@@ -1220,9 +1220,9 @@ namespace viewerDemo
       if (exteriorList != null)
       {
         handledEdges = (bundlingActive || UsesCurvedRouting()) ? new oqwb() : null;
-        for (uV1w exteriors = exteriorList.ri(); exteriors.fh();)
+        for (IIterator exteriors = exteriorList.ri(); exteriors.HasNext();)
         {
-          WqxA.zqxm exterior = (WqxA.zqxm)exteriors.qjo3();
+          WqxA.zqxm exterior = (WqxA.zqxm)exteriors.Next();
           fhpl center = GetCenter(new Cqsf(exterior.b()).iqsw(), layoutGraph);
           exteriorRouter.a(exterior, center, handledEdges);
         }
@@ -1465,9 +1465,9 @@ namespace viewerDemo
             double height = 0d;
             double width = 0d;
             int count = 0;
-            for (uV1w it = labels.b(); it.fh();)
+            for (IIterator it = labels.b(); it.HasNext();)
             {
-              LabelBox label = (LabelBox)it.qjo3();
+              LabelBox label = (LabelBox)it.Next();
               height += label.Bounds.Height;
               if (count > 0)
               {
@@ -1511,9 +1511,9 @@ namespace viewerDemo
           }
           else if (ConsiderNodeLabels)
           {
-            for (uV1w it = labels.b(); it.fh();)
+            for (IIterator it = labels.b(); it.HasNext();)
             {
-              LabelBox label = (LabelBox)it.qjo3();
+              LabelBox label = (LabelBox)it.Next();
               box = Union(box, label.Bounds);
             }
           }
@@ -1957,9 +1957,9 @@ namespace viewerDemo
         }
       }
       sizeCache = new Bqwq();
-      for (uV1w it = pairs.ri(); it.fh();)
+      for (IIterator it = pairs.ri(); it.HasNext();)
       {
-        lqDV pair = (lqDV)it.qjo3();
+        lqDV pair = (lqDV)it.Next();
         Phhn group = (Phhn)edgesByPair[pair];
         rAp6 first = null;
         rAp6 second = null;

@@ -215,16 +215,16 @@ namespace ZENVARA.Algorithms
 			{
 			}
 
-			internal NodeAssignment(PortCandidateAssigner owner, uV1w entries)
+			internal NodeAssignment(PortCandidateAssigner owner, IIterator entries)
 			{
 				this.owner = owner;
 				sortedEntries = new qqOh();
 				entryMap = new Bqwq();
 				if (entries != null)
 				{
-					while (entries.fh())
+					while (entries.HasNext())
 					{
-						PortCandidateSet.IEntry entry = (PortCandidateSet.IEntry) entries.qjo3();
+						PortCandidateSet.IEntry entry = (PortCandidateSet.IEntry) entries.Next();
 						NodeEntry nodeEntry = new NodeEntry(entry);
 						sortedEntries.Add(nodeEntry);
 						entryMap[entry.Candidate] = nodeEntry;
@@ -286,10 +286,10 @@ namespace ZENVARA.Algorithms
 			private ICollection<object> FilterMatching(ICollection<object> candidates, Jlly constraint, fhpl point)
 			{
 				ICollection<object> result = new Lqf3();
-				uV1w cursor = mqf8.c<object>(candidates);
-				while (cursor.fh())
+				IIterator cursor = mqf8.c<object>(candidates);
+				while (cursor.HasNext())
 				{
-					LllN candidate = (LllN) cursor.qjo3();
+					LllN candidate = (LllN) cursor.Next();
 					if (constraint == null || Matches(candidate, constraint, point))
 					{
 						result.Add(candidate);
@@ -306,10 +306,10 @@ namespace ZENVARA.Algorithms
 					return candidates;
 				}
 				oqwb allowed = new oqwb(candidates);
-				uV1w cursor = sortedEntries.b();
-				while (cursor.fh())
+				IIterator cursor = sortedEntries.b();
+				while (cursor.HasNext())
 				{
-					LllN candidate = ((NodeEntry) cursor.qjo3()).candidate;
+					LllN candidate = ((NodeEntry) cursor.Next()).candidate;
 					if (allowed.Contains(candidate))
 					{
 						result.Add(candidate);
@@ -341,10 +341,10 @@ namespace ZENVARA.Algorithms
 			{
 				LllN best = null;
 				double bestScore = double.MinValue;
-				uV1w cursor = mqf8.c<object>(candidates);
-				while (cursor.fh())
+				IIterator cursor = mqf8.c<object>(candidates);
+				while (cursor.HasNext())
 				{
-					LllN candidate = (LllN) cursor.qjo3();
+					LllN candidate = (LllN) cursor.Next();
 					NodeEntry entry = (NodeEntry) entryMap[candidate];
 					if (entry != null && entry.remaining <= 0)
 					{
@@ -384,10 +384,10 @@ namespace ZENVARA.Algorithms
 					return candidates;
 				}
 				candidates = new Lqf3();
-				uV1w cursor = set.EntryCursor;
-				while (cursor.fh())
+				IIterator cursor = set.EntryCursor;
+				while (cursor.HasNext())
 				{
-					PortCandidateSet.IEntry entry = (PortCandidateSet.IEntry) cursor.qjo3();
+					PortCandidateSet.IEntry entry = (PortCandidateSet.IEntry) cursor.Next();
 					candidates.Add(entry.Candidate);
 				}
 				return candidates;

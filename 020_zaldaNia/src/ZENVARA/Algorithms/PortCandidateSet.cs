@@ -74,7 +74,7 @@ namespace ZENVARA.Algorithms
 		}
 
 		[NotNull]
-		internal virtual uV1w EntryCursor
+		internal virtual IIterator EntryCursor
 		{
 			get
 			{

@@ -608,10 +608,10 @@ namespace zaldaNia.Algorithms
 
             private void clearClusters(qAP9.Lqf3 clusters)
             {
-                qAP9.uV1w iterator = clusters.ri();
-                while (iterator.fh())
+                qAP9.IIterator iterator = clusters.ri();
+                while (iterator.HasNext())
                 {
-                    ((qAP9.Lqf3) iterator.qjo3()).Clear();
+                    ((qAP9.Lqf3) iterator.Next()).Clear();
                 }
             }
 
@@ -698,12 +698,12 @@ namespace zaldaNia.Algorithms
 
             private void removeEmptyClusters(qAP9.Lqf3 clusters)
             {
-                qAP9.uV1w iterator = clusters.ri();
-                while (iterator.fh())
+                qAP9.IIterator iterator = clusters.ri();
+                while (iterator.HasNext())
                 {
-                    if (((qAP9.Lqf3) iterator.qjo3()).rr())
+                    if (((qAP9.Lqf3) iterator.Next()).rr())
                     {
-                        iterator.hjoO();
+                        iterator.Remove();
                     }
                 }
             }

@@ -91,7 +91,7 @@ namespace zaldaNia.Algorithms {
 			if (candidates == null || candidates.Count != 1) {
 				return null;
 			}
-			LllN candidate = (LllN)mqf8.c<object>(candidates).qjo3();
+			LllN candidate = (LllN)mqf8.c<object>(candidates).Next();
 			if (candidate.XjIk) {
 				return candidate;
 			}
@@ -368,9 +368,9 @@ namespace zaldaNia.Algorithms {
 			while (edgeCursor.vj5N()) {
 				zaldaNia.Algorithms.Edge edge = edgeCursor.SjnK;
 				bool atSource = edge.Source == node && groupId.Equals(dataProvider.d(edge, true));
-				uV1w iterator = mqf8.c<object>(bestCandidates(edge, atSource, dataProvider, graph));
-				while (iterator.fh()) {
-					LllN candidate = (LllN)iterator.qjo3();
+				IIterator iterator = mqf8.c<object>(bestCandidates(edge, atSource, dataProvider, graph));
+				while (iterator.HasNext()) {
+					LllN candidate = (LllN)iterator.Next();
 					if (candidate.WjIM((lqzF)North)) {
 						candidatesPerSide[0].Add(candidate);
 					}
@@ -414,9 +414,9 @@ namespace zaldaNia.Algorithms {
 
 		private static LllN cheapest(IList<object> candidates) {
 			LllN result = null;
-			uV1w iterator = mqf8.c<object>(candidates);
-			while (iterator.fh()) {
-				LllN candidate = (LllN)iterator.qjo3();
+			IIterator iterator = mqf8.c<object>(candidates);
+			while (iterator.HasNext()) {
+				LllN candidate = (LllN)iterator.Next();
 				if (result == null || result.EjIW() > candidate.EjIW()) {
 					result = candidate;
 				} else if (result.EjIW() == candidate.EjIW() && candidate.XjIk) {
@@ -433,9 +433,9 @@ namespace zaldaNia.Algorithms {
 			bool horizontalSide = direction == North || direction == South;
 			double[] coordinates = new double[points.Count];
 			int index = 0;
-			uV1w iterator = mqf8.c<object>(points);
-			while (iterator.fh()) {
-				fhpl point = (fhpl)iterator.qjo3();
+			IIterator iterator = mqf8.c<object>(points);
+			while (iterator.HasNext()) {
+				fhpl point = (fhpl)iterator.Next();
 				coordinates[index++] = horizontalSide ? point.X : point.Y;
 			}
 			Mqfm.a(coordinates);
@@ -448,9 +448,9 @@ namespace zaldaNia.Algorithms {
 				IList<object> candidates = bestCandidates(edge, atSource, dataProvider, graph);
 				rAp6 endNode = atSource ? edge.Source : edge.Target;
 				fhpl nodeCenter = graph.JjK9(endNode);
-				uV1w iterator = mqf8.c<object>(candidates);
-				while (iterator.fh()) {
-					LllN candidate = (LllN)iterator.qjo3();
+				IIterator iterator = mqf8.c<object>(candidates);
+				while (iterator.HasNext()) {
+					LllN candidate = (LllN)iterator.Next();
 					if (candidate.WjIM((lqzF)direction)) {
 						if (!candidate.XjIk) {
 							points.Clear();
@@ -494,9 +494,9 @@ namespace zaldaNia.Algorithms {
 			ICollection<object> candidates = dataProvider.a(edge, atSource);
 			if (candidates != null) {
 				double lowestCost = double.MaxValue;
-				uV1w iterator = mqf8.c<object>(candidates);
-				while (iterator.fh()) {
-					LllN candidate = (LllN)iterator.qjo3();
+				IIterator iterator = mqf8.c<object>(candidates);
+				while (iterator.HasNext()) {
+					LllN candidate = (LllN)iterator.Next();
 					if (candidate.EjIW() < lowestCost) {
 						result.Clear();
 						lowestCost = candidate.EjIW();
