@@ -3,7 +3,7 @@ namespace qAP9
 	internal class CAUe : cAUo
 	{
 		private cAUo layouter;
-		private Xhml insets;
+		private Insets insets;
 		private rAp6 groupNode;
 		private Cqsf nodes;
 		private NqCc layoutInfos;
@@ -19,7 +19,7 @@ namespace qAP9
 
 		private bool edgeLabelsConsidered;
 
-		public CAUe(cAUo layouter, rAp6 groupNode, Cqsf nodes, NqCc layoutInfos, NqCc nodeMap, IDataProvider childrenProvider, Xhml insets, bool considerNodeLabels, bool considerEdgeLabels, AAU8 helper, oqwb excludedNodes)
+		public CAUe(cAUo layouter, rAp6 groupNode, Cqsf nodes, NqCc layoutInfos, NqCc nodeMap, IDataProvider childrenProvider, Insets insets, bool considerNodeLabels, bool considerEdgeLabels, AAU8 helper, oqwb excludedNodes)
 		{
 			this.layouter = layouter;
 			this.groupNode = groupNode;
@@ -29,7 +29,7 @@ namespace qAP9
 			this.childrenProvider = childrenProvider;
 			this.helper = helper;
 			this.excludedNodes = excludedNodes;
-			this.insets = new Xhml(0.0, 0.0, 0.0, 0.0);
+			this.insets = new Insets(0.0, 0.0, 0.0, 0.0);
 			coreLayouter = ((!(layouter is CAUe)) ? layouter : ((CAUe)layouter).b());
 			if (insets != null)
 			{
@@ -199,10 +199,10 @@ namespace qAP9
 		{
 			vAxE content = CalculateContentBounds(graph, node, info, childrenProvider != null && childrenProvider.GetBool(node));
 			Wlql arg = Wlql.xlqR(graph, groupNode);
-			double num = content.X - insets.AhmR;
-			double num2 = content.Y - insets.Qhmh;
-			double num3 = content.Width + insets.AhmR + insets.EhmP;
-			double num4 = content.Height + insets.Qhmh + insets.GhmG;
+			double num = content.X - insets.Left;
+			double num2 = content.Y - insets.Top;
+			double num3 = content.Width + insets.Left + insets.Right;
+			double num4 = content.Height + insets.Top + insets.Bottom;
 			object obj = graph.ijb7(LlQv.YlQb);
 			if (obj != null)
 			{

@@ -8,7 +8,7 @@ namespace qAP9 {
    using Variable = YqkS;
    using Constraint = Oqke;
    using LayoutRect = vAxE;
-   using LayoutInsets = Xhml;
+   using LayoutInsets = Insets;
    using LayoutSize = Bhm5;
    using LayoutOffset = nhpx;
    using CursorList = qqOh;
@@ -487,8 +487,8 @@ namespace qAP9 {
                   double right = childInfo.centerX + childInfo.RightExtent();
                   double top = childInfo.centerY - childInfo.TopExtent();
                   double bottom = childInfo.centerY + childInfo.BottomExtent();
-                  width = Math.Max(width, Math.Max(Math.Abs(left - centerX) + insets.AhmR, Math.Abs(right - centerX) + insets.EhmP) * 2);
-                  height = Math.Max(height, Math.Max(Math.Abs(bottom - centerY) + insets.GhmG, Math.Abs(top - centerY) + insets.Qhmh) * 2);
+                  width = Math.Max(width, Math.Max(Math.Abs(left - centerX) + insets.Left, Math.Abs(right - centerX) + insets.Right) * 2);
+                  height = Math.Max(height, Math.Max(Math.Abs(bottom - centerY) + insets.Bottom, Math.Abs(top - centerY) + insets.Top) * 2);
                }
                info.width = width;
                info.height = height;
@@ -809,11 +809,11 @@ namespace qAP9 {
          }
       }
       private LayoutRect Expand(LayoutInsets insets,LayoutRect rect) {
-         return new LayoutRect(rect.BAxN - insets.AhmR,rect.cAx7 - insets.Qhmh,rect.EhmX + insets.AhmR + insets.EhmP,rect.rhmJ + insets.Qhmh + insets.GhmG);
+         return new LayoutRect(rect.BAxN - insets.Left,rect.cAx7 - insets.Top,rect.EhmX + insets.Left + insets.Right,rect.rhmJ + insets.Top + insets.Bottom);
       }
       private LayoutRect Shrink(LayoutInsets insets,LayoutRect rect) {
          if(insets == null)return rect;
-         return new LayoutRect(rect.BAxN + insets.AhmR,rect.cAx7 + insets.Qhmh,rect.EhmX - (insets.AhmR + insets.EhmP),rect.rhmJ - (insets.Qhmh + insets.GhmG));
+         return new LayoutRect(rect.BAxN + insets.Left,rect.cAx7 + insets.Top,rect.EhmX - (insets.Left + insets.Right),rect.rhmJ - (insets.Top + insets.Bottom));
       }
       internal virtual void SetGroupSizeProvider(IGroupSizeProvider provider) {
          groupSizeProvider = provider;

@@ -33,7 +33,7 @@ namespace qAP9
     /// The data provider key under which the insets of group nodes are obtained from the graph.
     /// </param>
     /// <param name="defaultInsets">These insets will be used if either no provider is set or the provider returns no insets.</param>
-    public DAvm([CanBeNull] object insetsDataProviderKey = null, [CanBeNull] Xhml defaultInsets = null)
+    public DAvm([CanBeNull] object insetsDataProviderKey = null, [CanBeNull] Insets defaultInsets = null)
       :
         base()
     {
@@ -47,10 +47,10 @@ namespace qAP9
       }
       if (defaultInsets != null)
       {
-        topInset = defaultInsets.Qhmh;
-        bottomInset = defaultInsets.GhmG;
-        leftInset = defaultInsets.AhmR;
-        rightInset = defaultInsets.EhmP;
+        topInset = defaultInsets.Top;
+        bottomInset = defaultInsets.Bottom;
+        leftInset = defaultInsets.Left;
+        rightInset = defaultInsets.Right;
       }
       else
       {
@@ -154,13 +154,13 @@ namespace qAP9
         IDataProvider provider = graph.ijb7(insetsKey);
         if (provider != null)
         {
-          Xhml insets = gqw7.a(provider.Get(groupNode));
+          Insets insets = gqw7.a(provider.Get(groupNode));
           if (insets != null)
           {
-            top = insets.Qhmh;
-            bottom = insets.GhmG;
-            left = insets.AhmR;
-            right = insets.EhmP;
+            top = insets.Top;
+            bottom = insets.Bottom;
+            left = insets.Left;
+            right = insets.Right;
           }
         }
       }
@@ -204,18 +204,18 @@ namespace qAP9
     /// for which the configured provider returns no insets.
     /// </summary>
     [NotNull()]
-    public virtual Xhml ajMF
+    public virtual Insets ajMF
     {
       get
       {
-        return new Xhml(topInset, leftInset, bottomInset, rightInset);
+        return new Insets(topInset, leftInset, bottomInset, rightInset);
       }
       set
       {
-        topInset = value.Qhmh;
-        leftInset = value.AhmR;
-        bottomInset = value.GhmG;
-        rightInset = value.EhmP;
+        topInset = value.Top;
+        leftInset = value.Left;
+        bottomInset = value.Bottom;
+        rightInset = value.Right;
       }
     }
     

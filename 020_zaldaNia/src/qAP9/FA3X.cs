@@ -7,7 +7,7 @@ namespace qAP9 {
     protected vAxE iA3K;
     private readonly bool itemFlag;
     protected LqyC jA3r;
-    protected Xhml YA3t = new Xhml(0,0,0,0);
+    protected Insets YA3t = new Insets(0,0,0,0);
     #endregion
 
     #region OVERRIDABLE interface
@@ -36,18 +36,18 @@ namespace qAP9 {
       return Wlql.Alqj;
     }
 
-    public override Xhml p2() {
+    public override Insets p2() {
       IDataProvider bCorrect = jA3r.ijb7(LlQv.TlQ2);
       DAvm corrector = new DAvm(LlQv.TlQ2, null);
-      Xhml result = bCorrect == null ? null : (Xhml)bCorrect.Get(yA3J);
+      Insets result = bCorrect == null ? null : (Insets)bCorrect.Get(yA3J);
       if (result == null) {
-        Xhml correct = corrector.ajMF;
-        return new Xhml(correct.Qhmh, correct.AhmR, correct.GhmG, correct.EhmP);
+        Insets correct = corrector.ajMF;
+        return new Insets(correct.Top, correct.Left, correct.Bottom, correct.Right);
       }
       return result;
     }
 
-    internal static Xhml b(LqyC graph, rAp6 node, bool includeChildLabels) {
+    internal static Insets b(LqyC graph, rAp6 node, bool includeChildLabels) {
       fhpl labelLayout = graph.JjK9(node);
       Bhm5 nodeSize = graph.Hja9(node);
       vAxE itemLabelBox = a(graph, node, includeChildLabels);
@@ -55,7 +55,7 @@ namespace qAP9 {
       double boxY = itemLabelBox.cAx7;
       double boxHeight = itemLabelBox.rhmJ;
       double boxWidth = itemLabelBox.EhmX;
-      return new Xhml(labelLayout.LhpO - nodeSize.rhmJ / 2.0 - boxY, labelLayout.rhp3 - nodeSize.EhmX / 2.0 - boxX, boxY + boxHeight - (labelLayout.LhpO + nodeSize.rhmJ / 2.0), boxX + boxWidth - (labelLayout.rhp3 + nodeSize.EhmX / 2.0));
+      return new Insets(labelLayout.LhpO - nodeSize.rhmJ / 2.0 - boxY, labelLayout.rhp3 - nodeSize.EhmX / 2.0 - boxX, boxY + boxHeight - (labelLayout.LhpO + nodeSize.rhmJ / 2.0), boxX + boxWidth - (labelLayout.rhp3 + nodeSize.EhmX / 2.0));
     }
 
     public static vAxE a(LqyC graph, rAp6 node, bool includeChildLabels) {
@@ -73,7 +73,7 @@ namespace qAP9 {
       return _boundsResult;
     }
 
-    protected virtual Xhml a(bool includeChildLabels) { return b(jA3r, this.yA3J, includeChildLabels); }
+    protected virtual Insets a(bool includeChildLabels) { return b(jA3r, this.yA3J, includeChildLabels); }
     protected virtual vAxE b(bool includeChildLabels) { return a(jA3r, this.yA3J, includeChildLabels); }
 
     private static vAxE a(vAxE first, vAxE second) {
@@ -89,10 +89,10 @@ namespace qAP9 {
     [System.Runtime.CompilerServices.SpecialName] public override bool ar() { return itemFlag; }
     [System.Runtime.CompilerServices.SpecialName] public override int p3() { return yA3J.mApJ(); }
     public override void kj27() { iA3K = null; }
-    public override double Dj2b() { return Xj2k().EhmP; }
-    public override double Uj2i() { return Xj2k().AhmR; }
-    public override double aj2M() { return Xj2k().GhmG; }
-    public override double Xj2N() { return Xj2k().Qhmh; }
-    public virtual Xhml Xj2k() { return YA3t; }
+    public override double Dj2b() { return Xj2k().Right; }
+    public override double Uj2i() { return Xj2k().Left; }
+    public override double aj2M() { return Xj2k().Bottom; }
+    public override double Xj2N() { return Xj2k().Top; }
+    public virtual Insets Xj2k() { return YA3t; }
   }
 }

@@ -21,7 +21,7 @@ namespace qAP9
 			edgeEnum.fj57();
 			continue;
 			  }
-			  Xhml sourceOffset = sourcePortSegmentLengths == null ? null : (Xhml)sourcePortSegmentLengths.Get(edge);
+			  Insets sourceOffset = sourcePortSegmentLengths == null ? null : (Insets)sourcePortSegmentLengths.Get(edge);
 			  Wlql targetOffset = targetPortSegmentLengths == null ? null : (Wlql)targetPortSegmentLengths.Get(edge);
 			  if (sourceOffset != null || targetOffset != null)
 			  {
@@ -30,23 +30,23 @@ namespace qAP9
 			double sophisticatedTargetOffset = 0;
 			if (VVeD.rVe8.b(sourcePortDirection))
 			{
-			  sophisticatedSourceOffset = sourceOffset == null ? 0 : sourceOffset.AhmR;
+			  sophisticatedSourceOffset = sourceOffset == null ? 0 : sourceOffset.Left;
 			  sophisticatedTargetOffset = targetOffset == null ? 0 : targetOffset.plqu;
 			}
 			else if (VVeD.pVeI.b(sourcePortDirection))
 			{
-			  sophisticatedSourceOffset = sourceOffset == null ? 0 : sourceOffset.Qhmh;
+			  sophisticatedSourceOffset = sourceOffset == null ? 0 : sourceOffset.Top;
 			  sophisticatedTargetOffset = targetOffset == null ? 0 : targetOffset.ilqY;
 			}
 			else if (VVeD.QVef.b(sourcePortDirection))
 			{
 			  sophisticatedSourceOffset = targetOffset == null ? 0 : targetOffset.ilqO;
-			  sophisticatedTargetOffset = sourceOffset == null ? 0 : sourceOffset.EhmP;
+			  sophisticatedTargetOffset = sourceOffset == null ? 0 : sourceOffset.Right;
 			}
 			else if (VVeD.SVew.b(sourcePortDirection))
 			{
 			  sophisticatedSourceOffset = targetOffset == null ? 0 : targetOffset.Mlq3;
-			  sophisticatedTargetOffset = sourceOffset == null ? 0 : sourceOffset.GhmG;
+			  sophisticatedTargetOffset = sourceOffset == null ? 0 : sourceOffset.Bottom;
 			}
 	      
 			sophisticatedSourceOffset = System.Math.Ceiling(sophisticatedSourceOffset / HV60);
@@ -102,7 +102,7 @@ namespace qAP9
 		  if (insetsBox != null)
 		  {
 		NodeSideInfo nodeInfo = GetNodeSideInfo(edgesAtNodeSide);
-		Xhml constraint = GetEdgeSideConstraintOfRole(node, nodeSideConstraints);
+		Insets constraint = GetEdgeSideConstraintOfRole(node, nodeSideConstraints);
 		int horizDifference = GetHorizontalDifference(insetsBox, constraint);
 		if (horizDifference > 0)
 		{
@@ -126,34 +126,34 @@ namespace qAP9
 	  /// <summary>
 	  /// Computes the node width in grid units minus both horizontal insets of the constraint in grid units.
 	  /// </summary>
-	  private int GetHorizontalDifference(Bhm5 nodeBox, Xhml constraint)
+	  private int GetHorizontalDifference(Bhm5 nodeBox, Insets constraint)
 	  {
 		int inheritsHeight = gqw7.a(System.Math.Ceiling(nodeBox.Width / HV60));
-		int dGridWand = gqw7.a(System.Math.Ceiling(constraint.AhmR / HV60));
-		int dGridBorder = gqw7.a(System.Math.Ceiling(constraint.EhmP / HV60));
+		int dGridWand = gqw7.a(System.Math.Ceiling(constraint.Left / HV60));
+		int dGridBorder = gqw7.a(System.Math.Ceiling(constraint.Right / HV60));
 		return inheritsHeight - dGridWand - dGridBorder ;
 	  }
 
 	  /// <summary>
 	  /// Computes the node height in grid units minus both vertical insets of the constraint in grid units.
 	  /// </summary>     
-	  private int GetVerticalDifference(Bhm5 nodeBox, Xhml constraint)
+	  private int GetVerticalDifference(Bhm5 nodeBox, Insets constraint)
 	  {
 		int inheritsHeight = gqw7.a(System.Math.Ceiling(nodeBox.Height / HV60));
-		int getBorderHeight = gqw7.a(System.Math.Ceiling(constraint.Qhmh / HV60));
-		int getContenuHeight = gqw7.a(System.Math.Ceiling(constraint.GhmG / HV60));
+		int getBorderHeight = gqw7.a(System.Math.Ceiling(constraint.Top / HV60));
+		int getContenuHeight = gqw7.a(System.Math.Ceiling(constraint.Bottom / HV60));
 		return inheritsHeight - getBorderHeight - getContenuHeight;
 	  }
 
 	  /// <summary>
 	  /// Zero insets used when no constraint is registered for a node.
 	  /// </summary>
-	  private static readonly Xhml OffsetDependentSourcePortConstraints = new Xhml(0, 0, 0, 0);
+	  private static readonly Insets OffsetDependentSourcePortConstraints = new Insets(0, 0, 0, 0);
 
 	  /// <summary>
 	  /// Retrieves the constraint registered for the node, or zero insets if there is none.
 	  /// </summary>
-	  private static Xhml GetEdgeSideConstraintOfRole(rAp6 node, IDataProvider offsetDependentSourcePortConstraints)
+	  private static Insets GetEdgeSideConstraintOfRole(rAp6 node, IDataProvider offsetDependentSourcePortConstraints)
 	  {
 		return offsetDependentSourcePortConstraints == null ? OffsetDependentSourcePortConstraints : (gqw7.a(offsetDependentSourcePortConstraints.Get(node)) ?? OffsetDependentSourcePortConstraints);
 	  }

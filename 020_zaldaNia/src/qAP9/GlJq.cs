@@ -7,14 +7,14 @@ namespace qAP9
 		private static readonly Bhm5 GroupNodeSize;
 		private static readonly Bhm5 HelperNodeSize;
 		private static readonly Bhm5 CopiedNodeSize;
-		private static readonly Xhml LabelInsets;
+		private static readonly Insets LabelInsets;
 
 		static GlJq()
 		{
 			GroupNodeSize = new Bhm5(40.0, 30.0);
 			HelperNodeSize = new Bhm5(40.0, 30.0);
 			CopiedNodeSize = new Bhm5(40.0, 30.0);
-			LabelInsets = new Xhml(5.0, 5.0, 5.0, 5.0);
+			LabelInsets = new Insets(5.0, 5.0, 5.0, 5.0);
 		}
 
 		public virtual Edge LYYY(RlJN graph, rAp6 source, rAp6 target, object original, bool forward)
@@ -128,7 +128,7 @@ namespace qAP9
 					}
 					LqyC copyGraph = (LqyC)copy.Graph;
 					Bhm5 size = copyGraph.Hja9(copy);
-					copyGraph.Mjem(copy, Math.Max(size.EhmX, maxWidth + LabelInsets.AhmR + LabelInsets.EhmP), Math.Max(size.rhmJ, maxHeight + LabelInsets.GhmG + LabelInsets.Qhmh));
+					copyGraph.Mjem(copy, Math.Max(size.EhmX, maxWidth + LabelInsets.Left + LabelInsets.Right), Math.Max(size.rhmJ, maxHeight + LabelInsets.Bottom + LabelInsets.Top));
 				}
 				eAYX layout = ((LqyC)copy.Graph).yj2l(copy);
 				for (int i = 0; i < labels.Length; i++)

@@ -33,7 +33,7 @@ namespace qAP9
         private Phhn dummyEdges;
         private rAp6 dummyRoot;
         private chOO edgeHider;
-        private static readonly Xhml ZeroInsets = new Xhml(0.0, 0.0, 0.0, 0.0);
+        private static readonly Insets ZeroInsets = new Insets(0.0, 0.0, 0.0, 0.0);
         private bool spaceConstrained;
         [NotNull] public static readonly ThhK<double> Hl9J = new ThhK<double>(typeof(Il9X), "TreeMapLayout", "NodeWeightDpKey");
 
@@ -410,11 +410,11 @@ namespace qAP9
                 : summedWeights.GetDouble(node);
         }
 
-        private Xhml GetInsets(rAp6 node)
+        private Insets GetInsets(rAp6 node)
         {
             if (insetsProvider != null)
             {
-                var insets = (Xhml) insetsProvider.Get(node);
+                var insets = (Insets) insetsProvider.Get(node);
                 if (insets != null)
                 {
                     return insets;
@@ -503,13 +503,13 @@ namespace qAP9
         private vAxE GetContentBounds(LqyC graph, rAp6 node, bool ignoreInsets)
         {
             eAYX bounds = graph.yj2l(node);
-            Xhml insets = ignoreInsets
+            Insets insets = ignoreInsets
                 ? ZeroInsets
                 : GetInsets(node);
-            var left = insets.AhmR;
-            var right = insets.EhmP;
-            var top = insets.Qhmh;
-            var bottom = insets.GhmG;
+            var left = insets.Left;
+            var right = insets.Right;
+            var top = insets.Top;
+            var bottom = insets.Bottom;
             double availableWidth = bounds.Aj2A - minimumNodeSize.Width;
             double availableHeight = bounds.Vj2V - minimumNodeSize.Height;
             if (left + right > availableWidth)

@@ -10,7 +10,7 @@ namespace qAP9
 		private UqAo singleLayerer;
 		private double targetAspectRatio;
 		private bool considerNodeSize;
-		private static readonly Xhml EmptyInsets;
+		private static readonly Insets EmptyInsets;
 		[NotNull]
 		internal static readonly mhh5<wqYi> HlLq;
 
@@ -203,13 +203,13 @@ namespace qAP9
 			graph.Djb6(componentIds);
 		}
 
-		internal Xhml GetInsets(rAp6 node)
+		internal Insets GetInsets(rAp6 node)
 		{
 			if (node == null)
 			{
 				return EmptyInsets;
 			}
-			Xhml result = null;
+			Insets result = null;
 			IDataProvider provider = graph.ijb7(LlQv.TlQ2);
 			if (provider != null)
 			{
@@ -308,7 +308,7 @@ namespace qAP9
 
 		static Jlt4()
 		{
-			EmptyInsets = new Xhml(0, 0, 0, 0);
+			EmptyInsets = new Insets(0, 0, 0, 0);
 			HlLq = new mhh5<wqYi>(typeof(Jlt4), "AspectRatioComponentLayerer", "GroupingSupportDpKey");
 		}
 
@@ -475,11 +475,11 @@ namespace qAP9
 					}
 					UpdateLayerRange(layerIds, groupInfos);
 				}
-				Xhml insets = owner.GetInsets(groupNode);
-				width += insets.AhmR + insets.EhmP;
-				height += insets.Qhmh + insets.GhmG;
-				layerDimensions[0][0] += insets.Qhmh;
-				layerDimensions[maxLayer - minLayer][0] += insets.GhmG;
+				Insets insets = owner.GetInsets(groupNode);
+				width += insets.Left + insets.Right;
+				height += insets.Top + insets.Bottom;
+				layerDimensions[0][0] += insets.Top;
+				layerDimensions[maxLayer - minLayer][0] += insets.Bottom;
 			}
 
 			private void Place(Component component, int offset, NqCc layerIds)

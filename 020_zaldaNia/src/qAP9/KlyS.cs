@@ -83,11 +83,11 @@ namespace qAP9
 				nnc.eY9D(0.0);
 				if (graphOwner != null)
 				{
-					Xhml insets = gqw7.a(graphOwner.Get(n));
+					Insets insets = gqw7.a(graphOwner.Get(n));
 					if (insets != null)
 					{
-						nnc.eY9D(insets.AhmR);
-						nnc.rY9f(insets.EhmP);
+						nnc.eY9D(insets.Left);
+						nnc.rY9f(insets.Right);
 					}
 				}
 				if (nodeOwner != null)
@@ -230,11 +230,11 @@ namespace qAP9
 			{
 				for (gqJh ngit = ngroups.iqsw(); ngit.vj5N(); ngit.fj57())
 				{
-					Xhml insets = gqw7.a(graphOwner.Get(ngit.qjnJ));
+					Insets insets = gqw7.a(graphOwner.Get(ngit.qjnJ));
 					if (insets != null)
 					{
-						top = System.Math.Min(box.RqDE - insets.Qhmh, top);
-						bottom = System.Math.Max(box.RqDE + box.VqDe + insets.GhmG, bottom);
+						top = System.Math.Min(box.RqDE - insets.Top, top);
+						bottom = System.Math.Max(box.RqDE + box.VqDe + insets.Bottom, bottom);
 					}
 				}
 			}

@@ -487,23 +487,23 @@ namespace qAP9
 			}
 		}
 
-		private Xhml GetGroupInsets(rAp6 group)
+		private Insets GetGroupInsets(rAp6 group)
 		{
 			IDataProvider insetsProvider = tAuL.ijb7(LlQv.TlQ2);
 			if (insetsProvider != null)
 			{
-				Xhml xhml = (Xhml) insetsProvider.Get(group);
+				Insets xhml = (Insets) insetsProvider.Get(group);
 				if (xhml != null)
 				{
 					return xhml;
 				}
 			}
-			return new Xhml(0.0, 0.0, 0.0, 0.0);
+			return new Insets(0.0, 0.0, 0.0, 0.0);
 		}
 
 		private void AddGroupBorders(MAO1 elements, rAp6 group, vAxE bounds, sbyte axis)
 		{
-			Xhml xhml = GetGroupInsets(group);
+			Insets xhml = GetGroupInsets(group);
 			double x = bounds.BAxN;
 			double y = bounds.cAx7;
 			double right = bounds.BAxN + bounds.EhmX;
@@ -518,10 +518,10 @@ namespace qAP9
 			aAOj borders = (aAOj) groupBorders.b(group);
 			if (axis == 0 || axis == 2)
 			{
-				vAxE topBounds = new vAxE(x, y, width, xhml.Qhmh);
-				vAxE bottomBounds = new vAxE(x, bottom - xhml.GhmG, width, xhml.GhmG);
-				DA34 topBorder = new DA34(group, 1, topBounds, new Xhml(wlql.ilqY, wlql.plqu, 0.0, wlql.ilqO));
-				DA34 bottomBorder = new DA34(group, 3, bottomBounds, new Xhml(0.0, wlql.plqu, wlql.Mlq3, wlql.ilqO));
+				vAxE topBounds = new vAxE(x, y, width, xhml.Top);
+				vAxE bottomBounds = new vAxE(x, bottom - xhml.Bottom, width, xhml.Bottom);
+				DA34 topBorder = new DA34(group, 1, topBounds, new Insets(wlql.ilqY, wlql.plqu, 0.0, wlql.ilqO));
+				DA34 bottomBorder = new DA34(group, 3, bottomBounds, new Insets(0.0, wlql.plqu, wlql.Mlq3, wlql.ilqO));
 				elements.IAO9.a(topBorder);
 				elements.IAO9.a(bottomBorder);
 				borders.CAOu = topBorder;
@@ -529,10 +529,10 @@ namespace qAP9
 			}
 			if (axis == 1 || axis == 2)
 			{
-				vAxE leftBounds = new vAxE(x, y, xhml.AhmR, height);
-				vAxE rightBounds = new vAxE(right - xhml.EhmP, y, xhml.EhmP, height);
-				DA34 leftBorder = new DA34(group, 0, leftBounds, new Xhml(wlql.ilqY, wlql.plqu, wlql.Mlq3, 0.0));
-				DA34 rightBorder = new DA34(group, 2, rightBounds, new Xhml(wlql.ilqY, 0.0, wlql.Mlq3, wlql.ilqO));
+				vAxE leftBounds = new vAxE(x, y, xhml.Left, height);
+				vAxE rightBounds = new vAxE(right - xhml.Right, y, xhml.Right, height);
+				DA34 leftBorder = new DA34(group, 0, leftBounds, new Insets(wlql.ilqY, wlql.plqu, wlql.Mlq3, 0.0));
+				DA34 rightBorder = new DA34(group, 2, rightBounds, new Insets(wlql.ilqY, 0.0, wlql.Mlq3, wlql.ilqO));
 				elements.BAOp.a(leftBorder);
 				elements.BAOp.a(rightBorder);
 				borders.OAOY = leftBorder;
@@ -677,8 +677,8 @@ namespace qAP9
 				vAxE bounds = border.SAOV;
 				double x = bounds.BAxN + bounds.EhmX * 0.5;
 				double y = bounds.cAx7 + bounds.rhmJ * 0.5;
-				Xhml xhml = border.UAOh;
-				vAxE enlargedBounds = new vAxE(bounds.BAxN - xhml.AhmR, bounds.cAx7 - xhml.Qhmh, bounds.EhmX + xhml.AhmR + xhml.EhmP, bounds.rhmJ + xhml.Qhmh + xhml.GhmG);
+				Insets xhml = border.UAOh;
+				vAxE enlargedBounds = new vAxE(bounds.BAxN - xhml.Left, bounds.cAx7 - xhml.Top, bounds.EhmX + xhml.Left + xhml.Right, bounds.rhmJ + xhml.Top + xhml.Bottom);
 				fhpl center = new fhpl(x, y);
 				items.a(new BorderItem(this, border, enlargedBounds, center, 1, border.a(), -1));
 			}
@@ -790,15 +790,15 @@ namespace qAP9
 
 			internal virtual void a(DA34 border)
 			{
-				Xhml xhml = border.UAOh;
+				Insets xhml = border.UAOh;
 				vAxE bounds = border.SAOV;
-				border.SAOV = new vAxE(bounds.BAxN - xhml.AhmR, bounds.cAx7 - xhml.Qhmh, bounds.EhmX + xhml.AhmR + xhml.EhmP, bounds.rhmJ + xhml.Qhmh + xhml.GhmG);
+				border.SAOV = new vAxE(bounds.BAxN - xhml.Left, bounds.cAx7 - xhml.Top, bounds.EhmX + xhml.Left + xhml.Right, bounds.rhmJ + xhml.Top + xhml.Bottom);
 			}
 		}
 
 		internal class DA34 : mA3b
 		{
-			internal DA34(object group, sbyte side, vAxE bounds, Xhml insets) : base(group)
+			internal DA34(object group, sbyte side, vAxE bounds, Insets insets) : base(group)
 			{
 				SAOV = bounds;
 				LAOq = side;
@@ -815,22 +815,22 @@ namespace qAP9
 
 			public override double aj2M()
 			{
-				return UAOh.GhmG;
+				return UAOh.Bottom;
 			}
 
 			public override double Xj2N()
 			{
-				return UAOh.Qhmh;
+				return UAOh.Top;
 			}
 
 			public override double Uj2i()
 			{
-				return UAOh.AhmR;
+				return UAOh.Left;
 			}
 
 			public override double Dj2b()
 			{
-				return UAOh.EhmP;
+				return UAOh.Right;
 			}
 
 			public override bool ap()
@@ -842,7 +842,7 @@ namespace qAP9
 
 			internal readonly sbyte LAOq;
 			private readonly sbyte kAOl;
-			internal readonly Xhml UAOh;
+			internal readonly Insets UAOh;
 
 			public virtual sbyte a()
 			{

@@ -417,9 +417,9 @@ namespace qAP9
       }
       public abstract double Dj2b();
       public abstract double Xj2N();
-      public virtual Xhml p2()
+      public virtual Insets p2()
       {
-        return new Xhml(0.0, 0.0, 0.0, 0.0);
+        return new Insets(0.0, 0.0, 0.0, 0.0);
       }
       public virtual oVK7 ij22()
       {
@@ -482,9 +482,9 @@ namespace qAP9
       public abstract vAxE Hj2B();
       public abstract double Dj2b();
       public abstract double Xj2N();
-      public virtual Xhml p2()
+      public virtual Insets p2()
       {
-        return new Xhml(0.0, 0.0, 0.0, 0.0);
+        return new Insets(0.0, 0.0, 0.0, 0.0);
       }
       public virtual oVK7 ij22()
       {

@@ -20,8 +20,8 @@ public class zAM9 : nAvr{
 			UlqT=(IDataProvider)inner;
 		}
 		public override object Get (object key){
-			Xhml insets=gqw7.a(UlqT.Get(key));
-			if ((Xhml)insets!=null)
+			Insets insets=gqw7.a(UlqT.Get(key));
+			if ((Insets)insets!=null)
 				return owner.BjNj(insets);
 			else 
 				return insets;
@@ -540,28 +540,28 @@ public class zAM9 : nAvr{
 			}
 		}
 	}
-	[NotNull] public virtual Xhml BjNj([NotNull] Xhml insets){
+	[NotNull] public virtual Insets BjNj([NotNull] Insets insets){
 		if(MjNR((YqQ4)orientation))
 			switch (orientation){
 			case (sbyte)1:
-				return new Xhml(insets.AhmR,insets.Qhmh,insets.EhmP,insets.GhmG);
+				return new Insets(insets.Left,insets.Top,insets.Right,insets.Bottom);
 			case (sbyte)2:
-				return new Xhml(insets.GhmG,insets.AhmR,insets.Qhmh,insets.EhmP);
+				return new Insets(insets.Bottom,insets.Left,insets.Top,insets.Right);
 			case (sbyte)3:
-				return new Xhml(insets.EhmP,insets.GhmG,insets.AhmR,insets.Qhmh);
+				return new Insets(insets.Right,insets.Bottom,insets.Left,insets.Top);
 			default:
-				return new Xhml(insets.Qhmh,insets.EhmP,insets.GhmG,insets.AhmR);
+				return new Insets(insets.Top,insets.Right,insets.Bottom,insets.Left);
 			}
 		else  
 			switch (orientation){
 			case (sbyte)1:
-				return new Xhml(insets.AhmR,insets.GhmG,insets.EhmP,insets.Qhmh);
+				return new Insets(insets.Left,insets.Bottom,insets.Right,insets.Top);
 			case (sbyte)2:
-				return new Xhml(insets.GhmG,insets.EhmP,insets.Qhmh,insets.AhmR);
+				return new Insets(insets.Bottom,insets.Right,insets.Top,insets.Left);
 			case (sbyte)3:
-				return new Xhml(insets.EhmP,insets.Qhmh,insets.AhmR,insets.GhmG);
+				return new Insets(insets.Right,insets.Top,insets.Left,insets.Bottom);
 			}
-		return (Xhml)insets;
+		return (Insets)insets;
 	}
 	[NotNull] public virtual Wlql rjNY([NotNull] Wlql halo){
 		if (MjNR((YqQ4)orientation))

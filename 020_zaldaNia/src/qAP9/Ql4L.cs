@@ -446,7 +446,7 @@ namespace qAP9
 		/// The data provider key for the insets of group nodes.
 		/// </summary>
 		[NotNull]
-		public static readonly ThhK<Xhml> TlQ2 = new ThhK<Xhml>(typeof (LlQv), "GroupingKeys", "GroupNodeInsetsDpKey");
+		public static readonly ThhK<Insets> TlQ2 = new ThhK<Insets>(typeof (LlQv), "GroupingKeys", "GroupNodeInsetsDpKey");
 
 		/// <summary>
 		/// The data provider key for the minimum sizes of group nodes.

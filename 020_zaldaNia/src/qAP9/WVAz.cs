@@ -361,7 +361,7 @@ namespace qAP9 {
 			for (fqJR edges = GetConnectingEdges(nodes, nodeSet).thhs(); edges.vj5N(); edges.fj57())
 			{ 
 				zaldaNia.Algorithms.Edge edge = edges.SjnK; 
-				Xhml info = GetEdgeInfo(edge); 
+				Insets info = GetEdgeInfo(edge); 
 				fhpl source = graph.ajbS(edge); 
 				fhpl target = graph.wjaN(edge); 
 				if (info != null)
@@ -376,8 +376,8 @@ namespace qAP9 {
 			} 
 			return result; 
 		} 
-		private Xhml GetEdgeInfo(zaldaNia.Algorithms.Edge edge){ 
-			Xhml info = edgeInfoMap != null ? (Xhml) edgeInfoMap.Get(edge) : null; 
+		private Insets GetEdgeInfo(zaldaNia.Algorithms.Edge edge){ 
+			Insets info = edgeInfoMap != null ? (Insets) edgeInfoMap.Get(edge) : null; 
 			return info != null ? info : pVVU.sVVB; 
 		} 
 		private static Phhn GetConnectingEdges(Cqsf nodes, ISet<object> nodeSet){ 

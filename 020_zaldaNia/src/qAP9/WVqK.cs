@@ -219,18 +219,18 @@ namespace qAP9
 			graph.Mjem(timeNode, newSize);
 
 			double center = 0;
-			Xhml insets = gqw7.a(graph.ijb7(LlQv.TlQ2).Get(timeNode));
+			Insets insets = gqw7.a(graph.ijb7(LlQv.TlQ2).Get(timeNode));
 			if (hasLower & hasUpper)
 			{
 				center = (upperBound + lowerBound) / 2;
 			}
 			else if (hasLower && !hasUpper)
 			{
-				center = lowerBound + newSize.Height / 2 + this.spacing + insets.Qhmh;
+				center = lowerBound + newSize.Height / 2 + this.spacing + insets.Top;
 			}
 			else if (!hasLower & hasUpper)
 			{
-				center = upperBound - newSize.Height / 2 - this.spacing - insets.GhmG;
+				center = upperBound - newSize.Height / 2 - this.spacing - insets.Bottom;
 			}
 
 			double boundsX = left - (right - left);

@@ -65,7 +65,7 @@ namespace qAP9
             {
                 return;
             }
-            Xhml defaultInsets = new Xhml(5, 5, 5, 5);
+            Insets defaultInsets = new Insets(5, 5, 5, 5);
             klQi hierarchy = new klQi(graph);
             NqCc parentMap = graph.IjbT();
             oqwb visited = new oqwb();
@@ -98,19 +98,19 @@ namespace qAP9
             {
                 rAp6 group = groupCursor.qjnJ;
                 subgraph.OY6v(group);
-                Xhml insets = defaultInsets;
+                Insets insets = defaultInsets;
                 if (insetsProvider != null)
                 {
-                    Xhml groupInsets = gqw7.a(insetsProvider.Get(group));
+                    Insets groupInsets = gqw7.a(insetsProvider.Get(group));
                     if (groupInsets != null)
                     {
                         insets = groupInsets;
                     }
                 }
-                double x = graph.nja3(group) + insets.AhmR;
-                double y = graph.rjaO(group) + insets.Qhmh;
-                double width = graph.rjam(group) - insets.AhmR - insets.EhmP;
-                double height = graph.Cjap(group) - insets.Qhmh - insets.GhmG;
+                double x = graph.nja3(group) + insets.Left;
+                double y = graph.rjaO(group) + insets.Top;
+                double width = graph.rjam(group) - insets.Left - insets.Right;
+                double height = graph.Cjap(group) - insets.Top - insets.Bottom;
                 chOO hider = new chOO(graph);
                 IDataProvider includedNodes = graph.ijb7(DldW.uldJ);
                 if (includedNodes != null)

@@ -539,7 +539,7 @@ namespace qAP9
     {
         double jj2v();
         vAxE Hj2B();
-        Xhml p2();
+        Insets p2();
         oVK7 ij22();
         lqaY bj2e();
         [System.Runtime.CompilerServices.SpecialName]

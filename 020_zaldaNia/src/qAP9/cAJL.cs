@@ -274,18 +274,18 @@ namespace qAP9 {
         private static vAxE GetInnerBounds(LqyC layout, rAp6 node) {
             var bounds = layout.QjaU(node);
             IDataProvider insetsProvider = layout.ijb7(LlQv.TlQ2);
-            Xhml nodeInsets;
+            Insets nodeInsets;
             if (insetsProvider != null) {
-                nodeInsets = (Xhml)insetsProvider.Get(node);
+                nodeInsets = (Insets)insetsProvider.Get(node);
             }
             else {
                 nodeInsets = null;
             }
-            Xhml insets = nodeInsets;
+            Insets insets = nodeInsets;
             if (insets == null) {
                 return bounds;
             }
-            return new vAxE(bounds.X + insets.AhmR, bounds.Y + insets.Qhmh, bounds.Width - insets.AhmR - insets.EhmP, bounds.Height - insets.Qhmh - insets.GhmG);
+            return new vAxE(bounds.X + insets.Left, bounds.Y + insets.Top, bounds.Width - insets.Left - insets.Right, bounds.Height - insets.Top - insets.Bottom);
         }
 
         private SearchArea CreateSearchArea(nAJd group, LqyC layout, eAsJ routing, double spacing) {

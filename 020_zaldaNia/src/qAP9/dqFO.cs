@@ -37,7 +37,7 @@ namespace qAP9
 
 		private bool enabled = true;
 
-		private static readonly Xhml NoInsets = new Xhml(0.0, 0.0, 0.0, 0.0);
+		private static readonly Insets NoInsets = new Insets(0.0, 0.0, 0.0, 0.0);
 
 		internal dqFO(YlAN label, rAp6 node, zaldaNia.Algorithms.Edge edge, LqyC graph, pVhg styles, bool atSource)
 		{
@@ -424,8 +424,8 @@ namespace qAP9
 					aboveAlong += label.Aj2A + 3.0;
 					aboveCursor.fj57();
 				}
-				double width = Math.Max(along, aboveAlong) - 3.0 + dqFO.NoInsets.EhmP;
-				this.bounds = new vAxE(-dqFO.NoInsets.AhmR, top - dqFO.NoInsets.Qhmh, width, bottom - top + dqFO.NoInsets.Qhmh + dqFO.NoInsets.GhmG);
+				double width = Math.Max(along, aboveAlong) - 3.0 + dqFO.NoInsets.Right;
+				this.bounds = new vAxE(-dqFO.NoInsets.Left, top - dqFO.NoInsets.Top, width, bottom - top + dqFO.NoInsets.Top + dqFO.NoInsets.Bottom);
 				this.leadingExtent = Math.Abs(this.bounds.Y);
 				this.trailingExtent = this.bounds.Y + this.bounds.Height;
 				double originX = this.bounds.X;
@@ -493,8 +493,8 @@ namespace qAP9
 					rightAlong += label.Vj2V + 3.0;
 					rightCursor.fj57();
 				}
-				double height = Math.Max(along, rightAlong) - 3.0 + dqFO.NoInsets.GhmG;
-				this.bounds = new vAxE(left - dqFO.NoInsets.AhmR, -dqFO.NoInsets.Qhmh, right - left + dqFO.NoInsets.AhmR + dqFO.NoInsets.EhmP, height);
+				double height = Math.Max(along, rightAlong) - 3.0 + dqFO.NoInsets.Bottom;
+				this.bounds = new vAxE(left - dqFO.NoInsets.Left, -dqFO.NoInsets.Top, right - left + dqFO.NoInsets.Left + dqFO.NoInsets.Right, height);
 				this.leadingExtent = Math.Abs(this.bounds.X);
 				this.trailingExtent = this.bounds.X + this.bounds.Width;
 				double originX = this.bounds.X;

@@ -307,7 +307,7 @@ namespace qAP9
 			return result;
 		}
 
-		private Xhml GetGroupInsets(rAp6 node, klQi hierarchy, ISet<object> excluded)
+		private Insets GetGroupInsets(rAp6 node, klQi hierarchy, ISet<object> excluded)
 		{
 			double top = 0.0;
 			double bottom = 0.0;
@@ -321,15 +321,15 @@ namespace qAP9
 					rAp6 original = ((context.bjaq(groupId) == null) ? context.vYYU(group).hYY6 : ((rAp6)context.bjaq(groupId)));
 					if (excluded == null || !excluded.Contains(original))
 					{
-						Xhml insets = layout.WYuB(context.CYYW(original));
-						top += insets.Qhmh;
-						bottom += insets.GhmG;
-						left += insets.AhmR;
-						right += insets.EhmP;
+						Insets insets = layout.WYuB(context.CYYW(original));
+						top += insets.Top;
+						bottom += insets.Bottom;
+						left += insets.Left;
+						right += insets.Right;
 					}
 				}
 			}
-			return new Xhml(top, left, bottom, right);
+			return new Insets(top, left, bottom, right);
 		}
 
 		private ISet<object> GetEnclosingGroups(rAp6 node, klQi hierarchy)
@@ -347,9 +347,9 @@ namespace qAP9
 			return groups;
 		}
 
-		private static vAxE AddInsets(vAxE bounds, Xhml insets)
+		private static vAxE AddInsets(vAxE bounds, Insets insets)
 		{
-			return new vAxE(bounds.X - insets.AhmR, bounds.Y - insets.Qhmh, bounds.Width + insets.AhmR + insets.EhmP, bounds.Height + insets.Qhmh + insets.GhmG);
+			return new vAxE(bounds.X - insets.Left, bounds.Y - insets.Top, bounds.Width + insets.Left + insets.Right, bounds.Height + insets.Top + insets.Bottom);
 		}
 
 		private bool FitsOnPage(vAxE bounds)
@@ -431,7 +431,7 @@ namespace qAP9
 				{
 					continue;
 				}
-				Xhml insets = GetGroupInsets(node, hierarchy, null);
+				Insets insets = GetGroupInsets(node, hierarchy, null);
 				vAxE withInsets = AddInsets(bounds, insets);
 				if (!FitsOnPage(withInsets))
 				{
@@ -440,7 +440,7 @@ namespace qAP9
 					continue;
 				}
 				ISet<object> parentGroups = GetEnclosingGroups(Parent(node, topDown), hierarchy);
-				Xhml ownInsets = (mqf8.b<object>(parentGroups) ? insets : GetGroupInsets(node, hierarchy, parentGroups));
+				Insets ownInsets = (mqf8.b<object>(parentGroups) ? insets : GetGroupInsets(node, hierarchy, parentGroups));
 				bounds = AddInsets(bounds, ownInsets);
 				subtreeBounds.Set(node, bounds);
 				if (best == null)
@@ -596,7 +596,7 @@ namespace qAP9
 			for (gqJh cursor = oversized.iqsw(); cursor.vj5N(); cursor.fj57())
 			{
 				rAp6 node = cursor.qjnJ;
-				Xhml insets = GetGroupInsets(node, hierarchy, null);
+				Insets insets = GetGroupInsets(node, hierarchy, null);
 				vAxE placed = null;
 				Cqsf fitting = new Cqsf();
 				for (gqJh children = SortedChildren(node, (IDataProvider)subtreeBounds, topDown); children.vj5N(); children.fj57())

@@ -20,7 +20,7 @@ namespace qAP9 {
 
     [System.Runtime.CompilerServices.SpecialName] public virtual object iz() { return KA3i; }
     public virtual double jj2v() { return 1.0; }
-    public virtual Xhml p2() { return new Xhml(0, 0, 0, 0); }
+    public virtual Insets p2() { return new Insets(0, 0, 0, 0); }
     public virtual lqaY bj2e() { return mA3M; }
     public virtual oVK7 ij22() { return DA3N; }
 

@@ -919,12 +919,12 @@ namespace qAP9
                 if (variable == null)
                     continue;
 
-                Xhml insets = variable.p2();
+                Insets insets = variable.p2();
                 DldW.glxw position = variable.HVgf;
-                position.flgq = box.OVXS + insets.AhmR + insets.EhmP;
-                position.mlgl = box.jVX4 + insets.Qhmh + insets.GhmG;
-                position.flgH = box.XVJV - insets.AhmR + position.flgq / 2;
-                position.SlgA = box.iVJq - insets.Qhmh + position.mlgl / 2;
+                position.flgq = box.OVXS + insets.Left + insets.Right;
+                position.mlgl = box.jVX4 + insets.Top + insets.Bottom;
+                position.flgH = box.XVJV - insets.Left + position.flgq / 2;
+                position.SlgA = box.iVJq - insets.Top + position.mlgl / 2;
             }
         }
 
@@ -948,11 +948,11 @@ namespace qAP9
         private void FitGroupNode(FA3X variable, DldW.glxw position)
         {
             vAxE contentBounds = djW1(variable.bj2e());
-            Xhml insets = variable.p2();
-            double x = contentBounds.BAxN - insets.AhmR;
-            double y = contentBounds.cAx7 - insets.Qhmh;
-            position.flgq = contentBounds.EhmX + insets.EhmP + insets.AhmR;
-            position.mlgl = contentBounds.rhmJ + insets.GhmG + insets.Qhmh;
+            Insets insets = variable.p2();
+            double x = contentBounds.BAxN - insets.Left;
+            double y = contentBounds.cAx7 - insets.Top;
+            position.flgq = contentBounds.EhmX + insets.Right + insets.Left;
+            position.mlgl = contentBounds.rhmJ + insets.Bottom + insets.Top;
             position.flgH = x + position.flgq / 2;
             position.SlgA = y + position.mlgl / 2;
         }
@@ -1023,16 +1023,16 @@ namespace qAP9
             if (variable.ja() && gVgT && contentBounds != null)
             {
                 QVgD groupVariable = (QVgD)variable;
-                Xhml insets = variable.p2();
-                double innerWidth = width - insets.AhmR - insets.EhmP;
-                double innerHeight = height - insets.Qhmh - insets.GhmG;
+                Insets insets = variable.p2();
+                double innerWidth = width - insets.Left - insets.Right;
+                double innerHeight = height - insets.Top - insets.Bottom;
                 if (contentBounds.EhmX > innerWidth + 0.001 || contentBounds.rhmJ > innerHeight + 0.001)
                 {
                     groupVariable.c(false);
                     groupVariable.d(false);
                     innerWidth = Math.Max(innerWidth, contentBounds.EhmX);
                     innerHeight = Math.Max(innerHeight, contentBounds.rhmJ);
-                    return new Bhm5(innerWidth + insets.EhmP + insets.AhmR, innerHeight + insets.Qhmh + insets.GhmG);
+                    return new Bhm5(innerWidth + insets.Right + insets.Left, innerHeight + insets.Top + insets.Bottom);
                 }
             }
 
@@ -1205,15 +1205,15 @@ namespace qAP9
 
             vAxE contentBounds = GetBounds(children);
             QVgD variable = (QVgD)a(group);
-            Xhml insets = variable.p2();
+            Insets insets = variable.p2();
             DldW.glxw position = positions[group.mApJ()];
-            double width = contentBounds.EhmX + insets.AhmR + insets.EhmP;
-            double height = contentBounds.rhmJ + insets.GhmG + insets.Qhmh;
-            double x = contentBounds.X - insets.AhmR;
-            double y = contentBounds.Y - insets.Qhmh;
+            double width = contentBounds.EhmX + insets.Left + insets.Right;
+            double height = contentBounds.rhmJ + insets.Bottom + insets.Top;
+            double x = contentBounds.X - insets.Left;
+            double y = contentBounds.Y - insets.Top;
             DqDb bounds = new DqDb(x, y, width, height);
             if (box != null && box.cVXw != null)
-                bounds = bounds.tjsP(new DqDb(box.cVXw.HVJ3.BAxN - insets.AhmR, box.cVXw.HVJ3.cAx7 - insets.Qhmh, box.cVXw.HVJ3.EhmX + insets.AhmR + insets.EhmP, box.cVXw.HVJ3.rhmJ + insets.Qhmh + insets.GhmG));
+                bounds = bounds.tjsP(new DqDb(box.cVXw.HVJ3.BAxN - insets.Left, box.cVXw.HVJ3.cAx7 - insets.Top, box.cVXw.HVJ3.EhmX + insets.Left + insets.Right, box.cVXw.HVJ3.rhmJ + insets.Top + insets.Bottom));
             variable.SVgI = new Bhm5(bounds.Aj2A, bounds.Vj2V);
             position.flgq = bounds.Aj2A;
             position.mlgl = bounds.Vj2V;
@@ -1285,13 +1285,13 @@ namespace qAP9
                 rAp6 node = nodes.qjnJ;
                 if (hierarchy.vYUD(node) && solverContext.OjWv(node, fixedGroupMap))
                 {
-                    Xhml insets = GetNodeInsets(node);
+                    Insets insets = GetNodeInsets(node);
                     double width = SVg6.rjam(node);
                     double height = SVg6.Cjap(node);
                     double x = SVg6.ajKU(node) - width / 2;
                     double y = SVg6.EjKF(node) - height / 2;
                     Cqsf children = hierarchy.aYUs(node);
-                    a(node, children, x + insets.AhmR, y + insets.Qhmh, width - insets.AhmR - insets.EhmP, height - insets.GhmG - insets.Qhmh);
+                    a(node, children, x + insets.Left, y + insets.Top, width - insets.Left - insets.Right, height - insets.Bottom - insets.Top);
                 }
 
                 nodes.@fj57();
@@ -1545,19 +1545,19 @@ namespace qAP9
             }
         }
 
-        private Xhml GetNodeInsets(rAp6 node)
+        private Insets GetNodeInsets(rAp6 node)
         {
             DAvm defaults = new DAvm(LlQv.TlQ2, null);
             IDataProvider insetsMap = SVg6.ijb7(LlQv.TlQ2);
-            Xhml insets;
+            Insets insets;
             if (insetsMap != null)
-                insets = (Xhml)insetsMap.Get(node);
+                insets = (Insets)insetsMap.Get(node);
             else
                 insets = null;
             if (insets != null)
                 return insets;
-            Xhml defaultInsets = defaults.ajMF;
-            return new Xhml(defaultInsets.Qhmh, defaultInsets.AhmR, defaultInsets.GhmG, defaultInsets.EhmP);
+            Insets defaultInsets = defaults.ajMF;
+            return new Insets(defaultInsets.Top, defaultInsets.Left, defaultInsets.Bottom, defaultInsets.Right);
         }
 
         internal static readonly string EVg1 = "y.layout.organic.ConstraintSolverProcess.FIXED_GROUP_NODE_DP_KEY";
@@ -1661,19 +1661,19 @@ namespace qAP9
                 YA3t = ComputeInsets(node);
             }
 
-            private Xhml ComputeInsets(rAp6 node)
+            private Insets ComputeInsets(rAp6 node)
             {
                 if (owner.nodeBounds == null)
-                    return new Xhml(0d, 0d, 0d, 0d);
+                    return new Insets(0d, 0d, 0d, 0d);
                 if (owner.nodeBounds.Get(node) == null)
-                    return new Xhml(0d, 0d, 0d, 0d);
+                    return new Insets(0d, 0d, 0d, 0d);
                 vAxE bounds = (vAxE)owner.nodeBounds.Get(node);
                 fhpl center = (fhpl)owner.iVg0.Get(node);
                 double top = center.LhpO - originalSize.Height / 2 - bounds.cAx7;
                 double left = center.rhp3 - originalSize.Width / 2 - bounds.BAxN;
                 double bottom = bounds.cAx7 + bounds.rhmJ - (center.LhpO + originalSize.Height / 2);
                 double right = bounds.BAxN + bounds.EhmX - (center.rhp3 + originalSize.Width / 2);
-                return new Xhml(top, left, bottom, right);
+                return new Insets(top, left, bottom, right);
             }
 
             [SpecialName]
@@ -1697,13 +1697,13 @@ namespace qAP9
                     else
                     {
                         vAxE contentBounds = owner.c(bj2e());
-                        Xhml insets = p2();
-                        double width = Math.Max(HVgf.flgq, contentBounds.EhmX + insets.AhmR + insets.EhmP);
-                        double height = Math.Max(HVgf.mlgl, contentBounds.rhmJ + insets.Qhmh + insets.GhmG);
+                        Insets insets = p2();
+                        double width = Math.Max(HVgf.flgq, contentBounds.EhmX + insets.Left + insets.Right);
+                        double height = Math.Max(HVgf.mlgl, contentBounds.rhmJ + insets.Top + insets.Bottom);
                         if (iy())
                             iA3K = new vAxE(HVgf.flgH - width / 2, HVgf.SlgA - height / 2, width, height);
                         else
-                            iA3K = new vAxE(contentBounds.X - insets.AhmR, contentBounds.Y - insets.Qhmh, width, height);
+                            iA3K = new vAxE(contentBounds.X - insets.Left, contentBounds.Y - insets.Top, width, height);
                     }
                 }
 

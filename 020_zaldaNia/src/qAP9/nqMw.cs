@@ -100,7 +100,7 @@ namespace qAP9
 				return weight;
 			}
 
-			public override Xhml Xj2k()
+			public override Insets Xj2k()
 			{
 				return this.a(owner.alternativeMode);
 			}

@@ -21,11 +21,11 @@ namespace qAP9
       DAEp layout = innerProvider.hjMR(node, configuration);
       LqyC graph = configuration.b();
       Wlql nodeInsets = Wlql.xlqR(graph, groupNode);
-      Xhml insets = GetInsets(graph, groupNode);
-      double left = (layout.a() - insets.AhmR);
-      double right = (layout.c() + insets.EhmP);
-      double top = (layout.b() - insets.Qhmh);
-      double bottom = (layout.d() + insets.GhmG);
+      Insets insets = GetInsets(graph, groupNode);
+      double left = (layout.a() - insets.Left);
+      double right = (layout.c() + insets.Right);
+      double top = (layout.b() - insets.Top);
+      double bottom = (layout.d() + insets.Bottom);
       DqDb bounds = IA6J.a(graph, groupNode, left, top, (right - left), (bottom - top));
       bounds.Mjsp((bounds.X - nodeInsets.plqu), (bounds.Y - nodeInsets.ilqY), (bounds.Aj2A + (nodeInsets.plqu + nodeInsets.ilqO)), (bounds.Vj2V + (nodeInsets.ilqY + nodeInsets.Mlq3)));
       layout.a(bounds.X, bounds.Y, bounds.Aj2A, bounds.Vj2V);
@@ -34,9 +34,9 @@ namespace qAP9
       return layout;
     }
     
-    private static Xhml GetInsets(LqyC graph, rAp6 node)
+    private static Insets GetInsets(LqyC graph, rAp6 node)
     {
-      Xhml insets;
+      Insets insets;
       IDataProvider provider = graph.ijb7(LlQv.TlQ2);
       if (provider != null && null != provider.Get(node))
       {
@@ -49,6 +49,6 @@ namespace qAP9
       return insets;
     }
     
-    private static readonly Xhml DefaultInsets = new Xhml(15d,15d,15d,15d);
+    private static readonly Insets DefaultInsets = new Insets(15d,15d,15d,15d);
   }
 }

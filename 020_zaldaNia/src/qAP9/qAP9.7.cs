@@ -143,7 +143,7 @@ namespace qAP9
             IV7q.a(context, edgeList);
         }
 
-        public static readonly ThhK<Xhml> InsetsDpKey = new ThhK<Xhml>(typeof(NodeSplitter), "NodeSplitter", "InsetsDpKey");
+        public static readonly ThhK<Insets> InsetsDpKey = new ThhK<Insets>(typeof(NodeSplitter), "NodeSplitter", "InsetsDpKey");
         public static readonly ThhK<Wlql> HaloDpKey = new ThhK<Wlql>(typeof(NodeSplitter), "NodeSplitter", "HaloDpKey");
         public static readonly phhg<rAp6> BorderInfoDpKey = new phhg<rAp6>(typeof(NodeSplitter), "NodeSplitter", "BorderInfoDpKey");
 
@@ -197,7 +197,7 @@ namespace qAP9
                     splitNodes.XqOG(splitNode);
                     cursor.pj5k();
                 }
-                Xhml insets = null;
+                Insets insets = null;
                 if (owner.insetsProvider != null)
                 {
                     insets = gqw7.a(owner.insetsProvider.Get(node));

@@ -1130,24 +1130,24 @@ namespace qAP9
 						double groupStart = graph.nja3(previousNode) + graph.rjam(previousNode);
 						double groupEnd = graph.nja3(node);
 						rAp6 groupNode = nodeData.ujgg();
-						Xhml groupSpacing = this.xqYm.e(groupNode);
+						Insets groupSpacing = this.xqYm.e(groupNode);
 						double minimumDistance = this.ComputeMinimumDistance(groupNode, layoutData, atTop);
 						Wlql borderInsets = wqYi.a(nodeData, layoutData);
 						Eq1q.oqm3 constraint;
 						if (useInsets)
 						{
-							constraint = constraints.a(this, 0.0, minimumDistance, groupSpacing.Qhmh, borderInsets.ilqY, 0.0, groupStart - borderInsets.plqu, !atTop, groupEnd + borderInsets.ilqO, !atTop, false, 0.0);
+							constraint = constraints.a(this, 0.0, minimumDistance, groupSpacing.Top, borderInsets.ilqY, 0.0, groupStart - borderInsets.plqu, !atTop, groupEnd + borderInsets.ilqO, !atTop, false, 0.0);
 						}
 						else
 						{
-							constraint = constraints.a(this, 0.0, minimumDistance, groupSpacing.Qhmh, groupStart, !atTop, groupEnd, !atTop);
+							constraint = constraints.a(this, 0.0, minimumDistance, groupSpacing.Top, groupStart, !atTop, groupEnd, !atTop);
 						}
 						constraint.fqmc = Math.Min(graph.rjaO(previousNode), graph.rjaO(node)) - spacing;
-						constraint.fqmc = Math.Min(constraint.fqmc, constraints.j().IYvG(groupStart, groupEnd) - groupSpacing.Qhmh);
+						constraint.fqmc = Math.Min(constraint.fqmc, constraints.j().IYvG(groupStart, groupEnd) - groupSpacing.Top);
 						for (HhGx constraintCell = childConstraints.kqOD; constraintCell != null; constraintCell = constraintCell.ShGg())
 						{
 							Eq1q.oqm3 childConstraint = (Eq1q.oqm3)constraintCell.AhGX;
-							double limit = childConstraint.fqmc - Math.Max(childConstraint.xqme, groupSpacing.Qhmh);
+							double limit = childConstraint.fqmc - Math.Max(childConstraint.xqme, groupSpacing.Top);
 							constraint.fqmc = Math.Min(constraint.fqmc, limit);
 						}
 						if (grouped)
@@ -1263,17 +1263,17 @@ namespace qAP9
 						double groupStart = graph.nja3(previousNode) + graph.rjam(previousNode);
 						double groupEnd = graph.nja3(node);
 						rAp6 groupNode = nodeData.ujgg();
-						Xhml groupSpacing = this.xqYm.e(groupNode);
+						Insets groupSpacing = this.xqYm.e(groupNode);
 						double minimumDistance = this.ComputeMinimumDistance(groupNode, layoutData, atTop);
 						Wlql borderInsets = wqYi.a(nodeData, layoutData);
 						Eq1q.oqm3 constraint;
 						if (useInsets)
 						{
-							constraint = constraints.a(this, 0.0, groupSpacing.GhmG, minimumDistance, 0.0, borderInsets.Mlq3, groupStart - borderInsets.plqu, !atTop, groupEnd + borderInsets.ilqO, !atTop, false, 0.0);
+							constraint = constraints.a(this, 0.0, groupSpacing.Bottom, minimumDistance, 0.0, borderInsets.Mlq3, groupStart - borderInsets.plqu, !atTop, groupEnd + borderInsets.ilqO, !atTop, false, 0.0);
 						}
 						else
 						{
-							constraint = constraints.a(this, 0.0, groupSpacing.GhmG, minimumDistance, groupStart, !atTop, groupEnd, !atTop);
+							constraint = constraints.a(this, 0.0, groupSpacing.Bottom, minimumDistance, groupStart, !atTop, groupEnd, !atTop);
 						}
 						IDataProvider insetsProvider = graph.ijb7(LlQv.YlQb);
 						if (insetsProvider == null)
@@ -1292,11 +1292,11 @@ namespace qAP9
 								constraint.Hqmk = this.oqYT + groupInsetData.rhmJ;
 							}
 						}
-						constraint.Hqmk = Math.Max(constraint.Hqmk, constraints.k().GYvR(groupStart, groupEnd) + groupSpacing.GhmG);
+						constraint.Hqmk = Math.Max(constraint.Hqmk, constraints.k().GYvR(groupStart, groupEnd) + groupSpacing.Bottom);
 						for (HhGx constraintCell = childConstraints.kqOD; constraintCell != null; constraintCell = constraintCell.ShGg())
 						{
 							Eq1q.oqm3 childConstraint = (Eq1q.oqm3)constraintCell.AhGX;
-							double limit = childConstraint.Hqmk + Math.Max(childConstraint.Pqm2, groupSpacing.GhmG);
+							double limit = childConstraint.Hqmk + Math.Max(childConstraint.Pqm2, groupSpacing.Bottom);
 							constraint.Hqmk = Math.Max(constraint.Hqmk, limit);
 						}
 						if (grouped)

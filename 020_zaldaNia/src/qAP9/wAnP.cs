@@ -695,9 +695,9 @@ namespace qAP9
                 resultWidth = System.Math.Max(resultWidth, contentBounds.EhmX);
                 resultHeight = System.Math.Max(resultHeight, contentBounds.rhmJ);
             }
-            Xhml insets = GetGroupInsets(group, graph);
-            resultWidth += insets.AhmR + insets.EhmP;
-            resultHeight += insets.Qhmh + insets.GhmG;
+            Insets insets = GetGroupInsets(group, graph);
+            resultWidth += insets.Left + insets.Right;
+            resultHeight += insets.Top + insets.Bottom;
             IDataProvider minimumSizes = graph.ijb7(LlQv.YlQb);
             if (minimumSizes != null)
             {
@@ -777,13 +777,13 @@ namespace qAP9
             IDataProvider insetsProvider = graph.ijb7(LlQv.TlQ2);
             if (insetsProvider != null)
             {
-                Xhml insets = gqw7.a(insetsProvider.Get(group));
+                Insets insets = gqw7.a(insetsProvider.Get(group));
                 if (insets != null)
                 {
-                    minX -= insets.AhmR;
-                    maxX += insets.EhmP;
-                    minY -= insets.Qhmh;
-                    maxY += insets.GhmG;
+                    minX -= insets.Left;
+                    maxX += insets.Right;
+                    minY -= insets.Top;
+                    maxY += insets.Bottom;
                 }
             }
 
@@ -833,13 +833,13 @@ namespace qAP9
             IDataProvider insetsProvider = graph.ijb7(LlQv.TlQ2);
             if (insetsProvider != null)
             {
-                Xhml insets = gqw7.a(insetsProvider.Get(group));
+                Insets insets = gqw7.a(insetsProvider.Get(group));
                 if (insets != null)
                 {
-                    minX -= insets.AhmR;
-                    maxX += insets.EhmP;
-                    minY -= insets.Qhmh;
-                    maxY += insets.GhmG;
+                    minX -= insets.Left;
+                    maxX += insets.Right;
+                    minY -= insets.Top;
+                    maxY += insets.Bottom;
                 }
             }
 
@@ -854,10 +854,10 @@ namespace qAP9
             return !graph.QjaU(group).Equals(oldBounds);
         }
 
-        private Xhml GetGroupInsets(rAp6 group, zaldaNia.Algorithms.Graph graph)
+        private Insets GetGroupInsets(rAp6 group, zaldaNia.Algorithms.Graph graph)
         {
             IDataProvider insetsProvider = graph.ijb7(LlQv.TlQ2);
-            if (insetsProvider != null) { Xhml insets = gqw7.a(insetsProvider.Get(group)); if (insets != null) { return insets; } }
+            if (insetsProvider != null) { Insets insets = gqw7.a(insetsProvider.Get(group)); if (insets != null) { return insets; } }
             return EmptyInsets;
         }
 
@@ -905,8 +905,8 @@ namespace qAP9
             if (parent != null)
             {
                 vAxE parentBounds = graph.QjaU(parent);
-                Xhml insets = GetGroupInsets(parent, graph);
-                area.WVh4 = new vAxE(parentBounds.BAxN + insets.AhmR, parentBounds.cAx7 + insets.Qhmh, parentBounds.EhmX - insets.AhmR - insets.EhmP, parentBounds.rhmJ - insets.Qhmh - insets.GhmG);
+                Insets insets = GetGroupInsets(parent, graph);
+                area.WVh4 = new vAxE(parentBounds.BAxN + insets.Left, parentBounds.cAx7 + insets.Top, parentBounds.EhmX - insets.Left - insets.Right, parentBounds.rhmJ - insets.Top - insets.Bottom);
                 if (resizeFixedGroups == false)
                 {
                     area.fVhz = false;
@@ -1103,8 +1103,8 @@ namespace qAP9
                         vAxE childContent = (vAxE) groupContentBounds.Get(childGroup);
                         if (childContent != null)
                         {
-                            Xhml insets = GetGroupInsets(childGroup, graph);
-                            contents.Add(new vAxE(childContent.BAxN - insets.AhmR, childContent.cAx7 - insets.Qhmh, childContent.EhmX + insets.AhmR + insets.EhmP, childContent.rhmJ + insets.Qhmh + insets.GhmG));
+                            Insets insets = GetGroupInsets(childGroup, graph);
+                            contents.Add(new vAxE(childContent.BAxN - insets.Left, childContent.cAx7 - insets.Top, childContent.EhmX + insets.Left + insets.Right, childContent.rhmJ + insets.Top + insets.Bottom));
                         }
                     }
                     cursor.fj57();
@@ -2107,7 +2107,7 @@ namespace qAP9
         [NotNull]
         public static readonly ThhK<object> LAnT = new ThhK<object>(typeof(wAnP), "PartialLayout", "ComponentIdDpKey");
 
-        private static readonly Xhml EmptyInsets = new Xhml(0.0d, 0.0d, 0.0d, 0.0d);
+        private static readonly Insets EmptyInsets = new Insets(0.0d, 0.0d, 0.0d, 0.0d);
 
         private static LllN GetBestCandidate(zaldaNia.Algorithms.Edge edge, bool atSource, LqyC graph)
         {

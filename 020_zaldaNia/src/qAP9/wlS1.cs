@@ -285,12 +285,12 @@ namespace qAP9
 				{
 					groupInsets = (Bhm5)insetsProvider.Get(firstData.kjge());
 				}
-				Xhml groupBorder = null;
+				Insets groupBorder = null;
 				if (borderProvider != null)
 				{
 					groupBorder = gqw7.a(borderProvider.Get(firstData.kjge()));
 				}
-				double groupDistance = Math.Max((groupInsets != null) ? groupInsets.EhmX : 0.0, (groupBorder != null) ? (groupBorder.AhmR + groupBorder.EhmP) : nodeToNodeDistance) - 0.5 * (c.rjam(f) - c.rjam(g));
+				double groupDistance = Math.Max((groupInsets != null) ? groupInsets.EhmX : 0.0, (groupBorder != null) ? (groupBorder.Left + groupBorder.Right) : nodeToNodeDistance) - 0.5 * (c.rjam(f) - c.rjam(g));
 				if (!(groupDistance > 0.0))
 				{
 					return 0.0;
@@ -304,13 +304,13 @@ namespace qAP9
 				{
 					if (firstKind == 4)
 					{
-						Xhml firstBorder = gqw7.a(borderProvider.Get(firstData.kjge()));
-						return Math.Max(0.0, secondExtent + ((firstBorder == null) ? 0.0 : firstBorder.AhmR) - c.rjam(f));
+						Insets firstBorder = gqw7.a(borderProvider.Get(firstData.kjge()));
+						return Math.Max(0.0, secondExtent + ((firstBorder == null) ? 0.0 : firstBorder.Left) - c.rjam(f));
 					}
 					if (secondKind == 4)
 					{
-						Xhml secondBorder = gqw7.a(borderProvider.Get(secondData.kjge()));
-						return Math.Max(0.0, firstExtent + ((secondBorder == null) ? 0.0 : secondBorder.EhmP) - c.rjam(g));
+						Insets secondBorder = gqw7.a(borderProvider.Get(secondData.kjge()));
+						return Math.Max(0.0, firstExtent + ((secondBorder == null) ? 0.0 : secondBorder.Right) - c.rjam(g));
 					}
 				}
 			}

@@ -967,13 +967,13 @@ namespace qAP9
             }
         }
 
-        internal virtual Xhml e(rAp6 group)
+        internal virtual Insets e(rAp6 group)
         {
             if (!this.t())
             {
                 return null;
             }
-            Xhml insets = null;
+            Insets insets = null;
             IDataProvider provider = this.eqY7.ijb7(LlQv.TlQ2);
             if (provider != null)
             {
@@ -981,7 +981,7 @@ namespace qAP9
             }
             if (insets == null)
             {
-                insets = new Xhml(0.0, 0.0, 0.0, 0.0);
+                insets = new Insets(0.0, 0.0, 0.0, 0.0);
             }
             return insets;
         }
@@ -1182,7 +1182,7 @@ namespace qAP9
                     continue;
                 }
                 double position = segments.e(group);
-                Xhml insets = this.e(group.Qqjt);
+                Insets insets = this.e(group.Qqjt);
                 Wlql connectorInsets = a(nodeData, this.YqYk);
                 if (top && group.wqYO == layer)
                 {
@@ -1192,7 +1192,7 @@ namespace qAP9
                     if (outline != null)
                     {
                         Eq1q.oqm3 segment = segments.b(group);
-                        outline.QY6n(segment.lqm9, segment.XqmU, upper + insets.Qhmh);
+                        outline.QY6n(segment.lqm9, segment.XqmU, upper + insets.Top);
                     }
                 }
                 else if (!top && group.BqY1 == layer)

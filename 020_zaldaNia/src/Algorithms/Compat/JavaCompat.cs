@@ -434,9 +434,9 @@ namespace Algorithms.Compat
             }
             return (int)value;
         }
-        public static Xhml AsXhml(object value)
+        public static Insets AsInsets(object value)
         {
-            return ((Xhml)value);
+            return ((Insets)value);
         }
     }
 }
