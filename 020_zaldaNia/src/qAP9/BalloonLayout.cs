@@ -528,7 +528,7 @@ namespace qAP9
 		{
 			if (!ahuU.vhuB(graph))
 			{
-				throw new rhGd("Graph is not a tree");
+				throw new InvalidInputException("Graph is not a tree");
 			}
 			PrepareOutEdgeComparer(graph);
 			layoutGraph = graph;

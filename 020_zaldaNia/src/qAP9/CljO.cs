@@ -148,7 +148,7 @@ namespace qAP9 {
 					new slR2().ApplyLayout(graph);
 				}
 			} else {
-				throw new rhGd("Graph is not a tree");
+				throw new InvalidInputException("Graph is not a tree");
 			}
 		}
 

@@ -81,7 +81,7 @@ namespace qAP9
 		{
 			if (!ahuU.vhuB(g))
 			{
-				throw new rhGd("Graph is not a tree");
+				throw new InvalidInputException("Graph is not a tree");
 			}
 			rAp6 root = hA0t.a(g, UAT0);
 			if (root == null)

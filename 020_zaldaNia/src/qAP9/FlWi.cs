@@ -91,7 +91,7 @@ namespace qAP9
 							else if (!childCellId.Equals(groupCellId))
 							{
 								hierarchy.TjeK();
-								throw new rhGd("Found group that spans multiple cell!");
+								throw new InvalidInputException("Found group that spans multiple cell!");
 							}
 						}
 						childCursor.fj57();
@@ -158,7 +158,7 @@ namespace qAP9
 			}
 			if (HasFixedGroups(graph))
 			{
-				throw new rhGd("Found group that has fixed contents or bounds!");
+				throw new InvalidInputException("Found group that has fixed contents or bounds!");
 			}
 			originalGrids = graph.ijb7(TlzK.Mlzs);
 			IDataProvider originalCellIds = graph.ijb7(TlzK.slza);

@@ -518,18 +518,18 @@ namespace qAP9
                 upperCapacity[i] = upper.GetInt(e);
                 if (lowerCapacity[i] < 0 || upperCapacity[i] < 0)
                 {
-                    throw new rhGd("found negative capacity");
+                    throw new InvalidInputException("found negative capacity");
                 }
                 if (lowerCapacity[i] > upperCapacity[i])
                 {
-                    throw new rhGd("found lCap > uCap");
+                    throw new InvalidInputException("found lCap > uCap");
                 }
                 if (upperCapacity[i] == int.MaxValue)
                 {
                     upperCapacity[i] = capacityBound;
                     if (lowerCapacity[i] == int.MaxValue)
                     {
-                        throw new rhGd("found infinite lCap");
+                        throw new InvalidInputException("found infinite lCap");
                     }
                 }
                 ec.fj57();

@@ -123,7 +123,7 @@ namespace qAP9
 					capacities[edgeIndex] = group.a();
 					if (capacities[edgeIndex] < 0)
 					{
-						throw new rhGd("found negative capacity");
+						throw new InvalidInputException("found negative capacity");
 					}
 				}
 			}

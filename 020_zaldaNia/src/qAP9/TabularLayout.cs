@@ -123,10 +123,10 @@ namespace qAP9 {
         AssignCellsFromSketch(graph, cells);
       } else if (placement == TlUd.FixedSize) {
         if (givenGrid == null) {
-          throw new rhGd("No PartitionGrid defined.");
+          throw new InvalidInputException("No PartitionGrid defined.");
         }
         if (cells.eYFs().Count * cells.DYFa().Count < numberOfNodes) {
-          throw new rhGd("Number of nodes is larger than the specified number of table cells.");
+          throw new InvalidInputException("Number of nodes is larger than the specified number of table cells.");
         }
       } else {
         int colCount = gqw7.a(System.Math.Ceiling(System.Math.Sqrt((double)numberOfNodes)));

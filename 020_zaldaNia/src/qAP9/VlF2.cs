@@ -132,7 +132,7 @@ namespace qAP9
             if (!this.BuildDecompositionTree(graph, (LqyC) tree, treeHandler))
             {
                 treeHandler.d((zaldaNia.Algorithms.Graph) graph);
-                throw new rhGd("Graph is not series-parallel");
+                throw new InvalidInputException("Graph is not series-parallel");
             }
             this.layoutContext = khli.shl7(graph);
             if (this.VjKC())

@@ -61,7 +61,7 @@ namespace qAP9
                     this.capacities[edgeIndex] = group.a();
                     if (this.capacities[edgeIndex] < 0)
                     {
-                        throw new rhGd("found negative capacity");
+                        throw new InvalidInputException("found negative capacity");
                     }
                     edgeCursor.fj57();
                 }

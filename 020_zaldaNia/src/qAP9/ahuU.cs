@@ -179,7 +179,7 @@ namespace qAP9 {
 			try {
 				traverser.Start(graph);
 				return true;
-			} catch (rhGd) {
+			} catch (InvalidInputException) {
 				return false;
 			}
 		}
@@ -582,10 +582,10 @@ namespace qAP9 {
 				CjNK(false);
 			}
 			protected override void ajNt(Edge edge, rAp6 node, bool isTreeEdge) {
-				if (!isTreeEdge) throw new rhGd(null);
+				if (!isTreeEdge) throw new InvalidInputException(null);
 			}
 			protected override void vjNL(rAp6 node) {
-				throw new rhGd(null);
+				throw new InvalidInputException(null);
 			}
 		}
 

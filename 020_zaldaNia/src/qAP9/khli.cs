@@ -144,7 +144,7 @@ namespace qAP9
 				stopped = true;
 				if (cancel)
 				{
-					throw new Phlt();
+					throw new AlgorithmCanceledException();
 				}
 				return true;
 			}

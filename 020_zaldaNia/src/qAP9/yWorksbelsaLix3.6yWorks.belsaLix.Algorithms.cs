@@ -91,7 +91,7 @@ namespace qAP9
         {
             if (ahuU.vhuB(graph) == false)
             {
-                throw new rhGd("Graph is not a tree");
+                throw new InvalidInputException("Graph is not a tree");
             }
 
             VlAI.blAz(graph, true);

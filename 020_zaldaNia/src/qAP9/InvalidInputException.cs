@@ -6,10 +6,10 @@ namespace qAP9
     /// Class for reporting invalid input data. 
     /// </summary>
     [Serializable]
-    public class rhGd : ArgumentException
+    public class InvalidInputException : ArgumentException
     {
 	    /// <param name="msg">The message.</param>
-	    public rhGd([CanBeNull] string msg)
+	    public InvalidInputException([CanBeNull] string msg)
 		    : base(msg)
 	    {
 	    }
