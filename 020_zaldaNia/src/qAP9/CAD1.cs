@@ -34,7 +34,7 @@ namespace qAP9
 		protected internal override void FjNU(DlNB context)
 		{
 			base.FjNU(context);
-			penalty = context.NYh0().xj7x.ujdB();
+			penalty = context.NYh0().xj7x.GetMinimumLastSegmentLengthPenalty();
 			enabled = penalty > 0.0;
 			if (enabled)
 			{

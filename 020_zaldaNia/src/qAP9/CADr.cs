@@ -48,7 +48,7 @@ namespace qAP9 {
 			base.FjNU(context);
 			qAKz settings = HjNB.NYh0();
 			orientation = (sbyte) settings.Vj7q();
-			cost = settings.xj7x.ejdc();
+			cost = settings.xj7x.GetInvalidEdgeGroupingPenalty();
 			active = cost > 0.0 && orientation != 0 && !context.RYh1().gAy7();
 			if (!active)
 			{

@@ -63,13 +63,13 @@ namespace qAP9
 			}
 		}
 
-		public virtual IList<object> SelectBackboneSegments(LqyC graph, gqJh nodes, GAIK parameters)
+		public virtual IList<object> SelectBackboneSegments(LqyC graph, gqJh nodes, PenaltySettings parameters)
 		{
 			bool considerCrossings;
-			if (parameters.Ejd3() > 0.0) {
+			if (parameters.GetEdgeCrossingPenalty() > 0.0) {
 				considerCrossings = true;
 			} else {
-				considerCrossings = parameters.ijdt() > 0.0;
+				considerCrossings = parameters.GetNodeCrossingPenalty() > 0.0;
 			}
 			int segmentCount = b();
 			a(segmentCount + 2);
@@ -176,7 +176,7 @@ namespace qAP9
 		                                       int segmentCount,
 		                                       gqJh nodes,
 		                                       LqyC graph,
-		                                       GAIK parameters)
+		                                       PenaltySettings parameters)
 		{
 			if (candidates.kqOp()) {
 				throw new InvalidOperationException("Plane backbone objects list is empty.");
@@ -277,7 +277,7 @@ namespace qAP9
 		private double CalculateCost(Candidate candidate,
 		                             gqJh nodes,
 		                             LqyC graph,
-		                             GAIK parameters,
+		                             PenaltySettings parameters,
 		                             double boundsSize)
 		{
 			Lqf3 combination = new Lqf3();
@@ -289,7 +289,7 @@ namespace qAP9
 		                             Candidate second,
 		                             gqJh nodes,
 		                             LqyC graph,
-		                             GAIK parameters,
+		                             PenaltySettings parameters,
 		                             double boundsSize)
 		{
 			Lqf3 combination = new Lqf3();
@@ -301,13 +301,13 @@ namespace qAP9
 		private double CalculateCost(IList<object> combination,
 		                             gqJh nodes,
 		                             LqyC graph,
-		                             GAIK parameters,
+		                             PenaltySettings parameters,
 		                             double boundsSize)
 		{
 			double cost = 0.0;
 			double distanceSum = 0.0;
 			Lqf3 lines = new Lqf3();
-			double crossingFactor = Math.Min(parameters.Ejd3(), parameters.ijdt());
+			double crossingFactor = Math.Min(parameters.GetEdgeCrossingPenalty(), parameters.GetNodeCrossingPenalty());
 			IIterator iterator = mqf8.c<object>(combination);
 			while (iterator.HasNext()) {
 				Candidate candidate = (Candidate)iterator.Next();
@@ -332,7 +332,7 @@ namespace qAP9
 				nodes.fj57();
 			}
 
-			cost += distanceSum / boundsSize * parameters.YjdP();
+			cost += distanceSum / boundsSize * parameters.GetEdgeLengthPenalty();
 			return cost;
 		}
 

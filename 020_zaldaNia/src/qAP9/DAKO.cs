@@ -12,7 +12,7 @@ namespace qAP9
 		protected internal override void FjNU(DlNB context)
 		{
 			base.FjNU(context);
-			this.labelCrossingPenalty = base.HjNB.NYh0().xj7x.yjdT();
+			this.labelCrossingPenalty = base.HjNB.NYh0().xj7x.GetMinimumGroupNodeToEdgeDistancePenalty();
 			this.labelCrossingEnabled = this.labelCrossingPenalty > 0;
 		}
 
@@ -56,8 +56,8 @@ namespace qAP9
 			double num = 0;
 			if (base.HjNB.yYhN(entry.HYAt))
 			{
-				GAIK penalties = context.NYh0().xj7x;
-				if (this.labelCrossingPenalty >= penalties.Yjd1() && this.labelCrossingPenalty >= penalties.ljdU())
+				PenaltySettings penalties = context.NYh0().xj7x;
+				if (this.labelCrossingPenalty >= penalties.GetNodeLabelCrossingPenalty() && this.labelCrossingPenalty >= penalties.GetMinimumNodeToEdgeDistancePenalty())
 				{
 					int count = groupInfo.Vjew(entry.HYAt);
 					num = this.labelCrossingPenalty * (double)count;

@@ -76,10 +76,10 @@ namespace qAP9
 		public DAKe(qAKz inner)
 		{
 			this.inner = inner;
-			GAIK xj7x = inner.xj7x;
+			PenaltySettings xj7x = inner.xj7x;
 			if (xj7x is lA8z)
 			{
-				this.penaltySettings = (lA8z)xj7x.YjbH();
+				this.penaltySettings = (lA8z)xj7x.CreateCopy();
 				return;
 			}
 			this.penaltySettings = new lA8z(xj7x);
@@ -272,7 +272,7 @@ namespace qAP9
 			this.curveUTurnSymmetrySet = true;
 		}
 
-		public override GAIK xj7x
+		public override PenaltySettings xj7x
 		{
 			get
 			{

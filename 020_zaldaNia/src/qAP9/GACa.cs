@@ -19,7 +19,7 @@ namespace qAP9
 		private Bqwq targetGroupMap;
 		private lqaY bendLocationList;
 		private CAMh segmentUsage;
-		private GAIK cfg;
+		private PenaltySettings cfg;
 		private CAMh localBusOccupancyPenalty;
 		private bool targetContainsSource;
 		private bool sourceContainsTarget;
@@ -204,7 +204,7 @@ namespace qAP9
 			liveSessionLocalGrouping = Kj26();
 			if (context.AjcI.Ojky() > 0.0)
 			{
-				localBusEnabled = cfg.bjd6() > 0.0 || cfg.ujdB() > 0.0;
+				localBusEnabled = cfg.GetMinimumFirstSegmentLengthPenalty() > 0.0 || cfg.GetMinimumLastSegmentLengthPenalty() > 0.0;
 			}
 			else
 			{
@@ -543,7 +543,7 @@ namespace qAP9
 			{
 				return 0.0;
 			}
-			double penalty = cfg.pjde();
+			double penalty = cfg.GetBendsInNodeToEdgeDistancePenalty();
 			double factor = router.NYh0().KjNz();
 			wlMu previousCell = segment.sYAs() != null ? segment.sYAs().HYAt : null;
 			if (penalty == 0.0 || factor == 0.0 || previousCell == null)
@@ -575,7 +575,7 @@ namespace qAP9
 
 		private double GetDirectionHeuristic(JleK segment)
 		{
-			double factor = cfg.FjdY() * GetPenaltyFactor();
+			double factor = cfg.GetBendPenalty() * GetPenaltyFactor();
 			if (factor == 0.0)
 			{
 				return 0.0;
@@ -613,7 +613,7 @@ namespace qAP9
 
 		private double GetDistanceHeuristic(JleK segment)
 		{
-			double penalty = cfg.YjdP();
+			double penalty = cfg.GetEdgeLengthPenalty();
 			if (penalty == 0.0)
 			{
 				return 0.0;
@@ -1007,8 +1007,8 @@ namespace qAP9
 			{
 				return false;
 			}
-			GAIK current = router.NYh0().xj7x;
-			return cfg.Yjd1() != current.Yjd1() || cfg.ljdU() != current.ljdU() || cfg.yjdT() != current.yjdT();
+			PenaltySettings current = router.NYh0().xj7x;
+			return cfg.GetNodeLabelCrossingPenalty() != current.GetNodeLabelCrossingPenalty() || cfg.GetMinimumNodeToEdgeDistancePenalty() != current.GetMinimumNodeToEdgeDistancePenalty() || cfg.GetMinimumGroupNodeToEdgeDistancePenalty() != current.GetMinimumGroupNodeToEdgeDistancePenalty();
 		}
 
 		private int GetBendType(ulb3 bend)
@@ -1034,7 +1034,7 @@ namespace qAP9
 
 		private double GetLengthCost(JleK segment)
 		{
-			double penalty = cfg.YjdP();
+			double penalty = cfg.GetEdgeLengthPenalty();
 			if (penalty == 0.0)
 			{
 				return 0.0;
@@ -1044,7 +1044,7 @@ namespace qAP9
 
 		private double GetBendCost(JleK segment)
 		{
-			double penalty = cfg.FjdY() * GetPenaltyFactor();
+			double penalty = cfg.GetBendPenalty() * GetPenaltyFactor();
 			if (penalty == 0.0)
 			{
 				return 0.0;
@@ -1062,7 +1062,7 @@ namespace qAP9
 
 		private double GetTargetClearanceCost(JleK segment)
 		{
-			double penalty = cfg.AjdM();
+			double penalty = cfg.GetMonotonyViolationPenalty();
 			double distance = router.gYh9().lj74().ajN4();
 			if (penalty == 0.0 || distance == 0.0)
 			{
@@ -1081,7 +1081,7 @@ namespace qAP9
 
 		private double GetSourceClearanceCost(JleK segment)
 		{
-			double penalty = cfg.Ejd7() * GetPenaltyFactor();
+			double penalty = cfg.GetPartitionGridCellReentrancePenalty() * GetPenaltyFactor();
 			double distance = context.AjcI.Ojky();
 			if (penalty == 0.0 || distance == 0.0 || !localBusEnabled)
 			{
@@ -1131,8 +1131,8 @@ namespace qAP9
 					}
 				}
 			}
-			double nodeCost = crossesNode ? cfg.bjd6() * GetCrossingFactor() : 0.0;
-			double filteredCost = crossesFilteredNode ? cfg.ujdB() * GetCrossingFactor() : 0.0;
+			double nodeCost = crossesNode ? cfg.GetMinimumFirstSegmentLengthPenalty() * GetCrossingFactor() : 0.0;
+			double filteredCost = crossesFilteredNode ? cfg.GetMinimumLastSegmentLengthPenalty() * GetCrossingFactor() : 0.0;
 			if (filteredCost > nodeCost)
 			{
 				return filteredCost;
@@ -1321,10 +1321,10 @@ namespace qAP9
 				return cache.GetDouble(cell);
 			}
 			Plic mapping = layoutContext.AjcI.ijcp;
-			GAIK settings = currentRouter.NYh0().xj7x;
-			double nodePenalty = settings.Yjd1();
-			double secondaryPenalty = settings.ljdU();
-			double tertiaryPenalty = settings.yjdT();
+			PenaltySettings settings = currentRouter.NYh0().xj7x;
+			double nodePenalty = settings.GetNodeLabelCrossingPenalty();
+			double secondaryPenalty = settings.GetMinimumNodeToEdgeDistancePenalty();
+			double tertiaryPenalty = settings.GetMinimumGroupNodeToEdgeDistancePenalty();
 			if (nodePenalty == 0.0 && secondaryPenalty == 0.0 && tertiaryPenalty == 0.0)
 			{
 				if (cache != null)

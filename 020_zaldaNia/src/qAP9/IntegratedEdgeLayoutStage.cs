@@ -65,7 +65,7 @@ namespace qAP9
 			base.FjNU(context);
 
 			qAKz routingParameters = context.NYh0();
-			violationCost = routingParameters.xj7x.pjde();
+			violationCost = routingParameters.xj7x.GetBendsInNodeToEdgeDistancePenalty();
 			bool flag = XjNv().AjcI.mjkI != null;
 			
 			enabled = violationCost > 0.0 && (routingParameters.KjNz() > 0.0 || flag);			
@@ -443,7 +443,7 @@ namespace qAP9
 			sourceHalo = msa.ljkR() ? Wlql.xlqR(msf, (rAp6)msa.Xj78.tYlv()) : Wlql.Alqj;
 			targetHalo = msa.FjkG() ? Wlql.xlqR(msf, (rAp6)msa.Target.tYlv()) : Wlql.Alqj;
 			qAKz spD = context.NYh0();
-			violationCost = spD.xj7x.AjdM();
+			violationCost = spD.xj7x.GetMonotonyViolationPenalty();
 			minimumDistance = spD.ljNy();
 			minimumSegmentLength = spD.ajN4();
 			enabled = violationCost > 0.0 && (minimumSegmentLength > 0.0 || minimumDistance > 0.0 || !Wlql.Alqj.Equals(sourceHalo) || !Wlql.Alqj.Equals(targetHalo));

@@ -22,7 +22,7 @@ namespace qAP9
 		{
 			base.FjNU(context);
 			minDistance = context.NYh0().wj7A();
-			penalty = context.NYh0().xj7x.Ijdb();
+			penalty = context.NYh0().xj7x.GetSelfCrossingPenalty();
 			checkSource = (checkTarget = false);
 			if (penalty > 0.0 && minDistance > 0.0)
 			{

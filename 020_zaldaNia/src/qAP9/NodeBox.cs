@@ -38,62 +38,62 @@ namespace qAP9 {
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double bz() {
-			return node.xj7x.pjde();
+			return node.xj7x.GetBendsInNodeToEdgeDistancePenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double b0() {
-			return node.xj7x.ujdB();
+			return node.xj7x.GetMinimumLastSegmentLengthPenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double b1() {
-			return node.xj7x.bjd6();
+			return node.xj7x.GetMinimumFirstSegmentLengthPenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected override double b2() {
-			return node.xj7x.Ejd3();
+			return node.xj7x.GetEdgeCrossingPenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double b3() {
-			return node.xj7x.ijdn();
+			return node.xj7x.GetGroupNodeCrossingPenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double b4() {
-			return node.xj7x.yjdT();
+			return node.xj7x.GetMinimumGroupNodeToEdgeDistancePenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double b5() {
-			return node.xj7x.Yjd1();
+			return node.xj7x.GetNodeLabelCrossingPenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double b6() {
-			return node.xj7x.ljdU();
+			return node.xj7x.GetMinimumNodeToEdgeDistancePenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double b7() {
-			return node.xj7x.sjdp();
+			return node.xj7x.GetEdgeLabelCrossingPenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double b8() {
-			return node.xj7x.FjdY();
+			return node.xj7x.GetBendPenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double b9() {
-			return node.xj7x.OjdC();
+			return node.xj7x.GetGroupNodeCornerDistancePenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
 		protected internal override double ca() {
-			return node.xj7x.Rjd5();
+			return node.xj7x.GetPortViolationPenalty();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]

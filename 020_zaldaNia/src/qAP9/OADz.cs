@@ -24,7 +24,7 @@ namespace qAP9 {
 		protected internal override void FjNU(DlNB context)
 		{
 			base.FjNU(context);
-			cost = HjNB.NYh0().xj7x.ljdU();
+			cost = HjNB.NYh0().xj7x.GetMinimumNodeToEdgeDistancePenalty();
 			active = cost > 0.0;
 		}
 
@@ -46,8 +46,8 @@ namespace qAP9 {
 			{
 				if (groups.BjeZ(entry.HYAt))
 				{
-					GAIK settings = context.NYh0().xj7x;
-					if (cost >= settings.yjdT() && cost >= settings.Yjd1())
+					PenaltySettings settings = context.NYh0().xj7x;
+					if (cost >= settings.GetMinimumGroupNodeToEdgeDistancePenalty() && cost >= settings.GetNodeLabelCrossingPenalty())
 					{
 						int depth = groups.Vjew(entry.HYAt);
 						result = cost * (double) depth;

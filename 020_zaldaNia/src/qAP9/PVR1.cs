@@ -568,12 +568,12 @@ namespace qAP9
 				{
 					if (Wlql.nlqh(layoutGraph))
 					{
-						edgeRouter.PjkT.xj7x.cjdv(50.0);
+						edgeRouter.PjkT.xj7x.SetMinimumFirstSegmentLengthPenalty(50.0);
 					}
 				}
 				else
 				{
-					edgeRouter.PjkT.xj7x.cjdv(10.0);
+					edgeRouter.PjkT.xj7x.SetMinimumFirstSegmentLengthPenalty(10.0);
 				}
 				XqXT styles = layoutGraph.Cjb0();
 				IDataProvider previousStyles = layoutGraph.ijb7(bALm.pALU);

@@ -23,8 +23,8 @@ namespace qAP9
         protected internal override void FjNU(DlNB context)
         {
             base.FjNU(context);
-            GAIK settings = context.NYh0().xj7x;
-            this.penalty = settings.FjdY() * 2.5;
+            PenaltySettings settings = context.NYh0().xj7x;
+            this.penalty = settings.GetBendPenalty() * 2.5;
         }
 
         protected internal override void QjNc(DlNB context)
@@ -46,7 +46,7 @@ namespace qAP9
         {
             iACM routingState = HjNB.gYh9();
             if (this.pairAlreadyRouted && routingState.ljkR() && routingState.FjkG() && cell.sYAs().HYAt.hj80().bjNm((vAxE)HjNB.pYhk().hj80()) <= HjNB.XjNv().AjcI.Ojky())
-                return HjNB.NYh0().xj7x.bjd6();
+                return HjNB.NYh0().xj7x.GetMinimumFirstSegmentLengthPenalty();
             return 0.0;
         }
 

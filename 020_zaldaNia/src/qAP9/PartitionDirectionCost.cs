@@ -25,7 +25,7 @@ namespace qAP9
         protected internal override void FjNU(DlNB context)
         {
             base.FjNU(context);
-            this.penalty = HjNB.NYh0().xj7x.ojdx();
+            this.penalty = HjNB.NYh0().xj7x.GetMinimumNodeCornerDistancePenalty();
             this.enabled = this.grid != null && this.penalty > 0.0;
         }
 

@@ -2,9 +2,9 @@ using zaldaNia.Algorithms;
 
 namespace qAP9
 {
-    internal class PenaltySettingsOverlay : GAIK
+    internal class PenaltySettingsOverlay : PenaltySettings
     {
-        private GAIK fallback;
+        private PenaltySettings fallback;
 
         private double value1;
         private bool isSet1;
@@ -69,288 +69,288 @@ namespace qAP9
         private double value21;
         private bool isSet21;
 
-        public PenaltySettingsOverlay(GAIK fallback)
+        public PenaltySettingsOverlay(PenaltySettings fallback)
         {
             this.fallback = fallback;
         }
 
-        public override double YjdP()
+        public override double GetEdgeLengthPenalty()
         {
             if (!this.isSet1)
-                return this.fallback.YjdP();
+                return this.fallback.GetEdgeLengthPenalty();
             return this.value1;
         }
 
-        public override void Vjdj(double value)
+        public override void SetEdgeLengthPenalty(double value)
         {
             this.value1 = value;
             this.isSet1 = true;
         }
 
-        public override double FjdY()
+        public override double GetBendPenalty()
         {
             if (!this.isSet2)
-                return this.fallback.FjdY();
+                return this.fallback.GetBendPenalty();
             return this.value2;
         }
 
-        public override void pjdu(double value)
+        public override void SetBendPenalty(double value)
         {
             this.value2 = value;
             this.isSet2 = true;
         }
 
-        public override double Ejd3()
+        public override double GetEdgeCrossingPenalty()
         {
             if (!this.isSet3)
-                return this.fallback.Ejd3();
+                return this.fallback.GetEdgeCrossingPenalty();
             return this.value3;
         }
 
-        public override void HjdO(double value)
+        public override void SetEdgeCrossingPenalty(double value)
         {
             this.value3 = value;
             this.isSet3 = true;
         }
 
-        public override double Yjd1()
+        public override double GetNodeLabelCrossingPenalty()
         {
             if (!this.isSet4)
-                return this.fallback.Yjd1();
+                return this.fallback.GetNodeLabelCrossingPenalty();
             return this.value4;
         }
 
-        public override void fjdm(double value)
+        public override void SetNodeLabelCrossingPenalty(double value)
         {
             this.value4 = value;
             this.isSet4 = true;
         }
 
-        public override double sjdp()
+        public override double GetEdgeLabelCrossingPenalty()
         {
             if (!this.isSet5)
-                return this.fallback.sjdp();
+                return this.fallback.GetEdgeLabelCrossingPenalty();
             return this.value5;
         }
 
-        public override void Sjd9(double value)
+        public override void SetEdgeLabelCrossingPenalty(double value)
         {
             this.value5 = value;
             this.isSet5 = true;
         }
 
-        public override double ljdU()
+        public override double GetMinimumNodeToEdgeDistancePenalty()
         {
             if (!this.isSet6)
-                return this.fallback.ljdU();
+                return this.fallback.GetMinimumNodeToEdgeDistancePenalty();
             return this.value6;
         }
 
-        public override void JjdF(double value)
+        public override void SetMinimumNodeToEdgeDistancePenalty(double value)
         {
             this.value6 = value;
             this.isSet6 = true;
         }
 
-        public override double yjdT()
+        public override double GetMinimumGroupNodeToEdgeDistancePenalty()
         {
             if (!this.isSet7)
-                return this.fallback.yjdT();
+                return this.fallback.GetMinimumGroupNodeToEdgeDistancePenalty();
             return this.value7;
         }
 
-        public override void Fjd0(double value)
+        public override void SetMinimumGroupNodeToEdgeDistancePenalty(double value)
         {
             this.value7 = value;
             this.isSet7 = true;
         }
 
-        public override double bjd6()
+        public override double GetMinimumFirstSegmentLengthPenalty()
         {
             if (!this.isSet8)
-                return this.fallback.bjd6();
+                return this.fallback.GetMinimumFirstSegmentLengthPenalty();
             return this.value8;
         }
 
-        public override void cjdv(double value)
+        public override void SetMinimumFirstSegmentLengthPenalty(double value)
         {
             this.value8 = value;
             this.isSet8 = true;
         }
 
-        public override double ujdB()
+        public override double GetMinimumLastSegmentLengthPenalty()
         {
             if (!this.isSet9)
-                return this.fallback.ujdB();
+                return this.fallback.GetMinimumLastSegmentLengthPenalty();
             return this.value9;
         }
 
-        public override void PjdE(double value)
+        public override void SetMinimumLastSegmentLengthPenalty(double value)
         {
             this.value9 = value;
             this.isSet9 = true;
         }
 
-        public override double pjde()
+        public override double GetBendsInNodeToEdgeDistancePenalty()
         {
             if (!this.isSet10)
-                return this.fallback.pjde();
+                return this.fallback.GetBendsInNodeToEdgeDistancePenalty();
             return this.value10;
         }
 
-        public override void Ujd2(double value)
+        public override void SetBendsInNodeToEdgeDistancePenalty(double value)
         {
             this.value10 = value;
             this.isSet10 = true;
         }
 
-        public override double Ijdb()
+        public override double GetSelfCrossingPenalty()
         {
             if (!this.isSet11)
-                return this.fallback.Ijdb();
+                return this.fallback.GetSelfCrossingPenalty();
             return this.value11;
         }
 
-        public override void cjdi(double value)
+        public override void SetSelfCrossingPenalty(double value)
         {
             this.value11 = value;
             this.isSet11 = true;
         }
 
-        public override double AjdM()
+        public override double GetMonotonyViolationPenalty()
         {
             if (!this.isSet12)
-                return this.fallback.AjdM();
+                return this.fallback.GetMonotonyViolationPenalty();
             return this.value12;
         }
 
-        public override void vjdN(double value)
+        public override void SetMonotonyViolationPenalty(double value)
         {
             this.value12 = value;
             this.isSet12 = true;
         }
 
-        public override double Ejd7()
+        public override double GetPartitionGridCellReentrancePenalty()
         {
             if (!this.isSet13)
-                return this.fallback.Ejd7();
+                return this.fallback.GetPartitionGridCellReentrancePenalty();
             return this.value13;
         }
 
-        public override void ojdk(double value)
+        public override void SetPartitionGridCellReentrancePenalty(double value)
         {
             this.value13 = value;
             this.isSet13 = true;
         }
 
-        public override double ejdc()
+        public override double GetInvalidEdgeGroupingPenalty()
         {
             if (!this.isSet14)
-                return this.fallback.ejdc();
+                return this.fallback.GetInvalidEdgeGroupingPenalty();
             return this.value14;
         }
 
-        public override void bjdd(double value)
+        public override void SetInvalidEdgeGroupingPenalty(double value)
         {
             this.value14 = value;
             this.isSet14 = true;
         }
 
-        public override double ojdx()
+        public override double GetMinimumNodeCornerDistancePenalty()
         {
             if (!this.isSet15)
-                return this.fallback.ojdx();
+                return this.fallback.GetMinimumNodeCornerDistancePenalty();
             return this.value15;
         }
 
-        public override void Xjdg(double value)
+        public override void SetMinimumNodeCornerDistancePenalty(double value)
         {
             this.value15 = value;
             this.isSet15 = true;
         }
 
-        public override double Rjd5()
+        public override double GetPortViolationPenalty()
         {
             if (!this.isSet16)
-                return this.fallback.Rjd5();
+                return this.fallback.GetPortViolationPenalty();
             return this.value16;
         }
 
-        public override void xjdo(double value)
+        public override void SetPortViolationPenalty(double value)
         {
             this.value16 = value;
             this.isSet16 = true;
         }
 
-        public override double MjdW()
+        public override double GetSingleSidePortPenalty()
         {
             if (!this.isSet17)
-                return this.fallback.MjdW();
+                return this.fallback.GetSingleSidePortPenalty();
             return this.value17;
         }
 
-        public override void ejdX(double value)
+        public override void SetSingleSidePortPenalty(double value)
         {
             this.value17 = value;
             this.isSet17 = true;
         }
 
-        public override double XjdJ()
+        public override double GetAdjacentEdgesCrossingPenalty()
         {
             if (!this.isSet18)
-                return this.fallback.XjdJ();
+                return this.fallback.GetAdjacentEdgesCrossingPenalty();
             return this.value18;
         }
 
-        public override void fjdK(double value)
+        public override void SetAdjacentEdgesCrossingPenalty(double value)
         {
             this.value18 = value;
             this.isSet18 = true;
         }
 
-        public override double OjdC()
+        public override double GetGroupNodeCornerDistancePenalty()
         {
             if (!this.isSet19)
-                return this.fallback.OjdC();
+                return this.fallback.GetGroupNodeCornerDistancePenalty();
             return this.value19;
         }
 
-        public override void tjdr(double value)
+        public override void SetGroupNodeCornerDistancePenalty(double value)
         {
             this.value19 = value;
             this.isSet19 = true;
         }
 
-        public override double ijdt()
+        public override double GetNodeCrossingPenalty()
         {
             if (!this.isSet20)
-                return this.fallback.ijdt();
+                return this.fallback.GetNodeCrossingPenalty();
             return this.value20;
         }
 
-        public override void RjdL(double value)
+        public override void SetNodeCrossingPenalty(double value)
         {
             this.value20 = value;
             this.isSet20 = true;
         }
 
-        public override double ijdn()
+        public override double GetGroupNodeCrossingPenalty()
         {
             if (!this.isSet21)
-                return this.fallback.ijdn();
+                return this.fallback.GetGroupNodeCrossingPenalty();
             return this.value21;
         }
 
-        public override void Rjds(double value)
+        public override void SetGroupNodeCrossingPenalty(double value)
         {
             this.value21 = value;
             this.isSet21 = true;
         }
 
-        public override GAIK YjbH()
+        public override PenaltySettings CreateCopy()
         {
-            PenaltySettingsOverlay copy = (PenaltySettingsOverlay)this.djda();
-            GAIK.a(this, copy);
+            PenaltySettingsOverlay copy = (PenaltySettingsOverlay)this.CreateInstance();
+            PenaltySettings.Copy(this, copy);
             copy.isSet1 = this.isSet1;
             copy.isSet2 = this.isSet2;
             copy.isSet3 = this.isSet3;
@@ -375,7 +375,7 @@ namespace qAP9
             return copy;
         }
 
-        protected override GAIK djda()
+        protected override PenaltySettings CreateInstance()
         {
             return new PenaltySettingsOverlay(this.fallback);
         }

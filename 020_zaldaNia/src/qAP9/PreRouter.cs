@@ -61,10 +61,10 @@ namespace qAP9
 				return this.coveringNodes;
 			}
 
-			internal virtual void CreateEdges(PreRouter.PreRouteGraph graph, GAIK costs, double unit)
+			internal virtual void CreateEdges(PreRouter.PreRouteGraph graph, PenaltySettings costs, double unit)
 			{
-				double lengthCost = costs.FjdY();
-				double traversalFactor = costs.YjdP();
+				double lengthCost = costs.GetBendPenalty();
+				double traversalFactor = costs.GetEdgeLengthPenalty();
 				double horizontalTraversal = this.partitionCell.Vj2V / unit * traversalFactor;
 				double verticalTraversal = this.partitionCell.Aj2A / unit * traversalFactor;
 				this.AddLengthEdge(graph, 0, 7, 1, lengthCost);
@@ -204,7 +204,7 @@ namespace qAP9
 
 		private DlNB edgeData;
 
-		private GAIK costs;
+		private PenaltySettings costs;
 
 		private qAKz settings;
 
@@ -292,10 +292,10 @@ namespace qAP9
 		private double EstimateUnprocessedCell(wlMu cell)
 		{
 			double cost = 0.0;
-			double nodeCost = this.costs.Yjd1();
-			double groupCost = this.costs.ljdU();
-			double labelCost = this.costs.yjdT();
-			double groupNodeCost = this.costs.sjdp();
+			double nodeCost = this.costs.GetNodeLabelCrossingPenalty();
+			double groupCost = this.costs.GetMinimumNodeToEdgeDistancePenalty();
+			double labelCost = this.costs.GetMinimumGroupNodeToEdgeDistancePenalty();
+			double groupNodeCost = this.costs.GetEdgeLabelCrossingPenalty();
 			iACM edge = this.edgeData.gYh9();
 			object source = edge.Xj78.tYlv();
 			object target = edge.Target.tYlv();
@@ -332,7 +332,7 @@ namespace qAP9
 					cost = minCost;
 				}
 			}
-			double crossingCost = this.costs.bjd6();
+			double crossingCost = this.costs.GetMinimumFirstSegmentLengthPenalty();
 			if (crossingCost > cost && crossingCost > 0.0)
 			{
 				IList<object> coveringNodes = wlMu.b(cell);
@@ -373,7 +373,7 @@ namespace qAP9
 				this.Initialize();
 			}
 			qAKz newSettings = this.edgeData.gYh9().lj74();
-			GAIK newCosts = newSettings.xj7x;
+			PenaltySettings newCosts = newSettings.xj7x;
 			if (!PreRouter.HaveSameSettings(newSettings, this.settings))
 			{
 				this.UpdateCapacityCosts(newSettings);
@@ -389,7 +389,7 @@ namespace qAP9
 			}
 			this.settings = newSettings;
 			this.costs = newCosts;
-			double nodeCrossingCost = Math.Min(this.costs.bjd6(), this.costs.ujdB());
+			double nodeCrossingCost = Math.Min(this.costs.GetMinimumFirstSegmentLengthPenalty(), this.costs.GetMinimumLastSegmentLengthPenalty());
 			this.lengthUnit = data.TYhx();
 			while (!this.pendingPaths.kqOp())
 			{
@@ -398,7 +398,7 @@ namespace qAP9
 			this.clearedCrossingEdges = new Phhn();
 			this.clearedPenaltyEdges = new Phhn();
 			this.portSideEdges = new Phhn();
-			double portSideCost = this.costs.Rjd5();
+			double portSideCost = this.costs.GetPortViolationPenalty();
 			this.passableCells = new oqwb();
 			this.enclosingNodes = new oqwb();
 			if (this.router.AjcI.CjMj())
@@ -474,7 +474,7 @@ namespace qAP9
 			return item is UACt.HACs;
 		}
 
-		private void UpdateObstacleCosts(GAIK newCosts)
+		private void UpdateObstacleCosts(PenaltySettings newCosts)
 		{
 			if (!PreRouter.HaveSameObstacleCosts(newCosts, this.costs))
 			{
@@ -492,12 +492,12 @@ namespace qAP9
 			}
 		}
 
-		private void AssignObstacles(wlMu cell, GAIK costs, bool checkEnds)
+		private void AssignObstacles(wlMu cell, PenaltySettings costs, bool checkEnds)
 		{
-			double nodeCost = costs.Yjd1();
-			double groupCost = costs.ljdU();
-			double labelCost = costs.yjdT();
-			double groupNodeCost = costs.sjdp();
+			double nodeCost = costs.GetNodeLabelCrossingPenalty();
+			double groupCost = costs.GetMinimumNodeToEdgeDistancePenalty();
+			double labelCost = costs.GetMinimumGroupNodeToEdgeDistancePenalty();
+			double groupNodeCost = costs.GetEdgeLabelCrossingPenalty();
 			PreRouter.CellData cellData = cell.tlMU;
 			Cqsf obstacleNodes = new Cqsf();
 			oqwb cellObstacles = new oqwb();
@@ -552,11 +552,11 @@ namespace qAP9
 			cellData.obstacles = cellObstacles;
 		}
 
-		private void UpdateTraversalCosts(GAIK newCosts)
+		private void UpdateTraversalCosts(PenaltySettings newCosts)
 		{
-			if (newCosts.YjdP() != this.costs.YjdP())
+			if (newCosts.GetEdgeLengthPenalty() != this.costs.GetEdgeLengthPenalty())
 			{
-				double traversalFactor = newCosts.YjdP();
+				double traversalFactor = newCosts.GetEdgeLengthPenalty();
 				for (fqJR cursor = this.graph.Cjbp(); cursor.vj5N(); cursor.fj57())
 				{
 					PreRouter.CellEdge edge = (PreRouter.CellEdge)cursor.SjnK;
@@ -573,11 +573,11 @@ namespace qAP9
 			}
 		}
 
-		private void UpdateLengthCosts(GAIK newCosts)
+		private void UpdateLengthCosts(PenaltySettings newCosts)
 		{
-			if (newCosts.FjdY() != this.costs.FjdY())
+			if (newCosts.GetBendPenalty() != this.costs.GetBendPenalty())
 			{
-				double lengthCost = newCosts.FjdY();
+				double lengthCost = newCosts.GetBendPenalty();
 				for (fqJR cursor = this.graph.Cjbp(); cursor.vj5N(); cursor.fj57())
 				{
 					PreRouter.CellEdge edge = (PreRouter.CellEdge)cursor.SjnK;
@@ -586,11 +586,11 @@ namespace qAP9
 			}
 		}
 
-		private void UpdateNodeCrossingCosts(GAIK newCosts)
+		private void UpdateNodeCrossingCosts(PenaltySettings newCosts)
 		{
-			if (newCosts.bjd6() != this.costs.bjd6() || newCosts.ujdB() != this.costs.ujdB())
+			if (newCosts.GetMinimumFirstSegmentLengthPenalty() != this.costs.GetMinimumFirstSegmentLengthPenalty() || newCosts.GetMinimumLastSegmentLengthPenalty() != this.costs.GetMinimumLastSegmentLengthPenalty())
 			{
-				double nodeCrossingCost = Math.Min(newCosts.bjd6(), newCosts.ujdB());
+				double nodeCrossingCost = Math.Min(newCosts.GetMinimumFirstSegmentLengthPenalty(), newCosts.GetMinimumLastSegmentLengthPenalty());
 				for (fqJR cursor = this.graph.Cjbp(); cursor.vj5N(); cursor.fj57())
 				{
 					PreRouter.CellEdge edge = (PreRouter.CellEdge)cursor.SjnK;
@@ -617,15 +617,15 @@ namespace qAP9
 			{
 				wlMu cell = (wlMu)this.cells.b(i);
 				PreRouter.CellData cellData = cell.tlMU;
-				this.UpdateCapacity(cell, cellData, newSettings.KjNz(), this.costs.pjde());
+				this.UpdateCapacity(cell, cellData, newSettings.KjNz(), this.costs.GetBendsInNodeToEdgeDistancePenalty());
 			}
 		}
 
-		private void UpdateCapacityCostValues(GAIK newCosts)
+		private void UpdateCapacityCostValues(PenaltySettings newCosts)
 		{
-			if (newCosts.pjde() != this.costs.pjde())
+			if (newCosts.GetBendsInNodeToEdgeDistancePenalty() != this.costs.GetBendsInNodeToEdgeDistancePenalty())
 			{
-				double capacityCost = newCosts.pjde();
+				double capacityCost = newCosts.GetBendsInNodeToEdgeDistancePenalty();
 				for (fqJR cursor = this.graph.Cjbp(); cursor.vj5N(); cursor.fj57())
 				{
 					PreRouter.CellEdge edge = (PreRouter.CellEdge)cursor.SjnK;
@@ -637,7 +637,7 @@ namespace qAP9
 			}
 		}
 
-		private void UpdateCrossingCosts(GAIK newCosts)
+		private void UpdateCrossingCosts(PenaltySettings newCosts)
 		{
 			if (PreRouter.GetCrossingCost(newCosts) != PreRouter.GetCrossingCost(this.costs))
 			{
@@ -650,9 +650,9 @@ namespace qAP9
 			}
 		}
 
-		private static double GetCrossingCost(GAIK costs)
+		private static double GetCrossingCost(PenaltySettings costs)
 		{
-			return Math.Min(Math.Min(costs.Ejd3(), costs.ijdt()), costs.ijdn());
+			return Math.Min(Math.Min(costs.GetEdgeCrossingPenalty(), costs.GetNodeCrossingPenalty()), costs.GetGroupNodeCrossingPenalty());
 		}
 
 		private void ClearGroupPenalties(rAp6 node)
@@ -1038,7 +1038,7 @@ namespace qAP9
 		private void ProcessPath(zaldaNia.Layout.Router.Polyline.Path path)
 		{
 			double crossingCost = PreRouter.GetCrossingCost(this.costs);
-			double capacityCost = this.costs.pjde();
+			double capacityCost = this.costs.GetBendsInNodeToEdgeDistancePenalty();
 			double minDistance = this.settings.KjNz();
 			if (crossingCost <= 0.0 && capacityCost <= 0.0)
 			{
@@ -1162,7 +1162,7 @@ namespace qAP9
 				}
 				if (!sourceReached && !object.ReferenceEquals(node, this.rootNode) && node.owner.containsSource)
 				{
-					this.distanceBound = distance + 2.0 * this.costs.FjdY();
+					this.distanceBound = distance + 2.0 * this.costs.GetBendPenalty();
 					sourceReached = true;
 				}
 				if (!object.ReferenceEquals(node, this.rootNode) && !node.owner.expanded)
@@ -1244,7 +1244,7 @@ namespace qAP9
 			double estimate = 0.0;
 			if (cellData.coveredByNodes && !this.passableCells.Contains(cellData))
 			{
-				estimate += Math.Min(this.costs.bjd6(), this.costs.ujdB());
+				estimate += Math.Min(this.costs.GetMinimumFirstSegmentLengthPenalty(), this.costs.GetMinimumLastSegmentLengthPenalty());
 			}
 			if (cellData.HasObstacles() && !cellData.penaltyCleared)
 			{
@@ -1295,7 +1295,7 @@ namespace qAP9
 			PreRouter.CellEdge edge = this.graph.CreateEdge(from.nodes[fromIndex], to.nodes[toIndex]);
 			if (from.coveredByNodes && !PreRouter.HaveSameCoveringNodes(from, to))
 			{
-				edge.nodeCrossingCost = Math.Min(this.costs.bjd6(), this.costs.ujdB());
+				edge.nodeCrossingCost = Math.Min(this.costs.GetMinimumFirstSegmentLengthPenalty(), this.costs.GetMinimumLastSegmentLengthPenalty());
 				edge.hasNodeCrossingCost = true;
 			}
 			double penalty = from.obstacleCost;
@@ -1306,7 +1306,7 @@ namespace qAP9
 			}
 			if (to.portSides != null)
 			{
-				PreRouter.AddPortSideCosts(to, to.portSides, this.portSideEdges, this.costs.Rjd5());
+				PreRouter.AddPortSideCosts(to, to.portSides, this.portSideEdges, this.costs.GetPortViolationPenalty());
 			}
 		}
 
@@ -1357,14 +1357,14 @@ namespace qAP9
 			return second == null || first.KjNz() == second.KjNz();
 		}
 
-		private static bool HaveSameCosts(GAIK first, GAIK second)
+		private static bool HaveSameCosts(PenaltySettings first, PenaltySettings second)
 		{
-			return second == null || (PreRouter.HaveSameObstacleCosts(first, second) && first.FjdY() == second.FjdY() && first.YjdP() == second.YjdP() && first.pjde() == second.pjde() && PreRouter.GetCrossingCost(first) == PreRouter.GetCrossingCost(second) && first.bjd6() == second.bjd6() && first.ujdB() == second.ujdB());
+			return second == null || (PreRouter.HaveSameObstacleCosts(first, second) && first.GetBendPenalty() == second.GetBendPenalty() && first.GetEdgeLengthPenalty() == second.GetEdgeLengthPenalty() && first.GetBendsInNodeToEdgeDistancePenalty() == second.GetBendsInNodeToEdgeDistancePenalty() && PreRouter.GetCrossingCost(first) == PreRouter.GetCrossingCost(second) && first.GetMinimumFirstSegmentLengthPenalty() == second.GetMinimumFirstSegmentLengthPenalty() && first.GetMinimumLastSegmentLengthPenalty() == second.GetMinimumLastSegmentLengthPenalty());
 		}
 
-		private static bool HaveSameObstacleCosts(GAIK first, GAIK second)
+		private static bool HaveSameObstacleCosts(PenaltySettings first, PenaltySettings second)
 		{
-			return first.Yjd1() == second.Yjd1() && first.ljdU() == second.ljdU() && first.yjdT() == second.yjdT() && first.sjdp() == second.sjdp();
+			return first.GetNodeLabelCrossingPenalty() == second.GetNodeLabelCrossingPenalty() && first.GetMinimumNodeToEdgeDistancePenalty() == second.GetMinimumNodeToEdgeDistancePenalty() && first.GetMinimumGroupNodeToEdgeDistancePenalty() == second.GetMinimumGroupNodeToEdgeDistancePenalty() && first.GetEdgeLabelCrossingPenalty() == second.GetEdgeLabelCrossingPenalty();
 		}
 
 		private static bool EndsOverlap(DlNB data)

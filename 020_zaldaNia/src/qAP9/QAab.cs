@@ -258,7 +258,7 @@ namespace qAP9
 							Lqf3 bends;
 							if (side != null)
 							{
-								bends = CreateSideBends(side, lastSegment, false, edgeData.b(currentEdge).xj7x.OjdC());
+								bends = CreateSideBends(side, lastSegment, false, edgeData.b(currentEdge).xj7x.GetGroupNodeCornerDistancePenalty());
 							}
 							else
 							{
@@ -273,7 +273,7 @@ namespace qAP9
 							Lqf3 bends;
 							if (side != null)
 							{
-								bends = CreateSideBends(side.HqSk, firstSegment, true, edgeData.b(previous.GAaJ).xj7x.OjdC());
+								bends = CreateSideBends(side.HqSk, firstSegment, true, edgeData.b(previous.GAaJ).xj7x.GetGroupNodeCornerDistancePenalty());
 							}
 							else
 							{
@@ -328,12 +328,12 @@ namespace qAP9
 				return null;
 			}
 			Lqf3 newBends = new Lqf3(2);
-			if (descriptor.xj7x.OjdC() > 0d)
+			if (descriptor.xj7x.GetGroupNodeCornerDistancePenalty() > 0d)
 			{
 				LllN bp = LllN.nllc(portPos.X, portPos.Y, (lqzF)side, 0d);
 				newBends.Add(bp);
 			}
-			newBends.Add(LllN.wllk(AnySide, descriptor.xj7x.OjdC()));
+			newBends.Add(LllN.wllk(AnySide, descriptor.xj7x.GetGroupNodeCornerDistancePenalty()));
 			return newBends;
 		}
 
@@ -526,7 +526,7 @@ namespace qAP9
 		private static readonly double RoundingFactor = Math.Pow(10d, 6d);
 		private static Lqf3 CreateDetourBends(AA4F segment, bool atSource, qAKz descriptor)
 		{
-			double width = descriptor.xj7x.FjdY();
+			double width = descriptor.xj7x.GetBendPenalty();
 			double borderGap = descriptor.Wj7h() == ExtraSpacingStyle ? Math.Max(2d * width, 5d) : 0d;
 			double verticalGap = width + borderGap;
 			Lqf3 newBends = new Lqf3(3);

@@ -25,7 +25,7 @@ namespace qAP9 {
 		}
 		protected internal override void FjNU(DlNB context) {
 			base.FjNU(context);
-			costFactor = context.NYh0().xj7x.YjdP();
+			costFactor = context.NYh0().xj7x.GetEdgeLengthPenalty();
 			a(context, preferredIntervals);
 		}
 
@@ -35,7 +35,7 @@ namespace qAP9 {
 		internal static void a(DlNB context, lqaY intervals) {
 			qAKz cache = context.NYh0();
 			double margin = cache.wj7A();
-			bool shrink = cache.xj7x.Ijdb() > 0 && margin > 0;
+			bool shrink = cache.xj7x.GetSelfCrossingPenalty() > 0 && margin > 0;
 			wlMu cell = context.pYhk();
 			iACM request = context.gYh9();
 			intervals.b();

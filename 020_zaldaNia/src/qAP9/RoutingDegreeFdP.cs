@@ -376,10 +376,10 @@ namespace zaldaNia.Layout.Router.Polyline
 		
 		private static double CalculateCost(DlNB context, aACe edge, ulb3 overlaps)
 		{
-			GAIK penalties = edge.lj74().xj7x;
-			double overlapCost = overlaps.NYqv() * penalties.FjdY();
+			PenaltySettings penalties = edge.lj74().xj7x;
+			double overlapCost = overlaps.NYqv() * penalties.GetBendPenalty();
 			double length = overlaps.PYA8().SYlb(overlaps.vYqJ());
-			return overlapCost + length / context.TYhx() * penalties.YjdP();
+			return overlapCost + length / context.TYhx() * penalties.GetEdgeLengthPenalty();
 		}
 	}
 }

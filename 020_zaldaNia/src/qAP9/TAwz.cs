@@ -19,7 +19,7 @@ namespace qAP9
 
 		private DlNB context;
 
-		private GAIK settings;
+		private PenaltySettings settings;
 
 		private Bqwq attachments;
 
@@ -60,7 +60,7 @@ namespace qAP9
 		{
 			context = A_0;
 			BAZ3 result = A_0.pj7n();
-			GAIK newSettings = A_0.gYh9().lj74().xj7x;
+			PenaltySettings newSettings = A_0.gYh9().lj74().xj7x;
 			if (SettingsChanged(newSettings))
 			{
 				attachments = new Bqwq();
@@ -170,19 +170,19 @@ namespace qAP9
 		/// their three weighting factors differs from the given settings.
 		/// </summary>
 		/// <param name="other">The settings to compare the current ones with.</param>
-		private bool SettingsChanged(GAIK other)
+		private bool SettingsChanged(PenaltySettings other)
 		{
 			if (settings != null)
 			{
-				if (other.Yjd1() != settings.Yjd1())
+				if (other.GetNodeLabelCrossingPenalty() != settings.GetNodeLabelCrossingPenalty())
 				{
 					return true;
 				}
-				if (other.ljdU() != settings.ljdU())
+				if (other.GetMinimumNodeToEdgeDistancePenalty() != settings.GetMinimumNodeToEdgeDistancePenalty())
 				{
 					return true;
 				}
-				return other.yjdT() != settings.yjdT();
+				return other.GetMinimumGroupNodeToEdgeDistancePenalty() != settings.GetMinimumGroupNodeToEdgeDistancePenalty();
 			}
 			return false;
 		}
@@ -733,7 +733,7 @@ namespace qAP9
 					double cost = GetPathCost(path, costs);
 					if (!preferred.Contains(candidate))
 					{
-						cost += settings.Rjd5();
+						cost += settings.GetPortViolationPenalty();
 					}
 					if (cost < bestCost)
 					{
@@ -959,9 +959,9 @@ namespace qAP9
 		/// </summary>
 		private double[] ComputeAttachmentWeights(wlMu node)
 		{
-			double nodeWeight = settings.Yjd1();
-			double labelWeight = settings.ljdU();
-			double itemWeight = settings.yjdT();
+			double nodeWeight = settings.GetNodeLabelCrossingPenalty();
+			double labelWeight = settings.GetMinimumNodeToEdgeDistancePenalty();
+			double itemWeight = settings.GetMinimumGroupNodeToEdgeDistancePenalty();
 			if (nodeWeight == 0d && labelWeight == 0d && itemWeight == 0d)
 			{
 				return null;

@@ -59,7 +59,7 @@ namespace qAP9 {
 					}
 				}
 
-				double portDistance = owner.b(edge).xj7x.Hjd4();
+				double portDistance = owner.b(edge).xj7x.GetMinimumEdgeToEdgeDistancePenalty();
 				// check whether a source port can be fixed
 				YlMA sourcePort = CreateSinglePort(graph, source, sourceCandidates, portDistance);
 				if (sourcePort != null && !owner.Kj26(edge) && ExceedsThresholds(owner, edge)) {
@@ -227,9 +227,9 @@ namespace qAP9 {
 		/// <param name="edge">the edge
 		/// </param>
 		private static bool ExceedsThresholds(eAsJ owner, zaldaNia.Algorithms.Edge edge) {
-			GAIK config = owner.b(edge).xj7x;
-			double value = config.Rjd5();
-			return value > 10 && value > config.FjdY() * 5 && value > config.yjdT() && value > config.ljdU() && value > config.Yjd1() && value > config.sjdp() && value > config.Ejd3() * 5 && value > config.ijdt() * 2;
+			PenaltySettings config = owner.b(edge).xj7x;
+			double value = config.GetPortViolationPenalty();
+			return value > 10 && value > config.GetBendPenalty() * 5 && value > config.GetMinimumGroupNodeToEdgeDistancePenalty() && value > config.GetMinimumNodeToEdgeDistancePenalty() && value > config.GetNodeLabelCrossingPenalty() && value > config.GetEdgeLabelCrossingPenalty() && value > config.GetEdgeCrossingPenalty() * 5 && value > config.GetNodeCrossingPenalty() * 2;
 		}
 
 		internal class PortTag {

@@ -174,9 +174,9 @@ namespace qAP9
 		{
 			base.FjNU(provider);
 			qAKz layout = provider.NYh0();
-			GAIK settings = layout.xj7x;
-			this.penaltyUnit = settings.FjdY();
-			this.extraPenalty = settings.XjdJ();
+			PenaltySettings settings = layout.xj7x;
+			this.penaltyUnit = settings.GetBendPenalty();
+			this.extraPenalty = settings.GetAdjacentEdgesCrossingPenalty();
 			this.targetBox = provider.pYhk();
 			this.constrainedAtBothEnds = false;
 			FAwc resolver = provider.gYh9().AjkV();
@@ -222,7 +222,7 @@ namespace qAP9
 			YlMA target = provider.gYh9().Target;
 			Wlql insets = (target.tYlv() is rAp6) ? Wlql.xlqR(graph, (rAp6)target.tYlv()) : Wlql.Alqj;
 			double labelDistance = layout.ajN4();
-			this.hasBorderArea = (settings.AjdM() > 0.0 && (labelDistance > 0.0 || !Wlql.Alqj.Equals(insets)));
+			this.hasBorderArea = (settings.GetMonotonyViolationPenalty() > 0.0 && (labelDistance > 0.0 || !Wlql.Alqj.Equals(insets)));
 			if (this.hasBorderArea)
 			{
 				vAxE bounds = target.hj80();
@@ -230,7 +230,7 @@ namespace qAP9
 				this.yRange = new vliw(bounds.Y, bounds.Y + bounds.Height);
 				this.outerXRange = new vliw(bounds.X - labelDistance - insets.plqu, bounds.X + bounds.Width + labelDistance + insets.ilqO);
 				this.outerYRange = new vliw(bounds.Y - labelDistance - insets.ilqY, bounds.Y + bounds.Height + labelDistance + insets.Mlq3);
-				this.borderPenalty = settings.AjdM();
+				this.borderPenalty = settings.GetMonotonyViolationPenalty();
 				this.reducedBorderPenalty = Math.Min(this.borderPenalty, 2.0 * this.penaltyUnit);
 				this.openSides = new bool[4];
 				this.sidePorts = new Lqf3[4];

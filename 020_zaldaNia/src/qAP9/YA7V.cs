@@ -387,7 +387,7 @@ namespace qAP9
          {
             cost = 0d;
          }
-         router.PjkT.xj7x.HjdO(cost);
+         router.PjkT.xj7x.SetEdgeCrossingPenalty(cost);
       }
 
       private bool a(LqyC graph, IDataProvider selection)

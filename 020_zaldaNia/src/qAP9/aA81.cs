@@ -330,7 +330,7 @@ namespace qAP9
 		{
 			if (currentGroup != null && HjNB.gYh9().ljkR() && !mqf8.b<object>(currentGroup.entrances) && !currentGroup.entranceSet.Contains(c))
 			{
-				return HjNB.NYh0().xj7x.MjdW();
+				return HjNB.NYh0().xj7x.GetSingleSidePortPenalty();
 			}
 			return 0.0;
 		}
@@ -691,12 +691,12 @@ namespace qAP9
 				inner.oj7Y(c);
 			}
 
-			public override GAIK Rj79()
+			public override PenaltySettings Rj79()
 			{
 				return inner.xj7x;
 			}
 
-			public override void Qj7U(GAIK c)
+			public override void Qj7U(PenaltySettings c)
 			{
 				inner.xj7x = c;
 			}

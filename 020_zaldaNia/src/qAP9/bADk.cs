@@ -37,7 +37,7 @@ namespace qAP9
 		protected internal override void FjNU(DlNB context)
 		{
 			base.FjNU(context);
-			penalty = context.NYh0().xj7x.bjd6();
+			penalty = context.NYh0().xj7x.GetMinimumFirstSegmentLengthPenalty();
 			enabled = penalty > 0.0;
 			if (enabled)
 			{

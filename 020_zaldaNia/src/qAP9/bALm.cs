@@ -1025,7 +1025,7 @@ namespace qAP9
         {
           Edge sjnK1 = fqJr1.SjnK;
           qAKz qakz = this.edgeInfos.b(sjnK1);
-          if (qakz != null && qakz.xj7x.pjde() > 0.0)
+          if (qakz != null && qakz.xj7x.GetBendsInNodeToEdgeDistancePenalty() > 0.0)
             val1 = Math.Max(val1, qakz.KjNz());
           if (this.edgeInfos.fjbI(sjnK1))
             hider.xjbP(sjnK1);
@@ -1124,7 +1124,7 @@ namespace qAP9
     private static double GetBusCost(jAWH bus, LqyC graph, eAsJ infos, double size)
     {
       Edge first = bus.f().Vhha();
-      GAIK gaik = infos.b(first).xj7x;
+      PenaltySettings gaik = infos.b(first).xj7x;
       double num1 = 0.0;
       double num2 = 0.0;
       IIterator IIterator = mqf8.c<object>(bus.sj2T());
@@ -1138,12 +1138,12 @@ namespace qAP9
           Edge sjnK = edges.SjnK;
           mhpm path = graph.hja6(sjnK);
           int num3 = path.EhpF() - 2;
-          num1 += num3 * gaik.FjdY();
+          num1 += num3 * gaik.GetBendPenalty();
           num2 += bALm.GetPathLength(path);
           edges.fj57();
         }
       }
-      num1 += num2 / size * gaik.YjdP();
+      num1 += num2 / size * gaik.GetEdgeLengthPenalty();
       return num1;
     }
 

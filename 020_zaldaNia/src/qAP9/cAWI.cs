@@ -267,7 +267,7 @@ namespace qAP9
                 return 0.0;
             }
 
-            return HjNB.NYh0().xj7x.FjdY() * 2d;
+            return HjNB.NYh0().xj7x.GetBendPenalty() * 2d;
         }
 
 

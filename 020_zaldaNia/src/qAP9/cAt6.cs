@@ -38,7 +38,7 @@ namespace qAP9
 		protected internal override void FjNU(DlNB context)
 		{
 			base.FjNU(context);
-			penalty = context.NYh0().xj7x.sjdp();
+			penalty = context.NYh0().xj7x.GetEdgeLabelCrossingPenalty();
 			enabled = penalty > 0.0;
 			if (enabled)
 			{

@@ -52,11 +52,11 @@ namespace qAP9
 				{
 					if (entrance.VYAw().HqSk == lastSegmentDirection)
 					{
-						cost = HjNB.NYh0().xj7x.Rjd5();
+						cost = HjNB.NYh0().xj7x.GetPortViolationPenalty();
 					}
 					else if (entrance.VYAw() != lastSegmentDirection)
 					{
-						cost = HjNB.NYh0().xj7x.FjdY();
+						cost = HjNB.NYh0().xj7x.GetBendPenalty();
 					}
 				}
 			}

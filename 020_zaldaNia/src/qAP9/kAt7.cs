@@ -198,8 +198,8 @@ namespace qAP9
                         continue;
                     }
 
-                    GAIK costs = routerSettings.Ljk0(edge).xj7x;
-                    if (costs.yjdT() > 10d * costs.FjdY())
+                    PenaltySettings costs = routerSettings.Ljk0(edge).xj7x;
+                    if (costs.GetMinimumGroupNodeToEdgeDistancePenalty() > 10d * costs.GetBendPenalty())
                     {
                         edgesToReroute.Add(edge);
                     }
@@ -280,8 +280,8 @@ namespace qAP9
                             continue;
                         }
 
-                        GAIK costs = routerSettings.Ljk0(edge).xj7x;
-                        if (GetRouteCost(edge, graph, routerSettings, normalization) - routeCosts.GetDouble(edge) > costs.yjdT())
+                        PenaltySettings costs = routerSettings.Ljk0(edge).xj7x;
+                        if (GetRouteCost(edge, graph, routerSettings, normalization) - routeCosts.GetDouble(edge) > costs.GetMinimumGroupNodeToEdgeDistancePenalty())
                         {
                             rerouteAgain = true;
                             testedEdges.Add(edge);
@@ -441,13 +441,13 @@ namespace qAP9
 
         private static double GetRouteCost(zaldaNia.Algorithms.Edge edge, LqyC graph, bALm settings, double normalization)
         {
-            GAIK costs = settings.Ljk0(edge).xj7x;
+            PenaltySettings costs = settings.Ljk0(edge).xj7x;
 
             mhpm path = graph.hja6(edge);
 
             double pathLength = path.Ahp6();
 
-            return costs.FjdY()*kAt7.CountBends(path) + costs.ijdn()*kAt7.CountCrossings(path) + costs.YjdP()*pathLength/normalization;
+            return costs.GetBendPenalty()*kAt7.CountBends(path) + costs.GetGroupNodeCrossingPenalty()*kAt7.CountCrossings(path) + costs.GetEdgeLengthPenalty()*pathLength/normalization;
         }
 
         private static int CountBends(mhpm path)
@@ -527,8 +527,8 @@ namespace qAP9
                     continue;
                 }
 
-                GAIK costs = descriptor.xj7x;
-                if (costs.yjdT() <= costs.FjdY())
+                PenaltySettings costs = descriptor.xj7x;
+                if (costs.GetMinimumGroupNodeToEdgeDistancePenalty() <= costs.GetBendPenalty())
                 {
                     edgesToKeep.Add(edge);
                 }

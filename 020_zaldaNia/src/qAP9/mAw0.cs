@@ -84,7 +84,7 @@ internal class mAw0 : gAOt
 		{
 			Edge edge = cursor.SjnK;
 			qAKz data = GetEdgeData(edge, existingData);
-			adjustSpacing |= data.xj7x.bjd6() > 0.0;
+			adjustSpacing |= data.xj7x.GetMinimumFirstSegmentLengthPenalty() > 0.0;
 			if (!selection.GetBool(edge) || data.Wj7h() != (SliN)2)
 			{
 				edgeData.Set(edge, data);

@@ -21,7 +21,7 @@ namespace qAP9
 
 		private sbyte targetCurveConnectionStyle;
 
-		private GAIK penaltySettings;
+		private PenaltySettings penaltySettings;
 
 		private bool extraRoutingOption;
 
@@ -41,7 +41,7 @@ namespace qAP9
 
 		public qAKz()
 		{
-			this.penaltySettings = new GAIK();
+			this.penaltySettings = new PenaltySettings();
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
@@ -145,7 +145,7 @@ namespace qAP9
 		}
 
 		[NotNull]
-		public virtual GAIK xj7x
+		public virtual PenaltySettings xj7x
 		{
 			get
 			{
@@ -318,7 +318,7 @@ namespace qAP9
 			target.lj7b(source.Tj72());
 			target.xj7P(source.Sj7G());
 			target.oj7Y(source.Uj7j());
-			target.xj7x = source.xj7x.YjbH();
+			target.xj7x = source.xj7x.CreateCopy();
 			target.oj7T(source.xj7F());
 			target.Ej75 = ((source.Ej75 == null) ? null : new Lqf3(source.Ej75));
 		}

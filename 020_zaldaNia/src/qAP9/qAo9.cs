@@ -129,7 +129,7 @@ namespace qAP9 {
 		protected internal override void InitializeOperation(DlNB operation) {
 			base.InitializeOperation(operation);
 
-			this.enforcedBendCost = operation.NYh0().xj7x.Ejd7();
+			this.enforcedBendCost = operation.NYh0().xj7x.GetPartitionGridCellReentrancePenalty();
 			this.enforceBends = (enforcedBendCost > 0);
 			this.graphBounds = operation.pYhk().hj80();
 		}

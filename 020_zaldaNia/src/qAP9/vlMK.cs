@@ -218,11 +218,11 @@ namespace qAP9
 			khli abortHandler = khli.shl7(llMf.XjKM);
 			bool solved = false;
 			qAKz settings = segment.NYh0();
-			GAIK originalCosts = settings.xj7x;
+			PenaltySettings originalCosts = settings.xj7x;
 			double relaxation = 0;
 			aACe edgeInfo = segment.pYqn(edge);
 			IList<object> parts = edgeInfo.b();
-			GAIK[] originalPartCosts = new GAIK[parts.Count];
+			PenaltySettings[] originalPartCosts = new PenaltySettings[parts.Count];
 			for (int i = 0; i < parts.Count; i++)
 			{
 				iACM part = (iACM) parts[i];
@@ -350,12 +350,12 @@ namespace qAP9
 					break;
 				}
 				relaxation = Math.Min(1, relaxation + 0.25);
-				GAIK relaxedCosts = originalCosts.YjbH();
+				PenaltySettings relaxedCosts = originalCosts.CreateCopy();
 				bYl4(relaxedCosts, relaxation, segment);
 				settings.xj7x = relaxedCosts;
 				for (int i = 0; i < parts.Count; i++)
 				{
-					GAIK partCosts = originalPartCosts[i].YjbH();
+					PenaltySettings partCosts = originalPartCosts[i].CreateCopy();
 					bYl4(partCosts, relaxation, segment);
 					((iACM) parts[i]).lj74().xj7x = partCosts;
 				}
@@ -432,30 +432,30 @@ namespace qAP9
 		}
 		/// <summary>
 		/// Scales down the penalties of the given cost settings according to the given relaxation level. </summary>
-		protected virtual void bYl4(GAIK costSettings, double relaxationLevel, DlNB segment)
+		protected virtual void bYl4(PenaltySettings costSettings, double relaxationLevel, DlNB segment)
 		{
 			double h = 1 - Math.Min(1, Math.Max(0, relaxationLevel - 0.3) * 2);
-			costSettings.fjdm(gqw7.a(costSettings.Yjd1() * h));
+			costSettings.SetNodeLabelCrossingPenalty(gqw7.a(costSettings.GetNodeLabelCrossingPenalty() * h));
 			double i = 1 - Math.Min(1, relaxationLevel * 2);
-			costSettings.bjdd(gqw7.a(costSettings.ejdc() * i));
-			costSettings.ejdX(gqw7.a(costSettings.MjdW() * i));
-			costSettings.xjdo(gqw7.a(costSettings.Rjd5() * i));
-			costSettings.Rjds(gqw7.a(costSettings.ijdn() * i));
+			costSettings.SetInvalidEdgeGroupingPenalty(gqw7.a(costSettings.GetInvalidEdgeGroupingPenalty() * i));
+			costSettings.SetSingleSidePortPenalty(gqw7.a(costSettings.GetSingleSidePortPenalty() * i));
+			costSettings.SetPortViolationPenalty(gqw7.a(costSettings.GetPortViolationPenalty() * i));
+			costSettings.SetGroupNodeCrossingPenalty(gqw7.a(costSettings.GetGroupNodeCrossingPenalty() * i));
 			double j = 1 - Math.Min(1, relaxationLevel * 3.5);
-			costSettings.ojdk(gqw7.a(costSettings.Ejd7() * j));
-			costSettings.Ujd2(gqw7.a(costSettings.pjde() * j));
-			costSettings.cjdv(gqw7.a(costSettings.bjd6() * j));
-			costSettings.PjdE(gqw7.a(costSettings.ujdB() * j));
-			costSettings.cjdi(gqw7.a(costSettings.Ijdb() * j));
-			costSettings.vjdN(gqw7.a(costSettings.AjdM() * j));
-			costSettings.Xjdg(gqw7.a(costSettings.ojdx() * j));
-			costSettings.tjdr(gqw7.a(costSettings.OjdC() * j));
+			costSettings.SetPartitionGridCellReentrancePenalty(gqw7.a(costSettings.GetPartitionGridCellReentrancePenalty() * j));
+			costSettings.SetBendsInNodeToEdgeDistancePenalty(gqw7.a(costSettings.GetBendsInNodeToEdgeDistancePenalty() * j));
+			costSettings.SetMinimumFirstSegmentLengthPenalty(gqw7.a(costSettings.GetMinimumFirstSegmentLengthPenalty() * j));
+			costSettings.SetMinimumLastSegmentLengthPenalty(gqw7.a(costSettings.GetMinimumLastSegmentLengthPenalty() * j));
+			costSettings.SetSelfCrossingPenalty(gqw7.a(costSettings.GetSelfCrossingPenalty() * j));
+			costSettings.SetMonotonyViolationPenalty(gqw7.a(costSettings.GetMonotonyViolationPenalty() * j));
+			costSettings.SetMinimumNodeCornerDistancePenalty(gqw7.a(costSettings.GetMinimumNodeCornerDistancePenalty() * j));
+			costSettings.SetGroupNodeCornerDistancePenalty(gqw7.a(costSettings.GetGroupNodeCornerDistancePenalty() * j));
 			double k = 1 - Math.Min(1, relaxationLevel * 10);
-			costSettings.HjdO(gqw7.a(costSettings.Ejd3() * k));
-			costSettings.RjdL(gqw7.a(costSettings.ijdt() * k));
-			costSettings.Sjd9(gqw7.a(costSettings.sjdp() * k));
-			costSettings.JjdF(gqw7.a(costSettings.ljdU() * k));
-			costSettings.Fjd0(gqw7.a(costSettings.yjdT() * k));
+			costSettings.SetEdgeCrossingPenalty(gqw7.a(costSettings.GetEdgeCrossingPenalty() * k));
+			costSettings.SetNodeCrossingPenalty(gqw7.a(costSettings.GetNodeCrossingPenalty() * k));
+			costSettings.SetEdgeLabelCrossingPenalty(gqw7.a(costSettings.GetEdgeLabelCrossingPenalty() * k));
+			costSettings.SetMinimumNodeToEdgeDistancePenalty(gqw7.a(costSettings.GetMinimumNodeToEdgeDistancePenalty() * k));
+			costSettings.SetMinimumGroupNodeToEdgeDistancePenalty(gqw7.a(costSettings.GetMinimumGroupNodeToEdgeDistancePenalty() * k));
 		}
 		private double ComputeExtraCost(JleK entrance)
 		{

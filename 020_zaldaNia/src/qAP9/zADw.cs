@@ -41,7 +41,7 @@ namespace qAP9
 		protected internal override void FjNU(DlNB context)
 		{
 			base.FjNU(context);
-			cost = context.NYh0().xj7x.Yjd1();
+			cost = context.NYh0().xj7x.GetNodeLabelCrossingPenalty();
 			active = cost > 0.0;
 			if (active)
 			{
@@ -99,8 +99,8 @@ namespace qAP9
 			{
 				if (groups.BjeZ(entry.HYAt))
 				{
-					GAIK settings = context.NYh0().xj7x;
-					if (cost >= settings.ljdU() && cost >= settings.yjdT())
+					PenaltySettings settings = context.NYh0().xj7x;
+					if (cost >= settings.GetMinimumNodeToEdgeDistancePenalty() && cost >= settings.GetMinimumGroupNodeToEdgeDistancePenalty())
 					{
 						int depth = groups.Vjew(entry.HYAt);
 						result = cost * (double) depth;

@@ -21,10 +21,10 @@ namespace qAP9
 		protected internal override void FjNU(DlNB context)
 		{
 			base.FjNU(context);
-			GAIK settings = context.NYh0().xj7x;
-			otherCrossingCost = settings.Ejd3();
-			adjacentCrossingCost = settings.ijdt();
-			groupCrossingCost = settings.ijdn();
+			PenaltySettings settings = context.NYh0().xj7x;
+			otherCrossingCost = settings.GetEdgeCrossingPenalty();
+			adjacentCrossingCost = settings.GetNodeCrossingPenalty();
+			groupCrossingCost = settings.GetGroupNodeCrossingPenalty();
 			enabled = otherCrossingCost > 0.0 || adjacentCrossingCost > 0.0 || groupCrossingCost > 0.0;
 			if (enabled)
 			{

@@ -617,7 +617,7 @@ namespace qAP9
       while (cursor.HasNext())
       {
         if (PortSideCost.MatchesSide((int) ((LllN) cursor.Next()).WjI7(), context.VYAw()))
-          return this.HjNB.NYh0().xj7x.XjdJ();
+          return this.HjNB.NYh0().xj7x.GetAdjacentEdgesCrossingPenalty();
       }
       return 0.0;
     }
