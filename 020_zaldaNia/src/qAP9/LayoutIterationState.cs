@@ -11,7 +11,7 @@ namespace qAP9
         internal double Energy;
         internal Tlxt Data;
         internal double Threshold;
-        internal oVKo Context;
+        internal SlidingWindow Context;
         internal int FirstIndex;
         internal int Count;
         internal int LastIndex;

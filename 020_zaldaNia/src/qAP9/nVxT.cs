@@ -19,7 +19,7 @@ namespace qAP9
         private bool converged;
         private sbyte phase;
         private sVKb gridHandler;
-        private readonly oVKo energyWindow;
+        private readonly SlidingWindow energyWindow;
         private bool hasComponents;
         private bool strictSolve;
         private rVgS solverContext;
@@ -72,7 +72,7 @@ namespace qAP9
             groupBoxes = new lqaY();
             groupBoxByNode = new Vqa3();
             nodeVariables = new lqaY();
-            energyWindow = new oVKo(15);
+            energyWindow = new SlidingWindow(15);
             alignmentConstraints = new lqaY();
             shapeConstraints = new lqaY();
             chainConstraints = new lqaY();
@@ -488,7 +488,7 @@ namespace qAP9
             if (phase == 0 && iterationCount > 0)
             {
                 phase = 1;
-                energyWindow.d();
+                energyWindow.Clear();
                 converged = false;
                 return;
             }
@@ -518,7 +518,7 @@ namespace qAP9
                     phase = 3;
                 }
 
-                energyWindow.d();
+                energyWindow.Clear();
                 converged = false;
                 return;
             }
@@ -527,14 +527,14 @@ namespace qAP9
             {
                 phase = 2;
                 PrepareConstraintPhase();
-                energyWindow.d();
+                energyWindow.Clear();
                 return;
             }
 
             if (phase == 2 && constraintIterations > 60)
             {
                 phase = 3;
-                energyWindow.d();
+                energyWindow.Clear();
             }
         }
 
@@ -550,7 +550,7 @@ namespace qAP9
 
         public override void pjWu()
         {
-            energyWindow.a(solverContext.bjWB());
+            energyWindow.Add(solverContext.bjWB());
             UpdatePhase();
             UpdateConstraintWeight();
             if (phase == 0)
@@ -1051,16 +1051,16 @@ namespace qAP9
                 double dy = position.SlgA - center.Tlxn / count;
                 double distance = Math.Sqrt(dx * dx + dy * dy);
                 if (position.FlgU.OVxY == null)
-                    position.FlgU.OVxY = new oVKo(10);
+                    position.FlgU.OVxY = new SlidingWindow(10);
                 double change = distance - position.FlgU.zVxj;
-                position.FlgU.OVxY.a(change);
+                position.FlgU.OVxY.Add(change);
                 position.FlgU.zVxj = distance;
             }
 
             int stable = 0;
             for (int index = 0; index < positions.Length; index++)
             {
-                if (Math.Abs(positions[index].FlgU.OVxY.c()) <= 10)
+                if (Math.Abs(positions[index].FlgU.OVxY.Average()) <= 10)
                     stable++;
             }
 
@@ -1225,7 +1225,7 @@ namespace qAP9
         {
             if (solverContext.bjWB() <= threshold || elapsed >= limit)
                 MarkConverged();
-            if (energyWindow.a() && energyWindow.b() < 20)
+            if (energyWindow.IsFull() && energyWindow.Range() < 20)
                 MarkConverged();
             return phase == 4;
         }

@@ -2,35 +2,35 @@ using System;
 
 namespace qAP9
 {
-    internal class oVKo
+    internal class SlidingWindow
     {
         private readonly double[] values;
         private int count;
         private double sum;
         private int position = -1;
 
-        internal oVKo(int size)
+        internal SlidingWindow(int size)
         {
             this.values = new double[size];
         }
 
-        internal virtual bool a()
+        internal virtual bool IsFull()
         {
             return this.count == this.values.Length;
         }
 
-        internal virtual void a(double slope)
+        internal virtual void Add(double slope)
         {
             this.sum += slope;
             this.position = (this.position + 1) % this.values.Length;
-            if (this.a())
+            if (this.IsFull())
                 this.sum -= this.values[this.position];
             this.values[this.position] = slope;
             if (this.count < this.values.Length)
                 ++this.count;
         }
 
-        internal virtual double b()
+        internal virtual double Range()
         {
             double min = double.MaxValue;
             double max = double.MinValue;
@@ -44,12 +44,12 @@ namespace qAP9
             return max - min;
         }
 
-        internal virtual double c()
+        internal virtual double Average()
         {
             return this.sum / this.count;
         }
 
-        internal virtual void d()
+        internal virtual void Clear()
         {
             this.count = 0;
             this.position = -1;
