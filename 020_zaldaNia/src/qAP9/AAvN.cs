@@ -20,9 +20,9 @@ namespace qAP9
 
 		IList<object> BjMM(double p0, double p1, double p2);
 
-		IList<object> hjMN(double p0, double p1, double p2, ylFm p);
+		IList<object> hjMN(double p0, double p1, double p2, EdgeLayoutDescriptor p);
 
-		bool JjM7(double p0, double p1, ylFm p);
+		bool JjM7(double p0, double p1, EdgeLayoutDescriptor p);
 
 		IList<object> OjMk(zaldaNia.Algorithms.Edge e, double p0, double p1);
 	}

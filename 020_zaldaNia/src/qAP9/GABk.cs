@@ -16,7 +16,7 @@ namespace qAP9
         private readonly NAB6 orientationSupport;
         private readonly double borderOffset;
         private readonly XqXT edgeMap;
-        private readonly ylFm defaultEdgeLayoutDescriptor;
+        private readonly EdgeLayoutDescriptor defaultEdgeLayoutDescriptor;
         private readonly double horizontalMargin;
         private readonly double verticalMargin;
         private readonly double labelMargin;
@@ -231,7 +231,7 @@ namespace qAP9
         /// <summary>
         /// Gets the layout descriptor of an edge, falling back to the default.
         /// </summary>
-        public virtual ylFm b(zaldaNia.Algorithms.Edge edge)
+        public virtual EdgeLayoutDescriptor b(zaldaNia.Algorithms.Edge edge)
         {
             IDataProvider dataProvider = layoutGraph.ijb7(VlF2.alFi);
             if (dataProvider == null)
@@ -239,13 +239,13 @@ namespace qAP9
                 return defaultEdgeLayoutDescriptor;
             }
 
-            return dataProvider.Get(edge) == null ? defaultEdgeLayoutDescriptor : (ylFm) dataProvider.Get(edge);
+            return dataProvider.Get(edge) == null ? defaultEdgeLayoutDescriptor : (EdgeLayoutDescriptor) dataProvider.Get(edge);
         }
 
         /// <summary>
         /// Sets the layout descriptor for an edge.
         /// </summary>
-        public virtual void a(zaldaNia.Algorithms.Edge edge, ylFm descriptor)
+        public virtual void a(zaldaNia.Algorithms.Edge edge, EdgeLayoutDescriptor descriptor)
         {
             edgeLayoutDescriptors.Set(edge, descriptor);
         }
@@ -359,7 +359,7 @@ namespace qAP9
         /// </summary>
         public virtual void a(zaldaNia.Algorithms.Edge edge, Phhn edges)
         {
-            ylFm descriptor = this.b(edge);
+            EdgeLayoutDescriptor descriptor = this.b(edge);
             fqJR cursor = edges.thhs();
             while (cursor.vj5N())
             {
@@ -372,7 +372,7 @@ namespace qAP9
         /// <summary>
         /// Sets a layout descriptor for <c>target</c> derived from <c>descriptor</c>.
         /// </summary>
-        public virtual void a(zaldaNia.Algorithms.Edge edge, ylFm descriptor, zaldaNia.Algorithms.Edge target)
+        public virtual void a(zaldaNia.Algorithms.Edge edge, EdgeLayoutDescriptor descriptor, zaldaNia.Algorithms.Edge target)
         {
             double sourceValue;
             double targetValue;
@@ -396,7 +396,7 @@ namespace qAP9
                 targetValue = (!portContext.c(targetNode)) ? 0.0 : ((targetNode.XApW() != 2) ? 0.0 : descriptor.ajN4());
             }
 
-            ylFm copy = descriptor.YjbH();
+            EdgeLayoutDescriptor copy = descriptor.YjbH();
             copy.OjNS(sourceValue);
             copy.IjNQ(targetValue);
             this.a(target, copy);

@@ -141,7 +141,7 @@ namespace qAP9
 							labels.Add(label);
 							fhpl endPoint = GetEndPoint(edge, atSource);
 							fhpl infoPoint = info.d();
-							ylFm edgeData = layoutData.b(edge);
+							EdgeLayoutDescriptor edgeData = layoutData.b(edge);
 							double distance;
 							if (atSource)
 							{

@@ -124,7 +124,7 @@ namespace qAP9
                 for (IIterator enumerator = mqf8.c<object>(branches); enumerator.HasNext(); ) {
                     DAEp.UAEg branch = (DAEp.UAEg)enumerator.Next();
                     zaldaNia.Algorithms.Edge curEdge = branch.a();
-                    ylFm edgeData = layout.b(curEdge);
+                    EdgeLayoutDescriptor edgeData = layout.b(curEdge);
                     firstSegment = Math.Max(firstSegment, edgeData.ljNy());
                     double offset = Math.Abs(branch.b() - graph.ajbS(curEdge).X);
                     double portY = graph.Cjap(curEdge.Target) * 0.5 + graph.Wjab(curEdge).Y;
@@ -135,7 +135,7 @@ namespace qAP9
                 return Math.Max(layout.j(), Math.Max(bendLength, Math.Max(firstSegment, layout.k()) + ledges + Math.Max(lastSegment, layout.k())));
             }
 
-            ylFm firstEdgeData = layout.b(firstBranch.a());
+            EdgeLayoutDescriptor firstEdgeData = layout.b(firstBranch.a());
             DAEp.oAE7 profile = tree.r();
             double profileDistance = profile != null ? profile.c() - tree.b() : 0.0;
             return Math.Max(0.0, Math.Max(layout.j(), Math.Max(firstEdgeData.kjzU(), Math.Max(firstEdgeData.ljNy(), firstEdgeData.ajN4()))) - profileDistance);
@@ -153,7 +153,7 @@ namespace qAP9
                     DAEp.UAEg branch = (DAEp.UAEg)enumerator.Next();
                     zaldaNia.Algorithms.Edge curEdge = branch.a();
                     rAp6 source = curEdge.Source;
-                    ylFm edgeData = layout.b(curEdge);
+                    EdgeLayoutDescriptor edgeData = layout.b(curEdge);
                     lastSegment = Math.Max(lastSegment, edgeData.ajN4());
                     double offset = Math.Abs(layout.b().wjaN(curEdge).X - branch.b());
                     double portY = layout.b().Cjap(source) * 0.5 - layout.b().Fja2(curEdge).Y;
@@ -164,7 +164,7 @@ namespace qAP9
                 return Math.Max(layout.j(), Math.Max(bendLength, Math.Max(firstSegment, layout.k()) + ledges + Math.Max(lastSegment, layout.k())));
             }
 
-            ylFm firstEdgeData = layout.b(firstBranch.a());
+            EdgeLayoutDescriptor firstEdgeData = layout.b(firstBranch.a());
             DAEp.oAE7 profile = tree.r();
             double profileDistance = profile != null ? tree.d() - profile.d() : 0.0;
             return Math.Max(0.0, Math.Max(layout.j(), Math.Max(firstEdgeData.kjzU(), Math.Max(firstEdgeData.ljNy(), firstEdgeData.ajN4()))) - profileDistance);
@@ -223,7 +223,7 @@ namespace qAP9
                 double startX = start.X;
                 double endX = end.X;
                 double busY = router.AjME(start, end, edge);
-                ylFm edgeData = layout.b(edge);
+                EdgeLayoutDescriptor edgeData = layout.b(edge);
                 rAp6 boundNode = router.XjM2(edge);
 
                 if (!layout.f(boundNode)) {
@@ -296,7 +296,7 @@ namespace qAP9
                 }
                 else {
                     rAp6 boundNode = router.XjM2(edge);
-                    ylFm edgeData = layout.b(edge);
+                    EdgeLayoutDescriptor edgeData = layout.b(edge);
                     if (!filter.c(boundNode) && !filter.d(boundNode) && router.JjM7(x, x2, edgeData))
                     {
                         IList<object> list2 = router.hjMN(x, x2, busY, edgeData);
@@ -347,7 +347,7 @@ namespace qAP9
             for (IIterator enumerator = mqf8.c<object>(branches); enumerator.HasNext(); )
             {
                 zaldaNia.Algorithms.Edge edge = ((DAEp.UAEg)enumerator.Next()).a();
-                ylFm edgeData = layout.b(edge);
+                EdgeLayoutDescriptor edgeData = layout.b(edge);
                 max = Math.Max(max, edgeData.ljNy());
             }
             return max;
@@ -360,7 +360,7 @@ namespace qAP9
             for (IIterator enumerator = mqf8.c<object>(branches); enumerator.HasNext(); )
             {
                 zaldaNia.Algorithms.Edge edge = ((DAEp.UAEg)enumerator.Next()).a();
-                ylFm edgeData = layout.b(edge);
+                EdgeLayoutDescriptor edgeData = layout.b(edge);
                 max = Math.Max(max, edgeData.ajN4());
             }
             return max;
@@ -409,7 +409,7 @@ namespace qAP9
                 zaldaNia.Algorithms.Edge edge2 = src.a();
                 double sourceX = inEdges ? graph.ajbS(edge2).X : src.b();
                 double targetX = inEdges ? src.b() : graph.wjaN(edge2).X;
-                ylFm edgeData = layout.b(src.a());
+                EdgeLayoutDescriptor edgeData = layout.b(src.a());
                 double x = boundingLine.a();
                 double y = boundingLine.b();
                 bool overlaps;

@@ -114,7 +114,7 @@ namespace qAP9
       return points;
     }
     
-    public virtual IList<object> hjMN(double start, double end, double level, ylFm edgeInfo)
+    public virtual IList<object> hjMN(double start, double end, double level, EdgeLayoutDescriptor edgeInfo)
     {
       Lqf3 points = new Lqf3();
       DAEp.oAE7 box = groupLayout.r();
@@ -179,7 +179,7 @@ namespace qAP9
       return points;
     }
     
-    public virtual bool JjM7(double start, double end, ylFm edgeInfo)
+    public virtual bool JjM7(double start, double end, EdgeLayoutDescriptor edgeInfo)
     {
       double distance = edgeInfo.ljNy();
       double radius = (configuration.u()? configuration.s(): 0d);

@@ -11,7 +11,7 @@ namespace qAP9
         private bool considerNodeLabels;
         private bool integratedEdgeLabeling;
         private khli layoutContext;
-        private ylFm defaultEdgeLayoutDescriptor;
+        private EdgeLayoutDescriptor defaultEdgeLayoutDescriptor;
         private bool generalGraphHandling;
         private bool fromSketchMode;
         private double preferredOctilinearSegmentLength = 30d;
@@ -23,7 +23,7 @@ namespace qAP9
         private double verticalAlignment = 0.5;
         private bool subgraphLayoutEnabled = true;
         [NotNull]
-        public static readonly phhg<ylFm> alFi = new phhg<ylFm>(typeof(VlF2), "SeriesParallelLayout", "EdgeLayoutDescriptorDpKey");
+        public static readonly phhg<EdgeLayoutDescriptor> alFi = new phhg<EdgeLayoutDescriptor>(typeof(VlF2), "SeriesParallelLayout", "EdgeLayoutDescriptorDpKey");
         [NotNull]
         public static readonly ThhK<System.Collections.Generic.IComparer<object>> qlFM = new ThhK<System.Collections.Generic.IComparer<object>>(typeof(VlF2), "SeriesParallelLayout", "OutEdgeComparerDpKey");
         [NotNull]
@@ -42,7 +42,7 @@ namespace qAP9
             zAM9 layouter = new zAM9();
             layouter.sjMO(false);
             this.DjiW = layouter;
-            this.defaultEdgeLayoutDescriptor = new ylFm();
+            this.defaultEdgeLayoutDescriptor = new EdgeLayoutDescriptor();
             this.routingStage = new DAvQ();
             this.labelingStage = new iAvX();
         }
@@ -590,7 +590,7 @@ namespace qAP9
         }
 
         [NotNull]
-        public virtual ylFm PjkT
+        public virtual EdgeLayoutDescriptor PjkT
         {
             get => this.defaultEdgeLayoutDescriptor;
             set => this.defaultEdgeLayoutDescriptor = value != null ? value : throw new System.ArgumentException("Default series-parallel edge layout descriptor must not be null!");

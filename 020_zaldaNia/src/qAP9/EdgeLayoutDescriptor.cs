@@ -2,7 +2,7 @@ using System;
 
 namespace qAP9;
 
-public class ylFm
+public class EdgeLayoutDescriptor
 {
 	private double minimumDistance;
 
@@ -59,9 +59,9 @@ public class ylFm
 	}
 
 	[NotNull]
-	public virtual ylFm YjbH()
+	public virtual EdgeLayoutDescriptor YjbH()
 	{
-		ylFm copy = new ylFm();
+		EdgeLayoutDescriptor copy = new EdgeLayoutDescriptor();
 		copy.OjNS(ljNy());
 		copy.IjNQ(ajN4());
 		copy.VjzF(kjzU());
