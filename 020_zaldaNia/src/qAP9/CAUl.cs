@@ -173,11 +173,11 @@ namespace qAP9
 
 		private int ComputeSize(rAp6 node)
 		{
-			nAUU firstCounts = dataSide.d(node);
-			nAUU secondCounts = dataSide.c(node);
-			nAUU[] scalings = dataSide.e(node);
-			nAUU rowScaling = scalings[0];
-			nAUU columnScaling = scalings[1];
+			IntArray firstCounts = dataSide.d(node);
+			IntArray secondCounts = dataSide.c(node);
+			IntArray[] scalings = dataSide.e(node);
+			IntArray rowScaling = scalings[0];
+			IntArray columnScaling = scalings[1];
 			double aspectRatio = bljL.a(dataSide.Vjew()).Fj4u(node).b();
 			int resultSize;
 			Bhm5 rowsSide, columnsSide, theSide;
@@ -247,9 +247,9 @@ namespace qAP9
 						continue;
 					services.nYq9();
 					int segments = dataSide.Kj26(currentNode);
-					nAUU xs = new nAUU(segments);
-					nAUU ys = new nAUU(segments);
-					nAUU[] arrays = new nAUU[2];
+					IntArray xs = new IntArray(segments);
+					IntArray ys = new IntArray(segments);
+					IntArray[] arrays = new IntArray[2];
 					InitializeCounts(xs, ys, arrays);
 					ApplyStrategies(currentNode, xs, ys, arrays);
 					dataSide.b(currentNode, ys);
@@ -261,7 +261,7 @@ namespace qAP9
 			}
 		}
 
-		private static void InitializeCounts(nAUU xs, nAUU ys, nAUU[] arrays)
+		private static void InitializeCounts(IntArray xs, IntArray ys, IntArray[] arrays)
 		{
 			for (int i = 0; i < xs.a(); ++i)
 			{
@@ -271,8 +271,8 @@ namespace qAP9
 			{
 				ys.a(i, int.MaxValue);
 			}
-			nAUU xsVal = new nAUU(ys.a());
-			nAUU ysVal = new nAUU(xs.a());
+			IntArray xsVal = new IntArray(ys.a());
+			IntArray ysVal = new IntArray(xs.a());
 			for (int i = 0; i < xsVal.a(); ++i)
 			{
 				xsVal.a(i, int.MaxValue);
@@ -285,7 +285,7 @@ namespace qAP9
 			arrays[1] = ysVal;
 		}
 
-		private void ApplyStrategies(rAp6 n, nAUU xs, nAUU ys, nAUU[] arrays)
+		private void ApplyStrategies(rAp6 n, IntArray xs, IntArray ys, IntArray[] arrays)
 		{
 			IIterator result = mqf8.c<object>((System.Collections.Generic.IList<object>)gridValues.Get(n));
 			while (result.HasNext())
@@ -298,7 +298,7 @@ namespace qAP9
 		/// Get the best option for a row/column entry side combination from the set of all alternatives
 		/// </summary>
 		/// <returns> point with the best entry value in x, and its index in y </returns>
-		private static Bhm5 BestRowOption(nAUU ncMap, double aspectRatio)
+		private static Bhm5 BestRowOption(IntArray ncMap, double aspectRatio)
 		{
 			int theBestColumnRect = 1;
 			int theBestRowRect = 1;
@@ -327,7 +327,7 @@ namespace qAP9
 		/// Get the best option for a row/column entry side combination from the set of all alternatives
 		/// </summary>
 		/// <returns> point with the best index in x, and its entry value in y </returns>
-		private static Bhm5 BestColumnOption(nAUU node2cell, double aspect_ratio)
+		private static Bhm5 BestColumnOption(IntArray node2cell, double aspect_ratio)
 		{
 			int minimumRow = 1;
 			int minimumColumn = 1;
@@ -356,7 +356,7 @@ namespace qAP9
 		/// Chooses the entry with the smallest sum of the squared index and the squared entry value
 		/// </summary>
 		/// <param name="node2cell"> the entries </param>
-		private static Bhm5 SmallestOption(nAUU node2cell)
+		private static Bhm5 SmallestOption(IntArray node2cell)
 		{
 			int theColumnRect = 1;
 			int theRowRect = 1;
@@ -386,7 +386,7 @@ namespace qAP9
 		/// <param name="graph"> </param>
 		private void InitDefaultSizes(LqyC graph)
 		{
-			nAUU[] scaling = new nAUU[2];
+			IntArray[] scaling = new IntArray[2];
 			gqJh nc = graph.Vjbm();
 			while (nc.vj5N())
 			{
@@ -396,10 +396,10 @@ namespace qAP9
 					nc.fj57();
 					continue;
 				}
-				nAUU rows = new nAUU(1);
-				nAUU columns = new nAUU(1);
-				nAUU columnScaling = new nAUU(1);
-				nAUU rowScaling = new nAUU(1);
+				IntArray rows = new IntArray(1);
+				IntArray columns = new IntArray(1);
+				IntArray columnScaling = new IntArray(1);
+				IntArray rowScaling = new IntArray(1);
 				Bhm5 size = dataSide.f(node);
 				int nodeWidth = gqw7.a(size.Width);
 				int nodeHeight = gqw7.a(size.Height);

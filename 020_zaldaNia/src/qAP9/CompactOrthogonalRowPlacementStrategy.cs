@@ -5,7 +5,7 @@ namespace qAP9
 {
     internal class qA0L : zA9V
     {
-        public override void pjbs(rAp6 rootNode, nAUU preferredRowHeigth, nAUU maximumRowHeigth, nAUU[] maximumRowWidths, DA9c coordinateProvider)
+        public override void pjbs(rAp6 rootNode, IntArray preferredRowHeigth, IntArray maximumRowHeigth, IntArray[] maximumRowWidths, DA9c coordinateProvider)
         {
             int totalHeight = 0;
             int maxRowWidth = 0;
@@ -54,7 +54,7 @@ namespace qAP9
     internal class uA0n : zA9V
     {
         private DA9c provider;
-        public override void pjbs(rAp6 rootNode, nAUU preferredRowHeigth, nAUU maximumRowHeigth, nAUU[] maximumRowWidths, DA9c coordinateProvider)
+        public override void pjbs(rAp6 rootNode, IntArray preferredRowHeigth, IntArray maximumRowHeigth, IntArray[] maximumRowWidths, DA9c coordinateProvider)
         {
             provider = coordinateProvider;
             a(coordinateProvider, rootNode, new uA0n.ChildOrderComparer(this));
@@ -62,8 +62,8 @@ namespace qAP9
             int rootWidth = gqw7.a(rootBounds.Width);
             int rootHeight = gqw7.a(rootBounds.Height);
             rAp6[] children = new Cqsf(rootNode.LApb()).Mqs4();
-            nAUU[] widthFunctions = new nAUU[children.Length];
-            nAUU[] heightFunctions = new nAUU[children.Length];
+            IntArray[] widthFunctions = new IntArray[children.Length];
+            IntArray[] heightFunctions = new IntArray[children.Length];
             coordinateProvider.a(children, heightFunctions, widthFunctions);
             for (int width = rootWidth + 1; width < coordinateProvider.d(); width++)
             {
@@ -87,9 +87,9 @@ namespace qAP9
 
         public override void ijbD(rAp6 node, Bhm5 oldNodeBound, DA9c coordinateProvider)
         {
-            nAUU[] modeFunctions = coordinateProvider.e(node);
-            nAUU heightFunction = coordinateProvider.d(node);
-            nAUU widthFunction = coordinateProvider.c(node);
+            IntArray[] modeFunctions = coordinateProvider.e(node);
+            IntArray heightFunction = coordinateProvider.d(node);
+            IntArray widthFunction = coordinateProvider.c(node);
             Bhm5 parentBounds = coordinateProvider.f(node.cAp2().qjnJ);
             int availableWidth = gqw7.a(oldNodeBound.Width - parentBounds.Width);
             int height = heightFunction.a(availableWidth);

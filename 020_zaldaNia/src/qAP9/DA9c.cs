@@ -234,7 +234,7 @@ namespace qAP9
 			return new Bhm5(x, y);
 		}
 
-		internal virtual void a(rAp6[] nodes, nAUU[] columns, nAUU[] rows)
+		internal virtual void a(rAp6[] nodes, IntArray[] columns, IntArray[] rows)
 		{
 			for(int index = 0; index < nodes.Length; index++)
 			{
@@ -247,11 +247,11 @@ namespace qAP9
 		/// <summary>
 		///     fetches row-values: if not defined => infinite values
 		/// </summary>
-		internal virtual int a(rAp6 node, int index, nAUU values)
+		internal virtual int a(rAp6 node, int index, IntArray values)
 		{
 			if(values == null)
 			{
-				nAUU rows = c(node);
+				IntArray rows = c(node);
 				if(rows.a(index) == int.MaxValue)
 				{
 					return maxCircumference + 1;
@@ -277,11 +277,11 @@ namespace qAP9
 		/// <summary>
 		///     fetches column-values: if not defined => infinite values
 		/// </summary>
-		internal virtual int b(rAp6 node, int index, nAUU values)
+		internal virtual int b(rAp6 node, int index, IntArray values)
 		{
 			if(values == null)
 			{
-				nAUU columns = GetData(node).Columns;
+				IntArray columns = GetData(node).Columns;
 				if(columns.a(index) == int.MaxValue)
 				{
 					return maxDiameter + 1;
@@ -314,32 +314,32 @@ namespace qAP9
 			return maxDiameter;
 		}
 
-		internal virtual nAUU c(rAp6 node)
+		internal virtual IntArray c(rAp6 node)
 		{
 			return GetData(node).Rows;
 		}
 
-		internal virtual void a(rAp6 node, nAUU rows)
+		internal virtual void a(rAp6 node, IntArray rows)
 		{
 			GetData(node).Rows = rows;
 		}
 
-		internal virtual nAUU d(rAp6 node)
+		internal virtual IntArray d(rAp6 node)
 		{
 			return GetData(node).Columns;
 		}
 
-		internal virtual void b(rAp6 node, nAUU columns)
+		internal virtual void b(rAp6 node, IntArray columns)
 		{
 			GetData(node).Columns = columns;
 		}
 
-		internal virtual nAUU[] e(rAp6 node)
+		internal virtual IntArray[] e(rAp6 node)
 		{
 			return GetData(node).Profiles;
 		}
 
-		internal virtual void a(rAp6 node, nAUU[] profiles)
+		internal virtual void a(rAp6 node, IntArray[] profiles)
 		{
 			GetData(node).Profiles = profiles;
 		}
@@ -431,7 +431,7 @@ namespace qAP9
 		/// </summary>
 		internal virtual int Vjew(rAp6 node)
 		{
-			nAUU values = d(node);
+			IntArray values = d(node);
 			for(int index = 0; index < values.a(); index++)
 			{
 				if(values.a(index) != int.MaxValue)
@@ -448,7 +448,7 @@ namespace qAP9
 		/// </summary>
 		internal virtual int BjeZ(rAp6 node)
 		{
-			nAUU values = c(node);
+			IntArray values = c(node);
 			for(int index = 0; index < values.a(); index++)
 			{
 				if(values.a(index) != int.MaxValue)
@@ -519,9 +519,9 @@ namespace qAP9
 			internal int[] ColumnSlots;
 			internal int[] RowSlots;
 			internal int Weight;
-			internal nAUU Columns;
-			internal nAUU Rows;
-			internal nAUU[] Profiles;
+			internal IntArray Columns;
+			internal IntArray Rows;
+			internal IntArray[] Profiles;
 			internal NqCc[] SlotMaps;
 
 			/// <summary>

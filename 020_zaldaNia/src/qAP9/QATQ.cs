@@ -13,13 +13,13 @@ namespace qAP9
 
 		private rAp6 root;
 
-		private nAUU[] childShapes;
+		private IntArray[] childShapes;
 
 		private DA9c context;
 
 		private bool assignmentStored;
 
-		public override void pjbs(rAp6 node, nAUU minWidths, nAUU minHeights, nAUU[] placements, DA9c layoutContext)
+		public override void pjbs(rAp6 node, IntArray minWidths, IntArray minHeights, IntArray[] placements, DA9c layoutContext)
 		{
 			this.context = layoutContext;
 			this.root = node;
@@ -52,12 +52,12 @@ namespace qAP9
 			}
 		}
 
-		private void Initialize(nAUU minWidths, nAUU minHeights)
+		private void Initialize(IntArray minWidths, IntArray minHeights)
 		{
 			QATQ.heightLimit = minWidths.a();
 			QATQ.widthLimit = minHeights.a();
 			this.rootSize = this.context.f(this.root);
-			this.childShapes = new nAUU[this.root.XApW()];
+			this.childShapes = new IntArray[this.root.XApW()];
 		}
 
 		private Bhm5 GetTotalSize(rAp6 node)
@@ -84,7 +84,7 @@ namespace qAP9
 			return new Bhm5(width, height);
 		}
 
-		private void TryWidth(rAp6[] children, nAUU minWidths, nAUU minHeights, int minHeight, int maxHeight, int maxWidth, nAUU[] placements)
+		private void TryWidth(rAp6[] children, IntArray minWidths, IntArray minHeights, int minHeight, int maxHeight, int maxWidth, IntArray[] placements)
 		{
 			for (int height = minHeight; height < maxHeight; height++)
 			{
@@ -97,7 +97,7 @@ namespace qAP9
 				int placed = 0;
 				for (int i = 0; i < children.Length; i++)
 				{
-					nAUU shape = this.childShapes[i];
+					IntArray shape = this.childShapes[i];
 					int childWidth = this.GetRequiredWidth(children[i], height, shape);
 					if (childWidth == int.MaxValue)
 					{
@@ -138,12 +138,12 @@ namespace qAP9
 			}
 		}
 
-		public override void mjba(int b, int d, nAUU e, nAUU f, nAUU[] g)
+		public override void mjba(int b, int d, IntArray e, IntArray f, IntArray[] g)
 		{
 			throw new InvalidOperationException("This method should not be called");
 		}
 
-		private void Place(rAp6 node, int usedHeight, int usedWidth, int heightBound, int rows, rAp6[] children, int[] rowOf, nAUU minHeights, nAUU minWidths, nAUU[] placements)
+		private void Place(rAp6 node, int usedHeight, int usedWidth, int heightBound, int rows, rAp6[] children, int[] rowOf, IntArray minHeights, IntArray minWidths, IntArray[] placements)
 		{
 			NqCc assignment = uhOT.chOk();
 			for (int w = usedWidth; w < QATQ.widthLimit; w++)
@@ -182,7 +182,7 @@ namespace qAP9
 			return true;
 		}
 
-		private void CollectShapes(rAp6[] children, nAUU[] shapes)
+		private void CollectShapes(rAp6[] children, IntArray[] shapes)
 		{
 			for (int i = 0; i < children.Length; i++)
 			{
@@ -193,8 +193,8 @@ namespace qAP9
 		public override void ijbD(rAp6 node, Bhm5 size, DA9c layoutContext)
 		{
 			rAp6 anchor = node.cAp2().qjnJ;
-			nAUU shape = layoutContext.d(node);
-			nAUU[] placements = layoutContext.e(node);
+			IntArray shape = layoutContext.d(node);
+			IntArray[] placements = layoutContext.e(node);
 			int width = gqw7.a(size.Width);
 			int maxHeight = layoutContext.c(width, anchor);
 			int requiredWidth = this.GetRequiredWidth(node, maxHeight, shape);
@@ -225,14 +225,14 @@ namespace qAP9
 			int result = gqw7.a(this.rootSize.Height);
 			for (int i = 0; i < children.Length; i++)
 			{
-				nAUU shape = this.context.d(children[i]);
+				IntArray shape = this.context.d(children[i]);
 				int height = gqw7.a((double)shape.a(shape.a() - 1) + this.rootSize.Height);
 				result = Math.Max(result, height);
 			}
 			return result;
 		}
 
-		private int GetRequiredWidth(rAp6 node, int maxHeight, nAUU shape)
+		private int GetRequiredWidth(rAp6 node, int maxHeight, IntArray shape)
 		{
 			if (node.XApW() == 0)
 			{

@@ -4,7 +4,7 @@ namespace qAP9
 	{
 		private DA9c layoutData;
 
-		public override void pjbs(rAp6 group, nAUU firstInfo, nAUU secondInfo, nAUU[] moreInfos, DA9c data)
+		public override void pjbs(rAp6 group, IntArray firstInfo, IntArray secondInfo, IntArray[] moreInfos, DA9c data)
 		{
 			layoutData = data;
 			a(data, group, new ChildComparer(this));
@@ -12,8 +12,8 @@ namespace qAP9
 			int num = gqw7.a(bhm.Width);
 			int num2 = gqw7.a(bhm.Height);
 			rAp6[] array = new Cqsf(group.LApb()).Mqs4();
-			nAUU[] rowInfos = new nAUU[array.Length];
-			nAUU[] columnInfos = new nAUU[array.Length];
+			IntArray[] rowInfos = new IntArray[array.Length];
+			IntArray[] columnInfos = new IntArray[array.Length];
 			data.a(array, columnInfos, rowInfos);
 			for (int i = num2 + 1; i < data.e(); i++)
 			{
@@ -39,9 +39,9 @@ namespace qAP9
 
 		public override void ijbD(rAp6 node, Bhm5 size, DA9c data)
 		{
-			nAUU a_ = data.c(node);
-			nAUU a_2 = data.d(node);
-			nAUU[] a_3 = data.e(node);
+			IntArray a_ = data.c(node);
+			IntArray a_2 = data.d(node);
+			IntArray[] a_3 = data.e(node);
 			Bhm5 bhm = data.f(node.cAp2().qjnJ);
 			int num = gqw7.a(size.Height - bhm.Height);
 			int num2 = a_.a(num);

@@ -36,7 +36,7 @@ namespace qAP9
 		internal int oA9h = 1;
 		internal int sA9l;
 
-		public abstract void pjbs(rAp6 node, nAUU rowProfile, nAUU columnProfile, nAUU[] markers, DA9c context);
+		public abstract void pjbs(rAp6 node, IntArray rowProfile, IntArray columnProfile, IntArray[] markers, DA9c context);
 
 		public abstract void ijbD(rAp6 node, Bhm5 size, DA9c context);
 
@@ -68,7 +68,7 @@ namespace qAP9
 			context.BjeZ().vj4U(node, null, providedComparer != null ? providedComparer : comparer);
 		}
 
-		public virtual void mjba(int row, int column, nAUU columnProfile, nAUU rowProfile, nAUU[] markers)
+		public virtual void mjba(int row, int column, IntArray columnProfile, IntArray rowProfile, IntArray[] markers)
 		{
 			for (int i = column; i < columnProfile.a() && row < columnProfile.a(i); i++)
 			{
@@ -450,7 +450,7 @@ namespace qAP9
 		private DA9c context;
 		private IDataProvider excludedNodes;
 
-		public override void pjbs(rAp6 node, nAUU rowProfile, nAUU columnProfile, nAUU[] markers, DA9c context)
+		public override void pjbs(rAp6 node, IntArray rowProfile, IntArray columnProfile, IntArray[] markers, DA9c context)
 		{
 			this.context = context;
 			currentNode = node;
@@ -498,7 +498,7 @@ namespace qAP9
 			return true;
 		}
 
-		private void Arrange(rAp6[] successors, nAUU rowProfile, nAUU columnProfile, nAUU[] markers)
+		private void Arrange(rAp6[] successors, IntArray rowProfile, IntArray columnProfile, IntArray[] markers)
 		{
 			int start = GetStartColumn();
 			Bhm5 size = context.f(currentNode);
@@ -526,7 +526,7 @@ namespace qAP9
 					{
 						continue;
 					}
-					nAUU profile = context.c(successor);
+					IntArray profile = context.c(successor);
 					row += context.b(successor, position, null);
 					if (row < context.d())
 					{
@@ -542,8 +542,8 @@ namespace qAP9
 
 		public override void ijbD(rAp6 node, Bhm5 size, DA9c context)
 		{
-			nAUU rows = context.d(node);
-			nAUU columns = context.c(node);
+			IntArray rows = context.d(node);
+			IntArray columns = context.c(node);
 			int width = gqw7.a(size.Width);
 			int row = rows.a(width);
 			int column = columns.a(row);
@@ -610,7 +610,7 @@ namespace qAP9
 			if (dummyNode.LApb().vj5N())
 			{
 				rAp6 successor = (rAp6)dummyNode.LApb().qjnJ;
-				nAUU profile = context.c(successor);
+				IntArray profile = context.c(successor);
 				for (int i = 0; i < profile.a(); i++)
 				{
 					minimum = Math.Min(minimum, profile.a(i));
@@ -648,7 +648,7 @@ namespace qAP9
 		private rAp6 node;
 		private DA9c context;
 
-		public override void pjbs(rAp6 node, nAUU rowProfile, nAUU columnProfile, nAUU[] markers, DA9c context)
+		public override void pjbs(rAp6 node, IntArray rowProfile, IntArray columnProfile, IntArray[] markers, DA9c context)
 		{
 			this.node = node;
 			this.context = context;
@@ -657,16 +657,16 @@ namespace qAP9
 			context.a(true);
 		}
 
-		private void Arrange(rAp6[] successors, nAUU rowProfile, nAUU columnProfile, nAUU[] markers)
+		private void Arrange(rAp6[] successors, IntArray rowProfile, IntArray columnProfile, IntArray[] markers)
 		{
-			nAUU[] primaryProfiles = new nAUU[successors.Length];
-			nAUU[] secondaryProfiles = new nAUU[successors.Length];
+			IntArray[] primaryProfiles = new IntArray[successors.Length];
+			IntArray[] secondaryProfiles = new IntArray[successors.Length];
 			context.a(successors, secondaryProfiles, primaryProfiles);
 			Bhm5 size = context.f(node);
 			int width = gqw7.a(size.Width);
 			int height = gqw7.a(size.Height);
-			nAUU primary = primaryProfiles[0];
-			nAUU secondary = secondaryProfiles[0];
+			IntArray primary = primaryProfiles[0];
+			IntArray secondary = secondaryProfiles[0];
 			int start = Math.Max(width, primary.a(primary.a() - 1));
 			int firstValue = GetFirstValue(primary);
 			int end = Math.Max(width, firstValue) + 1;
@@ -690,7 +690,7 @@ namespace qAP9
 			}
 		}
 
-		private static int GetFirstValue(nAUU profile)
+		private static int GetFirstValue(IntArray profile)
 		{
 			int result = 0;
 			for (int i = 0; i < profile.a(); i++)
@@ -707,8 +707,8 @@ namespace qAP9
 
 		public override void ijbD(rAp6 node, Bhm5 size, DA9c context)
 		{
-			nAUU[] allMarkers = context.e(node);
-			nAUU rows = context.d(node);
+			IntArray[] allMarkers = context.e(node);
+			IntArray rows = context.d(node);
 			Bhm5 firstSize = context.f(node.cAp2().qjnJ);
 			int column = gqw7.a(Math.Max(size.Width, firstSize.Width));
 			int marker = allMarkers[sA9l].a(column);
@@ -746,7 +746,7 @@ namespace qAP9
 			layouter = value;
 		}
 
-		public override void pjbs(rAp6 node, nAUU rowProfile, nAUU columnProfile, nAUU[] markers, DA9c context)
+		public override void pjbs(rAp6 node, IntArray rowProfile, IntArray columnProfile, IntArray[] markers, DA9c context)
 		{
 			this.context = context;
 			LqyC graph = new vqgT();

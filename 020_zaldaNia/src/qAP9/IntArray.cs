@@ -3,12 +3,12 @@ namespace qAP9
 
 	/// <summary>
 	/// A simple mutable integer array with possibility to set/get values and its length. </summary>
-	internal class nAUU
+	internal class IntArray
 	{
 		private int[] values;
 		private int length;
 
-		public nAUU(int size)
+		public IntArray(int size)
 		{
 			values = new int[size];
 			length = size;
