@@ -583,8 +583,8 @@ namespace qAP9
 			double occupied = 0d;
 			for (gqJh it = children.iqsw(); it.vj5N(); it.fj57())
 			{
-				lqDV extent = (lqDV) extents.Get(it.qjnJ);
-				occupied += gqw7.f((IConvertible)(double?) extent.kqDl) - gqw7.f((IConvertible)(double?) extent.VqDq);
+				Cons extent = (Cons) extents.Get(it.qjnJ);
+				occupied += gqw7.f((IConvertible)(double?) extent.Cdr) - gqw7.f((IConvertible)(double?) extent.Car);
 			}
 			ArrangeChildren(parent, new fhpl(0d, 0d), radius, ordered, extents, wedge, occupied);
 		}
@@ -631,11 +631,11 @@ namespace qAP9
 				double distance = radius + halfSize * (1d - GetParentOverlapRatio(child));
 				graph.djKu(parent, childCenter.rhp3 - distance * Math.Cos(ThreeHalfPi), childCenter.LhpO - distance * Math.Sin(ThreeHalfPi));
 				double reference = HalfPi;
-				lqDV extent = descendants ? placer.a(parent, child, reference, false) : placer.b(child, parent, reference);
-				total += gqw7.f((IConvertible)(double?) extent.kqDl) - gqw7.f((IConvertible)(double?) extent.VqDq);
-				double from = nhpx.JhpX(gqw7.f((IConvertible)(double?) extent.VqDq), reference);
-				double to = nhpx.JhpX(gqw7.f((IConvertible)(double?) extent.kqDl), reference);
-				extents.Set(child, new lqDV((object) from, (object) to));
+				Cons extent = descendants ? placer.a(parent, child, reference, false) : placer.b(child, parent, reference);
+				total += gqw7.f((IConvertible)(double?) extent.Cdr) - gqw7.f((IConvertible)(double?) extent.Car);
+				double from = nhpx.JhpX(gqw7.f((IConvertible)(double?) extent.Car), reference);
+				double to = nhpx.JhpX(gqw7.f((IConvertible)(double?) extent.Cdr), reference);
+				extents.Set(child, new Cons((object) from, (object) to));
 			}
 			return total;
 		}
@@ -672,9 +672,9 @@ namespace qAP9
 			for (int index = 0; index < orderedChildren.Length; index++)
 			{
 				rAp6 child = orderedChildren[index];
-				lqDV extent = (lqDV) extents.Get(child);
-				double from = gqw7.f((IConvertible)(double?) extent.VqDq);
-				double width = gqw7.f((IConvertible)(double?) extent.kqDl) - from;
+				Cons extent = (Cons) extents.Get(child);
+				double from = gqw7.f((IConvertible)(double?) extent.Car);
+				double width = gqw7.f((IConvertible)(double?) extent.Cdr) - from;
 				placer.a(child, angle - from, labelingEnabled);
 				angle += width + gap;
 			}
@@ -700,9 +700,9 @@ namespace qAP9
 			for (gqJh it = children.iqsw(); it.vj5N(); it.fj57())
 			{
 				rAp6 child = it.qjnJ;
-				lqDV extent = (lqDV) extents.Get(child);
-				double from = gqw7.f((IConvertible)(double?) extent.VqDq);
-				double width = gqw7.f((IConvertible)(double?) extent.kqDl) - from;
+				Cons extent = (Cons) extents.Get(child);
+				double from = gqw7.f((IConvertible)(double?) extent.Car);
+				double width = gqw7.f((IConvertible)(double?) extent.Cdr) - from;
 				placer.b(parent, child, angle - from, labelingEnabled);
 				angle += width + gap;
 			}

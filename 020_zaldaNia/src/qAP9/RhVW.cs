@@ -807,7 +807,7 @@ namespace qAP9
             return angle;
         }
 
-        internal virtual lqDV NY03(qhqb layer, bool atStart)
+        internal virtual Cons NY03(qhqb layer, bool atStart)
         {
             rAp6 currentNode = !atStart ? layer.Bhq7.CqsZ() : layer.Bhq7.mqsy();
             NodeGroup currentNodeGroup = (NodeGroup)groupMap.Get(currentNode);
@@ -834,14 +834,14 @@ namespace qAP9
                     nodes.fj57();
                 }
             }
-            return new lqDV(!atStart ? currentNode : nextNode, !atStart ? nextNode : currentNode);
+            return new Cons(!atStart ? currentNode : nextNode, !atStart ? nextNode : currentNode);
         }
 
         private double GetBoundaryAngle(qhqb layer, bool atStart)
         {
-            lqDV nodes = NY03(layer, atStart);
-            fhpl node1Pos = graph.JjK9((rAp6)nodes.VqDq);
-            fhpl node2Pos = graph.JjK9((rAp6)nodes.kqDl);
+            Cons nodes = NY03(layer, atStart);
+            fhpl node1Pos = graph.JjK9((rAp6)nodes.Car);
+            fhpl node2Pos = graph.JjK9((rAp6)nodes.Cdr);
             double angle1 = NormalizeAngle(Math.Atan2(node1Pos.LhpO - center.LhpO, node1Pos.rhp3 - center.rhp3));
             double angle2 = NormalizeAngle(Math.Atan2(node2Pos.LhpO - center.LhpO, node2Pos.rhp3 - center.rhp3));
             if (angle1 > angle2)

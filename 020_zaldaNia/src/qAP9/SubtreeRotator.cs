@@ -287,7 +287,7 @@ namespace qAP9
             RotateSubtree(subtreeRoot);
         }
 
-        private lqDV FindOverlap()
+        private Cons FindOverlap()
         {
             qqOh overlapData = CollectElements();
             CollisionDetector local = new CollisionDetector(this);
@@ -298,7 +298,7 @@ namespace qAP9
             }
             catch (InvalidOperationException)
             {
-                return new lqDV(local.GetFirst(), local.GetSecond());
+                return new Cons(local.GetFirst(), local.GetSecond());
             }
             return null;
         }
@@ -415,7 +415,7 @@ namespace qAP9
 
             // each child has two bounds, one in clockwise and one in counterclockwise order,
             // saved at position index + 1. The first and the last position hold the bounds of the parent.
-            lqDV[] bounds = new lqDV[children.Length + 2];
+            Cons[] bounds = new Cons[children.Length + 2];
             double availableAngle = this.GetAvailableAngle(subtreeRoot);
             double startAngle = nodeAngles.GetDouble(subtreeRoot) - availableAngle / 2.0;
             double freeSpace = this.ComputeFreeSpace(subtreeRoot, children, bounds, availableAngle, startAngle);
@@ -456,12 +456,12 @@ namespace qAP9
             this.PlaceChildren(children, bounds, angles);
         }
 
-        private double ComputeFreeSpace(rAp6 parent, rAp6[] children, lqDV[] bounds, double availableAngle, double startAngle)
+        private double ComputeFreeSpace(rAp6 parent, rAp6[] children, Cons[] bounds, double availableAngle, double startAngle)
         {
             // left bound of the parent
             zh1E freeBound = new zh1E(0.0, double.MaxValue, startAngle);
             zh1E parentBound = freeBound.YjbH(false, false);
-            bounds[0] = new lqDV(parentBound, parentBound);
+            bounds[0] = new Cons(parentBound, parentBound);
 
             double freeSpace = 0.0;
 
@@ -475,12 +475,12 @@ namespace qAP9
                 double alpha = GetAngle(parentLocation, reference, graph.JjK9(child)) - 3.141592653589793;
                 alpha += (alpha < previousAngle) ? 6.283185307179586 : 0.0;
 
-                lqDV childBounds = this.GetChildBounds(child, parent, alpha);
-                zh1E lowerBound = (zh1E)childBounds.VqDq;
-                zh1E upperBound = (zh1E)childBounds.kqDl;
+                Cons childBounds = this.GetChildBounds(child, parent, alpha);
+                zh1E lowerBound = (zh1E)childBounds.Car;
+                zh1E upperBound = (zh1E)childBounds.Cdr;
                 lowerBound.pY68(alpha);
                 upperBound.pY68(alpha);
-                bounds[i + 1] = new lqDV(lowerBound, upperBound);
+                bounds[i + 1] = new Cons(lowerBound, upperBound);
 
                 // determine if this space can still be used by the next child
                 double space = freeBound.UYvP(lowerBound);
@@ -493,7 +493,7 @@ namespace qAP9
             double endAngle = nodeAngles.GetDouble(parent) + availableAngle / 2.0;
             zh1E endBound = new zh1E(0.0, double.MaxValue, endAngle);
 
-            bounds[bounds.Length - 1] = new lqDV(endBound, endBound);
+            bounds[bounds.Length - 1] = new Cons(endBound, endBound);
 
             // determine if space still can be used by the last child
             double lastSpace = freeBound.UYvP(endBound);
@@ -502,7 +502,7 @@ namespace qAP9
             return freeSpace;
         }
 
-        private lqDV GetChildBounds(rAp6 child, rAp6 parent, double angle)
+        private Cons GetChildBounds(rAp6 child, rAp6 parent, double angle)
         {
             // this is a bound for the lowest angle of the child's subtree.
             zh1E lowerBound = new zh1E(0.0, double.MaxValue, double.MaxValue);
@@ -519,54 +519,54 @@ namespace qAP9
                 while (enumerator.vj5N())
                 {
                     rAp6 node = enumerator.qjnJ;
-                    lqDV nodeBounds = this.GetNodeBounds(parent, node, angle, true);
+                    Cons nodeBounds = this.GetNodeBounds(parent, node, angle, true);
 
                     // update all the bounds
-                    lowerBound.dYvH((zh1E)nodeBounds.VqDq);
-                    upperBound.KY6z((zh1E)nodeBounds.kqDl);
+                    lowerBound.dYvH((zh1E)nodeBounds.Car);
+                    upperBound.KY6z((zh1E)nodeBounds.Cdr);
                     enumerator.fj57();
                 }
 
-                return new lqDV(lowerBound, upperBound);
+                return new Cons(lowerBound, upperBound);
             }
             double val = 4.71238898038469;
             double val2 = ih1s.kh1w(layouter.AjLS());
             lowerBound.TY6a(0.0, double.MaxValue, val - val2 / 2.0 - angle);
             upperBound.TY6a(0.0, double.MaxValue, val + val2 / 2.0 - angle);
-            return new lqDV(lowerBound, upperBound);
+            return new Cons(lowerBound, upperBound);
         }
 
-        internal virtual lqDV GetAngularRange(rAp6 node, rAp6 parent, double angle)
+        internal virtual Cons GetAngularRange(rAp6 node, rAp6 parent, double angle)
         {
             if (parent != null)
             {
-                lqDV range = this.GetNodeBounds(parent, node, angle, false);
-                double minAngle = gqw7.f((IConvertible)(double?)range.VqDq);
-                double maxAngle = gqw7.f((IConvertible)(double?)range.kqDl);
+                Cons range = this.GetNodeBounds(parent, node, angle, false);
+                double minAngle = gqw7.f((IConvertible)(double?)range.Car);
+                double maxAngle = gqw7.f((IConvertible)(double?)range.Cdr);
                 if (tree.vYUD(node) && tree.gYU8(node))
                 {
                     gqJh enumerator = tree.aYUs(node).iqsw();
                     while (enumerator.vj5N())
                     {
                         rAp6 child = enumerator.qjnJ;
-                        lqDV childRange = this.GetAngularRange(child, parent, angle);
-                        double num = gqw7.f((IConvertible)(double?)childRange.VqDq);
-                        double num2 = gqw7.f((IConvertible)(double?)childRange.kqDl);
+                        Cons childRange = this.GetAngularRange(child, parent, angle);
+                        double num = gqw7.f((IConvertible)(double?)childRange.Car);
+                        double num2 = gqw7.f((IConvertible)(double?)childRange.Cdr);
                         minAngle = Math.Min(minAngle, num);
                         maxAngle = Math.Max(maxAngle, num2);
                         enumerator.fj57();
                     }
                 }
-                return new lqDV(minAngle, maxAngle);
+                return new Cons(minAngle, maxAngle);
             }
             double val = 4.71238898038469;
             double val2 = ih1s.kh1w(layouter.AjLS());
             double lowerAngle = val - val2 / 2.0 - angle;
             double upperAngle = val + val2 / 2.0 - angle;
-            return new lqDV(lowerAngle, upperAngle);
+            return new Cons(lowerAngle, upperAngle);
         }
 
-        internal virtual lqDV GetNodeBounds(rAp6 center, rAp6 node, double angle, bool asSectors)
+        internal virtual Cons GetNodeBounds(rAp6 center, rAp6 node, double angle, bool asSectors)
         {
             zh1E lowerBound = new zh1E(0.0, double.MaxValue, double.MaxValue);
             zh1E upperBound = new zh1E(0.0, double.MaxValue, double.MinValue);
@@ -576,9 +576,9 @@ namespace qAP9
             fhpl centerLocation = graph.JjK9(center);
             double radius = this.GetOuterRadius(node, nodeLocation);
 
-            lqDV tangents = GetTangentPoints(centerLocation, nodeLocation, radius);
-            fhpl firstTangent = (fhpl)tangents.VqDq;
-            fhpl secondTangent = (fhpl)tangents.kqDl;
+            Cons tangents = GetTangentPoints(centerLocation, nodeLocation, radius);
+            fhpl firstTangent = (fhpl)tangents.Car;
+            fhpl secondTangent = (fhpl)tangents.Cdr;
             bool insideNode = (firstTangent == null);
             double lowerAngle, upperAngle;
             if (insideNode)
@@ -611,28 +611,28 @@ namespace qAP9
                 foreach (gAYd label in labels)
                 {
                     nhmK box = label.hjez.HjEM(label.CjeS.lj5o, graph.yj2l(node), label.djeQ);
-                    lqDV labelBounds = this.GetLabelBounds(box, centerLocation, firstTangent, secondTangent, lowerAngle, upperAngle, asSectors);
+                    Cons labelBounds = this.GetLabelBounds(box, centerLocation, firstTangent, secondTangent, lowerAngle, upperAngle, asSectors);
                     if (!asSectors)
                     {
-                        minAngle = Math.Min(minAngle, gqw7.f((IConvertible)(double?)labelBounds.VqDq));
-                        maxAngle = Math.Max(maxAngle, gqw7.f((IConvertible)(double?)labelBounds.kqDl));
+                        minAngle = Math.Min(minAngle, gqw7.f((IConvertible)(double?)labelBounds.Car));
+                        maxAngle = Math.Max(maxAngle, gqw7.f((IConvertible)(double?)labelBounds.Cdr));
                         continue;
                     }
-                    lowerBound.dYvH((zh1E)labelBounds.VqDq);
-                    upperBound.KY6z((zh1E)labelBounds.kqDl);
+                    lowerBound.dYvH((zh1E)labelBounds.Car);
+                    upperBound.KY6z((zh1E)labelBounds.Cdr);
                 }
 
                 lowerAngle = minAngle;
                 upperAngle = maxAngle;
             }
-            lqDV result = null;
+            Cons result = null;
             if (asSectors)
             {
-                result = new lqDV(lowerBound, upperBound);
+                result = new Cons(lowerBound, upperBound);
             }
             else
             {
-                result = new lqDV(lowerAngle, upperAngle);
+                result = new Cons(lowerAngle, upperAngle);
             }
             return result;
         }
@@ -657,7 +657,7 @@ namespace qAP9
             return num;
         }
 
-        private lqDV GetLabelBounds(nhmK box, fhpl center, fhpl firstTangent, fhpl secondTangent, double startAngle, double endAngle, bool asSectors)
+        private Cons GetLabelBounds(nhmK box, fhpl center, fhpl firstTangent, fhpl secondTangent, double startAngle, double endAngle, bool asSectors)
         {
             fhpl[] array = nhmK.uhmC(box);
             double num = double.MaxValue;
@@ -687,25 +687,25 @@ namespace qAP9
                 zh1E upperBound = new zh1E(0.0, double.MaxValue, double.MinValue);
                 lowerBound.TY6a(num, num2, num3);
                 upperBound.TY6a(num, num2, num4);
-                return new lqDV(lowerBound, upperBound);
+                return new Cons(lowerBound, upperBound);
             }
-            return new lqDV(num3, num4);
+            return new Cons(num3, num4);
         }
 
         /// <summary>
         /// Returns the tangent points on the circle with the given center and radius as seen from the given point.
         /// </summary>
-        private static lqDV GetTangentPoints(fhpl point, fhpl center, double radius)
+        private static Cons GetTangentPoints(fhpl point, fhpl center, double radius)
         {
             double num = 0.0001;
             double num2 = fhpl.Distance(point, center);
             if (num2 < radius)
             {
-                return new lqDV(null, null);
+                return new Cons(null, null);
             }
             if (num2 - radius < num)
             {
-                return new lqDV(point, point);
+                return new Cons(point, point);
             }
             double num3 = Math.Acos(radius / num2);
             double num4 = Math.Atan2(point.LhpO - center.LhpO, point.rhp3 - center.rhp3);
@@ -714,7 +714,7 @@ namespace qAP9
 
             fhpl val = new fhpl(center.rhp3 + radius * Math.Cos(alpha), center.LhpO + radius * Math.Sin(alpha));
             fhpl val2 = new fhpl(center.rhp3 + radius * Math.Cos(alpha2), center.LhpO + radius * Math.Sin(alpha2));
-            return new lqDV(val, val2);
+            return new Cons(val, val2);
         }
 
         /// <summary>
@@ -887,23 +887,23 @@ namespace qAP9
         /// <param name="children">The children of the parent</param>
         /// <param name="bounds">the lower and upper bounds for each child</param>
         /// <param name="angles">angles[i] is the gap to leave before child i</param>
-        private void PlaceChildren(rAp6[] children, lqDV[] bounds, double[] angles)
+        private void PlaceChildren(rAp6[] children, Cons[] bounds, double[] angles)
         {
             for (int i = 0; i < children.Length; i++)
             {
                 rAp6 child = children[i];
-                zh1E lowerBound = (zh1E)bounds[i + 1].VqDq;
+                zh1E lowerBound = (zh1E)bounds[i + 1].Car;
                 double distance = double.MaxValue;
                 for (int j = 0; j < i + 1; j++)
                 {
-                    zh1E previousBound = (zh1E)bounds[j].kqDl;
+                    zh1E previousBound = (zh1E)bounds[j].Cdr;
                     distance = Math.Min(distance, previousBound.UYvP(lowerBound));
                 }
                 double rotation = angles[i] - distance;
 
                 this.RotateChild(child, rotation, layouter.cjXk());
-                ((zh1E)bounds[i + 1].VqDq).pY68(rotation);
-                ((zh1E)bounds[i + 1].kqDl).pY68(rotation);
+                ((zh1E)bounds[i + 1].Car).pY68(rotation);
+                ((zh1E)bounds[i + 1].Cdr).pY68(rotation);
             }
         }
 

@@ -1061,7 +1061,7 @@ namespace qAP9 {
 					}
 					object groupId = groupIds.Get(edge);
 					rAp6 node = atSource ? edge.Source : edge.Target;
-					object key = new lqDV(groupId, node);
+					object key = new Cons(groupId, node);
 					Phhn group = (Phhn) groupsByKey[key];
 					if (group != null) {
 						group.Add(edge);

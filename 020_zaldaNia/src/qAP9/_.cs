@@ -561,7 +561,7 @@ if (scopeInfo != null)
 Lqf3 indices = info.d();
 if (indices == null || indices.rr())
 {
-scopeInfo[1] = lqDV.a((object) 0, (object) 0);
+scopeInfo[1] = Cons.Create((object) 0, (object) 0);
 }
 else
 {
@@ -580,7 +580,7 @@ if (!max.HasValue || gqw7.b((IConvertible) value) > gqw7.b((IConvertible) max))
 max = value;
 }
 }
-scopeInfo[1] = lqDV.a((object) min, (object) (lastIndex - gqw7.b((IConvertible) max)));
+scopeInfo[1] = Cons.Create((object) min, (object) (lastIndex - gqw7.b((IConvertible) max)));
 }
 }
 }

@@ -81,7 +81,7 @@ namespace qAP9
                 }
                 else
                 {
-                    groupId = lqDV.a(edge, atSource);
+                    groupId = Cons.Create(edge, atSource);
                 }
             }
 

@@ -833,7 +833,7 @@ namespace qAP9
 
                             if (i == null)
                             {
-                                i = lqDV.a(k, string.Concat(string.Empty, e.ToString()));
+                                i = Cons.Create(k, string.Concat(string.Empty, e.ToString()));
 
                                 e++;
 

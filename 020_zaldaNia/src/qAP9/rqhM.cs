@@ -308,14 +308,14 @@ namespace qAP9
 					if (bqhd)
 					{
 						object previous = CqhD;
-						CqhD = Fqh8 != null ? ((lqDV)Fqh8).kqDl : null;
-						Fqh8 = previous != null ? ((lqDV)previous).kqDl : null;
+						CqhD = Fqh8 != null ? ((Cons)Fqh8).Cdr : null;
+						Fqh8 = previous != null ? ((Cons)previous).Cdr : null;
 					}
 					else
 					{
 						object previous = CqhD;
-						CqhD = Fqh8 != null ? lqDV.a(Rl8D.TlI1, Fqh8) : null;
-						Fqh8 = previous != null ? lqDV.a(Rl8D.TlI1, previous) : null;
+						CqhD = Fqh8 != null ? Cons.Create(Rl8D.TlI1, Fqh8) : null;
+						Fqh8 = previous != null ? Cons.Create(Rl8D.TlI1, previous) : null;
 					}
 				}
 				base.cjtN(reversed);
@@ -381,8 +381,8 @@ namespace qAP9
 						object previous = Oqhf;
 						if (fqhZ)
 						{
-							Oqhf = fqhw != null ? ((lqDV)fqhw).kqDl : null;
-							fqhw = previous != null ? ((lqDV)previous).kqDl : null;
+							Oqhf = fqhw != null ? ((Cons)fqhw).Cdr : null;
+							fqhw = previous != null ? ((Cons)previous).Cdr : null;
 						}
 						else
 						{
@@ -395,8 +395,8 @@ namespace qAP9
 						object previous = Oqhf;
 						if (fqhZ)
 						{
-							Oqhf = fqhw != null ? lqDV.a(Rl8D.TlI1, fqhw) : null;
-							fqhw = previous != null ? lqDV.a(Rl8D.TlI1, previous) : null;
+							Oqhf = fqhw != null ? Cons.Create(Rl8D.TlI1, fqhw) : null;
+							fqhw = previous != null ? Cons.Create(Rl8D.TlI1, previous) : null;
 						}
 						else
 						{

@@ -1940,11 +1940,11 @@ namespace viewerDemo
         rAp6 targetPartition = partitionGraph.f(edge.Target);
         if (partitionGraph.a(sourcePartition).Count != 1 || partitionGraph.a(targetPartition).Count != 1)
         {
-          lqDV pair = new lqDV(sourcePartition, targetPartition);
+          Cons pair = new Cons(sourcePartition, targetPartition);
           Phhn group = (Phhn)edgesByPair[pair];
           if (group == null)
           {
-            pair = new lqDV(targetPartition, sourcePartition);
+            pair = new Cons(targetPartition, sourcePartition);
             group = (Phhn)edgesByPair[pair];
             if (group == null)
             {
@@ -1959,7 +1959,7 @@ namespace viewerDemo
       sizeCache = new Bqwq();
       for (IIterator it = pairs.ri(); it.HasNext();)
       {
-        lqDV pair = (lqDV)it.Next();
+        Cons pair = (Cons)it.Next();
         Phhn group = (Phhn)edgesByPair[pair];
         rAp6 first = null;
         rAp6 second = null;
@@ -2008,8 +2008,8 @@ namespace viewerDemo
         }
         if (first == null && second == null)
         {
-          first = (rAp6)pair.VqDq;
-          second = (rAp6)pair.kqDl;
+          first = (rAp6)pair.Car;
+          second = (rAp6)pair.Cdr;
         }
         fhpl firstCenter = partitionGraph.JjK9(first);
         fhpl secondCenter = partitionGraph.JjK9(second);

@@ -5,22 +5,22 @@ namespace qAP9
 	
 	/// <summary> This class is a Cons Pair.</summary>
 	[Serializable]
-	internal sealed class lqDV
+	internal sealed class Cons
 	{
 		/// <summary> The car part of this Cons</summary>
-		public readonly System.Object VqDq;
+		public readonly System.Object Car;
 		/// <summary> The cdr part of this Cons</summary>
-		public readonly System.Object kqDl;
+		public readonly System.Object Cdr;
 		
 		/// <summary> Generate new Cons object for a CAR-CDR Pair.
 		/// Keep in mind that this is not an "assoc list" style
 		/// container, since each object can have only one value associated
 		/// with it.
 		/// </summary>
-		public lqDV(System.Object car, System.Object cdr)
+		public Cons(System.Object car, System.Object cdr)
 		{
-			VqDq = car;
-			kqDl = cdr;
+			Car = car;
+			Cdr = cdr;
 		}
 		
 		/// <summary> An instance of Cons equals another object iff they are both
@@ -34,10 +34,10 @@ namespace qAP9
 			{
 				return true;
 			}
-			else if ((obj is lqDV))
+			else if ((obj is Cons))
 			{
-				lqDV s = (lqDV) obj;
-				return (VqDq == null?s.VqDq == null:VqDq.Equals(s.VqDq)) && (kqDl == null?s.kqDl == null:kqDl.Equals(s.kqDl));
+				Cons s = (Cons) obj;
+				return (Car == null?s.Car == null:Car.Equals(s.Car)) && (Cdr == null?s.Cdr == null:Cdr.Equals(s.Cdr));
 			}
 			
 			return false;
@@ -49,17 +49,17 @@ namespace qAP9
 		/// </summary>
 		public sealed override int GetHashCode()
 		{
-			if (VqDq != null)
+			if (Car != null)
 			{
-				if (kqDl != null)
+				if (Cdr != null)
 					// see Item 9 of Bloch's "Effective Java"
-					return VqDq.GetHashCode() ^ (int) (((uint) kqDl.GetHashCode()) >> 1);
+					return Car.GetHashCode() ^ (int) (((uint) Cdr.GetHashCode()) >> 1);
 				else
-					return VqDq.GetHashCode();
+					return Car.GetHashCode();
 			}
-			else if (kqDl != null)
+			else if (Cdr != null)
 				// see Item 9 of Bloch's "Effective Java"
-				return (int) (((uint) kqDl.GetHashCode()) >> 1);
+				return (int) (((uint) Cdr.GetHashCode()) >> 1);
 			else
 				return 666;
 		}
@@ -72,35 +72,35 @@ namespace qAP9
 		{
 			System.Text.StringBuilder s = new System.Text.StringBuilder(50);
 			s.Append('[');
-			s.Append(VqDq);
+			s.Append(Car);
 			s.Append(':');
-			s.Append(kqDl);
+			s.Append(Cdr);
 			s.Append(']');
 			return s.ToString();
 		}
 		
 		/// <summary> Factory method that "flattens" 2 objects into a cons pair.</summary>
-		public static System.Object a(System.Object first, System.Object second)
+		public static System.Object Create(System.Object first, System.Object second)
 		{
-			return new lqDV(first, second);
+			return new Cons(first, second);
 		}
 		
 		/// <summary> Factory method that "flattens" 3 objects into a pair of cons pairs.</summary>
-		public static System.Object a(System.Object first, System.Object second, System.Object third)
+		public static System.Object Create(System.Object first, System.Object second, System.Object third)
 		{
-			return new lqDV(first, new lqDV(second, third));
+			return new Cons(first, new Cons(second, third));
 		}
 		
 		/// <summary> Factory method that "flattens" 4 objects into a pair of cons pairs.</summary>
-		public static System.Object a(System.Object first, System.Object second, System.Object third, System.Object fourth)
+		public static System.Object Create(System.Object first, System.Object second, System.Object third, System.Object fourth)
 		{
-			return new lqDV(first, new lqDV(second, new lqDV(third, fourth)));
+			return new Cons(first, new Cons(second, new Cons(third, fourth)));
 		}
 		
 		/// <summary> Factory method that "flattens" 5 objects into a pair of cons pairs.</summary>
-		public static System.Object a(System.Object first, System.Object second, System.Object third, System.Object fourth, System.Object fifth)
+		public static System.Object Create(System.Object first, System.Object second, System.Object third, System.Object fourth, System.Object fifth)
 		{
-			return new lqDV(first, new lqDV(second, new lqDV(third, new lqDV(fourth, fifth))));
+			return new Cons(first, new Cons(second, new Cons(third, new Cons(fourth, fifth))));
 		}
 	}
 }
