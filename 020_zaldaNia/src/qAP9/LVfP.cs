@@ -55,7 +55,7 @@ namespace qAP9
 									factor = strength * strength / (gap * gap * distance);
 									break;
 								default:
-									factor = yVSm.a(strength / gap, forceModel) / distance;
+									factor = MathUtil.Power(strength / gap, forceModel) / distance;
 									break;
 							}
 

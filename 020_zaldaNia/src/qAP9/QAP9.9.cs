@@ -723,22 +723,22 @@ namespace qAP9
 
 		public virtual double kw()
 		{
-			return yVSm.a(graph.qAm8(), weightSum, weightSquareSum);
+			return MathUtil.StandardDeviation(graph.qAm8(), weightSum, weightSquareSum);
 		}
 
 		public virtual double kx()
 		{
-			return yVSm.a(graph.qAm8(), centerSum.l5(), centerSquareSum.l5());
+			return MathUtil.StandardDeviation(graph.qAm8(), centerSum.l5(), centerSquareSum.l5());
 		}
 
 		public virtual double ky()
 		{
-			return yVSm.a(graph.qAm8(), centerSum.l6(), centerSquareSum.l6());
+			return MathUtil.StandardDeviation(graph.qAm8(), centerSum.l6(), centerSquareSum.l6());
 		}
 
 		public virtual double kz()
 		{
-			return yVSm.a(graph.qAm8(), centerSum.l7(), centerSquareSum.l7());
+			return MathUtil.StandardDeviation(graph.qAm8(), centerSum.l7(), centerSquareSum.l7());
 		}
 
 		internal void RVDI()

@@ -14,7 +14,7 @@ namespace qAP9
 		public virtual iVIq cjJl(XV8d context, fVsQ element, DVIV result)
 		{
 			iVIq direction = context.lj();
-			result.m8(-direction.l7() * yVSm.a(element.nc(), this.exponent));
+			result.m8(-direction.l7() * MathUtil.Power(element.nc(), this.exponent));
 			return result;
 		}
 

@@ -58,7 +58,7 @@ namespace qAP9
 								factor = distance / (length * length);
 								break;
 							default:
-								factor = yVSm.a(distance / length, springModel) / distance;
+								factor = MathUtil.Power(distance / length, springModel) / distance;
 								break;
 						}
 

@@ -417,7 +417,7 @@ namespace qAP9
                     }
                     else
                     {
-                        factor = yVSm.a(spacing / gap, exponent) / distance;
+                        factor = MathUtil.Power(spacing / gap, exponent) / distance;
                     }
                     force.VjJ7(dx * factor, dy * factor, dz * factor);
                     cursor.fj57();
@@ -533,7 +533,7 @@ namespace qAP9
                     }
                     else
                     {
-                        factor = yVSm.a(distance / length, currentExponent) / distance;
+                        factor = MathUtil.Power(distance / length, currentExponent) / distance;
                     }
                     force.VjJ7(dx * factor, dy * factor, dz * factor);
                     edgeCursor.fj57();

@@ -795,7 +795,7 @@ namespace qAP9
 							factor = distance / (scale * scale);
 							break;
 						default:
-							factor = yVSm.a(distance / scale, exponent) / distance;
+							factor = MathUtil.Power(distance / scale, exponent) / distance;
 							break;
 					}
                     return factor * delta;
@@ -886,13 +886,13 @@ namespace qAP9
 								factor = spacing * spacing / (distance * distance * distance);
 								break;
 							default:
-								factor = yVSm.a(spacing / distance, exponent) / distance;
+								factor = MathUtil.Power(spacing / distance, exponent) / distance;
 								break;
 						}
                         return(delta * factor);
                     }
                     {
-						double penalty = yVSm.a(distance + spacing, exponent);
+						double penalty = MathUtil.Power(distance + spacing, exponent);
 						if (lineAfter)
 						{
 							return-penalty;
@@ -987,13 +987,13 @@ namespace qAP9
 								factor = spacing * spacing / (gap * gap * distance);
 								break;
 							default:
-								factor = yVSm.a(spacing / gap, exponent) / distance;
+								factor = MathUtil.Power(spacing / gap, exponent) / distance;
 								break;
 						}
                         return(delta * factor);
                     }
                     {
-						double penalty = yVSm.a(distance + radius + spacing, exponent);
+						double penalty = MathUtil.Power(distance + radius + spacing, exponent);
 						if (otherAfter)
 						{
 							return-penalty;
@@ -1498,7 +1498,7 @@ namespace qAP9
 									factor = distance / (radius * radius);
 									break;
 								default:
-									factor = yVSm.a(distance / radius, exponent) / distance;
+									factor = MathUtil.Power(distance / radius, exponent) / distance;
 									break;
 							}
 							force.VjJ7(dx * factor, dy * factor, dz * factor);
@@ -1678,7 +1678,7 @@ namespace qAP9
 									factor = overshoot * overshoot / (scale * scale * distance);
 									break;
 								default:
-									factor = yVSm.a(overshoot / scale, exponent) / distance;
+									factor = MathUtil.Power(overshoot / scale, exponent) / distance;
 									break;
 							}
 							if (parent.lt() > parent.lu())
@@ -1747,7 +1747,7 @@ namespace qAP9
 							factor = spacing * spacing / (gap * gap * distance);
 							break;
 						default:
-							factor = yVSm.a(spacing / gap, exponent) / distance;
+							factor = MathUtil.Power(spacing / gap, exponent) / distance;
 							break;
 					}
 					force.VjJ7(dx * factor, dy * factor, dz * factor);
@@ -1906,7 +1906,7 @@ namespace qAP9
 							factor = distance / (length * length);
 							break;
 						default:
-							factor = yVSm.a(distance / length, edgeExponent) / distance;
+							factor = MathUtil.Power(distance / length, edgeExponent) / distance;
 							break;
 					}
 					force.VjJ7(dx * factor, dy * factor, dz * factor);

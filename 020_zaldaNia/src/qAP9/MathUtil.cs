@@ -3,9 +3,9 @@ namespace qAP9
 	/// <summary>
 	/// Miscellaneous math stuff.
 	/// </summary>
-	internal class yVSm
+	internal class MathUtil
 	{
-		private yVSm()
+		private MathUtil()
 		{
 		}
 
@@ -15,7 +15,7 @@ namespace qAP9
 		/// <param name="value"> the base </param>
 		/// <param name="exponent"> the exponent must be non-negative </param>
 		/// <returns> the argument to the power of exponent </returns>
-		internal static double a(double value, int exponent)
+		internal static double Power(double value, int exponent)
 		{
 			while (true)
 			{
@@ -38,13 +38,13 @@ namespace qAP9
 				{
 					throw new System.ArgumentException("Negative exponents not allowed");
 				}
-				if (a((long) exponent))
+				if (IsEven((long) exponent))
 				{
 					value *= value;
 					exponent >>= 1;
 					continue;
 				}
-				return value * a(value * value, (exponent - 1) >> 1);
+				return value * Power(value * value, (exponent - 1) >> 1);
 			}
 		}
 
@@ -53,7 +53,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="value"> the integer to test </param>
 		/// <returns> <code>true</code> if it is odd, <code>false</code> otherwise </returns>
-		internal static bool b(long value)
+		internal static bool IsOdd(long value)
 		{
 			return (value & 1) == 1;
 		}
@@ -63,7 +63,7 @@ namespace qAP9
 		/// </summary>
 		/// <param name="value"> the integer to test </param>
 		/// <returns> <code>true</code> if it is even, <code>false</code> otherwise </returns>
-		internal static bool a(long value)
+		internal static bool IsEven(long value)
 		{
 			return (value & 1) == 0;
 		}
@@ -77,7 +77,7 @@ namespace qAP9
 		/// <param name="sum"> the sum of the samples </param>
 		/// <param name="sumOfSquares"> the sum of squared samples </param>
 		/// <returns> the standard deviation. </returns>
-		internal static double a(int samples, double sum, double sumOfSquares)
+		internal static double StandardDeviation(int samples, double sum, double sumOfSquares)
 		{
 			if (samples == 0 || samples == 1)
 			{
