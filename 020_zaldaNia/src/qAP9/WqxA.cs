@@ -15,11 +15,11 @@ namespace qAP9
 
 		private readonly LqyC graph;
 		private readonly sbyte bundlingPolicy;
-		private readonly Ihqn policy;
+		private readonly ExteriorEdgeDescriptor policy;
 		private fhpl center;
 		private cVfv layout;
 
-		internal WqxA(LqyC graph, sbyte bundlingPolicy, Ihqn policy)
+		internal WqxA(LqyC graph, sbyte bundlingPolicy, ExteriorEdgeDescriptor policy)
 		{
 			this.graph = graph;
 			this.bundlingPolicy = bundlingPolicy;
@@ -355,7 +355,7 @@ namespace qAP9
 			{
 				affectedEdges = new oqwb();
 			}
-			if (policy.MY0E() > 0)
+			if (policy.GetPreferredAngle() > 0)
 			{
 				AssignBundleAngles(metrics);
 			}
@@ -404,7 +404,7 @@ namespace qAP9
 				if (edgeCount > 1)
 				{
 					int maxBundle = GetMaxBundle(metrics, edgeIndices, list, list2);
-					double minAngle = ih1s.kh1w(policy.MY0E());
+					double minAngle = ih1s.kh1w(policy.GetPreferredAngle());
 					double angleStep;
 					bool skipFirst;
 					bool skipFirst2;
@@ -507,7 +507,7 @@ namespace qAP9
 		{
 			double bundleOffset = metrics.c(maxBundle);
 			fhpl location = graph.JjK9(node);
-			double radius = location.XhpR(center) + bundleOffset + a(policy.lY0b());
+			double radius = location.XhpR(center) + bundleOffset + a(policy.GetPreferredCurveLength());
 			nhpx direction = new nhpx(location, center);
 			direction.tYvc();
 			direction.EjfS(radius * 4);
@@ -580,7 +580,7 @@ namespace qAP9
 
 		private void RouteEdge(zaldaNia.Algorithms.Edge edge, bool flipped, double offset, double angleA, double angleB)
 		{
-			double smoothing = a(policy.lY0b());
+			double smoothing = a(policy.GetPreferredCurveLength());
 			fhpl sourceLocation = graph.JjK9(edge.Source);
 			fhpl sourcePoint = GetControlPoint(sourceLocation, offset, flipped, angleA);
 			fhpl targetLocation = graph.JjK9(edge.Target);
@@ -660,11 +660,11 @@ namespace qAP9
 
 		private double GetArcStep()
 		{
-			if (policy.lY0c() == 1)
+			if (policy.GetSmoothness() == 1)
 			{
 				return 3d;
 			}
-			return 3 + 47 * (1 - policy.lY0c());
+			return 3 + 47 * (1 - policy.GetSmoothness());
 		}
 
 		/// <summary>
@@ -720,7 +720,7 @@ namespace qAP9
 		{
 			nhpx direction = new nhpx(location, center);
 			double distance = direction.bjxM();
-			double radius = distance + offset + a(policy.lY0b());
+			double radius = distance + offset + a(policy.GetPreferredCurveLength());
 			direction.tYvc();
 			fhpl result;
 			if (angle == 0)
@@ -753,7 +753,7 @@ namespace qAP9
 			double c2x = end.X * 0.3333333333333333 + control.X * 0.6666666666666666;
 			double c2y = end.Y * 0.3333333333333333 + control.Y * 0.6666666666666666;
 			qqOh points = new qqOh();
-			double flatness = 1 + 10 * (1 - policy.lY0c());
+			double flatness = 1 + 10 * (1 - policy.GetSmoothness());
 			Subdivide(start.X, start.Y, c1x, c1y, c2x, c2y, end.X, end.Y, flatness, 10, points);
 			return points;
 		}
@@ -793,7 +793,7 @@ namespace qAP9
 		///  </summary>
 		internal class zqxm
 		{
-			private readonly Ihqn policy;
+			private readonly ExteriorEdgeDescriptor policy;
 			internal rAp6[] Bqx9;
 			private zaldaNia.Algorithms.Edge[] edgeOrder;
 			private int[] bundles;
@@ -804,7 +804,7 @@ namespace qAP9
 			private int maxBundle;
 			private double groupWidth;
 
-			internal zqxm(Phhn edges, Ihqn policy)
+			internal zqxm(Phhn edges, ExteriorEdgeDescriptor policy)
 			{
 				edgeOrder = edges.QhhI();
 				bundles = new int[edges.Count];
@@ -876,7 +876,7 @@ namespace qAP9
 			internal virtual void b(double width)
 			{
 				double bundleOffset = c(maxBundle);
-				double smoothing = WqxA.a(policy.lY0b());
+				double smoothing = WqxA.a(policy.GetPreferredCurveLength());
 				groupWidth = (width + bundleOffset + smoothing) * 2;
 			}
 
@@ -890,9 +890,9 @@ namespace qAP9
 			/// <returns>the bundle offset</returns>
 			internal virtual double c(int bundle)
 			{
-				double smoothing = WqxA.a(policy.lY0b());
+				double smoothing = WqxA.a(policy.GetPreferredCurveLength());
 				double bundleDistance = policy.QY3K();
-				double minDistance = policy.nY0N();
+				double minDistance = policy.GetCircleDistance();
 				return maxNodeRadius + Math.Max(0, minDistance - smoothing) + bundle * bundleDistance;
 			}
 

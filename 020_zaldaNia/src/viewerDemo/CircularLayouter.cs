@@ -41,7 +41,7 @@ namespace viewerDemo
     private iq4j edgeBundling;
     private bool bundlingActive;
     private sbyte edgeRoutingPolicy;
-    private Ihqn exteriorEdgeDescriptor;
+    private ExteriorEdgeDescriptor exteriorEdgeDescriptor;
     private dhqK defaultEdgeDescriptor;
     private sbyte starSubstructureStyle;
     private bool skipPartitionEdgeRouting = true;
@@ -53,7 +53,7 @@ namespace viewerDemo
     public CircularLayouter()
     {
       edgeBundling = new iq4j();
-      exteriorEdgeDescriptor = new Ihqn();
+      exteriorEdgeDescriptor = new ExteriorEdgeDescriptor();
       defaultEdgeDescriptor = new dhqK();
       switch (partitionLayoutStyle)
       {
@@ -316,7 +316,7 @@ namespace viewerDemo
     }
 
     /// <exception cref="ArgumentException">if value is <see langword="null"/>.</exception>
-    public virtual Ihqn ExteriorEdgeDescriptor
+    public virtual ExteriorEdgeDescriptor ExteriorEdgeDescriptor
     {
       get
       {

@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 namespace qAP9
 {
 	
-	public class Ihqn
+	public class ExteriorEdgeDescriptor
 	{
 		private bool enabled;
 
@@ -35,13 +35,13 @@ namespace qAP9
 		}
 
 		[SpecialName]
-		public virtual double MY0E()
+		public virtual double GetPreferredAngle()
 		{
 			return preferredAngle;
 		}
 
 		[SpecialName]
-		public virtual void YY0e(double angle)
+		public virtual void SetPreferredAngle(double angle)
 		{
 			if (angle < 0.0 || angle > 45.0)
 			{
@@ -51,13 +51,13 @@ namespace qAP9
 		}
 
 		[SpecialName]
-		public virtual double lY0b()
+		public virtual double GetPreferredCurveLength()
 		{
 			return preferredCurveLength;
 		}
 
 		[SpecialName]
-		public virtual void hY0i(double length)
+		public virtual void SetPreferredCurveLength(double length)
 		{
 			if (length < 0.0)
 			{
@@ -67,13 +67,13 @@ namespace qAP9
 		}
 
 		[SpecialName]
-		public virtual double nY0N()
+		public virtual double GetCircleDistance()
 		{
 			return circleDistance;
 		}
 
 		[SpecialName]
-		public virtual void AY07(double distance)
+		public virtual void SetCircleDistance(double distance)
 		{
 			if (distance < 0.0)
 			{
@@ -83,13 +83,13 @@ namespace qAP9
 		}
 
 		[SpecialName]
-		public virtual double lY0c()
+		public virtual double GetSmoothness()
 		{
 			return smoothness;
 		}
 
 		[SpecialName]
-		public virtual void fY0d(double value)
+		public virtual void SetSmoothness(double value)
 		{
 			if (value < 0.0 || value > 1.0)
 			{
