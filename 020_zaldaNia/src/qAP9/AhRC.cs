@@ -36,7 +36,7 @@ namespace qAP9
 				compNum.SetInt(nci.qjnJ,-1);
 				}
 
-			rqsR nl = new rqsR(graph.qAm8());
+			FixedCapacityStack nl = new FixedCapacityStack(graph.qAm8());
 
 			for (gqJh nci = graph.Vjbm(); nci.vj5N(); nci.fj57())
 				{
@@ -114,14 +114,14 @@ namespace qAP9
 		/// <param name="stack">The stack used for the search.</param>
 		/// <param name="compNum">The map that stores for each node the component number.</param>
 		/// <param name="component">The component number.</param>
-		private static void MarkComponent(rAp6 start, rqsR stack, NqCc compNum, int component)
+		private static void MarkComponent(rAp6 start, FixedCapacityStack stack, NqCc compNum, int component)
 			{
-			stack.a(start);
+			stack.Push(start);
 			compNum.SetInt(start, component);
 
-			while (!stack.f())
+			while (!stack.IsEmpty())
 				{
-				rAp6 v = (rAp6) stack.b();
+				rAp6 v = (rAp6) stack.Pop();
 
 				/* Traverse all the outgoing edges of v */
 				for (Edge e = v.GApt; e != null; e = e.gAyd)
@@ -130,7 +130,7 @@ namespace qAP9
 					if (compNum.GetInt(w) == -1)
 						{
 						compNum.SetInt(w, component);
-						stack.a(w);
+						stack.Push(w);
 						}
 					}
 
@@ -141,7 +141,7 @@ namespace qAP9
 					if (compNum.GetInt(w) == -1)
 						{
 						compNum.SetInt(w, component);
-						stack.a(w);
+						stack.Push(w);
 						}
 					}
 				}
@@ -473,9 +473,9 @@ namespace qAP9
       var number_a = new int[graph.qAm8()];    // dfs numbers, 0 for unvisited nodes
       var pred_last_of_a = new Edge[graph.qAm8()];
 
-      var nl = new rqsR(graph.qAm8());      // path stack
-      var roots = new rqsR(graph.qAm8());   // stack of component roots
-      var sl1 = new rqsR(graph.qAm8());     // component stack
+      var nl = new FixedCapacityStack(graph.qAm8());      // path stack
+      var roots = new FixedCapacityStack(graph.qAm8());   // stack of component roots
+      var sl1 = new FixedCapacityStack(graph.qAm8());     // component stack
 
       int numberCounter_i = 1;
       int componentCounter_i = 0;
@@ -487,14 +487,14 @@ namespace qAP9
           /*      ``NEW TREE'' */
           number_a[k] = numberCounter_i;
           numberCounter_i++;
-          nl.a(v);
+          nl.Push(v);
           isOnPath[k] = true;
-          roots.a(v);
-          sl1.a(v);
+          roots.Push(v);
+          sl1.Push(v);
           isInSTNM[k] = true;
 
-          while (!nl.f()) {
-            rAp6 w = (rAp6) nl.a();
+          while (!nl.IsEmpty()) {
+            rAp6 w = (rAp6) nl.Peek();
             int i = w.mApJ();
             Edge e;
             if (pred_last_of_a[i] == null)
@@ -503,14 +503,14 @@ namespace qAP9
             pred_last_of_a[i] = e;
 
             if ( e == null ) {
-              nl.b();
+              nl.Pop();
               isOnPath[i] = false;
 
-              if (w == roots.a()) {
+              if (w == roots.Peek()) {
                 /*  ``NEW COMPONENT'' */
-                roots.b();
-                while (!sl1.f() && number_a[i] <= number_a[((rAp6) sl1.a()).mApJ()]) {
-                  rAp6 lastV = (rAp6) sl1.b();
+                roots.Pop();
+                while (!sl1.IsEmpty() && number_a[i] <= number_a[((rAp6) sl1.Peek()).mApJ()]) {
+                  rAp6 lastV = (rAp6) sl1.Pop();
                   isInSTNM[lastV.mApJ()] = false;
                   compNum.SetInt(lastV, componentCounter_i);
                 }
@@ -523,11 +523,11 @@ namespace qAP9
               if (number_a[l] == 0) {
                 number_a[l] = numberCounter_i;
                 numberCounter_i++;
-                nl.a(f);
+                nl.Push(f);
                 isOnPath[l] = true;
-                sl1.a(f);
+                sl1.Push(f);
                 isInSTNM[l] = true;
-                roots.a(f);
+                roots.Push(f);
               } else {
                 bool merge;
                 if (isOnPath[l]) {
@@ -536,8 +536,8 @@ namespace qAP9
                   merge = number_a[l] < number_a[i] && isInSTNM[l];
                 }
                 if (merge) {
-                  while (number_a[l] < number_a[((rAp6) roots.a()).mApJ()]) {
-                    roots.b();
+                  while (number_a[l] < number_a[((rAp6) roots.Peek()).mApJ()]) {
+                    roots.Pop();
                   }
                 }
               }
@@ -573,7 +573,7 @@ namespace qAP9
       /// <summary>
       /// Gets the stack of the traversed edges.
       /// </summary>
-      internal rqsR shGh;
+      internal FixedCapacityStack shGh;
       
       /// <summary>
       /// Gets for each edge DataProvider which contains the biconnected component it is in.
@@ -605,7 +605,7 @@ namespace qAP9
       public override void Start(zaldaNia.Algorithms.Graph graph) {
         jhGq = new int[graph.yAmf()];
         YhGl = new int[graph.yAmf()];
-        shGh = new rqsR(graph.E);
+        shGh = new FixedCapacityStack(graph.E);
         base.Start(graph);
       }
 
@@ -614,11 +614,11 @@ namespace qAP9
       }
 
       protected override void ajNt(zaldaNia.Algorithms.Edge back, rAp6 node, bool treeEdge) {
-        shGh.a(back);
+        shGh.Push(back);
         if (!treeEdge) {
           if (back.gAy7()) {
             ohGR.SetInt(back,-1);
-            shGh.b();	
+            shGh.Pop();	
           } else {
             var v = back.jAye(node);
               jhGq[v.mApJ()] = System.Math.Min(jhGq[v.mApJ()],YhGl[node.mApJ()]);
@@ -634,12 +634,12 @@ namespace qAP9
         rAp6 sPI = ebci.jAye(v);
         
         if (jhGq[v.mApJ()] >= YhGl[sPI.mApJ()]) {			
-          while (shGh.a() != ebci) {
-            ohGR.SetInt(shGh.b(),AhGj);
+          while (shGh.Peek() != ebci) {
+            ohGR.SetInt(shGh.Pop(),AhGj);
           }
-          ohGR.SetInt(shGh.b(),AhGj);
+          ohGR.SetInt(shGh.Pop(),AhGj);
           AhGj++;
-          if (!shGh.f()) {
+          if (!shGh.IsEmpty()) {
             ChGG.SetBool(sPI,true);
           } else if (!RhGP) {
             RhGP = true;			

@@ -274,11 +274,11 @@ namespace qAP9
 							}
 						}
 					}
-					rqsR queue = new rqsR(this.graph.qAm8());
-					queue.a(target);
-					while (!queue.f())
+					FixedCapacityStack queue = new FixedCapacityStack(this.graph.qAm8());
+					queue.Push(target);
+					while (!queue.IsEmpty())
 					{
-						rAp6 n = (rAp6)queue.b();
+						rAp6 n = (rAp6)queue.Pop();
 						Edge treeEdge = (Edge)this.treeEdges.Get(n);
 						this.outer.BuildHeap(n.mApJ(), treeEdge == null ? - 1 : treeEdge.Target.mApJ());
 						for (Edge e = n.CApn; e != null; e = e.cAyg)
@@ -286,7 +286,7 @@ namespace qAP9
 							rAp6 child = e.Source;
 							if (this.treeEdges.Get(child) == (object)e)
 							{
-								queue.a(child);
+								queue.Push(child);
 							}
 						}
 					}

@@ -1632,20 +1632,20 @@ namespace qAP9
             public virtual qqOh a()
             {
                 var items = new qqOh();
-                var stack = new rqsR(count);
+                var stack = new FixedCapacityStack(count);
                 var node = root;
                 while (true)
                 {
                     while (node != null)
                     {
-                        stack.a(node);
+                        stack.Push(node);
                         node = node.JAxt;
                     }
-                    if (stack.f())
+                    if (stack.IsEmpty())
                     {
                         return items;
                     }
-                    node = (lAxr)stack.b();
+                    node = (lAxr)stack.Pop();
                     items.Add(node.tAxs);
                     node = node.cAxL;
                 }

@@ -6,7 +6,7 @@ namespace qAP9
 	/// <summary>
 	/// Stack with a fixed capacity.
 	/// </summary>
-	internal class rqsR
+	internal class FixedCapacityStack
 	{
 		// This implementation keeps the position in the array where
 		// the top of the stack lies, and an array which holds
@@ -18,7 +18,7 @@ namespace qAP9
 		/// Builds a stack with the given size.
 		/// </summary>
 		/// <param name="capacity">Its size</param>
-		public rqsR(int capacity)
+		public FixedCapacityStack(int capacity)
 		{
 			items = new System.Object[capacity];
 			top = - 1;
@@ -28,7 +28,7 @@ namespace qAP9
 		/// Returns the top of the stack to the user.
 		/// </summary>
 		/// <returns>The object on the top of the stack</returns>
-		public virtual System.Object a()
+		public virtual System.Object Peek()
 		{
 			return items[top];
 		}
@@ -37,7 +37,7 @@ namespace qAP9
 		/// Returns the top of the stack and removes it from the stack.
 		/// </summary>
 		/// <returns>The object on the top of the stack</returns>
-		public virtual System.Object b()
+		public virtual System.Object Pop()
 		{
 			return items[top--];
 		}
@@ -46,7 +46,7 @@ namespace qAP9
 		/// Places the object value on the top of the stack.
 		/// </summary>
 		/// <param name="value">Object value to add</param>
-		public virtual void a(System.Object value)
+		public virtual void Push(System.Object value)
 		{
 			items[++top] = value;
 		}
@@ -54,7 +54,7 @@ namespace qAP9
 		/// <summary>
 		/// Removes all items from the stack.
 		/// </summary>
-		public virtual void c()
+		public virtual void Clear()
 		{
 			top = - 1;
 		}
@@ -63,7 +63,7 @@ namespace qAP9
 		/// Returns the number of elements on the stack
 		/// </summary>
 		/// <returns>the size of the stack.</returns>
-        public virtual int d()
+        public virtual int Size()
 		{
 			return (top + 1);
 		}
@@ -73,7 +73,7 @@ namespace qAP9
 		/// stack. The stack may grow to this number of elements and not more.
 		/// </summary>
 		/// <returns>the capacity of the stack.</returns>
-        public virtual int e()
+        public virtual int Capacity()
 		{
 			return items.Length;
 		}
@@ -83,7 +83,7 @@ namespace qAP9
 		/// </summary>
 		/// <returns>if the stack is empty.</returns>
         [System.Runtime.CompilerServices.SpecialName]
-        public virtual bool f()
+        public virtual bool IsEmpty()
 		{
 			return top < 0;
 		}
