@@ -1133,14 +1133,14 @@ namespace qAP9 {
 					this.partitionSupport.a(this.layers, this.nodePositions);
 				}
 				int[] bestPositions = new int[this.nodePositions.Length];
-				cq6o best = this.Optimize(random);
+				SolutionState best = this.Optimize(random);
 				this.CopyPositions(this.nodePositions, bestPositions);
-				if (this.HasTimeLeft() && best.c()) {
+				if (this.HasTimeLeft() && best.HasCost()) {
 					int rounds = this.subgraphSupport == null ? this.randomizationRounds : Math.Min(this.randomizationRounds, 50);
-					int lastImprovement = best.a() == 0d ? -1 : rounds;
+					int lastImprovement = best.PrimaryCost() == 0d ? -1 : rounds;
 					int extraRounds = this.GetExtraRounds();
 					for (int round = 0; round < rounds; round++) {
-						if (!this.HasTimeLeft() || !best.c() || round > lastImprovement + extraRounds) {
+						if (!this.HasTimeLeft() || !best.HasCost() || round > lastImprovement + extraRounds) {
 							break;
 						}
 						if ((round & 3) >= 2) {
@@ -1202,11 +1202,11 @@ namespace qAP9 {
 						if (this.partitionSupport != null) {
 							this.partitionSupport.a(this.layers, this.nodePositions);
 						}
-						cq6o current = this.Optimize(random);
-						if (current.a(best)) {
+						SolutionState current = this.Optimize(random);
+						if (current.IsBetterThan(best)) {
 							this.CopyPositions(this.nodePositions, bestPositions);
 							best = current;
-							if (best.a() == 0d) {
+							if (best.PrimaryCost() == 0d) {
 								lastImprovement = round;
 							}
 						}
@@ -1376,10 +1376,10 @@ namespace qAP9 {
 			this.UpdatePositions();
 		}
 
-		private cq6o Optimize(hqDO random) {
+		private SolutionState Optimize(hqDO random) {
 			bool improved = false;
-			cq6o best = new cq6o();
-			cq6o current = null;
+			SolutionState best = new SolutionState();
+			SolutionState current = null;
 			if (this.abortHandler.nYq9()) {
 				return best;
 			}
@@ -1387,20 +1387,20 @@ namespace qAP9 {
 			bool downward = random.d();
 			int equalRounds = 0;
 			int worseRounds = 0;
-			while (worseRounds < 2 && equalRounds < 6 && best.c()) {
+			while (worseRounds < 2 && equalRounds < 6 && best.HasCost()) {
 				current = this.Sweep(downward);
-				if (current.a(best)) {
+				if (current.IsBetterThan(best)) {
 					best = current;
 					improved = true;
 					this.CopyPositions(this.nodePositions, saved);
-				} else if (!best.a(current)) {
+				} else if (!best.IsBetterThan(current)) {
 					equalRounds++;
 				} else {
 					worseRounds++;
 				}
 				downward = !downward;
 			}
-			if (improved && best.a(current)) {
+			if (improved && best.IsBetterThan(current)) {
 				this.RestorePositions(saved);
 			}
 			return best;
@@ -1426,7 +1426,7 @@ namespace qAP9 {
 			}
 		}
 
-		private cq6o Sweep(bool downward) {
+		private SolutionState Sweep(bool downward) {
 			Vqa3 context = new Vqa3();
 			if (this.markedNodeCount <= 0) {
 				if (downward) {
@@ -1461,10 +1461,10 @@ namespace qAP9 {
 			return this.Evaluate();
 		}
 
-		private cq6o Evaluate() {
+		private SolutionState Evaluate() {
 			double result = this.CountCrossings();
 			int b = ((this.constraintEvaluator != null) ? this.constraintEvaluator.e() : 0);
-			return new cq6o(result, b);
+			return new SolutionState(result, b);
 		}
 
 		private void SweepMarkedLayer(bool downward, int layerIndex, qqOh layer, qqOh neighborLayer, float[] weights, int[] positions, pVhg data, Vqa3 context) {

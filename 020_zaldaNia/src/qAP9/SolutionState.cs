@@ -4,25 +4,25 @@ namespace qAP9
 	/// <summary>
 	/// State of a solution, consisting of a primary cost and a secondary count. 
 	/// </summary>
-	internal class cq6o
+	internal class SolutionState
 	{
 		
 		private readonly double primaryCost;
 		private readonly int secondaryCost;
 
-		internal cq6o() : this(double.MaxValue, int.MaxValue)
+		internal SolutionState() : this(double.MaxValue, int.MaxValue)
 		{
 		}
-		internal cq6o(double primary, int secondary)
+		internal SolutionState(double primary, int secondary)
 		{
 			primaryCost = primary;
 			secondaryCost = secondary;
 		}
-		internal virtual double a()
+		internal virtual double PrimaryCost()
 		{
 			return primaryCost;
 		}
-		internal virtual int b()
+		internal virtual int SecondaryCost()
 		{
 			return secondaryCost;
 		}
@@ -31,12 +31,12 @@ namespace qAP9
 		/// </summary>
 		/// <param name="other">the state to compare with </param>
 		/// <returns> true iff this is better than other. </returns>
-		internal virtual bool a(cq6o other)
+		internal virtual bool IsBetterThan(SolutionState other)
 		{
 			return primaryCost < other.primaryCost || primaryCost == other.primaryCost && secondaryCost < other.secondaryCost;
 		}
 		
-		internal virtual bool c()
+		internal virtual bool HasCost()
 		{
 			return primaryCost > 0 || secondaryCost > 0;
 		}
