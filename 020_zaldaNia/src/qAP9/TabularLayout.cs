@@ -11,10 +11,10 @@ namespace qAP9 {
   public class TabularLayout : jAYF {
 
     [NotNull]
-    public static readonly ThhK<tlUo> NODE_LAYOUT_DESCRIPTOR_DP_KEY =
-        new ThhK<tlUo>(typeof(TabularLayout), "TabularLayout", "NodeLayoutDescriptorDpKey");
+    public static readonly ThhK<NodeLayoutDescriptor> NODE_LAYOUT_DESCRIPTOR_DP_KEY =
+        new ThhK<NodeLayoutDescriptor>(typeof(TabularLayout), "TabularLayout", "NodeLayoutDescriptorDpKey");
 
-    private tlUo descriptor;
+    private NodeLayoutDescriptor descriptor;
     private IDataProvider nodeLayoutDescriptors;
     private TlUd placement;
     private IComparer<object> nodeComparer;
@@ -30,7 +30,7 @@ namespace qAP9 {
     private long maximumDuration = long.MaxValue;
 
     public TabularLayout() {
-      descriptor = new tlUo();
+      descriptor = new NodeLayoutDescriptor();
     }
 
     /// <summary>
@@ -57,7 +57,7 @@ namespace qAP9 {
     /// Specifies the node layout descriptor used for all nodes that have no individual descriptor.
     /// </summary>
     [NotNull]
-    public virtual tlUo DefaultNodeLayoutDescriptor {
+    public virtual NodeLayoutDescriptor DefaultNodeLayoutDescriptor {
       get { return descriptor; }
       set {
         if (value == null) {
@@ -763,9 +763,9 @@ namespace qAP9 {
       }
     }
 
-    private tlUo GetNodeLayoutDescriptor(rAp6 node) {
+    private NodeLayoutDescriptor GetNodeLayoutDescriptor(rAp6 node) {
       if (nodeLayoutDescriptors != null && nodeLayoutDescriptors.Get(node) != null) {
-        return (tlUo)nodeLayoutDescriptors.Get(node);
+        return (NodeLayoutDescriptor)nodeLayoutDescriptors.Get(node);
       }
       return descriptor;
     }

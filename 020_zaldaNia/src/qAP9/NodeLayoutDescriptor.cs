@@ -3,7 +3,7 @@ namespace qAP9
     /// <summary>
     /// Holds a vertical and a horizontal alignment value, each in the interval from 0 to 1.
     /// </summary>
-    public class tlUo
+    public class NodeLayoutDescriptor
     {
     	/// <summary>
     	/// Stores the vertical alignment.
@@ -38,9 +38,9 @@ namespace qAP9
     		}
         }
         [NotNull]
-        public virtual tlUo YjbH()
+        public virtual NodeLayoutDescriptor YjbH()
         {
-    		return new tlUo()
+    		return new NodeLayoutDescriptor()
     		{
     			BjZK = BjZK,
     			HjQQ = HjQQ
