@@ -825,7 +825,7 @@ namespace qAP9
 		}
 
 		[NotNull]
-		public virtual IlIg CreateIncrementalHintsFactory()
+		public virtual IIncrementalHintsFactory CreateIncrementalHintsFactory()
 		{
 			return CoreLayouter.tY11();
 		}

@@ -1,6 +1,6 @@
 namespace qAP9
 {
-  public interface IlIg
+  public interface IIncrementalHintsFactory
   {
     [NotNull]
     object xYm0([NotNull] object forNodeId);
