@@ -6,9 +6,9 @@ namespace qAP9
 {
 	class BVRK
 	{
-		internal static qqwN a(LqyC graph, kVHG selection, WVqK.UVqD area, fhpl reference, bool useAxisDistance, double margin)
+		internal static ISortedSet a(LqyC graph, kVHG selection, WVqK.UVqD area, fhpl reference, bool useAxisDistance, double margin)
 		{
-			qqwN pathsAlongLine = new vqZ3(XVH0.qVHw.hVHZ);
+			ISortedSet pathsAlongLine = new vqZ3(XVH0.qVHw.hVHZ);
 
 			DqDb selectionBounds = VlAI.slVu(graph, selection.c());
 			DqDb graphBounds = ComputeBounds(graph, selection);

@@ -203,7 +203,7 @@ namespace qAP9
 				}
 			}
 			ElementGroup others = new ElementGroup(this, otherNodes, otherNodes, true, relevantItems);
-			qqwN lines = component.m();
+			ISortedSet lines = component.m();
 			bool placed = false;
 			if (lines != null && !mqf8.b<object>((ICollection<object>)lines)) {
 				Candidate candidate = FindPositionNearLines(group, others, context, lines, component.h());
@@ -305,7 +305,7 @@ namespace qAP9
 			return gqw7.a(System.Math.Floor(System.Math.Max(5d * cellSize + totalWidth / MaxCellsPerDimension, 5d * cellSize + totalHeight / MaxCellsPerDimension)));
 		}
 
-		private Candidate FindPositionNearLines(ElementGroup group, ElementGroup others, lVhS context, qqwN lines, bool horizontalOnly) {
+		private Candidate FindPositionNearLines(ElementGroup group, ElementGroup others, lVhS context, ISortedSet lines, bool horizontalOnly) {
 			vAxE bounds = group.GetBounds();
 			double oldGridSize = gridSize;
 			if (adaptiveGridSize) {
@@ -349,7 +349,7 @@ namespace qAP9
 		/// Converts the guide lines to grid coordinates. The first list holds the lines within the search radius,
 		/// the second one the lines within the snap distance.
 		/// </summary>
-		private qqOh[] ConvertLines(int maxRadius, qqwN lines, int centerX, int centerY) {
+		private qqOh[] ConvertLines(int maxRadius, ISortedSet lines, int centerX, int centerY) {
 			qqOh[] result = new qqOh[2];
 			result[0] = new qqOh();
 			result[1] = new qqOh();

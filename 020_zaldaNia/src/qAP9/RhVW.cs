@@ -917,7 +917,7 @@ namespace qAP9
                 }
                 if (!added)
                 {
-                    NodeGroup group = (NodeGroup)queue.r9();
+                    NodeGroup group = (NodeGroup)queue.First();
                     queue.Remove(group);
                     AddGroup(group, result);
                 }

@@ -30,13 +30,13 @@ namespace qAP9
 		/// <summary>
 		/// Executes the layout on the given <see cref="LqyC"/>.
 		/// </summary>
-		public virtual qqwN a(LqyC graph, kVHG timeGraph, System.Collections.Generic.ISet<object> nodes, fhpl anchor, bool direct)
+		public virtual ISortedSet a(LqyC graph, kVHG timeGraph, System.Collections.Generic.ISet<object> nodes, fhpl anchor, bool direct)
 		{
 			Phhn edges = timeGraph.j();
 
 			UVqD bounds = this.ComputeBounds(graph, timeGraph, nodes, edges, anchor);
 
-			qqwN result;
+			ISortedSet result;
 			if (direct)
 			{
 				result = BVRK.a(graph, timeGraph, bounds, anchor, true, this.spacing);

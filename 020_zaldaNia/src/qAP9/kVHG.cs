@@ -28,7 +28,7 @@ namespace qAP9 {
 
         private ISet<object> nodeSet;
 
-        private qqwN data;
+        private ISortedSet data;
 
         private DqDb cachedBounds;
 
@@ -119,11 +119,11 @@ namespace qAP9 {
             return nodes.Count;
         }
 
-        public virtual qqwN m() {
+        public virtual ISortedSet m() {
             return data;
         }
 
-        internal virtual void a(qqwN value) {
+        internal virtual void a(ISortedSet value) {
             data = value;
         }
 

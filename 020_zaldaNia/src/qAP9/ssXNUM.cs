@@ -973,7 +973,7 @@ namespace qAP9
 			}
 		}
 	}
-	internal class TreeSet : Hqfh, qqwN, ISet<object>, ICollection<object>, IEnumerable<object>, IEnumerable, ICloneable
+	internal class TreeSet : Hqfh, ISortedSet, ISet<object>, ICollection<object>, IEnumerable<object>, IEnumerable, ICloneable
 	{
 		private static readonly object Present = new object();
 
@@ -994,7 +994,7 @@ namespace qAP9
 			map = new TreeMap(comparer);
 		}
 
-		public TreeSet(qqwN sortedSet) : this(sortedSet.r8())
+		public TreeSet(ISortedSet sortedSet) : this(sortedSet.GetComparer())
 		{
 			ro(sortedSet);
 		}
@@ -1021,17 +1021,17 @@ namespace qAP9
 			return map.ContainsKey(o);
 		}
 
-		public virtual IComparer<object> r8()
+		public virtual IComparer<object> GetComparer()
 		{
 			return map.GetComparer();
 		}
 
-		public virtual object r9()
+		public virtual object First()
 		{
 			return map.FirstKey();
 		}
 
-		public virtual object sa()
+		public virtual object Last()
 		{
 			return map.LastKey();
 		}

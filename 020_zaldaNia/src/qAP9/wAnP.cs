@@ -2365,7 +2365,7 @@ namespace qAP9
             {
                 WVqK finder = new WVqK();
                 finder.a(System.Math.Max((double)minimumNodeDistance, routingDistance));
-                qqwN candidates = finder.a(graph, component, placed, new fhpl(x, y), Mjcr());
+                ISortedSet candidates = finder.a(graph, component, placed, new fhpl(x, y), Mjcr());
                 component.a(candidates);
                 if (candidates.Count > 0)
                 {
@@ -2398,7 +2398,7 @@ namespace qAP9
                 {
                     region = new WVqK.UVqD(-10000.0d, -10000.0d, 30000.0d, 30000.0d, position);
                 }
-                qqwN routes = BVRK.a(graph, component, region, position, false, System.Math.Max((double)minimumNodeDistance, routingDistance));
+                ISortedSet routes = BVRK.a(graph, component, region, position, false, System.Math.Max((double)minimumNodeDistance, routingDistance));
                 component.a(routes);
                 return new fhpl(x, y);
             }
@@ -2408,7 +2408,7 @@ namespace qAP9
             if (gridSpacing > 0 && gridBounds != null)
             {
                 int scale = 100;
-                qqwN lines = new vqZ3(XVH0.qVHw.hVHZ);
+                ISortedSet lines = new vqZ3(XVH0.qVHw.hVHZ);
                 double left = gridBounds.X;
                 double right = gridBounds.X + gridBounds.Width;
                 double top = gridBounds.Y;
