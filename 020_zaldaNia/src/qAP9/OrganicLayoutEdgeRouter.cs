@@ -693,18 +693,18 @@ namespace qAP9
         internal static IComparer<object> CreateDefaultComparer(ProxyGroup group)
         {
             LqyC graph = group.Graph;
-            YVrf comparer = new pVtL(graph);
+            ChainedComparer comparer = new pVtL(graph);
             IDataProvider componentIds = graph.ijb7(ElHJ.QlHL);
             if (componentIds != null)
             {
                 HVts componentComparer = new HVts(graph, componentIds);
-                componentComparer.a(comparer);
+                componentComparer.SetNextComparer(comparer);
                 comparer = componentComparer;
             }
             if (!mqf8.b((ICollection<object>) group.PortGroups))
             {
-                YVrf portComparer = new jVtC(group);
-                portComparer.a(comparer);
+                ChainedComparer portComparer = new jVtC(group);
+                portComparer.SetNextComparer(comparer);
                 comparer = portComparer;
             }
             return comparer;

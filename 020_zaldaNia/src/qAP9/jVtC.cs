@@ -2,7 +2,7 @@ using zaldaNia.Algorithms;
 
 namespace qAP9
 {
-	internal class jVtC : YVrf
+	internal class jVtC : ChainedComparer
 	{
 		private readonly IDataProvider groupIndices;
 
@@ -42,9 +42,9 @@ namespace qAP9
 		public override int Compare(object x, object y)
 		{
 			int result = ((groupIndices != null) ? aA0I.a(groupIndices.GetInt(x), groupIndices.GetInt(y)) : 0);
-			if (result == 0 && a() != null)
+			if (result == 0 && GetNextComparer() != null)
 			{
-				return a().Compare(x, y);
+				return GetNextComparer().Compare(x, y);
 			}
 			return result;
 		}

@@ -4,7 +4,7 @@ using zaldaNia.Algorithms.Geometry;
 
 namespace qAP9
 {
-	internal class pVtL : YVrf
+	internal class pVtL : ChainedComparer
 	{
 		private readonly LqyC graph;
 
@@ -28,15 +28,15 @@ namespace qAP9
 			{
 				return 1;
 			}
-			if (a() == null)
+			if (GetNextComparer() == null)
 			{
 				return 0;
 			}
-			return a().Compare(x, y);
+			return GetNextComparer().Compare(x, y);
 		}
 	}
 
-	internal class HVts : YVrf
+	internal class HVts : ChainedComparer
 	{
 		private static readonly object NullType = "NodeTypeComparator.NullType";
 		private readonly IDataProvider typeIndices;
@@ -101,9 +101,9 @@ namespace qAP9
 		public override int Compare(object x, object y)
 		{
 			int result = ((typeIndices != null) ? aA0I.a(typeIndices.GetInt(x), typeIndices.GetInt(y)) : 0);
-			if (result == 0 && a() != null)
+			if (result == 0 && GetNextComparer() != null)
 			{
-				return a().Compare(x, y);
+				return GetNextComparer().Compare(x, y);
 			}
 			return result;
 		}
