@@ -601,7 +601,7 @@ namespace qAP9
 				{
 					rAp6 node = nc.qjnJ;
 					oVhv data = layoutData.rjgw(node);
-					if (data.Wjg7 == KlD9.GroupBegin && isBusDummy(data.kjge()))
+					if (data.Wjg7 == HierarchicNodeType.GroupBegin && isBusDummy(data.kjge()))
 					{
 						layerHasBusDummy[i] = true;
 					}
@@ -636,27 +636,27 @@ namespace qAP9
 			{
 				rAp6 node = (rAp6)cell.AhGX;
 				oVhv data = layoutData.rjgw(node);
-				KlD9 type = data.Wjg7;
+				HierarchicNodeType type = data.Wjg7;
 				if (bus == null)
 				{
-					if (type == KlD9.GroupBegin && isBusDummy(data.kjge()))
+					if (type == HierarchicNodeType.GroupBegin && isBusDummy(data.kjge()))
 					{
 						bus = getBus(data.kjge());
 						cells = new qqOh();
 					}
 				}
-				else if (type == KlD9.GroupEnd)
+				else if (type == HierarchicNodeType.GroupEnd)
 				{
 					reorderBusCells(layer, bus, cells, anchor);
 					bus = null;
 					anchor = null;
 					cells = null;
 				}
-				else if (type == KlD9.Normal)
+				else if (type == HierarchicNodeType.Normal)
 				{
 					cells.Add(cell);
 				}
-				else if (type == KlD9.GroupLayerDummy)
+				else if (type == HierarchicNodeType.GroupLayerDummy)
 				{
 					anchor = cell;
 				}

@@ -245,7 +245,7 @@ namespace qAP9
 				return Rl8D.hlI2.YlIb;
 			}
 
-			public abstract KlD9 Vjgk();
+			public abstract HierarchicNodeType Vjgk();
 
 			public NlyK qjgI()
 			{
@@ -382,9 +382,9 @@ namespace qAP9
 				return this.kind;
 			}
 
-			public override KlD9 Vjgk()
+			public override HierarchicNodeType Vjgk()
 			{
-				return KlD9.Normal;
+				return HierarchicNodeType.Normal;
 			}
 
 			public override HhGx ljgM()

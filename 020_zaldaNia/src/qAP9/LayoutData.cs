@@ -46,7 +46,7 @@ namespace qAP9
         oVhv Kjr8(rAp6 p0, rAp6 p1, zaldaNia.Algorithms.Edge p2);
         oVhv jjrL(rAp6 p0, zaldaNia.Algorithms.Edge p1, NlyK p2 = null);
         oVhv ajrZ(rAp6 p0, object p1, bool p2);
-        rAp6 ajrI(rAp6 p0, UVhs p1, KlD9 p2);
+        rAp6 ajrI(rAp6 p0, UVhs p1, HierarchicNodeType p2);
         rAp6 fjrf();
         EqhX ljra(zaldaNia.Algorithms.Edge p0);
         EqhX ajrt(zaldaNia.Algorithms.Edge p0);

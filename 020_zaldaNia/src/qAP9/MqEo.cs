@@ -75,7 +75,7 @@ namespace qAP9
 					oVhv data = dataProvider.rjgw(node);
 					if (lane >= 0)
 					{
-						if (data.Wjg7 != KlD9.GroupBegin)
+						if (data.Wjg7 != HierarchicNodeType.GroupBegin)
 						{
 							currentLane = System.Math.Max(currentLane, lane);
 						}
@@ -118,25 +118,25 @@ namespace qAP9
 					rAp6 node = (rAp6) cell.AhGX;
 					oVhv data = dataProvider.rjgw(node);
 					int index = node.mApJ();
-					KlD9 type = data.Wjg7;
+					HierarchicNodeType type = data.Wjg7;
 					if (laneIndices[index] >= 0)
 					{
 						lastLane = laneIndices[index];
 						MqEo.ApplyPreferredMax(pendingAfter, ranges, lastLane);
 						pendingAfter.Clear();
-						if (type == KlD9.GroupBegin || type == KlD9.GroupEnd)
+						if (type == HierarchicNodeType.GroupBegin || type == HierarchicNodeType.GroupEnd)
 						{
 							enclosingLane = lastLane;
 							MqEo.ApplyRequiredMax(pendingEnclosing, ranges, enclosingLane);
 							pendingEnclosing.Clear();
 						}
 					}
-					else if (type == KlD9.GroupBegin || type == KlD9.GroupEnd)
+					else if (type == HierarchicNodeType.GroupBegin || type == HierarchicNodeType.GroupEnd)
 					{
 						rAp6 owner = data.kjge();
 						MqEo.LaneRange range = MqEo.GetRange(owner, ranges);
 						range.AddNode(node);
-						if (type == KlD9.GroupBegin)
+						if (type == HierarchicNodeType.GroupBegin)
 						{
 							range.RaisePreferredMin(lastLane);
 							range.RaiseRequiredMin(enclosingLane);

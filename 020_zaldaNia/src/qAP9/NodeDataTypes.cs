@@ -45,7 +45,7 @@ namespace qAP9
                 return this.originalNode;
             }
 
-            public abstract KlD9 Vjgk();
+            public abstract HierarchicNodeType Vjgk();
 
             public virtual Edge Yjgo()
             {
@@ -163,9 +163,9 @@ namespace qAP9
                 return this.descriptor;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return (KlD9)this.type;
+                return (HierarchicNodeType)this.type;
             }
         }
 
@@ -192,9 +192,9 @@ namespace qAP9
                 return this.descriptor;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.Normal;
+                return HierarchicNodeType.Normal;
             }
 
             public override HhGx ljgM()
@@ -296,9 +296,9 @@ namespace qAP9
                 this.edge = edge;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.SourceGroup;
+                return HierarchicNodeType.SourceGroup;
             }
 
             public override rAp6 ujgg()
@@ -327,9 +327,9 @@ namespace qAP9
                 return this.edge;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.Bend;
+                return HierarchicNodeType.Bend;
             }
 
             public virtual qqOh GetEdgeList()
@@ -357,9 +357,9 @@ namespace qAP9
                 return this.edge;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.PortGroup;
+                return HierarchicNodeType.PortGroup;
             }
 
             public virtual sbyte GetFlag()
@@ -556,9 +556,9 @@ namespace qAP9
                 return this.inner.GjgK();
             }
 
-            public KlD9 Vjgk()
+            public HierarchicNodeType Vjgk()
             {
-                return KlD9.Label;
+                return HierarchicNodeType.Label;
             }
 
             public int DjgN()
@@ -680,9 +680,9 @@ namespace qAP9
                 return this.group;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return (KlD9)this.type;
+                return (HierarchicNodeType)this.type;
             }
         }
 
@@ -721,9 +721,9 @@ namespace qAP9
                 return null;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return (KlD9)this.type;
+                return (HierarchicNodeType)this.type;
             }
 
             public override rAp6 ujgg()
@@ -791,9 +791,9 @@ namespace qAP9
                 this.edge = edge;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.TargetGroup;
+                return HierarchicNodeType.TargetGroup;
             }
 
             public override rAp6 ujgg()
@@ -823,9 +823,9 @@ namespace qAP9
                 this.group = group;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.SourceConnector;
+                return HierarchicNodeType.SourceConnector;
             }
 
             public override HhGx ljgM()
@@ -877,9 +877,9 @@ namespace qAP9
                 this.group = group;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.TargetConnector;
+                return HierarchicNodeType.TargetConnector;
             }
 
             public override HhGx ljgM()
@@ -929,9 +929,9 @@ namespace qAP9
                 this.edge = edge;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.Successor;
+                return HierarchicNodeType.Successor;
             }
 
             public override HhGx ljgM()
@@ -970,9 +970,9 @@ namespace qAP9
                 return this.proxied;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.SourceProxy;
+                return HierarchicNodeType.SourceProxy;
             }
         }
 
@@ -991,9 +991,9 @@ namespace qAP9
                 return this.proxied;
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.TargetProxy;
+                return HierarchicNodeType.TargetProxy;
             }
         }
 
@@ -1005,9 +1005,9 @@ namespace qAP9
                 this.fjbI(group);
             }
 
-            public override KlD9 Vjgk()
+            public override HierarchicNodeType Vjgk()
             {
-                return KlD9.SequenceDummy;
+                return HierarchicNodeType.SequenceDummy;
             }
         }
     }

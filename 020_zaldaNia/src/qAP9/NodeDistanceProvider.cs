@@ -44,7 +44,7 @@ namespace qAP9
                 {
                     rAp6 node = (rAp6)cell.AhGX;
                     result.SetDouble(node, -1.0);
-                    if (nodeData.rjgw(node).Wjg7 == KlD9.Bend)
+                    if (nodeData.rjgw(node).Wjg7 == HierarchicNodeType.Bend)
                     {
                         continue;
                     }
@@ -53,7 +53,7 @@ namespace qAP9
                     {
                         zaldaNia.Algorithms.Edge chainEdge = inEdge;
                         rAp6 source = chainEdge.Source;
-                        while (nodeData.rjgw(source).Wjg7 == KlD9.Bend)
+                        while (nodeData.rjgw(source).Wjg7 == HierarchicNodeType.Bend)
                         {
                             chainEdge = source.CApn;
                             lastEdgeOfChain[chainEdge.nAyb()] = inEdge;
@@ -65,7 +65,7 @@ namespace qAP9
                     {
                         zaldaNia.Algorithms.Edge chainEdge = outEdge;
                         rAp6 target = chainEdge.Target;
-                        while (nodeData.rjgw(target).Wjg7 == KlD9.Bend)
+                        while (nodeData.rjgw(target).Wjg7 == HierarchicNodeType.Bend)
                         {
                             chainEdge = target.GApt;
                             firstEdgeOfChain[chainEdge.nAyb()] = outEdge;
@@ -144,18 +144,18 @@ namespace qAP9
         {
             switch (first.Wjg7)
             {
-                case KlD9.Bend:
-                case KlD9.SourceGroup:
-                case KlD9.TargetGroup:
-                case KlD9.SourceConnector:
-                case KlD9.TargetConnector:
+                case HierarchicNodeType.Bend:
+                case HierarchicNodeType.SourceGroup:
+                case HierarchicNodeType.TargetGroup:
+                case HierarchicNodeType.SourceConnector:
+                case HierarchicNodeType.TargetConnector:
                     switch (second.Wjg7)
                     {
-                        case KlD9.Bend:
-                        case KlD9.SourceGroup:
-                        case KlD9.TargetGroup:
-                        case KlD9.SourceConnector:
-                        case KlD9.TargetConnector:
+                        case HierarchicNodeType.Bend:
+                        case HierarchicNodeType.SourceGroup:
+                        case HierarchicNodeType.TargetGroup:
+                        case HierarchicNodeType.SourceConnector:
+                        case HierarchicNodeType.TargetConnector:
                             return true;
                     }
 

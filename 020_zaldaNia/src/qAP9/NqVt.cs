@@ -436,10 +436,10 @@ namespace qAP9
 		{
 			oVhv sourceData = (oVhv) nodeDataMap.Get(edge.Source);
 			NlyK dummyCell;
-			if (sourceData.Wjg7 == KlD9.ChannelLeft || sourceData.Wjg7 == KlD9.ChannelRight)
+			if (sourceData.Wjg7 == HierarchicNodeType.ChannelLeft || sourceData.Wjg7 == HierarchicNodeType.ChannelRight)
 			{
 				rAp6 owner = sourceData.kjge();
-				var channelCell = sourceData.Wjg7 == KlD9.ChannelLeft ? partitionGrid.c(owner) : partitionGrid.d(owner);
+				var channelCell = sourceData.Wjg7 == HierarchicNodeType.ChannelLeft ? partitionGrid.c(owner) : partitionGrid.d(owner);
 				dummyCell = channelCell;
 			}
 			else
@@ -454,8 +454,8 @@ namespace qAP9
 		{
 			oVhv sourceData = (oVhv) nodeDataMap.Get(edge.Source);
 			oVhv targetData = (oVhv) nodeDataMap.Get(edge.Target);
-			bool sourceIsDummy = sourceData.Wjg7 == KlD9.NodeDummy;
-			bool targetIsDummy = targetData.Wjg7 == KlD9.NodeDummy;
+			bool sourceIsDummy = sourceData.Wjg7 == HierarchicNodeType.NodeDummy;
+			bool targetIsDummy = targetData.Wjg7 == HierarchicNodeType.NodeDummy;
 			rAp6 dummy = null;
 			if (sourceIsDummy && targetIsDummy)
 			{
@@ -828,8 +828,8 @@ namespace qAP9
 		public oVhv b(rAp6 node, rAp6 owner, Edge edge, NlyK cell)
 		{
 			xq33 data = new lqpO.NqpZ(owner, edge, cell);
-			KlD9 ownerType = ((oVhv) nodeDataMap.Get(owner)).Wjg7;
-			if (ownerType == KlD9.ChannelLeft || ownerType == KlD9.ChannelRight || ownerType == KlD9.ChannelConnector)
+			HierarchicNodeType ownerType = ((oVhv) nodeDataMap.Get(owner)).Wjg7;
+			if (ownerType == HierarchicNodeType.ChannelLeft || ownerType == HierarchicNodeType.ChannelRight || ownerType == HierarchicNodeType.ChannelConnector)
 			{
 				rAp6 channelOwner = partitionGrid.Kj26(layoutData.rjgw(owner).kjge());
 				data.fjbI(channelOwner);
@@ -859,17 +859,17 @@ namespace qAP9
 			return data;
 		}
 
-		public rAp6 ajrI(rAp6 owner, UVhs layer, KlD9 type)
+		public rAp6 ajrI(rAp6 owner, UVhs layer, HierarchicNodeType type)
 		{
 			rAp6 dummy = graph.tjbA();
 			graph.Mjem(dummy, 1d, 1d);
 			NlyK cell = null;
 			oVhv data;
-			if (type == KlD9.ChannelLeft)
+			if (type == HierarchicNodeType.ChannelLeft)
 			{
 				cell = partitionGrid.c(owner);
 			}
-			else if (type == KlD9.ChannelRight)
+			else if (type == HierarchicNodeType.ChannelRight)
 			{
 				cell = partitionGrid.d(owner);
 			}
@@ -899,7 +899,7 @@ namespace qAP9
 		{
 			rAp6 dummy = graph.tjbA();
 			graph.Mjem(dummy, 1d, 1d);
-			oVhv data = new lqpO.rqpT((sbyte) KlD9.ChannelLeftRight, null, null, null);
+			oVhv data = new lqpO.rqpT((sbyte) HierarchicNodeType.ChannelLeftRight, null, null, null);
 			nodeDataMap.Set(dummy, data);
 			return dummy;
 		}

@@ -153,7 +153,7 @@ namespace qAP9
             {
                 rAp6 node = nodes.qjnJ;
                 xq33 data = (xq33) layoutData.rjgw(node);
-                if (node.XApW() == 1 && (data.Wjg7 == KlD9.Bend || data.Wjg7 == KlD9.OutConnector))
+                if (node.XApW() == 1 && (data.Wjg7 == HierarchicNodeType.Bend || data.Wjg7 == HierarchicNodeType.OutConnector))
                 {
                     Edge outEdge = node.GApt;
                     rAp6 targetOwner = ((xq33) layoutData.rjgw(outEdge.Target)).kjge();
@@ -188,13 +188,13 @@ namespace qAP9
             {
                 rAp6 node = nodes.qjnJ;
                 xq33 data = (xq33) layoutData.rjgw(node);
-                if (data.Wjg7 == KlD9.Bend)
+                if (data.Wjg7 == HierarchicNodeType.Bend)
                 {
                     Edge edge = data.Yjgo();
                     if (!visited.GetBool(node) && node.CApn.Source == edge.Source)
                     {
                         visited.SetBool(node, true);
-                        while (data.Wjg7 == KlD9.Bend)
+                        while (data.Wjg7 == HierarchicNodeType.Bend)
                         {
                             qqOh sourceChain = this.GetParentChain(edge.Source);
                             qqOh targetChain = this.GetParentChain(edge.Target);
@@ -237,7 +237,7 @@ namespace qAP9
             {
                 rAp6 node = bends.qjnJ;
                 oVhv data = layoutData.rjgw(node);
-                if (data.Wjg7 == KlD9.Bend)
+                if (data.Wjg7 == HierarchicNodeType.Bend)
                 {
                     if (adjust)
                     {
@@ -301,7 +301,7 @@ namespace qAP9
                 {
                     parent = xqYm.BjeZ((rAp6) null);
                 }
-                else if ((data.Wjg7 == KlD9.GroupBegin) || (data.Wjg7 == KlD9.GroupEnd) || (data.Wjg7 == KlD9.Group))
+                else if ((data.Wjg7 == HierarchicNodeType.GroupBegin) || (data.Wjg7 == HierarchicNodeType.GroupEnd) || (data.Wjg7 == HierarchicNodeType.Group))
                 {
                     parent = xqYm.BjeZ(xqYm.Kj26(owner));
                 }
@@ -370,14 +370,14 @@ namespace qAP9
             oVhv sourceData = layoutData.rjgw(source);
             oVhv targetData = layoutData.rjgw(target);
             vqjC item = null;
-            if (targetData.Wjg7 == KlD9.TargetGroupProxy)
+            if (targetData.Wjg7 == HierarchicNodeType.TargetGroupProxy)
             {
                 rAp6 targetGroup = targetData.ujgg();
-                if (layoutData.rjgw(targetGroup).Wjg7 == KlD9.Group)
+                if (layoutData.rjgw(targetGroup).Wjg7 == HierarchicNodeType.Group)
                 {
                     vqjC groupItem = b((object) targetGroup);
                     rAp6 other = source;
-                    if (sourceData.Wjg7 == KlD9.SourceGroupProxy)
+                    if (sourceData.Wjg7 == HierarchicNodeType.SourceGroupProxy)
                     {
                         other = sourceData.ujgg();
                     }
@@ -387,14 +387,14 @@ namespace qAP9
                     }
                 }
             }
-            if (item == null && sourceData.Wjg7 == KlD9.SourceGroupProxy)
+            if (item == null && sourceData.Wjg7 == HierarchicNodeType.SourceGroupProxy)
             {
                 rAp6 sourceGroup = sourceData.ujgg();
-                if (layoutData.rjgw(sourceGroup).Wjg7 == KlD9.Group)
+                if (layoutData.rjgw(sourceGroup).Wjg7 == HierarchicNodeType.Group)
                 {
                     vqjC groupItem = b((object) sourceGroup);
                     rAp6 other = target;
-                    if (targetData.Wjg7 == KlD9.TargetGroupProxy)
+                    if (targetData.Wjg7 == HierarchicNodeType.TargetGroupProxy)
                     {
                         other = targetData.ujgg();
                     }
@@ -409,13 +409,13 @@ namespace qAP9
                 return false;
             }
             item = this.Resolve(helper, item);
-            if (targetData.Wjg7 == KlD9.TargetGroupProxy)
+            if (targetData.Wjg7 == HierarchicNodeType.TargetGroupProxy)
             {
                 this.a(item.Qqjt, (xq33) targetData);
                 this.a(target, item);
                 item.c((object) target);
             }
-            if (sourceData.Wjg7 == KlD9.SourceGroupProxy)
+            if (sourceData.Wjg7 == HierarchicNodeType.SourceGroupProxy)
             {
                 this.a(item.Qqjt, (xq33) sourceData);
                 this.a(source, item);
@@ -437,11 +437,11 @@ namespace qAP9
                     rAp6 target = edge.Target;
                     oVhv sourceData = layoutData.rjgw(source);
                     oVhv targetData = layoutData.rjgw(target);
-                    if (targetData.Wjg7 == KlD9.TargetGroupProxy)
+                    if (targetData.Wjg7 == HierarchicNodeType.TargetGroupProxy)
                     {
                         rAp6 targetGroup = targetData.ujgg();
                         bool assigned = false;
-                        if (layoutData.rjgw(targetGroup).Wjg7 == KlD9.Group && sourceData.Wjg7 == KlD9.SourceGroupProxy)
+                        if (layoutData.rjgw(targetGroup).Wjg7 == HierarchicNodeType.Group && sourceData.Wjg7 == HierarchicNodeType.SourceGroupProxy)
                         {
                             vqjC common = b(b((object) targetGroup));
                             if (sourceData.JjgX() >= common.Hqjn.jjg4() && sourceData.JjgX() <= common.Jqjs.jjg4())
@@ -459,10 +459,10 @@ namespace qAP9
                         if (!assigned)
                         {
                             vqjC item;
-                            if (sourceData.Wjg7 == KlD9.SourceGroupProxy)
+                            if (sourceData.Wjg7 == HierarchicNodeType.SourceGroupProxy)
                             {
                                 rAp6 sourceGroup = sourceData.ujgg();
-                                if (layoutData.rjgw(sourceGroup).Wjg7 == KlD9.Group)
+                                if (layoutData.rjgw(sourceGroup).Wjg7 == HierarchicNodeType.Group)
                                 {
                                     item = b(b((object) sourceGroup));
                                 }
@@ -475,7 +475,7 @@ namespace qAP9
                                 this.a(source, item);
                                 item.c((object) source);
                             }
-                            else if (sourceData.Wjg7 == KlD9.Group)
+                            else if (sourceData.Wjg7 == HierarchicNodeType.Group)
                             {
                                 item = b(b((object) source));
                             }
@@ -494,10 +494,10 @@ namespace qAP9
                             item.c((object) target);
                         }
                     }
-                    else if (sourceData.Wjg7 == KlD9.SourceGroupProxy)
+                    else if (sourceData.Wjg7 == HierarchicNodeType.SourceGroupProxy)
                     {
                         vqjC item;
-                        if (targetData.Wjg7 == KlD9.Group)
+                        if (targetData.Wjg7 == HierarchicNodeType.Group)
                         {
                             item = b(b((object) target));
                         }
@@ -528,14 +528,14 @@ namespace qAP9
             {
                 rAp6 node = nodes.qjnJ;
                 oVhv data = layoutData.rjgw(node);
-                if (data.Wjg7 == KlD9.EdgeProxy)
+                if (data.Wjg7 == HierarchicNodeType.EdgeProxy)
                 {
                     rAp6 source = node.CApn.Source;
                     oVhv sourceData = layoutData.rjgw(source);
                     rAp6 target = node.GApt.Target;
                     oVhv targetData = layoutData.rjgw(target);
                     vqjC item = b((object) source);
-                    if (sourceData.Wjg7 == KlD9.Group && targetData.Wjg7 == KlD9.Group)
+                    if (sourceData.Wjg7 == HierarchicNodeType.Group && targetData.Wjg7 == HierarchicNodeType.Group)
                     {
                         if (xqYm.a(sourceData.kjge(), targetData.kjge()))
                         {
@@ -550,17 +550,17 @@ namespace qAP9
                             item = b((object) sourceData.kjge());
                         }
                     }
-                    else if (sourceData.Wjg7 == KlD9.Group)
+                    else if (sourceData.Wjg7 == HierarchicNodeType.Group)
                     {
                         item = b((object) sourceData.kjge());
                     }
-                    else if (targetData.Wjg7 == KlD9.Group)
+                    else if (targetData.Wjg7 == HierarchicNodeType.Group)
                     {
                         item = b((object) targetData.kjge());
                     }
-                    else if (sourceData.Wjg7 == KlD9.LayerSpanDummy)
+                    else if (sourceData.Wjg7 == HierarchicNodeType.LayerSpanDummy)
                     {
-                        if (targetData.Wjg7 == KlD9.Normal)
+                        if (targetData.Wjg7 == HierarchicNodeType.Normal)
                         {
                             item = b((object) target);
                         }
@@ -569,9 +569,9 @@ namespace qAP9
                             item = xqYm.b(source, target);
                         }
                     }
-                    else if (targetData.Wjg7 == KlD9.LayerSpanDummy)
+                    else if (targetData.Wjg7 == HierarchicNodeType.LayerSpanDummy)
                     {
-                        if (sourceData.Wjg7 == KlD9.Normal)
+                        if (sourceData.Wjg7 == HierarchicNodeType.Normal)
                         {
                             item = b((object) source);
                         }
@@ -621,7 +621,7 @@ namespace qAP9
             if (atSource)
             {
                 oVhv sourceData = this.cquU.rjgw(node.CApn.Source);
-                if (sourceData.Wjg7 == KlD9.Group)
+                if (sourceData.Wjg7 == HierarchicNodeType.Group)
                 {
                     return b(xqYm.BjeZ(sourceData.kjge()));
                 }
@@ -629,7 +629,7 @@ namespace qAP9
             else
             {
                 oVhv targetData = this.cquU.rjgw(node.GApt.Target);
-                if (targetData.Wjg7 == KlD9.Group)
+                if (targetData.Wjg7 == HierarchicNodeType.Group)
                 {
                     return b(xqYm.BjeZ(targetData.kjge()));
                 }
@@ -789,7 +789,7 @@ namespace qAP9
             {
                 rAp6 element = pending.GqsS();
                 oVhv data = this.cquU.rjgw(element);
-                if (data.Wjg7 == KlD9.InConnector || data.Wjg7 == KlD9.OutConnector)
+                if (data.Wjg7 == HierarchicNodeType.InConnector || data.Wjg7 == HierarchicNodeType.OutConnector)
                 {
                     if (backwards)
                     {
@@ -816,14 +816,14 @@ namespace qAP9
                 {
                     rAp6 node = (rAp6) cell.AhGX;
                     oVhv data = this.cquU.rjgw(node);
-                    if (data.Wjg7 == KlD9.InConnector)
+                    if (data.Wjg7 == HierarchicNodeType.InConnector)
                     {
                         vqjC item = this.FindItemForConnector(i, node, true);
                         this.a(item.Qqjt, (xq33) data);
                         ((xq33) data).fjbI(item.Qqjt);
                         this.a((object) node, item);
                     }
-                    else if (data.Wjg7 == KlD9.OutConnector)
+                    else if (data.Wjg7 == HierarchicNodeType.OutConnector)
                     {
                         vqjC item = this.FindItemForConnector(i, node, false);
                         this.a(item.Qqjt, (xq33) data);
@@ -847,7 +847,7 @@ namespace qAP9
                     rAp6 node = (rAp6) cell.AhGX;
                     vqjC item = b((object) node);
                     item.b(j).Add(node);
-                    if (layoutData.rjgw(node).Wjg7 == KlD9.GroupBegin)
+                    if (layoutData.rjgw(node).Wjg7 == HierarchicNodeType.GroupBegin)
                     {
                         b((object) item).b(j).Add(item);
                     }

@@ -463,9 +463,9 @@ namespace qAP9 {
 							if (!object.ReferenceEquals(this.nodeData[firstIndex].kjge(), this.nodeData[secondIndex].kjge())) {
 								continue;
 							}
-							KlD9 firstType = this.nodeData[firstIndex].Wjg7;
-							KlD9 secondType = this.nodeData[secondIndex].Wjg7;
-							if (firstType == KlD9.GroupBegin || firstType == KlD9.GroupEnd || secondType == KlD9.GroupBegin || secondType == KlD9.GroupEnd) {
+							HierarchicNodeType firstType = this.nodeData[firstIndex].Wjg7;
+							HierarchicNodeType secondType = this.nodeData[secondIndex].Wjg7;
+							if (firstType == HierarchicNodeType.GroupBegin || firstType == HierarchicNodeType.GroupEnd || secondType == HierarchicNodeType.GroupBegin || secondType == HierarchicNodeType.GroupEnd) {
 								continue;
 							}
 						}
@@ -547,9 +547,9 @@ namespace qAP9 {
 							if (!object.ReferenceEquals(this.nodeData[secondIndex].kjge(), this.nodeData[firstIndex].kjge())) {
 								continue;
 							}
-							KlD9 firstType = this.nodeData[firstIndex].Wjg7;
-							KlD9 secondType = this.nodeData[secondIndex].Wjg7;
-							if (firstType == KlD9.GroupBegin || firstType == KlD9.GroupEnd || secondType == KlD9.GroupBegin || secondType == KlD9.GroupEnd) {
+							HierarchicNodeType firstType = this.nodeData[firstIndex].Wjg7;
+							HierarchicNodeType secondType = this.nodeData[secondIndex].Wjg7;
+							if (firstType == HierarchicNodeType.GroupBegin || firstType == HierarchicNodeType.GroupEnd || secondType == HierarchicNodeType.GroupBegin || secondType == HierarchicNodeType.GroupEnd) {
 								continue;
 							}
 						}
@@ -605,11 +605,11 @@ namespace qAP9 {
 		private bool UpdateGroupStateForward(int nodeIndex, bool flag) {
 			if (this.groupSupport.t()) {
 				if (flag) {
-					if (this.nodeData[nodeIndex].Wjg7 == KlD9.GroupEnd) {
+					if (this.nodeData[nodeIndex].Wjg7 == HierarchicNodeType.GroupEnd) {
 						return false;
 					}
 				}
-				else if (this.nodeData[nodeIndex].Wjg7 == KlD9.GroupBegin) {
+				else if (this.nodeData[nodeIndex].Wjg7 == HierarchicNodeType.GroupBegin) {
 					if (this.partitionSupport.e(this.nodeData[nodeIndex].kjge())) {
 						return true;
 					}
@@ -622,11 +622,11 @@ namespace qAP9 {
 		private bool UpdateGroupStateBackward(int nodeIndex, bool flag) {
 			if (this.groupSupport.t()) {
 				if (flag) {
-					if (this.nodeData[nodeIndex].Wjg7 == KlD9.GroupBegin) {
+					if (this.nodeData[nodeIndex].Wjg7 == HierarchicNodeType.GroupBegin) {
 						return false;
 					}
 				}
-				else if (this.nodeData[nodeIndex].Wjg7 == KlD9.GroupEnd) {
+				else if (this.nodeData[nodeIndex].Wjg7 == HierarchicNodeType.GroupEnd) {
 					if (this.partitionSupport.e(this.nodeData[nodeIndex].kjge())) {
 						return true;
 					}

@@ -201,11 +201,11 @@ namespace qAP9
             oVhv rightData = (right == null) ? null : ldp.rjgw(right);
             if (left == null || right == null)
             {
-                if (left != null && (leftData.Wjg7 == (KlD9)15 || leftData.Wjg7 == (KlD9)16))
+                if (left != null && (leftData.Wjg7 == (HierarchicNodeType)15 || leftData.Wjg7 == (HierarchicNodeType)16))
                 {
                     return QY3K() + GetNodeExtra(left, leftData, ldp);
                 }
-                if (right != null && (rightData.Wjg7 == (KlD9)15 || rightData.Wjg7 == (KlD9)16))
+                if (right != null && (rightData.Wjg7 == (HierarchicNodeType)15 || rightData.Wjg7 == (HierarchicNodeType)16))
                 {
                     return QY3K() + GetNodeExtra(right, rightData, ldp);
                 }

@@ -8,17 +8,17 @@ namespace qAP9
 {
     public class cltE : XAQZ
     {
-        private const KlD9 NodeKindNormal = (KlD9)0;
-        private const KlD9 NodeKindBend = (KlD9)1;
-        private const KlD9 NodeKindDownwardConnector = (KlD9)6;
-        private const KlD9 NodeKindUpwardConnector = (KlD9)7;
-        private const KlD9 NodeKindUpperLoop = (KlD9)8;
-        private const KlD9 NodeKindLowerLoop = (KlD9)9;
-        private const KlD9 NodeKindSameLayerLoop = (KlD9)10;
-        private const KlD9 NodeKindGroupLeft = (KlD9)12;
-        private const KlD9 NodeKindGroupRight = (KlD9)13;
-        private const KlD9 NodeKindProxy = (KlD9)15;
-        private const KlD9 NodeKindPairedBend = (KlD9)17;
+        private const HierarchicNodeType NodeKindNormal = (HierarchicNodeType)0;
+        private const HierarchicNodeType NodeKindBend = (HierarchicNodeType)1;
+        private const HierarchicNodeType NodeKindDownwardConnector = (HierarchicNodeType)6;
+        private const HierarchicNodeType NodeKindUpwardConnector = (HierarchicNodeType)7;
+        private const HierarchicNodeType NodeKindUpperLoop = (HierarchicNodeType)8;
+        private const HierarchicNodeType NodeKindLowerLoop = (HierarchicNodeType)9;
+        private const HierarchicNodeType NodeKindSameLayerLoop = (HierarchicNodeType)10;
+        private const HierarchicNodeType NodeKindGroupLeft = (HierarchicNodeType)12;
+        private const HierarchicNodeType NodeKindGroupRight = (HierarchicNodeType)13;
+        private const HierarchicNodeType NodeKindProxy = (HierarchicNodeType)15;
+        private const HierarchicNodeType NodeKindPairedBend = (HierarchicNodeType)17;
         private const olD3 LayerKindUpper = (olD3)2;
         private const olD3 LayerKindLower = (olD3)3;
         private const zlat EdgeKindGrouped = (zlat)3;
@@ -289,7 +289,7 @@ namespace qAP9
                     if (!processed.c(node)) {
                         oVhv data = ldp.rjgw(node);
                         double x = graph.ajKU(node);
-                        KlD9 kind = data.Wjg7;
+                        HierarchicNodeType kind = data.Wjg7;
                         if (kind != NodeKindNormal) {
                             if (kind == NodeKindDownwardConnector) {
                                 x = 0d;

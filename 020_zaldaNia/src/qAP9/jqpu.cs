@@ -83,8 +83,8 @@ namespace qAP9
 		{
 			oVhv firstInfo = provider.rjgw(first);
 			oVhv secondInfo = provider.rjgw(second);
-			bool firstNormal = firstInfo.Wjg7 == KlD9.Normal;
-			bool secondNormal = secondInfo.Wjg7 == KlD9.Normal;
+			bool firstNormal = firstInfo.Wjg7 == HierarchicNodeType.Normal;
+			bool secondNormal = secondInfo.Wjg7 == HierarchicNodeType.Normal;
 			if (firstNormal && secondNormal)
 			{
 				return Math.Max(a(firstInfo.UjgD()), a(secondInfo.UjgD()));
@@ -107,7 +107,7 @@ namespace qAP9
 		private static bool a(rAp6 node, pVhg provider)
 		{
 			oVhv info = provider.rjgw(node);
-			return info != null && info.Wjg7 == KlD9.Normal;
+			return info != null && info.Wjg7 == HierarchicNodeType.Normal;
 		}
 
 		private static double a(llfP layout)

@@ -697,7 +697,7 @@ namespace qAP9
 			internal bool IsBend(rAp6 node)
 			{
 				oVhv data = layoutData.rjgw(node);
-				return data != null && KlD9.Bend == data.Wjg7;
+				return data != null && HierarchicNodeType.Bend == data.Wjg7;
 			}
 
 			private bool IsBend(NodeInfo info)
@@ -705,7 +705,7 @@ namespace qAP9
 				if (info.Original != null)
 				{
 					oVhv data = layoutData.rjgw(info.Original);
-					return data != null && KlD9.Bend == data.Wjg7;
+					return data != null && HierarchicNodeType.Bend == data.Wjg7;
 				}
 				return false;
 			}
@@ -845,7 +845,7 @@ namespace qAP9
 				{
 					oVhv data = layoutData.rjgw(nodes.qjnJ);
 					rAp6 original;
-					if (data != null && (data.Wjg7 == KlD9.SourceGroupNode || data.Wjg7 == KlD9.TargetGroupNode))
+					if (data != null && (data.Wjg7 == HierarchicNodeType.SourceGroupNode || data.Wjg7 == HierarchicNodeType.TargetGroupNode))
 					{
 						original = data.kjge();
 						data = null;
@@ -887,7 +887,7 @@ namespace qAP9
 					}
 					visited.b((object)original);
 					object[] groupKeys;
-					if (data == null || data.Wjg7 != KlD9.Bend)
+					if (data == null || data.Wjg7 != HierarchicNodeType.Bend)
 					{
 						groupKeys = new object[1];
 						groupKeys[0] = keys[ResolveKey((object)original, proxyNodes)];
@@ -980,7 +980,7 @@ namespace qAP9
 					}
 					object placement = placements.Get(key);
 					oVhv sourceData = layoutData.rjgw(original.Source);
-					if (sourceData.Wjg7 == KlD9.Normal)
+					if (sourceData.Wjg7 == HierarchicNodeType.Normal)
 					{
 						rAp6 source = GetNode(original.Source);
 						if (source == null)
@@ -1004,7 +1004,7 @@ namespace qAP9
 						}
 					}
 					oVhv targetData = layoutData.rjgw(original.Target);
-					if (targetData.Wjg7 != KlD9.Normal)
+					if (targetData.Wjg7 != HierarchicNodeType.Normal)
 					{
 						continue;
 					}
@@ -1217,10 +1217,10 @@ namespace qAP9
 				{
 					rAp6 node = nodes.qjnJ;
 					oVhv data = layoutData.rjgw(node);
-					KlD9? type = data != null ? data.Wjg7 : (KlD9?)null;
+					HierarchicNodeType? type = data != null ? data.Wjg7 : (HierarchicNodeType?)null;
 					rAp6 key;
 					bool isGroupNode;
-					if (type == KlD9.SourceGroupNode)
+					if (type == HierarchicNodeType.SourceGroupNode)
 					{
 						key = data.kjge();
 						IList<object> list = (IList<object>)sourceGroupNodes.b((object)key);
@@ -1232,7 +1232,7 @@ namespace qAP9
 						list.Add(node);
 						isGroupNode = true;
 					}
-					else if (type == KlD9.TargetGroupNode)
+					else if (type == HierarchicNodeType.TargetGroupNode)
 					{
 						key = data.kjge();
 						IList<object> list = (IList<object>)targetGroupNodes.b((object)key);
@@ -1454,8 +1454,8 @@ namespace qAP9
 						continue;
 					}
 					rAp6 group = data.kjge();
-					KlD9 type = data.Wjg7;
-					if (type == KlD9.SourceGroupNode)
+					HierarchicNodeType type = data.Wjg7;
+					if (type == HierarchicNodeType.SourceGroupNode)
 					{
 						for (gqJh children = grouping.sj2T(group).iqsw(); children.vj5N(); children.fj57())
 						{
@@ -1468,7 +1468,7 @@ namespace qAP9
 							else
 							{
 								oVhv childData = layoutData.rjgw(child);
-								if (childData != null && (childData.Wjg7 == KlD9.SourceGroupNode || childData.Wjg7 == KlD9.TargetGroupNode))
+								if (childData != null && (childData.Wjg7 == HierarchicNodeType.SourceGroupNode || childData.Wjg7 == HierarchicNodeType.TargetGroupNode))
 								{
 									continue;
 								}
@@ -1481,7 +1481,7 @@ namespace qAP9
 							graph.fjbV(node, target);
 						}
 					}
-					else if (type == KlD9.TargetGroupNode)
+					else if (type == HierarchicNodeType.TargetGroupNode)
 					{
 						for (gqJh children = grouping.sj2T(group).iqsw(); children.vj5N(); children.fj57())
 						{
@@ -1494,7 +1494,7 @@ namespace qAP9
 							else
 							{
 								oVhv childData = layoutData.rjgw(child);
-								if (childData != null && (childData.Wjg7 == KlD9.SourceGroupNode || childData.Wjg7 == KlD9.TargetGroupNode))
+								if (childData != null && (childData.Wjg7 == HierarchicNodeType.SourceGroupNode || childData.Wjg7 == HierarchicNodeType.TargetGroupNode))
 								{
 									continue;
 								}
@@ -1742,7 +1742,7 @@ namespace qAP9
 				{
 					return false;
 				}
-				return nodeData.Wjg7 == KlD9.Normal;
+				return nodeData.Wjg7 == HierarchicNodeType.Normal;
 			}
 
 			private bool Overlaps(NlyK.ilyw first, NlyK.ilyw second)
@@ -1780,7 +1780,7 @@ namespace qAP9
 				if (original != null && otherOriginal != null)
 				{
 					oVhv otherData = data.rjgw(otherOriginal);
-					if (otherData != null && otherData.Wjg7 == KlD9.SourceGroupNode)
+					if (otherData != null && otherData.Wjg7 == HierarchicNodeType.SourceGroupNode)
 					{
 						return grouping.a(original, otherData.kjge());
 					}
@@ -1795,7 +1795,7 @@ namespace qAP9
 				if (original != null && otherOriginal != null)
 				{
 					oVhv otherData = data.rjgw(otherOriginal);
-					if (otherData != null && otherData.Wjg7 == KlD9.TargetGroupNode)
+					if (otherData != null && otherData.Wjg7 == HierarchicNodeType.TargetGroupNode)
 					{
 						return grouping.a(original, otherData.kjge());
 					}
@@ -1871,7 +1871,7 @@ namespace qAP9
 						return 0;
 					}
 					oVhv childData = data.rjgw(child);
-					if (childData == null || childData.Wjg7 != KlD9.Normal)
+					if (childData == null || childData.Wjg7 != HierarchicNodeType.Normal)
 					{
 						continue;
 					}

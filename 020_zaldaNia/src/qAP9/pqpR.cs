@@ -45,7 +45,7 @@ namespace qAP9
 		public virtual void a(LqyC graph, rAp6 node, pVhg provider)
 		{
 			oVhv nodeInfo = provider.rjgw(node);
-			if (nodeInfo.Wjg7 != KlD9.Normal)
+			if (nodeInfo.Wjg7 != HierarchicNodeType.Normal)
 			{
 				return;
 			}

@@ -128,7 +128,7 @@ namespace qAP9
 
         private static bool PointsAgainstLayering(Edge edge, NqCc layerIndices, pVhg layoutData, IDataProvider directionWeights)
         {
-            if (layoutData.rjgw(edge.Source).Wjg7 == KlD9.bph || layoutData.rjgw(edge.Target).Wjg7 == KlD9.bph)
+            if (layoutData.rjgw(edge.Source).Wjg7 == HierarchicNodeType.bph || layoutData.rjgw(edge.Target).Wjg7 == HierarchicNodeType.bph)
             {
                 return false;
             }

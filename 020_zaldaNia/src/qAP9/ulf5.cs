@@ -338,7 +338,7 @@ namespace qAP9
 		}
 		private static bool IsNormalNode(rAp6 node, pVhg layers)
 		{
-			return layers.rjgw(node).Wjg7 == KlD9.Normal;
+			return layers.rjgw(node).Wjg7 == HierarchicNodeType.Normal;
 		}
 		private double GetAssignmentCost(LllN candidate, zaldaNia.Algorithms.Edge edge, pVhg layers, bool atSource)
 		{

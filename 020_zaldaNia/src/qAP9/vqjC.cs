@@ -147,7 +147,7 @@ namespace qAP9
 					{
 						rAp6 node = (rAp6)cell.AhGX;
 						oVhv nodeData = layoutData.rjgw(node);
-						if (nodeData.Wjg7 == KlD9.GroupLayerDummy)
+						if (nodeData.Wjg7 == HierarchicNodeType.GroupLayerDummy)
 						{
 							if (!initialized)
 							{
@@ -881,12 +881,12 @@ namespace qAP9
 				else
 				{
 					rAp6 node = (rAp6)cell.AhGX;
-					KlD9 type = layoutData.rjgw(node).Wjg7;
-					if (type == KlD9.GroupBegin)
+					HierarchicNodeType type = layoutData.rjgw(node).Wjg7;
+					if (type == HierarchicNodeType.GroupBegin)
 					{
 						beginCell = cell;
 					}
-					else if (type == KlD9.GroupEnd)
+					else if (type == HierarchicNodeType.GroupEnd)
 					{
 						endCell = cell;
 					}
@@ -934,8 +934,8 @@ namespace qAP9
 				else
 				{
 					rAp6 node = (rAp6)item;
-					KlD9 type = this.xqYm.YqYk.rjgw(node).Wjg7;
-					if (!this.uqY6 || type == KlD9.GroupBegin || type == KlD9.GroupEnd)
+					HierarchicNodeType type = this.xqYm.YqYk.rjgw(node).Wjg7;
+					if (!this.uqY6 || type == HierarchicNodeType.GroupBegin || type == HierarchicNodeType.GroupEnd)
 					{
 						if (filter != null && !filter.GetBool(node))
 						{
@@ -987,7 +987,7 @@ namespace qAP9
 					{
 						oVhv firstData = groupMap.cquU.rjgw((rAp6)row.HqOL);
 						oVhv lastData = groupMap.cquU.rjgw((rAp6)row.AqOs);
-						if (firstData.Wjg7 == KlD9.GroupBegin && lastData.Wjg7 == KlD9.GroupEnd)
+						if (firstData.Wjg7 == HierarchicNodeType.GroupBegin && lastData.Wjg7 == HierarchicNodeType.GroupEnd)
 						{
 							needsBorders = false;
 						}
@@ -1000,10 +1000,10 @@ namespace qAP9
 							vqjC child = (vqjC)item;
 							if (needsBorders)
 							{
-								rAp6 beginNode = dummyFactory.ajrI(child.Qqjt, layer, KlD9.GroupBegin);
+								rAp6 beginNode = dummyFactory.ajrI(child.Qqjt, layer, HierarchicNodeType.GroupBegin);
 								layerList.qqO3(beginNode, position);
 								position = child.a(layer, position, dummyFactory, groupMap);
-								rAp6 endNode = dummyFactory.ajrI(child.Qqjt, layer, KlD9.GroupEnd);
+								rAp6 endNode = dummyFactory.ajrI(child.Qqjt, layer, HierarchicNodeType.GroupEnd);
 								if (position != null)
 								{
 									layerList.qqO3(endNode, position);
@@ -1047,7 +1047,7 @@ namespace qAP9
 				{
 					rAp6 node = (rAp6)item;
 					oVhv nodeData = layoutData.rjgw(node);
-					if (nodeData.Wjg7 == KlD9.GroupBegin || nodeData.Wjg7 == KlD9.GroupEnd)
+					if (nodeData.Wjg7 == HierarchicNodeType.GroupBegin || nodeData.Wjg7 == HierarchicNodeType.GroupEnd)
 					{
 						iterator.Remove();
 						this.eqYp.a(item);
@@ -1065,7 +1065,7 @@ namespace qAP9
 						{
 							rAp6 node = (rAp6)cell.AhGX;
 							oVhv nodeData = layoutData.rjgw(node);
-							if (nodeData.Wjg7 == KlD9.GroupBegin || nodeData.Wjg7 == KlD9.GroupEnd)
+							if (nodeData.Wjg7 == HierarchicNodeType.GroupBegin || nodeData.Wjg7 == HierarchicNodeType.GroupEnd)
 							{
 								row.WqOM(cell);
 							}
@@ -1108,7 +1108,7 @@ namespace qAP9
 				bool grouped = edgeGroups != null && edgeGroups.a();
 				if (atTop && this.wqYO == layer)
 				{
-					if (nodeData.Wjg7 == KlD9.GroupBegin)
+					if (nodeData.Wjg7 == HierarchicNodeType.GroupBegin)
 					{
 						previousNode = node;
 						if (grouped)
@@ -1125,7 +1125,7 @@ namespace qAP9
 							}
 						}
 					}
-					else if (nodeData.Wjg7 == KlD9.GroupEnd)
+					else if (nodeData.Wjg7 == HierarchicNodeType.GroupEnd)
 					{
 						double groupStart = graph.nja3(previousNode) + graph.rjam(previousNode);
 						double groupEnd = graph.nja3(node);
@@ -1164,7 +1164,7 @@ namespace qAP9
 							}
 						}
 					}
-					else if (nodeData.Wjg7 == KlD9.GroupLayerDummy || nodeData.Wjg7 == KlD9.SideProxy)
+					else if (nodeData.Wjg7 == HierarchicNodeType.GroupLayerDummy || nodeData.Wjg7 == HierarchicNodeType.SideProxy)
 					{
 						for (HhGx edgeCell = nodeData.ljgM(); edgeCell != null; edgeCell = edgeCell.ShGg())
 						{
@@ -1184,7 +1184,7 @@ namespace qAP9
 							}
 						}
 					}
-					else if (nodeData.Wjg7 == KlD9.ProxyForEdgeAtGroup && grouped)
+					else if (nodeData.Wjg7 == HierarchicNodeType.ProxyForEdgeAtGroup && grouped)
 					{
 						for (HhGx edgeCell = nodeData.ljgM(); edgeCell != null; edgeCell = edgeCell.ShGg())
 						{
@@ -1194,7 +1194,7 @@ namespace qAP9
 							Edge originalEdge = layoutData.Ajgf(edge).Yjgo() ?? edge;
 							if (edgeGroups.a(originalEdge))
 							{
-								if ((edgeGroups.b(originalEdge) == 4 || oppositeData.Wjg7 == KlD9.Normal) && oppositeData.kjge() == nodeData.kjge())
+								if ((edgeGroups.b(originalEdge) == 4 || oppositeData.Wjg7 == HierarchicNodeType.Normal) && oppositeData.kjge() == nodeData.kjge())
 								{
 									if (edgeGroups.b(originalEdge) == 4)
 									{
@@ -1209,19 +1209,19 @@ namespace qAP9
 							}
 						}
 					}
-					else if (nodeData.Wjg7 == KlD9.EdgeGroupNode && grouped)
+					else if (nodeData.Wjg7 == HierarchicNodeType.EdgeGroupNode && grouped)
 					{
 						for (HhGx edgeCell = nodeData.ljgM(); edgeCell != null; edgeCell = edgeCell.ShGg())
 						{
 							Edge edge = (Edge)edgeCell.AhGX;
 							rAp6 opposite = edge.jAye(node);
-							if (layoutData.rjgw(opposite).Wjg7 == KlD9.ProxyForEdgeAtGroup)
+							if (layoutData.rjgw(opposite).Wjg7 == HierarchicNodeType.ProxyForEdgeAtGroup)
 							{
 								this.AddEdgeGroupConstraints(constraints, layoutData, edgeGroups, edge, true);
 							}
 						}
 					}
-					else if (nodeData.Wjg7 == KlD9.Normal && grouped)
+					else if (nodeData.Wjg7 == HierarchicNodeType.Normal && grouped)
 					{
 						for (HhGx edgeCell = nodeData.ljgM(); edgeCell != null; edgeCell = edgeCell.ShGg())
 						{
@@ -1231,7 +1231,7 @@ namespace qAP9
 							{
 								rAp6 opposite = edge.jAye(node);
 								oVhv oppositeData = layoutData.rjgw(opposite);
-								if (oppositeData.Wjg7 != KlD9.ProxyForEdgeAtGroup || oppositeData.kjge() != nodeData.kjge())
+								if (oppositeData.Wjg7 != HierarchicNodeType.ProxyForEdgeAtGroup || oppositeData.kjge() != nodeData.kjge())
 								{
 									this.AddEdgeGroupConstraints(constraints, layoutData, edgeGroups, edge, true);
 								}
@@ -1241,7 +1241,7 @@ namespace qAP9
 				}
 				else if (!atTop && this.BqY1 == layer)
 				{
-					if (nodeData.Wjg7 == KlD9.GroupBegin)
+					if (nodeData.Wjg7 == HierarchicNodeType.GroupBegin)
 					{
 						previousNode = node;
 						if (grouped)
@@ -1258,7 +1258,7 @@ namespace qAP9
 							}
 						}
 					}
-					else if (nodeData.Wjg7 == KlD9.GroupEnd)
+					else if (nodeData.Wjg7 == HierarchicNodeType.GroupEnd)
 					{
 						double groupStart = graph.nja3(previousNode) + graph.rjam(previousNode);
 						double groupEnd = graph.nja3(node);
@@ -1313,7 +1313,7 @@ namespace qAP9
 							}
 						}
 					}
-					else if (nodeData.Wjg7 == KlD9.GroupLayerDummy || nodeData.Wjg7 == KlD9.SideProxy)
+					else if (nodeData.Wjg7 == HierarchicNodeType.GroupLayerDummy || nodeData.Wjg7 == HierarchicNodeType.SideProxy)
 					{
 						for (HhGx edgeCell = nodeData.ljgM(); edgeCell != null; edgeCell = edgeCell.ShGg())
 						{
@@ -1333,7 +1333,7 @@ namespace qAP9
 							}
 						}
 					}
-					else if (nodeData.Wjg7 == KlD9.ProxyForEdgeAtGroup && grouped)
+					else if (nodeData.Wjg7 == HierarchicNodeType.ProxyForEdgeAtGroup && grouped)
 					{
 						for (HhGx edgeCell = nodeData.ljgM(); edgeCell != null; edgeCell = edgeCell.ShGg())
 						{
@@ -1343,7 +1343,7 @@ namespace qAP9
 							Edge originalEdge = layoutData.Ajgf(edge).Yjgo() ?? edge;
 							if (edgeGroups.a(originalEdge))
 							{
-								if ((edgeGroups.b(originalEdge) == 4 || oppositeData.Wjg7 == KlD9.Normal) && oppositeData.kjge() == nodeData.kjge())
+								if ((edgeGroups.b(originalEdge) == 4 || oppositeData.Wjg7 == HierarchicNodeType.Normal) && oppositeData.kjge() == nodeData.kjge())
 								{
 									if (edgeGroups.b(originalEdge) == 4)
 									{
@@ -1358,19 +1358,19 @@ namespace qAP9
 							}
 						}
 					}
-					else if (nodeData.Wjg7 == KlD9.EdgeGroupNode && grouped)
+					else if (nodeData.Wjg7 == HierarchicNodeType.EdgeGroupNode && grouped)
 					{
 						for (HhGx edgeCell = nodeData.ljgM(); edgeCell != null; edgeCell = edgeCell.ShGg())
 						{
 							Edge edge = (Edge)edgeCell.AhGX;
 							rAp6 opposite = edge.jAye(node);
-							if (layoutData.rjgw(opposite).Wjg7 == KlD9.ProxyForEdgeAtGroup)
+							if (layoutData.rjgw(opposite).Wjg7 == HierarchicNodeType.ProxyForEdgeAtGroup)
 							{
 								this.AddEdgeGroupConstraints(constraints, layoutData, edgeGroups, edge, false);
 							}
 						}
 					}
-					else if (nodeData.Wjg7 == KlD9.Normal && grouped)
+					else if (nodeData.Wjg7 == HierarchicNodeType.Normal && grouped)
 					{
 						for (HhGx edgeCell = nodeData.ljgM(); edgeCell != null; edgeCell = edgeCell.ShGg())
 						{
@@ -1380,7 +1380,7 @@ namespace qAP9
 							{
 								rAp6 opposite = edge.jAye(node);
 								oVhv oppositeData = layoutData.rjgw(opposite);
-								if (oppositeData.Wjg7 != KlD9.ProxyForEdgeAtGroup || oppositeData.kjge() != nodeData.kjge())
+								if (oppositeData.Wjg7 != HierarchicNodeType.ProxyForEdgeAtGroup || oppositeData.kjge() != nodeData.kjge())
 								{
 									this.AddEdgeGroupConstraints(constraints, layoutData, edgeGroups, edge, false);
 								}
@@ -1435,12 +1435,12 @@ namespace qAP9
 		private bool IsInSameGroup(rAp6 source, rAp6 target, pVhg layoutData)
 		{
 			oVhv sourceData = layoutData.rjgw(source);
-			if ((sourceData.Wjg7 == KlD9.GroupLayerDummy || sourceData.Wjg7 == KlD9.GroupBegin || sourceData.Wjg7 == KlD9.GroupEnd) && this.xqYm.a(target, sourceData.kjge()))
+			if ((sourceData.Wjg7 == HierarchicNodeType.GroupLayerDummy || sourceData.Wjg7 == HierarchicNodeType.GroupBegin || sourceData.Wjg7 == HierarchicNodeType.GroupEnd) && this.xqYm.a(target, sourceData.kjge()))
 			{
 				return false;
 			}
 			oVhv targetData = layoutData.rjgw(target);
-			if ((targetData.Wjg7 == KlD9.GroupLayerDummy || targetData.Wjg7 == KlD9.GroupBegin || targetData.Wjg7 == KlD9.GroupEnd) && this.xqYm.a(source, targetData.kjge()))
+			if ((targetData.Wjg7 == HierarchicNodeType.GroupLayerDummy || targetData.Wjg7 == HierarchicNodeType.GroupBegin || targetData.Wjg7 == HierarchicNodeType.GroupEnd) && this.xqYm.a(source, targetData.kjge()))
 			{
 				return false;
 			}
@@ -1474,7 +1474,7 @@ namespace qAP9
 					{
 						rAp6 node = (rAp6)item;
 						oVhv nodeData = layoutData.rjgw(node);
-						if (nodeData.Wjg7 == KlD9.GroupLayerDummy)
+						if (nodeData.Wjg7 == HierarchicNodeType.GroupLayerDummy)
 						{
 							for (HhGx edgeCell = nodeData.ljgM(); edgeCell != null; edgeCell = edgeCell.ShGg())
 							{

@@ -35,7 +35,7 @@ namespace qAP9
 			oVhv secondData = layoutData.rjgw(second);
 			Wlql firstExtent = GetExtent(firstData);
 			Wlql secondExtent = GetExtent(secondData);
-			return ((firstData.Wjg7 == KlD9.Bend && secondData.Wjg7 == KlD9.Bend) ? edgeToEdgeDistance : nodeToEdgeDistance) + Math.Max(firstExtent.ilqO - graph.rjam(second) / 2.0 - secondOffset, secondExtent.plqu - graph.rjam(first) / 2.0 + firstOffset);
+			return ((firstData.Wjg7 == HierarchicNodeType.Bend && secondData.Wjg7 == HierarchicNodeType.Bend) ? edgeToEdgeDistance : nodeToEdgeDistance) + Math.Max(firstExtent.ilqO - graph.rjam(second) / 2.0 - secondOffset, secondExtent.plqu - graph.rjam(first) / 2.0 + firstOffset);
 		}
 
 		public virtual double QjrG(LqyC c, UVhs d, pVhg e, rAp6 f, rAp6 g)
@@ -73,30 +73,30 @@ namespace qAP9
 			zaldaNia.Algorithms.Edge secondEdge = null;
 			switch (firstData.Wjg7)
 			{
-			case KlD9.GroupBegin:
+			case HierarchicNodeType.GroupBegin:
 				{
 					firstKind = 4;
 					break;
 				}
-			case KlD9.GroupEnd:
+			case HierarchicNodeType.GroupEnd:
 				{
 					firstExtent = GetExtent(e.rjgw(firstData.kjge())).ilqO;
 					firstKind = 5;
 					break;
 				}
-			case KlD9.GroupBeginProxy:
+			case HierarchicNodeType.GroupBeginProxy:
 				{
 					firstKind = 6;
 					firstOffset = a(f, firstData, e);
 					break;
 				}
-			case KlD9.GroupEndProxy:
+			case HierarchicNodeType.GroupEndProxy:
 				{
 					firstKind = 7;
 					firstOffset = a(f, firstData, e);
 					break;
 				}
-			case KlD9.SourceSideProxy:
+			case HierarchicNodeType.SourceSideProxy:
 				{
 					firstEdge = firstData.Yjgo();
 					if (firstData.ujgg() == g)
@@ -118,7 +118,7 @@ namespace qAP9
 					firstOffset = a(f, firstData, e);
 					break;
 				}
-			case KlD9.TargetSideProxy:
+			case HierarchicNodeType.TargetSideProxy:
 				{
 					firstEdge = firstData.Yjgo();
 					ula6 firstTargetLengths = e.Ajgf(firstEdge).SjtE();
@@ -137,30 +137,30 @@ namespace qAP9
 					firstOffset = a(f, firstData, e);
 					break;
 				}
-			case KlD9.Bend:
-			case KlD9.SourcePortProxy:
-			case KlD9.TargetPortProxy:
-			case KlD9.SameLayerProxy:
+			case HierarchicNodeType.Bend:
+			case HierarchicNodeType.SourcePortProxy:
+			case HierarchicNodeType.TargetPortProxy:
+			case HierarchicNodeType.SameLayerProxy:
 				{
 					firstEdge = firstData.Yjgo();
 					firstKind = 1;
 					firstOffset = a(f, firstData, e);
 					break;
 				}
-			case KlD9.SourceBackLoopProxy:
-			case KlD9.TargetBackLoopProxy:
-			case KlD9.BendProxy:
+			case HierarchicNodeType.SourceBackLoopProxy:
+			case HierarchicNodeType.TargetBackLoopProxy:
+			case HierarchicNodeType.BendProxy:
 				{
 					firstKind = 1;
 					firstOffset = a(f, firstData, e);
 					break;
 				}
-			case KlD9.Label:
+			case HierarchicNodeType.Label:
 				{
 					firstKind = 2;
 					break;
 				}
-			case KlD9.GroupLayerDummy:
+			case HierarchicNodeType.GroupLayerDummy:
 				{
 					firstKind = 3;
 					break;
@@ -174,30 +174,30 @@ namespace qAP9
 			}
 			switch (secondData.Wjg7)
 			{
-			case KlD9.GroupEnd:
+			case HierarchicNodeType.GroupEnd:
 				{
 					secondKind = 4;
 					break;
 				}
-			case KlD9.GroupBegin:
+			case HierarchicNodeType.GroupBegin:
 				{
 					secondExtent = GetExtent(e.rjgw(secondData.kjge())).plqu;
 					secondKind = 5;
 					break;
 				}
-			case KlD9.GroupBeginProxy:
+			case HierarchicNodeType.GroupBeginProxy:
 				{
 					secondKind = 6;
 					secondOffset = a(g, secondData, e);
 					break;
 				}
-			case KlD9.GroupEndProxy:
+			case HierarchicNodeType.GroupEndProxy:
 				{
 					secondKind = 7;
 					secondOffset = a(g, secondData, e);
 					break;
 				}
-			case KlD9.SourceSideProxy:
+			case HierarchicNodeType.SourceSideProxy:
 				{
 					secondEdge = secondData.Yjgo();
 					if (secondData.ujgg() == f)
@@ -219,7 +219,7 @@ namespace qAP9
 					secondOffset = a(g, secondData, e);
 					break;
 				}
-			case KlD9.TargetSideProxy:
+			case HierarchicNodeType.TargetSideProxy:
 				{
 					secondEdge = secondData.Yjgo();
 					ula6 secondTargetLengths = e.Ajgf(secondEdge).SjtE();
@@ -238,30 +238,30 @@ namespace qAP9
 					secondOffset = a(g, secondData, e);
 					break;
 				}
-			case KlD9.Bend:
-			case KlD9.SourcePortProxy:
-			case KlD9.TargetPortProxy:
-			case KlD9.SameLayerProxy:
+			case HierarchicNodeType.Bend:
+			case HierarchicNodeType.SourcePortProxy:
+			case HierarchicNodeType.TargetPortProxy:
+			case HierarchicNodeType.SameLayerProxy:
 				{
 					secondEdge = secondData.Yjgo();
 					secondKind = 1;
 					secondOffset = a(g, secondData, e);
 					break;
 				}
-			case KlD9.SourceBackLoopProxy:
-			case KlD9.TargetBackLoopProxy:
-			case KlD9.BendProxy:
+			case HierarchicNodeType.SourceBackLoopProxy:
+			case HierarchicNodeType.TargetBackLoopProxy:
+			case HierarchicNodeType.BendProxy:
 				{
 					secondKind = 1;
 					secondOffset = a(g, secondData, e);
 					break;
 				}
-			case KlD9.Label:
+			case HierarchicNodeType.Label:
 				{
 					secondKind = 2;
 					break;
 				}
-			case KlD9.GroupLayerDummy:
+			case HierarchicNodeType.GroupLayerDummy:
 				{
 					secondKind = 3;
 					break;
@@ -427,7 +427,7 @@ namespace qAP9
 		private double GetDescriptorValue(oVhv nodeData, pVhg layoutData)
 		{
 			llfP descriptor;
-			if (nodeData.Wjg7 == KlD9.GroupBeginProxy || nodeData.Wjg7 == KlD9.GroupEndProxy || nodeData.Wjg7 == KlD9.GroupBegin || nodeData.Wjg7 == KlD9.GroupEnd)
+			if (nodeData.Wjg7 == HierarchicNodeType.GroupBeginProxy || nodeData.Wjg7 == HierarchicNodeType.GroupEndProxy || nodeData.Wjg7 == HierarchicNodeType.GroupBegin || nodeData.Wjg7 == HierarchicNodeType.GroupEnd)
 			{
 				descriptor = layoutData.rjgw(nodeData.kjge()).UjgD();
 			}
@@ -444,7 +444,7 @@ namespace qAP9
 
 		private static bool AreSameGroupProxies(rAp6 first, oVhv firstData, rAp6 second, oVhv secondData, pVhg layoutData)
 		{
-			if ((firstData.Wjg7 != KlD9.SourceSideProxy && firstData.Wjg7 != KlD9.TargetSideProxy) || (secondData.Wjg7 != KlD9.SourceSideProxy && secondData.Wjg7 != KlD9.TargetSideProxy))
+			if ((firstData.Wjg7 != HierarchicNodeType.SourceSideProxy && firstData.Wjg7 != HierarchicNodeType.TargetSideProxy) || (secondData.Wjg7 != HierarchicNodeType.SourceSideProxy && secondData.Wjg7 != HierarchicNodeType.TargetSideProxy))
 			{
 				return false;
 			}

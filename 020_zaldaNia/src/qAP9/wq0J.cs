@@ -290,8 +290,8 @@ namespace qAP9
                                 continue;
                             var opposite = edge.jAye(node);
                             var oppositeType = layoutData.rjgw(opposite).Wjg7;
-                            if (oppositeType != KlD9.Normal && oppositeType != KlD9.Proxy &&
-                                oppositeType != KlD9.GroupProxy && oppositeType != KlD9.Box)
+                            if (oppositeType != HierarchicNodeType.Normal && oppositeType != HierarchicNodeType.Proxy &&
+                                oppositeType != HierarchicNodeType.GroupProxy && oppositeType != HierarchicNodeType.Box)
                                 continue;
                             int oppositePosition = layoutData.rjgw(opposite).GjgK();
                             if (oppositePosition >= visitedCells.Count)
@@ -496,7 +496,7 @@ namespace qAP9
 
         private static bool IsNormalOrGroup(oVhv nodeData)
         {
-            return nodeData.Wjg7 == KlD9.Normal || nodeData.Wjg7 == KlD9.Group;
+            return nodeData.Wjg7 == HierarchicNodeType.Normal || nodeData.Wjg7 == HierarchicNodeType.Group;
         }
 
         private double GetMinimumSegmentLength(
@@ -548,7 +548,7 @@ namespace qAP9
             {
                 var sourceType = layoutData.rjgw(edge.Source).Wjg7;
                 var targetType = layoutData.rjgw(edge.Target).Wjg7;
-                if (sourceType == KlD9.Box || targetType == KlD9.Box)
+                if (sourceType == HierarchicNodeType.Box || targetType == HierarchicNodeType.Box)
                     extra = spacing.rhmJ * 0.5;
             }
             var descriptor = layoutData.Ajgf(edge).SjtE();
@@ -858,7 +858,7 @@ namespace qAP9
             if (nodeData == null)
                 return false;
 
-            return nodeData.Wjg7 == KlD9.Box;
+            return nodeData.Wjg7 == HierarchicNodeType.Box;
         }
 
         private static bool TouchesSpecialNode(zaldaNia.Algorithms.Edge edge, pVhg layoutData)
@@ -884,9 +884,9 @@ namespace qAP9
             {
                 originalTargetData = null;
             }
-            if (sourceData.Wjg7 == KlD9.SourceGroupNode || sourceData.Wjg7 == KlD9.TargetGroupNode)
+            if (sourceData.Wjg7 == HierarchicNodeType.SourceGroupNode || sourceData.Wjg7 == HierarchicNodeType.TargetGroupNode)
                 return true;
-            if (targetData.Wjg7 == KlD9.SourceGroupNode || targetData.Wjg7 == KlD9.TargetGroupNode)
+            if (targetData.Wjg7 == HierarchicNodeType.SourceGroupNode || targetData.Wjg7 == HierarchicNodeType.TargetGroupNode)
                 return true;
             if (IsBox(sourceData) || IsBox(targetData) || IsBox(originalSourceData))
                 return true;
@@ -916,11 +916,11 @@ namespace qAP9
                         bool changed = false;
                         switch (nodeType)
                         {
-                            case KlD9.Normal:
-                            case KlD9.Proxy:
-                            case KlD9.GroupProxy:
-                            case KlD9.Box:
-                            case KlD9.Connector:
+                            case HierarchicNodeType.Normal:
+                            case HierarchicNodeType.Proxy:
+                            case HierarchicNodeType.GroupProxy:
+                            case HierarchicNodeType.Box:
+                            case HierarchicNodeType.Connector:
                                 for (var edgeCell = nodeData.ljgM();
                                      edgeCell != null;
                                      edgeCell = edgeCell.ShGg())
@@ -979,7 +979,7 @@ namespace qAP9
                                 }
                                 break;
                         }
-                        if (nodeType == KlD9.Normal || changed)
+                        if (nodeType == HierarchicNodeType.Normal || changed)
                             lastPosition = position;
                         cell = cell.ShGg();
                         ++position;

@@ -181,12 +181,12 @@ namespace qAP9
                 {
                     rAp6 node = (rAp6)cell.AhGX;
                     oVhv nodeData = this.YqYk.rjgw(node);
-                    if (nodeData.Wjg7 != KlD9.GroupBegin && nodeData.Wjg7 != KlD9.GroupEnd)
+                    if (nodeData.Wjg7 != HierarchicNodeType.GroupBegin && nodeData.Wjg7 != HierarchicNodeType.GroupEnd)
                     {
                         continue;
                     }
                     double x = this.eqY7.nja3(node);
-                    if (nodeData.Wjg7 == KlD9.GroupEnd)
+                    if (nodeData.Wjg7 == HierarchicNodeType.GroupEnd)
                     {
                         x += this.eqY7.rjam(node);
                     }
@@ -199,11 +199,11 @@ namespace qAP9
                     {
                         group.TqYj = new DqDb(x, this.eqY7.rjaO(node), 0.0, 0.0);
                     }
-                    if (nodeData.Wjg7 == KlD9.GroupBegin && group.wqYO == layer)
+                    if (nodeData.Wjg7 == HierarchicNodeType.GroupBegin && group.wqYO == layer)
                     {
                         group.TqYj.Add(x, this.eqY7.rjaO(node) - group.aqYY);
                     }
-                    if (nodeData.Wjg7 == KlD9.GroupBegin && group.BqY1 == layer)
+                    if (nodeData.Wjg7 == HierarchicNodeType.GroupBegin && group.BqY1 == layer)
                     {
                         group.TqYj.Add(x, this.eqY7.rjaO(node) + group.IqYu);
                     }
@@ -854,8 +854,8 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                KlD9 type = this.YqYk.rjgw(node).Wjg7;
-                if (type == KlD9.GroupBegin || type == KlD9.GroupEnd)
+                HierarchicNodeType type = this.YqYk.rjgw(node).Wjg7;
+                if (type == HierarchicNodeType.GroupBegin || type == HierarchicNodeType.GroupEnd)
                 {
                     while (node.YAp5() > 0)
                     {
@@ -884,7 +884,7 @@ namespace qAP9
                 {
                     rAp6 node = (rAp6)cell.AhGX;
                     oVhv nodeData = this.YqYk.rjgw(node);
-                    if (nodeData.Wjg7 == KlD9.GroupBegin)
+                    if (nodeData.Wjg7 == HierarchicNodeType.GroupBegin)
                     {
                         rAp6 group = nodeData.ujgg();
                         rAp6 previous = (rAp6)lastBegin.b(group);
@@ -896,7 +896,7 @@ namespace qAP9
                         }
                         lastBegin.a(group, node);
                     }
-                    if (nodeData.Wjg7 == KlD9.GroupEnd)
+                    if (nodeData.Wjg7 == HierarchicNodeType.GroupEnd)
                     {
                         object group = nodeData.ujgg();
                         rAp6 previous = (rAp6)lastEnd.b(group);
@@ -945,8 +945,8 @@ namespace qAP9
                 for (HhGx cell = layerNodes.kqOD; cell != null; cell = cell.ShGg())
                 {
                     rAp6 node = (rAp6)cell.AhGX;
-                    KlD9 type = this.YqYk.rjgw(node).Wjg7;
-                    if (type == KlD9.GroupBegin || type == KlD9.GroupEnd)
+                    HierarchicNodeType type = this.YqYk.rjgw(node).Wjg7;
+                    if (type == HierarchicNodeType.GroupBegin || type == HierarchicNodeType.GroupEnd)
                     {
                         layerNodes.WqOM(cell);
                     }
@@ -958,8 +958,8 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                KlD9 type = this.YqYk.rjgw(node).Wjg7;
-                if (type == KlD9.GroupBegin || type == KlD9.GroupEnd)
+                HierarchicNodeType type = this.YqYk.rjgw(node).Wjg7;
+                if (type == HierarchicNodeType.GroupBegin || type == HierarchicNodeType.GroupEnd)
                 {
                     this.eqY7.ejbq(node);
                 }
@@ -1172,7 +1172,7 @@ namespace qAP9
             {
                 rAp6 node = (rAp6)cell.AhGX;
                 oVhv nodeData = this.YqYk.rjgw(node);
-                if (nodeData.Wjg7 != KlD9.GroupBegin)
+                if (nodeData.Wjg7 != HierarchicNodeType.GroupBegin)
                 {
                     continue;
                 }
@@ -1265,7 +1265,7 @@ namespace qAP9
             {
                 rAp6 node = nodes.qjnJ;
                 oVhv nodeData = this.YqYk.rjgw(node);
-                if ((nodeData.Wjg7 == KlD9.GroupBegin || nodeData.Wjg7 == KlD9.GroupEnd) && !this.BjeZ(nodeData.kjge()).uqY6)
+                if ((nodeData.Wjg7 == HierarchicNodeType.GroupBegin || nodeData.Wjg7 == HierarchicNodeType.GroupEnd) && !this.BjeZ(nodeData.kjge()).uqY6)
                 {
                     marks.SetBool(node, true);
                 }
@@ -1278,7 +1278,7 @@ namespace qAP9
             {
                 rAp6 node = borderNodes.qjnJ;
                 oVhv nodeData = this.YqYk.rjgw(node);
-                if (nodeData.Wjg7 == KlD9.GroupBegin || nodeData.Wjg7 == KlD9.GroupEnd)
+                if (nodeData.Wjg7 == HierarchicNodeType.GroupBegin || nodeData.Wjg7 == HierarchicNodeType.GroupEnd)
                 {
                     vqjC group = this.BjeZ(nodeData.kjge());
                     if (group.Hqjn != null && group.Jqjs != null && group.Hqjn.jjg4() <= nodeData.JjgX() && group.Jqjs.jjg4() >= nodeData.JjgX())
@@ -1310,7 +1310,7 @@ namespace qAP9
             {
                 rAp6 node = nodes.qjnJ;
                 oVhv nodeData = this.YqYk.rjgw(node);
-                if (nodeData.Wjg7 == KlD9.SourceGroupNode || nodeData.Wjg7 == KlD9.TargetGroupNode)
+                if (nodeData.Wjg7 == HierarchicNodeType.SourceGroupNode || nodeData.Wjg7 == HierarchicNodeType.TargetGroupNode)
                 {
                     ((xq33)nodeData).fjbI(null);
                     this.rootGroup.a(node, (vqjC)this.rootGroup);
@@ -1551,7 +1551,7 @@ namespace qAP9
                     {
                         this.hasFlippedConnectors = true;
                         oVhv connectorData = this.YqYk.rjgw(connector);
-                        if (connectorData.Wjg7 == KlD9.GroupConnector)
+                        if (connectorData.Wjg7 == HierarchicNodeType.GroupConnector)
                         {
                             ((lqpO.wqpL)connectorData).a();
                         }
@@ -1795,7 +1795,7 @@ namespace qAP9
                     {
                         this.hasFlippedConnectors = true;
                         oVhv connectorData = this.YqYk.rjgw(connector);
-                        if (connectorData.Wjg7 == KlD9.GroupConnector)
+                        if (connectorData.Wjg7 == HierarchicNodeType.GroupConnector)
                         {
                             ((lqpO.wqpL)connectorData).a();
                         }
@@ -1879,24 +1879,24 @@ namespace qAP9
         private rAp6 FindBeginNode(rAp6 group, qqOh layer, pVhg layoutData)
         {
             rAp6 first = (rAp6)layer.HqOL;
-            if (layoutData.rjgw(first).Wjg7 == KlD9.GroupBegin)
+            if (layoutData.rjgw(first).Wjg7 == HierarchicNodeType.GroupBegin)
             {
                 return first;
             }
-            return this.FindBorderNode(group, layer, layoutData, KlD9.GroupBegin);
+            return this.FindBorderNode(group, layer, layoutData, HierarchicNodeType.GroupBegin);
         }
 
         private rAp6 FindEndNode(rAp6 group, qqOh layer, pVhg layoutData)
         {
             rAp6 last = (rAp6)layer.AqOs;
-            if (layoutData.rjgw(last).Wjg7 == KlD9.GroupEnd)
+            if (layoutData.rjgw(last).Wjg7 == HierarchicNodeType.GroupEnd)
             {
                 return last;
             }
-            return this.FindBorderNode(group, layer, layoutData, KlD9.GroupEnd);
+            return this.FindBorderNode(group, layer, layoutData, HierarchicNodeType.GroupEnd);
         }
 
-        private rAp6 FindBorderNode(rAp6 group, qqOh layer, pVhg layoutData, KlD9 type)
+        private rAp6 FindBorderNode(rAp6 group, qqOh layer, pVhg layoutData, HierarchicNodeType type)
         {
             for (HhGx cell = layer.kqOD; cell != null; cell = cell.ShGg())
             {
@@ -1939,7 +1939,7 @@ namespace qAP9
                 oVhv sourceData = layoutData.rjgw(edge.Source);
                 oVhv targetData = layoutData.rjgw(edge.Target);
                 Jlly port = edgeData.yjt7();
-                if (sourceData.Wjg7 == KlD9.GroupConnector && targetData.Wjg7 == sourceData.Wjg7 && sourceData.kjge() == targetData.kjge() && port != null && port == edgeData.yjtk() && (port.WjIf() || port.TjIZ()))
+                if (sourceData.Wjg7 == HierarchicNodeType.GroupConnector && targetData.Wjg7 == sourceData.Wjg7 && sourceData.kjge() == targetData.kjge() && port != null && port == edgeData.yjtk() && (port.WjIf() || port.TjIZ()))
                 {
                     this.cqYN.Add(edge);
                     graph.xjbP(edge);
@@ -2055,7 +2055,7 @@ namespace qAP9
                 {
                     rAp6 node = (rAp6)cell.AhGX;
                     oVhv nodeData = this.YqYk.rjgw(node);
-                    if (nodeData.Wjg7 != KlD9.GroupConnector)
+                    if (nodeData.Wjg7 != HierarchicNodeType.GroupConnector)
                     {
                         continue;
                     }
@@ -2202,7 +2202,7 @@ namespace qAP9
                 {
                     rAp6 node = (rAp6)cell.AhGX;
                     oVhv nodeData = this.YqYk.rjgw(node);
-                    if (nodeData.Wjg7 != KlD9.GroupConnector)
+                    if (nodeData.Wjg7 != HierarchicNodeType.GroupConnector)
                     {
                         continue;
                     }
@@ -2217,7 +2217,7 @@ namespace qAP9
                     EqhX edgeData = this.YqYk.Ajgf(firstEdge);
                     Jlly port = firstEdge.Source == node ? edgeData.yjt7() : edgeData.yjtk();
                     xq33 oppositeData = (xq33)this.YqYk.rjgw(firstEdge.jAye(node));
-                    if (oppositeData.kjge() == group.Qqjt || oppositeData.Wjg7 == KlD9.SourceSwitch || oppositeData.Wjg7 == KlD9.TargetSwitch)
+                    if (oppositeData.kjge() == group.Qqjt || oppositeData.Wjg7 == HierarchicNodeType.SourceSwitch || oppositeData.Wjg7 == HierarchicNodeType.TargetSwitch)
                     {
                         continue;
                     }
@@ -2352,9 +2352,9 @@ namespace qAP9
             {
                 rAp6 node = nodes.qjnJ;
                 oVhv nodeData = this.YqYk.rjgw(node);
-                bool flipped = nodeData.Wjg7 == KlD9.FlippedGroupConnector;
+                bool flipped = nodeData.Wjg7 == HierarchicNodeType.FlippedGroupConnector;
                 bool onTop = this.connectorSides.GetInt(node) == 0;
-                if (nodeData.Wjg7 == KlD9.GroupConnector || flipped)
+                if (nodeData.Wjg7 == HierarchicNodeType.GroupConnector || flipped)
                 {
                     fqJR inEdges = new Phhn(node.mApB(null)).thhs();
                     while (inEdges.vj5N())
@@ -2404,7 +2404,7 @@ namespace qAP9
                     }
                     this.eqY7.ejbq(node);
                 }
-                else if (nodeData.Wjg7 == KlD9.GroupBegin || nodeData.Wjg7 == KlD9.GroupEnd)
+                else if (nodeData.Wjg7 == HierarchicNodeType.GroupBegin || nodeData.Wjg7 == HierarchicNodeType.GroupEnd)
                 {
                     fqJR incident = new Phhn(node.QApv()).thhs();
                     while (incident.vj5N())
@@ -2457,8 +2457,8 @@ namespace qAP9
             while (nodes.vj5N())
             {
                 rAp6 node = nodes.qjnJ;
-                KlD9 type = this.YqYk.rjgw(node).Wjg7;
-                if (type == KlD9.GroupBegin || type == KlD9.GroupEnd)
+                HierarchicNodeType type = this.YqYk.rjgw(node).Wjg7;
+                if (type == HierarchicNodeType.GroupBegin || type == HierarchicNodeType.GroupEnd)
                 {
                     int count = 0;
                     fqJR incident = node.QApv();
@@ -2621,18 +2621,18 @@ namespace qAP9
                 {
                     rAp6 node = (rAp6)cell.AhGX;
                     xq33 nodeData = (xq33)this.YqYk.rjgw(node);
-                    if (nodeData.Wjg7 == KlD9.Bend || nodeData.Wjg7 == KlD9.Label)
+                    if (nodeData.Wjg7 == HierarchicNodeType.Bend || nodeData.Wjg7 == HierarchicNodeType.Label)
                     {
                         this.rootGroup.a(current.Qqjt, nodeData);
                         nodeData.fjbI(current.Qqjt);
                         current.c(node);
                     }
-                    else if (nodeData.Wjg7 == KlD9.GroupBegin)
+                    else if (nodeData.Wjg7 == HierarchicNodeType.GroupBegin)
                     {
                         current = this.BjeZ(nodeData.kjge());
                         stack.zqOU(current);
                     }
-                    else if (nodeData.Wjg7 == KlD9.GroupEnd)
+                    else if (nodeData.Wjg7 == HierarchicNodeType.GroupEnd)
                     {
                         stack.WqO9();
                         current = (vqjC)stack.nqOF();
@@ -2648,8 +2648,8 @@ namespace qAP9
 
         internal virtual bool Vjew(rAp6 node)
         {
-            KlD9 type = this.YqYk.rjgw(node).Wjg7;
-            return type == KlD9.GroupBegin || type == KlD9.GroupEnd;
+            HierarchicNodeType type = this.YqYk.rjgw(node).Wjg7;
+            return type == HierarchicNodeType.GroupBegin || type == HierarchicNodeType.GroupEnd;
         }
 
         internal virtual double a(Eq1q segments, double minimum, double offset)
@@ -2806,7 +2806,7 @@ namespace qAP9
             {
                 return false;
             }
-            if (layoutData.rjgw(edge.Source).Wjg7 == KlD9.FlippedGroupConnector)
+            if (layoutData.rjgw(edge.Source).Wjg7 == HierarchicNodeType.FlippedGroupConnector)
             {
                 bool sourceOnTop = this.connectorSides.GetInt(edge.Source) == 0;
                 Jlly sourcePort = edgeData.yjt7();
@@ -2822,7 +2822,7 @@ namespace qAP9
                     }
                 }
             }
-            if (layoutData.rjgw(edge.Target).Wjg7 != KlD9.FlippedGroupConnector)
+            if (layoutData.rjgw(edge.Target).Wjg7 != HierarchicNodeType.FlippedGroupConnector)
             {
                 return false;
             }
@@ -2872,13 +2872,13 @@ namespace qAP9
                     rAp6 node = cursor.qjnJ;
                     oVhv nodeData = layoutData.rjgw(node);
                     rAp6 group = nodeData.kjge();
-                    if (conflicting && (nodeData.Wjg7 == KlD9.FlippedGroupConnector || nodeData.Wjg7 == KlD9.GroupConnector) && !upperByGroup.c(group))
+                    if (conflicting && (nodeData.Wjg7 == HierarchicNodeType.FlippedGroupConnector || nodeData.Wjg7 == HierarchicNodeType.GroupConnector) && !upperByGroup.c(group))
                     {
                         upperByGroup.a(group, new Cqsf());
                         lowerByGroup.a(group, new Cqsf());
                         groups.Add(group);
                     }
-                    if (nodeData.Wjg7 == KlD9.FlippedGroupConnector)
+                    if (nodeData.Wjg7 == HierarchicNodeType.FlippedGroupConnector)
                     {
                         bool onTop = this.connectorSides.GetInt(node) == 0;
                         if (onTop)
@@ -2907,7 +2907,7 @@ namespace qAP9
                             incident.fj57();
                         }
                     }
-                    else if (nodeData.Wjg7 == KlD9.GroupConnector && this.connectorSides.GetInt(node) != 2)
+                    else if (nodeData.Wjg7 == HierarchicNodeType.GroupConnector && this.connectorSides.GetInt(node) != 2)
                     {
                         vqjC groupInfo = this.BjeZ(group);
                         if (groupInfo.Hqjn.jjg4() != groupInfo.Jqjs.jjg4())
@@ -2950,7 +2950,7 @@ namespace qAP9
                             else
                             {
                                 oVhv oppositeData = layoutData.rjgw(opposite);
-                                if (oppositeData.Wjg7 == KlD9.Normal)
+                                if (oppositeData.Wjg7 == HierarchicNodeType.Normal)
                                 {
                                     if (oppositeData.JjgX() > groupInfo.Jqjs.jjg4())
                                     {
@@ -3085,7 +3085,7 @@ namespace qAP9
                 {
                     rAp6 node = cursor.qjnJ;
                     oVhv nodeData = layoutData.rjgw(node);
-                    if (nodeData.Wjg7 == KlD9.GroupConnector)
+                    if (nodeData.Wjg7 == HierarchicNodeType.GroupConnector)
                     {
                         connectorGroups.b(nodeData.kjge());
                     }
@@ -3100,7 +3100,7 @@ namespace qAP9
                 {
                     rAp6 node = connectors.qjnJ;
                     oVhv nodeData = layoutData.rjgw(node);
-                    if (nodeData.Wjg7 == KlD9.GroupConnector)
+                    if (nodeData.Wjg7 == HierarchicNodeType.GroupConnector)
                     {
                         fqJR incident = node.QApv();
                         while (incident.vj5N())
@@ -3214,7 +3214,7 @@ namespace qAP9
                     }
                 }
                 bool wasForced = forced.GetBool(groupNode);
-                bool isForced = nodeData.Wjg7 == KlD9.FlippedGroupConnector | splitAll;
+                bool isForced = nodeData.Wjg7 == HierarchicNodeType.FlippedGroupConnector | splitAll;
                 forced.SetBool(groupNode, wasForced | isForced);
             }
             Iqap nestingEdges = new Iqap();
@@ -3465,8 +3465,8 @@ namespace qAP9
         {
             oVhv firstData = this.YqYk.rjgw(first);
             oVhv secondData = this.YqYk.rjgw(second);
-            rAp6 firstNode = firstData.Wjg7 == KlD9.GroupConnector ? firstData.kjge() : first;
-            rAp6 secondNode = secondData.Wjg7 == KlD9.GroupConnector ? secondData.kjge() : second;
+            rAp6 firstNode = firstData.Wjg7 == HierarchicNodeType.GroupConnector ? firstData.kjge() : first;
+            rAp6 secondNode = secondData.Wjg7 == HierarchicNodeType.GroupConnector ? secondData.kjge() : second;
             vqjC firstGroup = this.BjeZ(this.l(firstNode));
             vqjC secondGroup = this.BjeZ(this.l(secondNode));
             if (firstGroup == null || secondGroup == null)
@@ -3510,8 +3510,8 @@ namespace qAP9
         internal virtual rAp6 l(rAp6 node)
         {
             oVhv nodeData = this.YqYk.rjgw(node);
-            KlD9 type = nodeData.Wjg7;
-            if (type == KlD9.GroupConnector || type == KlD9.GroupBegin || type == KlD9.GroupEnd)
+            HierarchicNodeType type = nodeData.Wjg7;
+            if (type == HierarchicNodeType.GroupConnector || type == HierarchicNodeType.GroupBegin || type == HierarchicNodeType.GroupEnd)
             {
                 return this.BjeZ(nodeData.kjge()).Sqjr.Qqjt;
             }
@@ -3548,8 +3548,8 @@ namespace qAP9
                     oVhv targetData = layoutData.rjgw(target);
                     rAp6 sourceGroup = sourceData.kjge();
                     rAp6 targetGroup = targetData.kjge();
-                    bool sourceIsConnector = sourceData.Wjg7 == KlD9.GroupConnector;
-                    bool targetIsConnector = targetData.Wjg7 == KlD9.GroupConnector;
+                    bool sourceIsConnector = sourceData.Wjg7 == HierarchicNodeType.GroupConnector;
+                    bool targetIsConnector = targetData.Wjg7 == HierarchicNodeType.GroupConnector;
                     if (sourceIsConnector && marker.Get(sourceGroup) != null && (!targetIsConnector || sourceGroup != targetGroup))
                     {
                         this.groupCrossingEdges.SetBool(edge, true);

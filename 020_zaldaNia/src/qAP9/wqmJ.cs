@@ -82,7 +82,7 @@ namespace qAP9
 			internal NlyK Gqms;
 			internal rAp6 sqma;
 
-			public abstract KlD9 Vjgk();
+			public abstract HierarchicNodeType Vjgk();
 
 			internal Gqmr(llfP layout, NlyK data)
 			{
@@ -227,9 +227,9 @@ namespace qAP9
 				return dqmf;
 			}
 
-			public override KlD9 Vjgk()
+			public override HierarchicNodeType Vjgk()
 			{
-				return KlD9.Normal;
+				return HierarchicNodeType.Normal;
 			}
 
 			public override HhGx ljgM()

@@ -54,10 +54,10 @@ namespace qAP9
 			{
 				rAp6 node = nodeCursor.qjnJ;
 				oVhv nodeInfo = nodeInfos.rjgw(node);
-				if (nodeInfo.Wjg7 == (KlD9)1 && !graph.SjbO(nodeInfo.Yjgo()))
+				if (nodeInfo.Wjg7 == (HierarchicNodeType)1 && !graph.SjbO(nodeInfo.Yjgo()))
 				{
 					rAp6 source = node.CApn.Source;
-					while (nodeInfos.rjgw(source).Wjg7 == (KlD9)1)
+					while (nodeInfos.rjgw(source).Wjg7 == (HierarchicNodeType)1)
 					{
 						node = source;
 						source = node.CApn.Source;
@@ -75,7 +75,7 @@ namespace qAP9
 					}
 					Edge segment = node.CApn;
 					qqOh points = new qqOh();
-					while (nodeInfos.rjgw(segment.Target).Wjg7 == (KlD9)1)
+					while (nodeInfos.rjgw(segment.Target).Wjg7 == (HierarchicNodeType)1)
 					{
 						AppendSegment(graph, firstInSegment, segment, points, chainInfo);
 						segment = segment.Target.GApt;
@@ -88,7 +88,7 @@ namespace qAP9
 			gqJh cursor = graph.Vjbm();
 			while (cursor.vj5N())
 			{
-				if (nodeInfos.rjgw(cursor.qjnJ).Wjg7 == (KlD9)1)
+				if (nodeInfos.rjgw(cursor.qjnJ).Wjg7 == (HierarchicNodeType)1)
 				{
 					graph.ejbq(cursor.qjnJ);
 				}
@@ -326,11 +326,11 @@ namespace qAP9
 			oVhv sourceInfo = nodeInfos.rjgw(source);
 			oVhv targetInfo = nodeInfos.rjgw(target);
 			NlyK lane = null;
-			if (sourceInfo.Wjg7 == (KlD9)17)
+			if (sourceInfo.Wjg7 == (HierarchicNodeType)17)
 			{
 				lane = sourceInfo.qjgI();
 			}
-			else if (targetInfo.Wjg7 == (KlD9)17)
+			else if (targetInfo.Wjg7 == (HierarchicNodeType)17)
 			{
 				lane = targetInfo.qjgI();
 			}

@@ -64,11 +64,11 @@ namespace ZENVARA.Algorithms
 
 		public virtual void AssignConstraints(zaldaNia.Algorithms.Edge edge, LqyC graph, Iqqv listener)
 		{
-			if (layoutData.rjgw(edge.Source).Wjg7 != KlD9.ProxyNode && HasCandidates(edge, true))
+			if (layoutData.rjgw(edge.Source).Wjg7 != HierarchicNodeType.ProxyNode && HasCandidates(edge, true))
 			{
 				AssignConstraint(edge, graph, listener, true);
 			}
-			if (layoutData.rjgw(edge.Target).Wjg7 != KlD9.ProxyNode && HasCandidates(edge, false))
+			if (layoutData.rjgw(edge.Target).Wjg7 != HierarchicNodeType.ProxyNode && HasCandidates(edge, false))
 			{
 				AssignConstraint(edge, graph, listener, false);
 			}
@@ -77,7 +77,7 @@ namespace ZENVARA.Algorithms
 		private NodeAssignment CreateAssignment(rAp6 node)
 		{
 			oVhv data = layoutData.rjgw(node);
-			rAp6 candidateNode = data.Wjg7 == KlD9.ProxyNode ? data.kjge() : node;
+			rAp6 candidateNode = data.Wjg7 == HierarchicNodeType.ProxyNode ? data.kjge() : node;
 			if (nodeCandidateSets != null)
 			{
 				PortCandidateSet set = (PortCandidateSet) nodeCandidateSets.Get(candidateNode);

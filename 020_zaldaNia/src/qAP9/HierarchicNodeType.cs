@@ -2,7 +2,7 @@ namespace qAP9
 {
     using zaldaNia.Algorithms;
 
-    public enum KlD9 : sbyte
+    public enum HierarchicNodeType : sbyte
     {
         Normal = 0,
         Group = 5,
