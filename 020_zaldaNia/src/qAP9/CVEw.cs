@@ -123,12 +123,12 @@ namespace qAP9
 			parameter = value;
 		}
 
-		public virtual FlcQ j()
+		public virtual ChainSubstructureStyle j()
 		{
-			return (FlcQ)policy;
+			return (ChainSubstructureStyle)policy;
 		}
 
-		public virtual void a(FlcQ value)
+		public virtual void a(ChainSubstructureStyle value)
 		{
 			policy = (sbyte)value;
 		}
@@ -547,7 +547,7 @@ namespace qAP9
 
 		internal virtual bool a(gqJh nodes, IDataProvider edgeWeights, IDataProvider nodeGroups)
 		{
-			if (j() == default(FlcQ))
+			if (j() == default(ChainSubstructureStyle))
 			{
 				return false;
 			}

@@ -14,7 +14,7 @@ namespace qAP9
 		private sbyte mode;
 		private int limit;
 
-		public CycleShapeHandler(wldA mode, int limit)
+		public CycleShapeHandler(CycleSubstructureStyle mode, int limit)
 		{
 			this.mode = (sbyte) mode;
 			this.limit = limit;

@@ -35,7 +35,7 @@ namespace qAP9
 
 		private ISet<object> fixedNodes;
 
-		public IVeO(FlcQ chainStyle, int minimumChainSize)
+		public IVeO(ChainSubstructureStyle chainStyle, int minimumChainSize)
 		{
 			style = (sbyte) chainStyle;
 			minimumSize = minimumChainSize;
@@ -54,7 +54,7 @@ namespace qAP9
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual void a(wldA value)
+		public virtual void a(CycleSubstructureStyle value)
 		{
 			sizeLimitMode = (sbyte) value;
 		}

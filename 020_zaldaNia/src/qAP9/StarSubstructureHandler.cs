@@ -6,9 +6,9 @@ namespace qAP9
     internal class StarSubstructureHandler
     {
         // Constants
-        private const vhlG UnhandledStyle = (vhlG)0;
-        private const vhlG PrimaryStyle = (vhlG)1;
-        private const vhlG DummyRootStyle = (vhlG)2;
+        private const StarSubstructureStyle UnhandledStyle = (StarSubstructureStyle)0;
+        private const StarSubstructureStyle PrimaryStyle = (StarSubstructureStyle)1;
+        private const StarSubstructureStyle DummyRootStyle = (StarSubstructureStyle)2;
         private const xhqw MarkedNodesMode = (xhqw)2;
         private const xhqw RestrictedMode = (xhqw)3;
         private const bhlY PostProcessingMode = (bhlY)1;
@@ -103,7 +103,7 @@ namespace qAP9
 
         private bool IsEnabled()
         {
-            vhlG style = layouter.fYjm();
+            StarSubstructureStyle style = layouter.fYjm();
             if (style == UnhandledStyle)
             {
                 return false;

@@ -148,17 +148,17 @@ namespace qAP9 {
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual FlcQ f() {
-			return (FlcQ) chainStyle;
+		public virtual ChainSubstructureStyle f() {
+			return (ChainSubstructureStyle) chainStyle;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual void a(FlcQ value) {
+		public virtual void a(ChainSubstructureStyle value) {
 			switch (value) {
-				case FlcQ.None:
-				case FlcQ.Straight:
-				case FlcQ.WrappedWithNodesAtTurns:
-				case FlcQ.WrappedWithBendsAtTurns:
+				case ChainSubstructureStyle.None:
+				case ChainSubstructureStyle.Straight:
+				case ChainSubstructureStyle.WrappedWithNodesAtTurns:
+				case ChainSubstructureStyle.WrappedWithBendsAtTurns:
 					break;
 				default:
 					throw new System.ArgumentException("Unknown chain style");
@@ -180,16 +180,16 @@ namespace qAP9 {
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual wldA h() {
-			return (wldA) cycleStyle;
+		public virtual CycleSubstructureStyle h() {
+			return (CycleSubstructureStyle) cycleStyle;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual void a(wldA value) {
+		public virtual void a(CycleSubstructureStyle value) {
 			switch (value) {
-				case wldA.None:
-				case wldA.CircularWithNodesAtCorners:
-				case wldA.CircularWithBendsAtCorners:
+				case CycleSubstructureStyle.None:
+				case CycleSubstructureStyle.CircularWithNodesAtCorners:
+				case CycleSubstructureStyle.CircularWithBendsAtCorners:
 					break;
 				default:
 					throw new System.ArgumentException("Unknown cycle style specified");
@@ -423,7 +423,7 @@ namespace qAP9 {
 			}
 			core.a(degreeOneHandler);
 			IVeO chainHandler = null;
-			if (!fromSketchMode && f() != FlcQ.None) {
+			if (!fromSketchMode && f() != ChainSubstructureStyle.None) {
 				chainHandler = new IVeO(f(), g());
 				chainHandler.a(descriptors);
 				chainHandler.a(h());
@@ -461,7 +461,7 @@ namespace qAP9 {
 				chainHandler.b(graph);
 			}
 			OVeX cycleHandler = null;
-			if (!fromSketchMode && h() != wldA.None) {
+			if (!fromSketchMode && h() != CycleSubstructureStyle.None) {
 				cycleHandler = new OVeX(h(), i());
 				cycleHandler.a(graph);
 			}

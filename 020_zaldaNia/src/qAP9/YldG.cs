@@ -76,12 +76,12 @@ namespace qAP9
       treeOrientation = (sbyte) value;
     }
 
-    public virtual FlcQ sYRz() {
-      return (FlcQ) chainStyle;
+    public virtual ChainSubstructureStyle sYRz() {
+      return (ChainSubstructureStyle) chainStyle;
     }
 
-    public virtual void lYGH(FlcQ value) {
-      if (value != FlcQ.Straight && value != FlcQ.WrappedWithNodesAtTurns && value != FlcQ.WrappedWithBendsInBetween && value != FlcQ.None) {
+    public virtual void lYGH(ChainSubstructureStyle value) {
+      if (value != ChainSubstructureStyle.Straight && value != ChainSubstructureStyle.WrappedWithNodesAtTurns && value != ChainSubstructureStyle.WrappedWithBendsInBetween && value != ChainSubstructureStyle.None) {
         throw new ArgumentException("Unknown chain style");
       }
       chainStyle = (sbyte) value;
@@ -98,10 +98,10 @@ namespace qAP9
       minimumChainSize = value;
     }
 
-    public virtual wldA XYGh() { return (wldA) cycleStyle; }
+    public virtual CycleSubstructureStyle XYGh() { return (CycleSubstructureStyle) cycleStyle; }
 
-    public virtual void PYGR(wldA value) {
-      if (value != wldA.None && value != wldA.CircularWithBendsAtCorners && value != wldA.CircularWithNodesAtCorners)
+    public virtual void PYGR(CycleSubstructureStyle value) {
+      if (value != CycleSubstructureStyle.None && value != CycleSubstructureStyle.CircularWithBendsAtCorners && value != CycleSubstructureStyle.CircularWithNodesAtCorners)
       {
         throw new ArgumentException("Unknown cycle style specified");
       }
@@ -362,7 +362,7 @@ namespace qAP9
         }
       }
 
-      if (normalOrUniform && !fromSketchMode && sYRz() != FlcQ.None) {
+      if (normalOrUniform && !fromSketchMode && sYRz() != ChainSubstructureStyle.None) {
         IVeO chainStage = new IVeO(sYRz(), wYGV());
         chainStage.a(descriptors);
         chainStage.a(XYGh());
@@ -380,7 +380,7 @@ namespace qAP9
         core.a((CVEw) null);
       }
 
-      if (normalOrUniform && !fromSketchMode && XYGh() != wldA.None) {
+      if (normalOrUniform && !fromSketchMode && XYGh() != CycleSubstructureStyle.None) {
         core.a(new OVeX(XYGh(), cYGP()));
       } else {
         core.a((OVeX) null);

@@ -188,11 +188,11 @@ namespace viewerDemo
       }
     }
 
-    public virtual vhlG StarSubstructureStyle
+    public virtual StarSubstructureStyle StarSubstructureStyle
     {
       get
       {
-        return (vhlG)starSubstructureStyle;
+        return (StarSubstructureStyle)starSubstructureStyle;
       }
       set
       {

@@ -1,6 +1,6 @@
 namespace qAP9
 {
-  public enum FlcQ : sbyte
+  public enum ChainSubstructureStyle : sbyte
   {
     None = 0,
     Straight = 1,

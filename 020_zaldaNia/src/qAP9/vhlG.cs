@@ -1,7 +1,0 @@
-namespace qAP9
-{
-	public enum vhlG : sbyte
-	{
-		None
-	}
-}

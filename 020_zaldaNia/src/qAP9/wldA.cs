@@ -1,7 +1,0 @@
-namespace qAP9
-{
-	public enum wldA : sbyte
-	{
-		None
-	}
-}
