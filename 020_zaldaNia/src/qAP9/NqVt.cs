@@ -513,7 +513,7 @@ namespace qAP9
 			else
 			{
 				Edge sourceSegment = null;
-				if (((EqhX) edgeDataMap.Get(edge)).Wjg7 == zlat.MultiSourceCrossing)
+				if (((EqhX) edgeDataMap.Get(edge)).Wjg7 == EdgeDataType.MultiSourceCrossing)
 				{
 					dummy = ajrI(sourceData.kjge(), layer, sourceData.Wjg7);
 					layer.Add(dummy);

@@ -23,7 +23,6 @@ using LayoutDataProvider = pVhg;
 using NodeData = oVhv;
 using EdgeData = EqhX;
 using NodeDataType = HierarchicNodeType;
-using EdgeDataType = zlat;
 using PortConstraint = Jlly;
 using PortSide = Nqzi;
 using PortConstraintSetter = Iqqv;

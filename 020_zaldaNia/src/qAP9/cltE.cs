@@ -21,7 +21,7 @@ namespace qAP9
         private const HierarchicNodeType NodeKindPairedBend = (HierarchicNodeType)17;
         private const olD3 LayerKindUpper = (olD3)2;
         private const olD3 LayerKindLower = (olD3)3;
-        private const zlat EdgeKindGrouped = (zlat)3;
+        private const EdgeDataType EdgeKindGrouped = (EdgeDataType)3;
 
         private wqYi groupingSupport;
         private lqT7 routingSupport;

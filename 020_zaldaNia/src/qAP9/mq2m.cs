@@ -970,7 +970,7 @@ namespace qAP9
 			if (values != null)
 			{
 				EqhX edgeData = layoutData.Ajgf(edge);
-				if (edgeData.Wjg7 == zlat.Redirected)
+				if (edgeData.Wjg7 == EdgeDataType.Redirected)
 				{
 					result = values.GetDouble(edgeData.Yjgo());
 				}

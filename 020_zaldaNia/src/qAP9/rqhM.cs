@@ -93,9 +93,9 @@ namespace qAP9
 				return null;
 			}
 
-			public virtual zlat Vjgk()
+			public virtual EdgeDataType Vjgk()
 			{
-				return zlat.Normal;
+				return EdgeDataType.Normal;
 			}
 
 			public virtual bool njtM()
@@ -514,9 +514,9 @@ namespace qAP9
 				return null;
 			}
 
-			public virtual zlat Vjgk()
+			public virtual EdgeDataType Vjgk()
 			{
-				return zlat.Normal;
+				return EdgeDataType.Normal;
 			}
 
 			public virtual bool njtM()
@@ -621,9 +621,9 @@ namespace qAP9
 				this.cost = cost;
 			}
 
-			public virtual zlat Vjgk()
+			public virtual EdgeDataType Vjgk()
 			{
-				return zlat.Placeholder;
+				return EdgeDataType.Placeholder;
 			}
 
 			public virtual double Thickness => 0.0;
@@ -977,9 +977,9 @@ namespace qAP9
 				return targetAnchor;
 			}
 
-			public virtual zlat Vjgk()
+			public virtual EdgeDataType Vjgk()
 			{
-				return zlat.GroupNodeConnector;
+				return EdgeDataType.GroupNodeConnector;
 			}
 
 			public virtual bool njtM()
@@ -1036,7 +1036,7 @@ namespace qAP9
 				return inner.bjtB();
 			}
 
-			public virtual zlat Vjgk()
+			public virtual EdgeDataType Vjgk()
 			{
 				return inner.Wjg7;
 			}
@@ -1160,9 +1160,9 @@ namespace qAP9
 				return JqR0.bjtB();
 			}
 
-			public virtual zlat Vjgk()
+			public virtual EdgeDataType Vjgk()
 			{
-				return zlat.Proxy;
+				return EdgeDataType.Proxy;
 			}
 
 			public virtual rAp6 ujgg()
@@ -1443,7 +1443,7 @@ namespace qAP9
 				return inner.SjtE();
 			}
 
-			public virtual zlat Vjgk()
+			public virtual EdgeDataType Vjgk()
 			{
 				return inner.Wjg7;
 			}
@@ -1558,9 +1558,9 @@ namespace qAP9
 			{
 			}
 
-			public override zlat Vjgk()
+			public override EdgeDataType Vjgk()
 			{
-				return zlat.Wrapped;
+				return EdgeDataType.Wrapped;
 			}
 		}
 

@@ -128,7 +128,7 @@ namespace qAP9
                 var edgeData = this.dataProvider.Ajgf(edge);
                 var path = graph.Pj2h(edge);
                 int length = path.Jjep();
-                if (edgeData.Wjg7 == zlat.SelfLoop)
+                if (edgeData.Wjg7 == EdgeDataType.SelfLoop)
                 {
                     double dx = 0.0;
                     double dy = 0.0;
@@ -284,7 +284,7 @@ namespace qAP9
                         {
                             var edge = (zaldaNia.Algorithms.Edge)edgeCell.AhGX;
                             var edgeData = layoutData.Ajgf(edge);
-                            if (edgeData.Wjg7 == zlat.SelfLoop)
+                            if (edgeData.Wjg7 == EdgeDataType.SelfLoop)
                                 continue;
                             if (this.labelProvider.c(edge.Source) != null || this.labelProvider.c(edge.Target) != null)
                                 continue;
@@ -384,7 +384,7 @@ namespace qAP9
                     double minY = double.MaxValue;
                     double maxY = double.MinValue;
                     var edgeData = this.dataProvider.Ajgf(edge);
-                    if (edgeData.Wjg7 == zlat.SelfLoop)
+                    if (edgeData.Wjg7 == EdgeDataType.SelfLoop)
                         continue;
 
                     fhpl sourcePoint;
@@ -1009,7 +1009,7 @@ namespace qAP9
                             graph.Ajbj(edge);
                             var path = graph.Pj2h(edge);
                             var edgeData = this.dataProvider.Ajgf(edge);
-                            if (edgeData.Wjg7 == zlat.SelfLoop)
+                            if (edgeData.Wjg7 == EdgeDataType.SelfLoop)
                             {
                                 graph.xjbP(edge);
                             }

@@ -2225,7 +2225,7 @@ namespace qAP9
                     {
                         continue;
                     }
-                    bool reroute = edgeData.Wjg7 == zlat.Reversed || this.IsFlippedInMarkedGroup(group.Qqjt, node, marker);
+                    bool reroute = edgeData.Wjg7 == EdgeDataType.Reversed || this.IsFlippedInMarkedGroup(group.Qqjt, node, marker);
                     if (!reroute)
                     {
                         bool keepTop = group.Hqjn.jjg4() == connectorData.JjgX() && edgeData.pjtc();
@@ -2410,7 +2410,7 @@ namespace qAP9
                     while (incident.vj5N())
                     {
                         Edge edge = incident.SjnK;
-                        if (this.YqYk.Ajgf(edge).Wjg7 != zlat.SameLayer)
+                        if (this.YqYk.Ajgf(edge).Wjg7 != EdgeDataType.SameLayer)
                         {
                             vqjC group = this.BjeZ(nodeData.kjge());
                             rAp6 groupNode = group.Qqjt;
@@ -2465,7 +2465,7 @@ namespace qAP9
                     while (incident.vj5N())
                     {
                         Edge edge = incident.SjnK;
-                        if (this.YqYk.Ajgf(edge).Wjg7 != zlat.SameLayer)
+                        if (this.YqYk.Ajgf(edge).Wjg7 != EdgeDataType.SameLayer)
                         {
                             count++;
                         }

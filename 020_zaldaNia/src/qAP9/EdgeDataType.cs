@@ -1,6 +1,6 @@
 namespace qAP9
 {
-	public enum zlat : sbyte
+	public enum EdgeDataType : sbyte
 	{
 		Normal
 	}
