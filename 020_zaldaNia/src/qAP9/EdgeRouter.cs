@@ -49,7 +49,7 @@ namespace qAP9
         Horizontal = 2
     }
 
-    public enum Klky : sbyte
+    public enum EdgeRoutingStrategy : sbyte
     {
         Orthogonal = 0
     }

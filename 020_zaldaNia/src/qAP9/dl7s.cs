@@ -115,7 +115,7 @@ namespace qAP9
 		/// </summary>
 		public dl7s()
 		{
-			fjcS(Klky.TwoBend);
+			fjcS(EdgeRoutingStrategy.TwoBend);
 		}
 
 		/// <summary>
@@ -198,18 +198,18 @@ namespace qAP9
 		/// Gets the edge routing style.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual Klky Rjcy()
+		public virtual EdgeRoutingStrategy Rjcy()
 		{
-			return (Klky)edgeRoutingStrategy;
+			return (EdgeRoutingStrategy)edgeRoutingStrategy;
 		}
 
 		/// <summary>
 		/// Sets the edge routing style.
 		/// </summary>
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual void fjcS(Klky strategy)
+		public virtual void fjcS(EdgeRoutingStrategy strategy)
 		{
-			if (strategy != Klky.TwoBend && strategy != Klky.OneBend && strategy != Klky.ManhattanEdgeRouter && strategy != Klky.MinimumAreaEdgeRouter && strategy != Klky.Polyline)
+			if (strategy != EdgeRoutingStrategy.TwoBend && strategy != EdgeRoutingStrategy.OneBend && strategy != EdgeRoutingStrategy.ManhattanEdgeRouter && strategy != EdgeRoutingStrategy.MinimumAreaEdgeRouter && strategy != EdgeRoutingStrategy.Polyline)
 			{
 				throw new System.ArgumentException("Invalid edge routing strategy: " + ((sbyte)strategy).ToString());
 			}

@@ -116,7 +116,7 @@ namespace qAP9
             organicLayout.RjcW(wlc1.MainlySubset);
             organicLayout.bjcK(gqw7.a(System.Math.Ceiling(this.a())));
             organicLayout.bjcs(klcH.None);
-            organicLayout.fjcS(Klky.Polyline);
+            organicLayout.fjcS(EdgeRoutingStrategy.Polyline);
             organicLayout.Qjct(false);
             organicLayout.ApplyLayout(e);
             if (storedProvider != null)

@@ -59,7 +59,7 @@ namespace qAP9
             orientationEnabled = false;
             mirrorComponents = false;
             orientComponents = false;
-            fjcS(Klky.Orthogonal);
+            fjcS(EdgeRoutingStrategy.Orthogonal);
             this.subgraphLayouter = subgraphLayouter;
         }
 
@@ -130,14 +130,14 @@ namespace qAP9
             set { edgeRouter = new XVAb(value); }
         }
 
-        public virtual Klky Rjcy()
+        public virtual EdgeRoutingStrategy Rjcy()
         {
-            return (Klky)edgeRoutingStrategy;
+            return (EdgeRoutingStrategy)edgeRoutingStrategy;
         }
 
-        public virtual void fjcS(Klky value)
+        public virtual void fjcS(EdgeRoutingStrategy value)
         {
-            if (value != Klky.Straight && value != Klky.Orthogonal && value != Klky.Organic && value != Klky.Octilinear && value != Klky.Automatic ) { throw new System.ArgumentException("Invalid edge routing strategy: " + ((sbyte) value)); } edgeRoutingStrategy = (sbyte)value; edgeRouter = CreateEdgeRouter(edgeRoutingStrategy);
+            if (value != EdgeRoutingStrategy.Straight && value != EdgeRoutingStrategy.Orthogonal && value != EdgeRoutingStrategy.Organic && value != EdgeRoutingStrategy.Octilinear && value != EdgeRoutingStrategy.Automatic ) { throw new System.ArgumentException("Invalid edge routing strategy: " + ((sbyte) value)); } edgeRoutingStrategy = (sbyte)value; edgeRouter = CreateEdgeRouter(edgeRoutingStrategy);
         }
 
         public virtual Mlch ojiL()
@@ -1406,7 +1406,7 @@ namespace qAP9
             dl7s clearAreaLayout = new dl7s();
             clearAreaLayout.rYR0(mlcj.Local);
             clearAreaLayout.Gjij(ojcJ());
-            clearAreaLayout.fjcS((Klky)routingData.c());
+            clearAreaLayout.fjcS((EdgeRoutingStrategy)routingData.c());
             IDataProvider previousComponentNodes = graph.ijb7(dl7s.ul74);
             graph.ujeh(dl7s.ul74, new wAnP.ComponentNodeFilter(component));
             IDataProvider previousIds = graph.ijb7(dl7s.nl7S);
