@@ -433,13 +433,13 @@ namespace qAP9
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-	    public virtual LqzO GetNodeLabelingPolicy()
+	    public virtual NodeLabelingPolicy GetNodeLabelingPolicy()
 		{
-			return (LqzO) nodeLabelingPolicy;
+			return (NodeLabelingPolicy) nodeLabelingPolicy;
 		}
 
 	    [System.Runtime.CompilerServices.SpecialName]
-	    public virtual void SetNodeLabelingPolicy(LqzO g)
+	    public virtual void SetNodeLabelingPolicy(NodeLabelingPolicy g)
 		{
 			switch ((sbyte) g)
 			{

@@ -116,9 +116,9 @@ namespace qAP9
 			set { integratedNodeLabeling = value; }
 		}
 
-		public virtual LqzO NodeLabelingPolicy
+		public virtual NodeLabelingPolicy NodeLabelingPolicy
 		{
-			get { return (LqzO) nodeLabelingPolicy; }
+			get { return (NodeLabelingPolicy) nodeLabelingPolicy; }
 			set
 			{
 				var temp = (sbyte) value;

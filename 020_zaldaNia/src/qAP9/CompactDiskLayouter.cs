@@ -42,7 +42,7 @@ namespace qAP9
             diskLayouter.bjcK(this.ojcJ());
             diskLayouter.HjMY(this.considerNodeLabels);
             diskLayouter.djXc(this.integrateNodeLabels);
-            diskLayouter.bjXN((LqzO)this.layoutStyle);
+            diskLayouter.bjXN((NodeLabelingPolicy)this.layoutStyle);
             diskLayouter.ojKr(this.VjKC());
             diskLayouter.UY0l(this.MjKo());
             diskLayouter.kY0V(false);

@@ -44,7 +44,7 @@ namespace qAP9
         Orthogonal = 0
     }
 
-    public enum LqzO : sbyte
+    public enum NodeLabelingPolicy : sbyte
     {
         Horizontal = 2
     }

@@ -25,7 +25,7 @@ namespace qAP9
         private readonly fhpl center;
         private readonly IDataProvider nodeSizeProvider;
         private bool preferBoxSize = true;
-        private sbyte labelingPolicy = (sbyte)LqzO.Vertex;
+        private sbyte labelingPolicy = (sbyte)NodeLabelingPolicy.Vertex;
         private double nodeLabelSpacing = 4.0;
 
         public RhVW() : base()
@@ -73,15 +73,15 @@ namespace qAP9
             placeNodeLabels = value;
         }
 
-        public virtual LqzO EjXM()
+        public virtual NodeLabelingPolicy EjXM()
         {
-            return (LqzO)labelingPolicy;
+            return (NodeLabelingPolicy)labelingPolicy;
         }
 
-        public virtual void bjXN(LqzO value)
+        public virtual void bjXN(NodeLabelingPolicy value)
         {
             sbyte policy = (sbyte)value;
-            if (policy >= (sbyte)LqzO.Size && policy <= (sbyte)LqzO.Distance)
+            if (policy >= (sbyte)NodeLabelingPolicy.Size && policy <= (sbyte)NodeLabelingPolicy.Distance)
             {
                 labelingPolicy = policy;
             }
@@ -200,7 +200,7 @@ namespace qAP9
             }
 
             groupMap = g.IjbT();
-            if (placeNodeLabels && labelingPolicy == (sbyte)LqzO.Distance)
+            if (placeNodeLabels && labelingPolicy == (sbyte)NodeLabelingPolicy.Distance)
             {
                 new Rqxf(g, nodeLabelSpacing).e();
             }
@@ -249,7 +249,7 @@ namespace qAP9
             }
 
             outerRadius = ((qhqb)layers[layers.Count - 1]).EhqM;
-            if (placeNodeLabels && labelingPolicy != (sbyte)LqzO.Distance)
+            if (placeNodeLabels && labelingPolicy != (sbyte)NodeLabelingPolicy.Distance)
             {
                 pY0Y();
             }
@@ -288,7 +288,7 @@ namespace qAP9
 
         private Vqxt CreateLabelOptimizer()
         {
-            if (labelingPolicy == (sbyte)LqzO.Distance || labelingPolicy == (sbyte)LqzO.Vertex)
+            if (labelingPolicy == (sbyte)NodeLabelingPolicy.Distance || labelingPolicy == (sbyte)NodeLabelingPolicy.Vertex)
             {
                 return new Rqxf(graph, nodeLabelSpacing);
             }
@@ -1080,7 +1080,7 @@ namespace qAP9
                 return;
             }
 
-            if (!placeNodeLabels || labelingPolicy == (sbyte)LqzO.Distance)
+            if (!placeNodeLabels || labelingPolicy == (sbyte)NodeLabelingPolicy.Distance)
             {
                 gAYd[] labels = graph.Ej2R(node);
                 for (int i = 0; i < labels.Length; i++)
@@ -1103,7 +1103,7 @@ namespace qAP9
             rayOptimizer.a(false);
 
             Vqxt orientationOptimizer;
-            if (labelingPolicy == (sbyte)LqzO.Vertex)
+            if (labelingPolicy == (sbyte)NodeLabelingPolicy.Vertex)
             {
                 orientationOptimizer = vertexOptimizer;
             }

@@ -282,13 +282,13 @@ namespace qAP9
 	  }
 
 	  [System.Runtime.CompilerServices.SpecialName]
-	  public virtual LqzO EjXM()
+	  public virtual NodeLabelingPolicy EjXM()
 	  {
-		return (LqzO)nodeLabelingPolicy;
+		return (NodeLabelingPolicy)nodeLabelingPolicy;
 	  }
 
 	  [System.Runtime.CompilerServices.SpecialName]
-	  public virtual void bjXN(LqzO value)
+	  public virtual void bjXN(NodeLabelingPolicy value)
 	  {
 		sbyte policy = (sbyte)value;
 		if (policy >= 0 && policy <= 2)

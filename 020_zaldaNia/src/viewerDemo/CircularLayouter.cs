@@ -147,11 +147,11 @@ namespace viewerDemo
       }
     }
 
-    public virtual LqzO NodeLabelingPolicy
+    public virtual NodeLabelingPolicy NodeLabelingPolicy
     {
       get
       {
-        return (LqzO)nodeLabelingPolicy;
+        return (NodeLabelingPolicy)nodeLabelingPolicy;
       }
       set
       {
