@@ -132,7 +132,7 @@ namespace qAP9
 				if (hierarchy.vYUD(node))
 				{
 					object mode = groupModes.Get(node);
-					if (Hl51.FixContents.Equals(mode) || Hl51.FixBounds.Equals(mode))
+					if (GroupNodeMode.FixContents.Equals(mode) || GroupNodeMode.FixBounds.Equals(mode))
 					{
 						result = true;
 						break;

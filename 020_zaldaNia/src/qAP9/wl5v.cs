@@ -77,7 +77,7 @@ namespace qAP9
 		/// Datamap key that specifies how group nodes are handled.
 		/// </summary>
 		[NotNull]
-		public static readonly ThhK<Hl51> rl5a = new ThhK<Hl51>(typeof(wl5v), "OrganicLayout", "GroupNodeModeDpKey");
+		public static readonly ThhK<GroupNodeMode> rl5a = new ThhK<GroupNodeMode>(typeof(wl5v), "OrganicLayout", "GroupNodeModeDpKey");
 		/// <summary>
 		/// A data provider key to specify the length of individual edges.
 		/// </summary>
@@ -100,8 +100,8 @@ namespace qAP9
 		private const short NoGroupHandling = 1;
 		private const short FixedContentsHandling = 2;
 		private const short FixedBoundsHandling = 3;
-		private const Hl51 FixedBoundsMode = (Hl51)2;
-		private const Hl51 FixedContentsMode = (Hl51)3;
+		private const GroupNodeMode FixedBoundsMode = (GroupNodeMode)2;
+		private const GroupNodeMode FixedContentsMode = (GroupNodeMode)3;
 
 		private long startTime;
 		double qualityTimeRatio = 0.6;
@@ -1040,7 +1040,7 @@ namespace qAP9
 				{
 					return true;
 				}
-				if (modes != null && !Hl51.Normal.Equals(modes.Get(node)))
+				if (modes != null && !GroupNodeMode.Normal.Equals(modes.Get(node)))
 				{
 					return true;
 				}
@@ -1219,7 +1219,7 @@ namespace qAP9
 						object mode = modes != null ? modes.Get(node) : null;
 						if (mode == null)
 						{
-							mode = Hl51.Normal;
+							mode = GroupNodeMode.Normal;
 						}
 						if (FixedContentsMode.Equals(mode) & nodeMovable)
 						{
@@ -1297,7 +1297,7 @@ namespace qAP9
 					object mode = modes != null ? modes.Get(node) : null;
 					if (mode == null)
 					{
-						mode = Hl51.Normal;
+						mode = GroupNodeMode.Normal;
 					}
 					if (FixedContentsMode.Equals(mode) & nodeMovable)
 					{

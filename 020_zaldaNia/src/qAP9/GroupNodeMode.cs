@@ -1,6 +1,6 @@
 namespace qAP9
 {
-  public enum Hl51 : sbyte
+  public enum GroupNodeMode : sbyte
   {
     Normal = 1,
   }
