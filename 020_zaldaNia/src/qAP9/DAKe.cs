@@ -171,17 +171,17 @@ namespace qAP9
 		}
 
 		[SpecialName]
-		public override SliN Wj7h()
+		public override EdgeRouteStyle Wj7h()
 		{
 			if (!this.routingStyleSet)
 			{
 				return this.inner.Wj7h();
 			}
-			return (SliN)this.routingStyle;
+			return (EdgeRouteStyle)this.routingStyle;
 		}
 
 		[SpecialName]
-		public override void vj7R(SliN value)
+		public override void vj7R(EdgeRouteStyle value)
 		{
 			this.routingStyle = (sbyte)value;
 			this.routingStyleSet = true;

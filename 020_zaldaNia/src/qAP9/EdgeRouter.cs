@@ -29,7 +29,7 @@ namespace qAP9
         Straight = 0
     }
 
-    public enum SliN : sbyte
+    public enum EdgeRouteStyle : sbyte
     {
         Orthogonal = 0
     }

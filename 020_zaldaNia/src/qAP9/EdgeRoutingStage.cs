@@ -28,11 +28,11 @@ namespace qAP9
 			qAKz data = this.router.PjkT;
 			if (hints.c() == 0)
 			{
-				data.vj7R(SliN.Orthogonal);
+				data.vj7R(EdgeRouteStyle.Orthogonal);
 			}
 			else if (hints.c() == 4)
 			{
-				data.vj7R(SliN.Octilinear);
+				data.vj7R(EdgeRouteStyle.Octilinear);
 			}
 			data.wj7H(5);
 			data.yj7l(hints.g() ? Rl6M.Vertical : Rl6M.None);

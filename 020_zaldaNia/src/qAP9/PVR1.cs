@@ -547,11 +547,11 @@ namespace qAP9
 				qAKz style = edgeRouter.PjkT;
 				if (data.c() != 4)
 				{
-					style.vj7R(SliN.Orthogonal);
+					style.vj7R(EdgeRouteStyle.Orthogonal);
 				}
 				else
 				{
-					style.vj7R(SliN.Octilinear);
+					style.vj7R(EdgeRouteStyle.Octilinear);
 				}
 				edgeRouter.wjkB(data.j());
 				edgeRouter.sjMO(data.j());

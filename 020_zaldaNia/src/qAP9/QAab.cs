@@ -11,7 +11,7 @@ namespace qAP9
 		private static readonly lqzF EastSide = (lqzF)4;
 		private static readonly lqzF WestSide = (lqzF)8;
 		private static readonly lqzF AnySide = (lqzF)255;
-		private static readonly SliN ExtraSpacingStyle = (SliN)1;
+		private static readonly EdgeRouteStyle ExtraSpacingStyle = (EdgeRouteStyle)1;
 		private const double SideTolerance = 0.51;
 
 		private Lqf3 pendingGroups;

@@ -601,12 +601,12 @@ namespace qAP9
 				inner.yj7l(c);
 			}
 
-			public override SliN Wj7h()
+			public override EdgeRouteStyle Wj7h()
 			{
 				return inner.Wj7h();
 			}
 
-			public override void vj7R(SliN c)
+			public override void vj7R(EdgeRouteStyle c)
 			{
 				inner.vj7R(c);
 			}

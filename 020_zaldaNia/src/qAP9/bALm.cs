@@ -115,14 +115,14 @@ namespace qAP9
     {
       get
       {
-        return this.PjkT.Wj7h() == SliN.Octilinear;
+        return this.PjkT.Wj7h() == EdgeRouteStyle.Octilinear;
       }
       set
       {
         if (value)
-          this.PjkT.vj7R(SliN.Octilinear);
+          this.PjkT.vj7R(EdgeRouteStyle.Octilinear);
         else
-          this.PjkT.vj7R(SliN.Orthogonal);
+          this.PjkT.vj7R(EdgeRouteStyle.Orthogonal);
       }
     }
 
@@ -1293,7 +1293,7 @@ namespace qAP9
           if (this.edgeInfos.fjbI(edge))
           {
             ++routedCount;
-            if (this.edgeInfos.b(edge).Wj7h() == SliN.Octilinear)
+            if (this.edgeInfos.b(edge).Wj7h() == EdgeRouteStyle.Octilinear)
             {
               if (polylineEdges == null)
                 polylineEdges = uhOT.ahOd();

@@ -138,7 +138,7 @@ namespace qAP9
 				{
 					hasCustomDescriptors = true;
 				}
-				if (k && descriptor.Wj7h() == SliN.Octilinear && descriptor.Sj7G() > 0d)
+				if (k && descriptor.Wj7h() == EdgeRouteStyle.Octilinear && descriptor.Sj7G() > 0d)
 				{
 					qAKz adjusted = descriptor.YjbH();
 					double halfDiagonal = descriptor.Sj7G() / Sqrt2;

@@ -74,7 +74,7 @@ internal class mAw0 : gAOt
 	{
 		selectedEdges = selection;
 		IDataProvider existingData = uAOS.ijb7(bALm.pALU);
-		if (existingData == null && settings.PjkT.Wj7h() != (SliN)2)
+		if (existingData == null && settings.PjkT.Wj7h() != (EdgeRouteStyle)2)
 		{
 			return;
 		}
@@ -85,7 +85,7 @@ internal class mAw0 : gAOt
 			Edge edge = cursor.SjnK;
 			qAKz data = GetEdgeData(edge, existingData);
 			adjustSpacing |= data.xj7x.GetMinimumFirstSegmentLengthPenalty() > 0.0;
-			if (!selection.GetBool(edge) || data.Wj7h() != (SliN)2)
+			if (!selection.GetBool(edge) || data.Wj7h() != (EdgeRouteStyle)2)
 			{
 				edgeData.Set(edge, data);
 				continue;

@@ -111,15 +111,15 @@ namespace qAP9
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual SliN Wj7h()
+		public virtual EdgeRouteStyle Wj7h()
 		{
-			return (SliN)this.routingStyle;
+			return (EdgeRouteStyle)this.routingStyle;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		public virtual void vj7R(SliN value)
+		public virtual void vj7R(EdgeRouteStyle value)
 		{
-			if (value == SliN.A || value == SliN.gh || value == SliN.NC)
+			if (value == EdgeRouteStyle.A || value == EdgeRouteStyle.gh || value == EdgeRouteStyle.NC)
 			{
 				this.routingStyle = (sbyte)value;
 				return;

@@ -939,16 +939,16 @@ namespace qAP9
 			{
 				if (sideCounts[3] < sideCounts[2] || sideCounts[3] < sideCounts[1])
 				{
-					descriptor.vj7R(SliN.Octilinear);
+					descriptor.vj7R(EdgeRouteStyle.Octilinear);
 				}
 				else
 				{
-					descriptor.vj7R(SliN.Curved);
+					descriptor.vj7R(EdgeRouteStyle.Curved);
 				}
 			}
 			else
 			{
-				descriptor.vj7R(SliN.Orthogonal);
+				descriptor.vj7R(EdgeRouteStyle.Orthogonal);
 			}
 			RouteEdges(graph, router, selectedNodes);
 			AdjustEndPoints(graph, component, sideNodes);

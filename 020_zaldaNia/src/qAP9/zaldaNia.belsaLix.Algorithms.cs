@@ -64,7 +64,7 @@ namespace qAP9
           while (this.RemoveSelfCrossing(edge, graph))
           {
           }
-          if (this.edgeInfoProvider.b(edge).Wj7h() == SliN.Orthogonal)
+          if (this.edgeInfoProvider.b(edge).Wj7h() == EdgeRouteStyle.Orthogonal)
             this.RemoveSegmentCrossing(edge, graph);
         }
         cursor.fj57();
