@@ -982,7 +982,7 @@ namespace qAP9
             }
 
             NqCc dists = uhOT.chOk();
-            hhlL.xhlI(graph, new Cqsf(bestRepresentative), Dhh4.Both, dists, 0);
+            hhlL.xhlI(graph, new Cqsf(bestRepresentative), NeighborDirection.Both, dists, 0);
 
             rAp6 farthestNode = null;
             int bestDistance = -1;
@@ -1000,7 +1000,7 @@ namespace qAP9
             }
 
             NqCc distsToRep = uhOT.chOk();
-            hhlL.xhlI(graph, new Cqsf(farthestNode), Dhh4.Both, distsToRep, 0);
+            hhlL.xhlI(graph, new Cqsf(farthestNode), NeighborDirection.Both, distsToRep, 0);
             Eqfc.a((IList<object>)list, new DistanceComparer(distsToRep));
         }
 

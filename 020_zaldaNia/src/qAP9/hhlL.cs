@@ -34,11 +34,11 @@ namespace qAP9
 		[NotNull]
 		public static Cqsf[] Fhl8([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] Cqsf coreNodes, bool alternativeDirection, [NotNull] NqCc layerIDMap, int maxLayers = 0)
 		{
-			return xhlI(graph, coreNodes, (Dhh4)(alternativeDirection ? 2 : 3), layerIDMap, maxLayers);
+			return xhlI(graph, coreNodes, (NeighborDirection)(alternativeDirection ? 2 : 3), layerIDMap, maxLayers);
 		}
 
 		[NotNull]
-		public static Cqsf[] xhlI([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] Cqsf coreNodes, [NotNull] Dhh4 direction, [NotNull] NqCc layerIDMap, int maxLayers = 0)
+		public static Cqsf[] xhlI([NotNull] zaldaNia.Algorithms.Graph graph, [NotNull] Cqsf coreNodes, [NotNull] NeighborDirection direction, [NotNull] NqCc layerIDMap, int maxLayers = 0)
 		{
 			int directionValue = (int)direction;
 			if (directionValue < 1 || directionValue > 3)

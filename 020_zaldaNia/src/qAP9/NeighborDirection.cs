@@ -1,6 +1,6 @@
 namespace qAP9
 {
-  public enum Dhh4 : sbyte
+  public enum NeighborDirection : sbyte
   {
     Both = 3,
   }
