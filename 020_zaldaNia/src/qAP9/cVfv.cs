@@ -484,7 +484,7 @@ namespace qAP9
                 rqyb copy = new rqyb(graph);
                 wl5v layout = new wl5v();
                 layout.aYGQ(true);
-                layout.vYPn(wl5j.Compact);
+                layout.vYPn(ClusteringPolicy.Compact);
                 layout.DYPr(qualityRatio);
                 layout.ApplyLayout(copy);
                 gqJh nodes = graph.Vjbm();

@@ -297,10 +297,10 @@ namespace qAP9
 			clusteringQuality = g;
 		}
 
-		public virtual wl5j JYPL()
-		{ return (wl5j)clusteringPolicy; }
+		public virtual ClusteringPolicy JYPL()
+		{ return (ClusteringPolicy)clusteringPolicy; }
 
-		public virtual void vYPn(wl5j g)
+		public virtual void vYPn(ClusteringPolicy g)
 		{
 			sbyte policy = (sbyte)g;
 			if (policy >= 0 && policy <= 4)

@@ -1,0 +1,7 @@
+namespace qAP9
+{
+	public enum ClusteringPolicy : sbyte
+	{
+		None
+	}
+}

@@ -1,7 +1,0 @@
-namespace qAP9
-{
-	public enum wl5j : sbyte
-	{
-		None
-	}
-}
