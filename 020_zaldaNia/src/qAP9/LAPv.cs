@@ -273,7 +273,7 @@ namespace qAP9
 			XqXT crossingsOf = uhOT.ahOd();
 
 			VlAI.YlVB(grid);
-			System.Collections.Generic.IList<AlHn> crossings = blAV.ulAq(grid, uqQK.Edge, new Phhn(grid.Cjbp()));
+			System.Collections.Generic.IList<AlHn> crossings = blAV.ulAq(grid, PlaneObjectTypes.Edge, new Phhn(grid.Cjbp()));
 
 			for (int index = 0; index < crossings.Count; index++)
 			{

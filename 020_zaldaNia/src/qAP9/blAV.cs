@@ -12,7 +12,7 @@ namespace qAP9 {
     public static class blAV {
 
         [NotNull]
-        public static IList<AlHn> ulAq([NotNull] LqyC graph, uqQK c, [CanBeNull] IEnumerable<object> affectedItems) {
+        public static IList<AlHn> ulAq([NotNull] LqyC graph, PlaneObjectTypes c, [CanBeNull] IEnumerable<object> affectedItems) {
             qqOh affected = new qqOh();
             qqOh all = CollectPlaneObjects(graph, (sbyte)c, affected, affectedItems);
             if (affected.Count == 0) {

@@ -3,7 +3,7 @@ using System;
 namespace qAP9
 {
 	[Flags]
-	public enum uqQK : sbyte
+	public enum PlaneObjectTypes : sbyte
 	{
 		Edge = 2,
 		Label = 0xC,
