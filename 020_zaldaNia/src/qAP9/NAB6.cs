@@ -222,11 +222,11 @@ namespace qAP9
 
             if (ambiguous.LjfJ())
             {
-                descriptor.GjfO((Aqzo) 2);
+                descriptor.SetAngleReference((AngleReference) 2);
             }
             else
             {
-                descriptor.GjfO(Aqzo.Absolute);
+                descriptor.SetAngleReference(AngleReference.Absolute);
             }
 
             if (ambiguous.vjfC())
@@ -317,7 +317,7 @@ namespace qAP9
             }
 
             rotated.hjay = angle;
-            rotated.GjfO((Aqzo) 2);
+            rotated.SetAngleReference((AngleReference) 2);
             rotated.pjfp((vqzX) 1);
             rotated.njfF(pqzC.None);
             return rotated;

@@ -1125,10 +1125,10 @@ namespace qAP9 {
 				result.rjfY(Aqzd.AbsoluteWithRightInNorth);
 			}
 			if (descriptor.LjfJ()) {
-				result.GjfO(Aqzo.RelativeToEdgeFlow);
+				result.SetAngleReference(AngleReference.RelativeToEdgeFlow);
 			}
 			else {
-				result.GjfO(Aqzo.Absolute);
+				result.SetAngleReference(AngleReference.Absolute);
 			}
 			if (descriptor.vjfC()) {
 				result.pjfp(vqzX.Clockwise);

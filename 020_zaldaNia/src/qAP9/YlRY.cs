@@ -95,12 +95,12 @@ namespace qAP9
             return value - 2 * Math.PI * Math.Floor(value / (2 * Math.PI));
         }
 
-        public virtual Aqzo Wjf3()
+        public virtual AngleReference GetAngleReference()
         {
-            return (Aqzo)angleReference;
+            return (AngleReference)angleReference;
         }
 
-        public virtual void GjfO(Aqzo value)
+        public virtual void SetAngleReference(AngleReference value)
         {
             this.CheckMutable();
             int h = ((sbyte)value) & 0x3;
@@ -216,12 +216,12 @@ namespace qAP9
 
         public virtual bool UjfW()
         {
-            return (Wjf3() & Aqzo.Absolute) != 0;
+            return (GetAngleReference() & AngleReference.Absolute) != 0;
         }
 
         public virtual bool LjfJ()
         {
-            return (Wjf3() & Aqzo.RelativeToEdgeFlow) != 0;
+            return (GetAngleReference() & AngleReference.RelativeToEdgeFlow) != 0;
         }
 
         public virtual bool vjfC()
@@ -271,7 +271,7 @@ namespace qAP9
             g.Append(", angle=");
             g.Append(hjay);
             g.Append(", angleReference=");
-            AppendAngleReference(g, (sbyte)Wjf3());
+            AppendAngleReference(g, (sbyte)GetAngleReference());
             g.Append(", angleRotation=");
             AppendAngleRotation(g, (sbyte)Ojfm());
             g.Append(", angleOffset=");

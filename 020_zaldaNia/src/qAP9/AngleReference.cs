@@ -3,7 +3,7 @@ using System;
 namespace qAP9
 {
   [Flags]
-  public enum Aqzo : sbyte
+  public enum AngleReference : sbyte
   {
     Absolute = 1,
   }
