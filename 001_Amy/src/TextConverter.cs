@@ -192,19 +192,19 @@ namespace Amy
             string[] split = m.Split(new[] { '=' }, 2);
             if (split.Length == 2)
             {
-                string children = split[1].Trim();
-                string parent = split[0].Trim();
+                string formula = split[1].Trim();
+                string name = split[0].Trim();
                 // Trailing asterisks and a leading "**" are removed from the name, so
                 // "**[Sales]**" and "[Sales]" yield the same variable.
-                parent = parent.TrimEnd(new char[] { '*' });
+                name = name.TrimEnd(new char[] { '*' });
                 string units = string.Empty;
 
-                if (parent.StartsWith("**"))
-                    parent = parent.Substring(2);
+                if (name.StartsWith("**"))
+                    name = name.Substring(2);
                 // A name ending in "][]" loses its last two characters here; the "[]" suffix is
                 // checked again below on the whole match to set the constant flag.
-                if (parent.EndsWith("][]"))
-                    parent = parent.Substring(0, parent.Length - 2);
+                if (name.EndsWith("][]"))
+                    name = name.Substring(0, name.Length - 2);
 
                 // The units come from the first braced text anywhere in the match, so braces on a
                 // later line can still set the units of this formula. For "[Rate]=0.05 {%}" the
@@ -215,10 +215,10 @@ namespace Amy
                     units = unitsMatches[0].Groups[1].Value;
                     // Everything from the first "{" onward is dropped from the formula, so a
                     // braced value list written after the formula does not reach the equation.
-                    children = children.Split(new[] { '{' }, 2)[0].Trim();
+                    formula = formula.Split(new[] { '{' }, 2)[0].Trim();
                 }
 
-                children = ParseEquation(parent, children);
+                formula = ParseEquation(name, formula);
 
                 // The constant flag checks whether the whole trimmed match ends in "[]", not just
                 // the name, so it also turns on when the last formula line ends in "[]".
@@ -226,7 +226,7 @@ namespace Amy
 
                 // The stored name has its outer square brackets removed, and every later lookup
                 // compares against that bare name.
-                return new ParsedFormula(parent.Trim(new[] { '[', ']' }), children, units, isConstant);
+                return new ParsedFormula(name.Trim(new[] { '[', ']' }), formula, units, isConstant);
             }
             else
             {
