@@ -170,9 +170,8 @@ namespace Amy
             // the last line is dropped when the text does not end in a newline.
             var equationMatches = Regex.Matches(llmText, @"\[(.*?)\]\=((.*)\n)+");
 
-            foreach (Match eq in equationMatches)
+            foreach (Match m in equationMatches)
             {
-                Match m = eq;
                 if (!m.Success)
                     continue;
 
