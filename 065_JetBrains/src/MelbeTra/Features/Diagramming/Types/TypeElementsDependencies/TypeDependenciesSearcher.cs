@@ -301,8 +301,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
         return null;
       if (!(arrayType.ElementType is IDeclaredType elementDeclaredType))
         return null;
-      ITypeElement elementTypeElement = elementDeclaredType.GetTypeElement();
-      return elementTypeElement ?? (ITypeElement) null;
+      return elementDeclaredType.GetTypeElement();
     }
 
     private void ProcessMethodOrProperty(ITypeMember targetTypeMember, ITypeElement ownerTypeElement, TypeElementsDependenciesStore store, JetHashSet<IClrDeclaredElement> parameters)
