@@ -66,17 +66,15 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeElementsDependencies
           {
             if (typeElement.IsValid())
             {
-              // Each job captures its own copy of the current element.
-              ITypeElement tmpTarget = typeElement;
               barrier.EnqueueJob(() =>
               {
-                ProcessSingleTypeElement(tmpTarget, store);
+                ProcessSingleTypeElement(typeElement, store);
                 // Jobs run in parallel and all report to the same progress indicator, so updates
                 // to it are serialized. The lock object is static and therefore shared by every
                 // instance of this component.
                 lock (ourLockObj)
                 {
-                  progressIndicator.CurrentItemText = tmpTarget.ShortName;
+                  progressIndicator.CurrentItemText = typeElement.ShortName;
                   progressIndicator.Advance();
                 }
               }, UniversalModuleReferenceContext.Instance);
