@@ -783,9 +783,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     var segmentInsets = layoutData.SegmentInsetMap[column];
                     var width = 0d;
                     if(index == lastIndex) {
-                        var rectangle = (IRectangle)nodeLayout;
-                        var remaining = rectangle.Width - usedWidth;
-                        width = remaining;
+                        width = nodeLayout.Width - usedWidth;
                     } else {
                         width = gridColumn.ComputedWidth;
                         usedWidth += gridColumn.ComputedWidth;
@@ -859,9 +857,7 @@ namespace zaldaNia.jalsaTro.UI.Model {
                     var segmentInsets = layoutData.SegmentInsetMap[row];
                     double height;
                     if(index == lastIndex) {
-                        var rectangle = (IRectangle)nodeLayout;
-                        var remaining = rectangle.Height - usedHeight;
-                        height = remaining;
+                        height = nodeLayout.Height - usedHeight;
                     } else {
                         height = gridRow.ComputedHeight;
                         usedHeight += gridRow.ComputedHeight;
