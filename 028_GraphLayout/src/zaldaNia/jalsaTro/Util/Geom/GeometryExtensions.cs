@@ -46,8 +46,8 @@ namespace zaldaNia.jalsaTro.Util.Geom
 		/// <returns>The converted <see cref="RectD"/>.</returns>
 		public static RectD ToRectD(this YRectangle rect)
 		{
-			// Width and height are read through YDimension, while X and Y come from the rectangle
-			// itself.
+			// Width and height are the ones the rectangle inherits from YDimension; X and Y are its
+			// own.
 			return new RectD(rect.X, rect.Y, rect.Width, rect.Height);
 		}
 
