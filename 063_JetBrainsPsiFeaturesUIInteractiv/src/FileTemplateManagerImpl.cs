@@ -106,14 +106,13 @@ namespace JetBrains.PsiFeatures.UIInteractive.LiveTemplates
     protected override Template GetTemplate(List<ITemplateScopePoint> realScopePoints, Func<Lifetime, DataContexts, IDataContext> dataContext)
     {
       // The lifetime ends when the dialog returns, which releases whatever the chooser tied to it.
-      var result = Lifetime.Using(lt =>
+      return Lifetime.Using(lt =>
       {
         using (var dlg = new TemplateChooserDialog(lt, QuickListSupports, realScopePoints, dataContext, TemplateApplicability.FILE))
         {
           return dlg.ShowDialog(myApplication);
         }
       });
-      return result;
     }
   }
 }
