@@ -124,10 +124,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
 
     public void UpdateConflicts(IEnumerable<IConflict> conflicts)
     {
-      Conflicts = conflicts.Select(c =>
-      {
-        return new ConflictInfo(c, mySolution);
-      });
+      Conflicts = conflicts.Select(c => new ConflictInfo(c, mySolution));
 
       SetResults(Conflicts.Cast<IOccurrence>().ToList(), null);
 
