@@ -262,13 +262,13 @@ namespace JetBrains.PsiFeatures.Web.UIInteractive.Internal.EndpointsViewer
         {
           foreach (var rootsByModule in provider.GetEndpointsTreeRoots())
           {
-            var moduleNodeCopy = rootsByModule.PsiModule;
-            model.Insert(provider, moduleNodeCopy);
+            var moduleNode = rootsByModule.PsiModule;
+            model.Insert(provider, moduleNode);
             var count = 0;
-            foreach (var childNode in rootsByModule.Children) { count += TreeNodeToModel(childNode, model, moduleNodeCopy); }
+            foreach (var childNode in rootsByModule.Children) { count += TreeNodeToModel(childNode, model, moduleNode); }
             // A module with no endpoint nodes under it is removed again, so empty modules are not
             // shown.
-            if (count == 0) { model.Remove(moduleNodeCopy); }
+            if (count == 0) { model.Remove(moduleNode); }
           }
         }
       }
