@@ -41,7 +41,7 @@ namespace JetBrains.dotTrace.ConsoleProfiler.Descriptors
         // A null result means help was shown or parsing already reported the problem, so the tool
         // exits with 0.
         if (options == null)
-          return 0;
+          return ExitCode.Success;
 
         // Shared with components through the container so they can report the profiled app's exit
         // code.
@@ -63,7 +63,7 @@ namespace JetBrains.dotTrace.ConsoleProfiler.Descriptors
 
         bool blame = environmentVerdict.IsWithErrors();
         // Host errors without an app exit code yield 1024; otherwise 0.
-        return blame ? HostInitializationErrorExitCode : 0;
+        return blame ? HostInitializationErrorExitCode : ExitCode.Success;
       }
       catch (Exception e)
       {
