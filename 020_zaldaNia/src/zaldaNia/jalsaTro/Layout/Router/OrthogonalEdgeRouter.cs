@@ -7,7 +7,6 @@ namespace zaldaNia.jalsaTro.Layout.Router
 	using zaldaNia.jalsaTro.Algorithms;
     using zaldaNia.jalsaTro.Util;
     using IList = zaldaNia.jalsaTro.Util.IList;
-    using ICollection = zaldaNia.jalsaTro.Util.ICollection;
     using IComparer = System.Collections.IComparer;
 
     /// <summary>

@@ -8,7 +8,6 @@ using zaldaNia.jalsaTro.Layout.Grouping;
 
 using IList = zaldaNia.jalsaTro.Util.IList;
 using IIterator = zaldaNia.jalsaTro.Util.IIterator;
-using ICollection = zaldaNia.jalsaTro.Util.ICollection;
 
 
 namespace zaldaNia.jalsaTro.Layout.Router.Polyline

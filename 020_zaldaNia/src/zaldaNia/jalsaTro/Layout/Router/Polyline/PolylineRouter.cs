@@ -3,7 +3,6 @@ using System;
 using Graph = zaldaNia.jalsaTro.Algorithms.Graph;
 using zaldaNia.jalsaTro.Layout;
 using zaldaNia.jalsaTro.Layout.Router;
-using ICollection = zaldaNia.jalsaTro.Util.ICollection;
 using IList = zaldaNia.jalsaTro.Util.IList;
 using zaldaNia.jalsaTro.Layout.Grouping;
 using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
