@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using Algo = zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Layout;
 using zaldaNia.jalsaTro.Layout.Grouping;
