@@ -632,10 +632,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
 
     private sealed class SwimlaneFactory {
       private readonly ObjectList lanes;
-      private readonly Util.ICollection laneView;
       internal SwimlaneFactory() {
         lanes = new ObjectList();
-        laneView = lanes;
       }
       internal LaneKey CreateLane(IncrementalNodeInfo column) {
         int index = lanes.Count;
@@ -651,7 +649,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
         return lane;
       }
       internal Util.ICollection GetLanes() {
-        return laneView;
+        return lanes;
       }
     }
   }
