@@ -523,16 +523,12 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 					}
 					return;
 				}
-				CompositeSegmentInfo info = q;
-				double location;
 				if (q.Vertical)
 				{
-					location = value.XValue;
-					info.Location = location;
+					q.Location = value.XValue;
 					return;
 				}
-				location = value.YValue;
-				info.Location = location;
+				q.Location = value.YValue;
 			}
 		}
 
@@ -570,16 +566,12 @@ namespace zaldaNia.jalsaTro.Layout.Router.Polyline
 					}
 					return;
 				}
-				CompositeSegmentInfo info = q;
-				double location;
 				if (q.Vertical)
 				{
-					location = value.XValue;
-					info.Location = location;
+					q.Location = value.XValue;
 					return;
 				}
-				location = value.YValue;
-				info.Location = location;
+				q.Location = value.YValue;
 			}
 		}
 
