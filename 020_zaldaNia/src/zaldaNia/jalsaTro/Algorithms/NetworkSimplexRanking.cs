@@ -40,7 +40,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
     /// </summary>
     public static int Simple(Graph g, INodeMap rank, IEdgeMap minLength, long maximalDuration)
     {
-        SimpleRanker a = new SimpleRanker();
+        SimpleRanker ranker = new SimpleRanker();
         int[] ranks = new int[g.NodeCount];
         
         for (INodeCursor nc = g.CreateNodeCursor(); nc.Ok; nc.Next())
@@ -56,7 +56,7 @@ namespace zaldaNia.jalsaTro.Algorithms {
             lengths[e.Index] = minLength.GetInt(e);
         }
 
-        int result = a.Rank(g, ranks, lengths, maximalDuration);
+        int result = ranker.Rank(g, ranks, lengths, maximalDuration);
 
         for (INodeCursor nc = g.CreateNodeCursor(); nc.Ok; nc.Next())
         {
@@ -74,8 +74,8 @@ namespace zaldaNia.jalsaTro.Algorithms {
 
     public static int Simple(Graph g, int[] rank, int[] minLength, long maximalDuration)
     {
-        SimpleRanker a = new SimpleRanker();
-        return a.Rank(g, rank, minLength, maximalDuration);
+        SimpleRanker ranker = new SimpleRanker();
+        return ranker.Rank(g, rank, minLength, maximalDuration);
     }
   }
 
