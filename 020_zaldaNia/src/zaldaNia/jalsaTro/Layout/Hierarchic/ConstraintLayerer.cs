@@ -271,9 +271,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic
 
 		private void CollectReversedEdges(LayoutGraph graph, INodeMap layer, EdgeList reversedEdges)
 		{
-			reversedEdges.AddAll(
-			FixedGraphLayerer.FindReversedEdges(graph,
-				layer));
+			reversedEdges.AddAll(FixedGraphLayerer.FindReversedEdges(graph, layer));
 		}
 
 		private void CreateComponentConnectors(LayoutGraph graph)
