@@ -1,5 +1,7 @@
 // Plain stand-in for the orthogonal edge router's main body and its routing run. Its pieces
-// (OrthogonalEdgeRouter2.cs, .2-.9, Layout.Router.OrthogonalEdgeRouter2.cs) stay out of the
+// (OrthogonalEdgeRouter2.cs, its .EdgePorts, .EdgePaths, .RouteSearch, .ReroutingAndGridLines,
+// .SegmentPlacement, .SegmentSplitting, .GapPatchesAndPathRouting and .HelpersAndNestedClasses
+// pieces, Layout.Router.OrthogonalEdgeRouter2.cs) stay out of the
 // build: they need the main body's fields and settings and four types (EdgeRouteInfo,
 // BendPenaltyInfo, EdgeRouteRequest, NodeSideLists) that no file holds. This file keeps only the
 // settings that the built callers (the channel edge router's selective router, the group node
