@@ -378,7 +378,7 @@ namespace zaldaNia.Canvas
         /// <param name="predicate">the predicate that is invoked for the hit canvas objects</param>
         public void InvokeAtLocation( PointD location, CanvasObjectPredicate predicate )
         {
-            canvasPicker.HitTestItems( location, ( ICanvasContext ) inputHost, predicate );
+            canvasPicker.HitTestItems( location, inputHost, predicate );
         }
 
         /// <summary>
@@ -390,7 +390,7 @@ namespace zaldaNia.Canvas
         {
             // Only the first item the enumerator yields is returned; the hit order comes from
             // canvasPicker.
-            IEnumerator<ICanvasObject> ste = canvasPicker.GetItemsAt( location, ( ICanvasContext ) inputHost, Root, null );
+            IEnumerator<ICanvasObject> ste = canvasPicker.GetItemsAt( location, inputHost, Root, null );
             if( ste.MoveNext() )
             {
                 return ste.Current;
@@ -405,7 +405,7 @@ namespace zaldaNia.Canvas
         /// <returns>the list of canvas objects</returns>
         public IList<ICanvasObject> GetCanvasObjects( PointD location )
         {
-            IEnumerator<ICanvasObject> ste = canvasPicker.GetItemsAt( location, ( ICanvasContext ) inputHost, Root, null );
+            IEnumerator<ICanvasObject> ste = canvasPicker.GetItemsAt( location, inputHost, Root, null );
             List<ICanvasObject> list = new List<ICanvasObject>();
             while( ste.MoveNext() )
             {

@@ -538,7 +538,7 @@ namespace zaldaNia.Canvas
 			// Several Invalidate calls before the next render cycle post a single dispatcher
 			// callback. The flag stays set until UpdateVisual runs, so later calls do not queue
 			// duplicates.
-			this.Dispatcher.BeginInvoke(DispatcherPriority.Render, (Delegate)new EventHandler(this.UpdateVisual), (object)this, new object[1]
+			this.Dispatcher.BeginInvoke(DispatcherPriority.Render, new EventHandler(this.UpdateVisual), this, new object[1]
 			{
 				EventArgs.Empty
 			});
