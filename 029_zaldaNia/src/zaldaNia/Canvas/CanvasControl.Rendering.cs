@@ -725,8 +725,7 @@ namespace zaldaNia.Canvas
 		[NotNull]
 		public IEnumerator<ICanvasObject> EnumerateHits(PointD location)
 		{
-			ICanvasObjectGroup canvasObjectGroup = this.Root;
-			return this.EnumerateHits(location, canvasObjectGroup, (Predicate<ICanvasObject>)null, this.inputHost);
+			return this.EnumerateHits(location, this.Root, (Predicate<ICanvasObject>)null, this.inputHost);
 		}
 
 		/// <summary>
