@@ -124,7 +124,7 @@ namespace zaldaNia.jalsaTro.UI.Drawing
     /// </summary>
     public virtual object Clone()
     {
-      return (GeneralPathNodeStyle)MemberwiseClone();
+      return MemberwiseClone();
     }
   }
 }
