@@ -16,9 +16,6 @@ namespace zaldaNia.Canvas
     /// </remarks>
     public class GridInfo
     {
-        /// <summary>
-        /// Backing fields for HorizontalSpacing, VerticalSpacing and Origin, in that order.
-        /// </summary>
         private double horizontalSpacing;
         private double verticalSpacing;
         private PointD origin;
