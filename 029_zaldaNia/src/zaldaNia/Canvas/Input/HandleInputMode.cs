@@ -1166,24 +1166,24 @@ namespace zaldaNia.Canvas.Input {
     /// reports a distance of 3.
     /// </summary>
     protected virtual bool IsHandleHit( IHandle handle, PointD location, out double distance ) {
-      PointD _csl = Canvas.WorldToView( location );
-      PointD _csm = Canvas.WorldToView( handle.Location.ToPointD() );
+      PointD pointerViewLocation = Canvas.WorldToView( location );
+      PointD handleViewLocation = Canvas.WorldToView( handle.Location.ToPointD() );
       HandleType t = handle.Type;
       t &= HandleType.OffsetMask;
       if ( ( t & HandleType.OffsetEast ) == HandleType.OffsetEast ) {
-        _csm.X += 2;
+        handleViewLocation.X += 2;
       }
       if ( ( t & HandleType.OffsetWest ) == HandleType.OffsetWest ) {
-        _csm.X -= 3;
+        handleViewLocation.X -= 3;
       }
       if ( ( t & HandleType.OffsetSouth ) == HandleType.OffsetSouth ) {
-        _csm.Y += 2;
+        handleViewLocation.Y += 2;
       }
       if ( ( t & HandleType.OffsetNorth ) == HandleType.OffsetNorth ) {
-        _csm.Y -= 3;
+        handleViewLocation.Y -= 3;
       }
-      double _dx = Math.Abs( _csm.X - _csl.X );
-      double _dy = Math.Abs( _csm.Y - _csl.Y );
+      double _dx = Math.Abs( handleViewLocation.X - pointerViewLocation.X );
+      double _dy = Math.Abs( handleViewLocation.Y - pointerViewLocation.Y );
       double _diameter = 3;
       if ( Canvas != null ) {
         _diameter = Canvas.HitTestRadius + 1.5;
@@ -1202,29 +1202,29 @@ namespace zaldaNia.Canvas.Input {
     /// the handle has no north offset.
     /// </summary>
     protected virtual bool IsHandleHitCoarse( IHandle handle, PointD location, out double distance ) {
-      PointD _csl = Canvas.WorldToView( location );
-      PointD _csm = Canvas.WorldToView( handle.Location.ToPointD() );
+      PointD pointerViewLocation = Canvas.WorldToView( location );
+      PointD handleViewLocation = Canvas.WorldToView( handle.Location.ToPointD() );
       double _diameter = Canvas != null ? Canvas.HitTestRadius + 3 : 6;
       double _height = _diameter;
       HandleType t = handle.Type;
       t &= HandleType.OffsetMask;
       if ( ( t & HandleType.OffsetEast ) == HandleType.OffsetEast ) {
-        _csm.X += _height - 1;
+        handleViewLocation.X += _height - 1;
       }
       if ( ( t & HandleType.OffsetWest ) == HandleType.OffsetWest ) {
-        _csm.X -= _height;
+        handleViewLocation.X -= _height;
       }
       if ( ( t & HandleType.OffsetSouth ) == HandleType.OffsetSouth ) {
-        _csm.Y += _height - 1;
+        handleViewLocation.Y += _height - 1;
       }
       if ( ( t & HandleType.OffsetNorth ) == HandleType.OffsetNorth ) {
-        _csm.Y -= _height;
+        handleViewLocation.Y -= _height;
       } else {
         // Without a north offset the hit square doubles; for example, radius 3 gives 6, then 12.
         _height *= 2;
       }
-      double _dx = Math.Abs( _csm.X - _csl.X );
-      double _dy = Math.Abs( _csm.Y - _csl.Y );
+      double _dx = Math.Abs( handleViewLocation.X - pointerViewLocation.X );
+      double _dy = Math.Abs( handleViewLocation.Y - pointerViewLocation.Y );
       if ( _dx <= _height && _dy <= _height ) {
         distance = _dx + _dy;
         return true;
