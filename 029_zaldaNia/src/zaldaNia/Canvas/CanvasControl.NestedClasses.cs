@@ -387,27 +387,27 @@ namespace zaldaNia.Canvas
           // Lock-free subscribe: the combined delegate is published only if no other thread
           // replaced the field in the meantime, and otherwise the loop retries with the fresh
           // value.
-          NotifyCollectionChangedEventHandler forceLoad = collectionChanged;
-          NotifyCollectionChangedEventHandler actual;
+          NotifyCollectionChangedEventHandler comparand = collectionChanged;
+          NotifyCollectionChangedEventHandler previous;
           do
           {
-            actual = forceLoad;
-            NotifyCollectionChangedEventHandler newValue = (NotifyCollectionChangedEventHandler) Delegate.Combine(actual, value);
-            forceLoad = Interlocked.CompareExchange<NotifyCollectionChangedEventHandler>(ref collectionChanged, newValue, actual);
-          } while (forceLoad != actual);
+            previous = comparand;
+            NotifyCollectionChangedEventHandler combined = (NotifyCollectionChangedEventHandler) Delegate.Combine(previous, value);
+            comparand = Interlocked.CompareExchange<NotifyCollectionChangedEventHandler>(ref collectionChanged, combined, previous);
+          } while (comparand != previous);
         }
         remove
         {
           // The same compare-and-swap retry as in add, so concurrent removals never lose a
           // handler.
-          NotifyCollectionChangedEventHandler forceLoad = collectionChanged;
-          NotifyCollectionChangedEventHandler actual;
+          NotifyCollectionChangedEventHandler comparand = collectionChanged;
+          NotifyCollectionChangedEventHandler previous;
           do
           {
-            actual = forceLoad;
-            NotifyCollectionChangedEventHandler newValue = (NotifyCollectionChangedEventHandler) Delegate.Remove(actual, value);
-            forceLoad = Interlocked.CompareExchange<NotifyCollectionChangedEventHandler>(ref collectionChanged, newValue, actual);
-          } while (forceLoad != actual);
+            previous = comparand;
+            NotifyCollectionChangedEventHandler remaining = (NotifyCollectionChangedEventHandler) Delegate.Remove(previous, value);
+            comparand = Interlocked.CompareExchange<NotifyCollectionChangedEventHandler>(ref collectionChanged, remaining, previous);
+          } while (comparand != previous);
         }
       }
 
@@ -415,25 +415,25 @@ namespace zaldaNia.Canvas
       {
         add
         {
-          PropertyChangedEventHandler forceLoad = propertyChanged;
-          PropertyChangedEventHandler actual;
+          PropertyChangedEventHandler comparand = propertyChanged;
+          PropertyChangedEventHandler previous;
           do
           {
-            actual = forceLoad;
-            PropertyChangedEventHandler newValue = (PropertyChangedEventHandler) Delegate.Combine(actual, value);
-            forceLoad = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, newValue, actual);
-          } while (forceLoad != actual);
+            previous = comparand;
+            PropertyChangedEventHandler combined = (PropertyChangedEventHandler) Delegate.Combine(previous, value);
+            comparand = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, combined, previous);
+          } while (comparand != previous);
         }
         remove
         {
-          PropertyChangedEventHandler forceLoad = propertyChanged;
-          PropertyChangedEventHandler actual;
+          PropertyChangedEventHandler comparand = propertyChanged;
+          PropertyChangedEventHandler previous;
           do
           {
-            actual = forceLoad;
-            PropertyChangedEventHandler newValue = (PropertyChangedEventHandler) Delegate.Remove(actual, value);
-            forceLoad = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, newValue, actual);
-          } while (forceLoad != actual);
+            previous = comparand;
+            PropertyChangedEventHandler remaining = (PropertyChangedEventHandler) Delegate.Remove(previous, value);
+            comparand = Interlocked.CompareExchange<PropertyChangedEventHandler>(ref propertyChanged, remaining, previous);
+          } while (comparand != previous);
         }
       }
     }

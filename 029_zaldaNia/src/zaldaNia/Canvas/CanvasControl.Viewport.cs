@@ -25,24 +25,24 @@ namespace zaldaNia.Canvas
       // This is a lock-free add. If another thread replaced the handler between the read and the
       // exchange, the loop retries with the newer value, so no subscription is lost.
       add {
-        TapEventHandler object1 = this.touch2DLongPressedHandler;
-        TapEventHandler objectB;
+        TapEventHandler comparand = this.touch2DLongPressedHandler;
+        TapEventHandler previous;
         do {
-          objectB = object1;
-          TapEventHandler objectC = (TapEventHandler)Delegate.Combine(objectB, value);
-          object1 = System.Threading.Interlocked.CompareExchange(ref this.touch2DLongPressedHandler, objectC, objectB);
-        } while (ReferenceEquals(object1, objectB) == false);
+          previous = comparand;
+          TapEventHandler combined = (TapEventHandler)Delegate.Combine(previous, value);
+          comparand = System.Threading.Interlocked.CompareExchange(ref this.touch2DLongPressedHandler, combined, previous);
+        } while (ReferenceEquals(comparand, previous) == false);
       }
       // This is a lock-free remove that retries until the exchange succeeds against the current
       // delegate.
       remove {
-        TapEventHandler object1 = this.touch2DLongPressedHandler;
-        TapEventHandler objectB;
+        TapEventHandler comparand = this.touch2DLongPressedHandler;
+        TapEventHandler previous;
         do {
-          objectB = object1;
-          TapEventHandler objectC = (TapEventHandler)Delegate.Remove(objectB, value);
-          object1 = System.Threading.Interlocked.CompareExchange(ref this.touch2DLongPressedHandler, objectC, objectB);
-        } while (ReferenceEquals(object1, objectB) == false);
+          previous = comparand;
+          TapEventHandler remaining = (TapEventHandler)Delegate.Remove(previous, value);
+          comparand = System.Threading.Interlocked.CompareExchange(ref this.touch2DLongPressedHandler, remaining, previous);
+        } while (ReferenceEquals(comparand, previous) == false);
       }
     }
 
@@ -183,22 +183,22 @@ namespace zaldaNia.Canvas
     public event DependencyPropertyChangedEventHandler InputModeChanged {
       // Subscriptions use the same compare-and-swap retry loop as the touch events.
       add {
-        DependencyPropertyChangedEventHandler object1 = this.inputModeChanged;
-        DependencyPropertyChangedEventHandler objectB;
+        DependencyPropertyChangedEventHandler comparand = this.inputModeChanged;
+        DependencyPropertyChangedEventHandler previous;
         do {
-          objectB = object1;
-          DependencyPropertyChangedEventHandler objectC = (DependencyPropertyChangedEventHandler)Delegate.Combine(objectB, value);
-          object1 = System.Threading.Interlocked.CompareExchange(ref this.inputModeChanged, objectC, objectB);
-        } while (ReferenceEquals(object1, objectB) == false);
+          previous = comparand;
+          DependencyPropertyChangedEventHandler combined = (DependencyPropertyChangedEventHandler)Delegate.Combine(previous, value);
+          comparand = System.Threading.Interlocked.CompareExchange(ref this.inputModeChanged, combined, previous);
+        } while (ReferenceEquals(comparand, previous) == false);
       }
       remove {
-        DependencyPropertyChangedEventHandler object1 = this.inputModeChanged;
-        DependencyPropertyChangedEventHandler objectB;
+        DependencyPropertyChangedEventHandler comparand = this.inputModeChanged;
+        DependencyPropertyChangedEventHandler previous;
         do {
-          objectB = object1;
-          DependencyPropertyChangedEventHandler objectC = (DependencyPropertyChangedEventHandler)Delegate.Remove(objectB, value);
-          object1 = System.Threading.Interlocked.CompareExchange(ref this.inputModeChanged, objectC, objectB);
-        } while (ReferenceEquals(object1, objectB) == false);
+          previous = comparand;
+          DependencyPropertyChangedEventHandler remaining = (DependencyPropertyChangedEventHandler)Delegate.Remove(previous, value);
+          comparand = System.Threading.Interlocked.CompareExchange(ref this.inputModeChanged, remaining, previous);
+        } while (ReferenceEquals(comparand, previous) == false);
       }
     }
 
@@ -408,22 +408,22 @@ namespace zaldaNia.Canvas
       // This follows the same compare-and-swap pattern, so concurrent subscribers never overwrite
       // each other.
       add {
-        DependencyPropertyChangedEventHandler object1 = this.zoomChanged;
-        DependencyPropertyChangedEventHandler objectB;
+        DependencyPropertyChangedEventHandler comparand = this.zoomChanged;
+        DependencyPropertyChangedEventHandler previous;
         do {
-          objectB = object1;
-          DependencyPropertyChangedEventHandler objectC = (DependencyPropertyChangedEventHandler)Delegate.Combine(objectB, value);
-          object1 = System.Threading.Interlocked.CompareExchange(ref this.zoomChanged, objectC, objectB);
-        } while (ReferenceEquals(object1, objectB) == false);
+          previous = comparand;
+          DependencyPropertyChangedEventHandler combined = (DependencyPropertyChangedEventHandler)Delegate.Combine(previous, value);
+          comparand = System.Threading.Interlocked.CompareExchange(ref this.zoomChanged, combined, previous);
+        } while (ReferenceEquals(comparand, previous) == false);
       }
       remove {
-        DependencyPropertyChangedEventHandler object1 = this.zoomChanged;
-        DependencyPropertyChangedEventHandler objectB;
+        DependencyPropertyChangedEventHandler comparand = this.zoomChanged;
+        DependencyPropertyChangedEventHandler previous;
         do {
-          objectB = object1;
-          DependencyPropertyChangedEventHandler objectC = (DependencyPropertyChangedEventHandler)Delegate.Remove(objectB, value);
-          object1 = System.Threading.Interlocked.CompareExchange(ref this.zoomChanged, objectC, objectB);
-        } while (ReferenceEquals(object1, objectB) == false);
+          previous = comparand;
+          DependencyPropertyChangedEventHandler remaining = (DependencyPropertyChangedEventHandler)Delegate.Remove(previous, value);
+          comparand = System.Threading.Interlocked.CompareExchange(ref this.zoomChanged, remaining, previous);
+        } while (ReferenceEquals(comparand, previous) == false);
       }
     }
 

@@ -111,24 +111,24 @@ namespace zaldaNia.Support {
         /// <inheritdoc cref="System.ComponentModel.INotifyPropertyChanged.PropertyChanged" />
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged {
             add {
-                PropertyChangedEventHandler handler2;
-                PropertyChangedEventHandler handler = propertyChanged;
+                PropertyChangedEventHandler previous;
+                PropertyChangedEventHandler comparand = propertyChanged;
                 // Lock-free update: retries until no other thread replaced the delegate between
                 // the read and the swap.
                 do {
-                    handler2 = handler;
-                    PropertyChangedEventHandler handler3 = (PropertyChangedEventHandler)System.Delegate.Combine(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref propertyChanged, handler3, handler2);
-                } while (handler != handler2);
+                    previous = comparand;
+                    PropertyChangedEventHandler combined = (PropertyChangedEventHandler)System.Delegate.Combine(previous, value);
+                    comparand = System.Threading.Interlocked.CompareExchange(ref propertyChanged, combined, previous);
+                } while (comparand != previous);
             }
             remove {
-                PropertyChangedEventHandler handler2;
-                PropertyChangedEventHandler handler = propertyChanged;
+                PropertyChangedEventHandler previous;
+                PropertyChangedEventHandler comparand = propertyChanged;
                 do {
-                    handler2 = handler;
-                    PropertyChangedEventHandler handler3 = (PropertyChangedEventHandler)System.Delegate.Remove(handler2, value);
-                    handler = System.Threading.Interlocked.CompareExchange(ref propertyChanged, handler3, handler2);
-                } while (handler != handler2);
+                    previous = comparand;
+                    PropertyChangedEventHandler remaining = (PropertyChangedEventHandler)System.Delegate.Remove(previous, value);
+                    comparand = System.Threading.Interlocked.CompareExchange(ref propertyChanged, remaining, previous);
+                } while (comparand != previous);
             }
         }
     }
