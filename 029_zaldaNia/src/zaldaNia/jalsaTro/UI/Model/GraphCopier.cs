@@ -156,10 +156,10 @@ namespace zaldaNia.jalsaTro.UI.Model
       // A cached null copy counts as found, so null is returned with true.
       if (original != null)
       {
-        object thisObj;
-        if (copies.TryGetValue(original, out thisObj))
+        object cachedCopy;
+        if (copies.TryGetValue(original, out cachedCopy))
         {
-          copy = thisObj as T;
+          copy = cachedCopy as T;
           return true;
         }
       }
