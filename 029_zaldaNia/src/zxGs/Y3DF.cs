@@ -2659,7 +2659,7 @@ namespace zxGs
                     {
                         parserContext.BaseUri = new Uri(baseUri);
                     }
-                    Wrapper wrapper = XamlReader.Load(memoryStream, parserContext) as Wrapper;
+                    Wrapper wrapper = zaldaNia.jalsaTro.GraphML.Xaml.WrappedXamlHandler.LoadRestricted(memoryStream, parserContext) as Wrapper;
                     args.L3tN = (wrapper != null) ? wrapper.Wrappee : null;
                 }
                 catch (XamlParseException ex)

@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Packaging;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Security;
 using System.Text;
+using System.Windows;
 using System.Windows.Markup;
+using System.Xaml;
 using System.Xml;
 using System.Xml.Linq;
 using System.Xml.XPath;
@@ -109,7 +112,7 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
           {
             context.BaseUri = new Uri(s);
           }
-          var o = System.Windows.Markup.XamlReader.Load(ms, context) as Wrapper;
+          var o = LoadRestricted(ms, context) as Wrapper;
           if (o != null)
           {
             return o.Wrappee;
@@ -131,6 +134,66 @@ namespace zaldaNia.jalsaTro.GraphML.Xaml
             CallContext.FreeNamedDataSlot(YLocalParseContextKey);
           }
         }
+      }
+    }
+
+    /// <summary>
+    /// Loads markup as the framework's reader does with the given context, through a <see cref="RestrictedXamlXmlReader"/>.
+    /// </summary>
+    internal static object LoadRestricted([NotNull] Stream stream, [NotNull] ParserContext context)
+    {
+      // the base that the framework's reader takes when the context names none
+      var settings = new XamlXmlReaderSettings { BaseUri = context.BaseUri ?? PackUriHelper.Create(new Uri("application://")), IgnoreUidsOnPropertyElements = true, ProvideLineInfo = true };
+      return System.Windows.Markup.XamlReader.Load(new RestrictedXamlXmlReader(XmlReader.Create(stream, null, context), settings));
+    }
+
+    /// <summary>
+    /// Reads markup as the framework's reader does, but refuses what would call a method or load code or other markup
+    /// by name instead of building an object: the types the framework itself keeps out of markup it does not trust,
+    /// the directives that call a factory method or a constructor with arguments, and a dictionary's source.
+    /// </summary>
+    private sealed class RestrictedXamlXmlReader : XamlXmlReader
+    {
+      private static readonly string[] RefusedTypes =
+      {
+        "System.Windows.Data.ObjectDataProvider", "System.Configuration.Install.AssemblyInstaller",
+        "System.Activities.Presentation.WorkflowDesigner", "System.Windows.Forms.BindingSource"
+      };
+
+      public RestrictedXamlXmlReader(XmlReader reader, XamlXmlReaderSettings settings)
+        : base(reader, System.Windows.Markup.XamlReader.GetWpfSchemaContext(), settings)
+      {
+      }
+
+      public override bool Read()
+      {
+        if (!base.Read())
+        {
+          return false;
+        }
+        if (NodeType == XamlNodeType.StartObject && IsRefused(Type.UnderlyingType))
+        {
+          throw new System.Windows.Markup.XamlParseException("Type not allowed in markup: " + Type.Name);
+        }
+        if (NodeType == XamlNodeType.StartMember
+            && (Member.IsDirective && (Member.Name == XamlLanguage.FactoryMethod.Name || Member.Name == XamlLanguage.Arguments.Name)
+                || Member.Name == "Source" && Member.DeclaringType != null && typeof(ResourceDictionary).IsAssignableFrom(Member.DeclaringType.UnderlyingType)))
+        {
+          throw new System.Windows.Markup.XamlParseException("Member not allowed in markup: " + Member.Name);
+        }
+        return true;
+      }
+
+      private static bool IsRefused(Type type)
+      {
+        for (; type != null; type = type.BaseType)
+        {
+          if (RefusedTypes.Contains(type.FullName))
+          {
+            return true;
+          }
+        }
+        return false;
       }
     }
   }
