@@ -317,6 +317,8 @@ namespace JetBrains.TestFramework.Projects
         foreach (var info in ProcessFrameworksFromReferenceAssembliesFolder(
           TargetFrameworkId.Create(frameworkIdentifier, numericVersion),
           installPath,
+          getRuntimeDir,
+          addRuntimeFramework,
           GetAssemblyFolders,
           checkFramework))
           yield return info;
