@@ -725,8 +725,8 @@ namespace qAP9
                                 depths.a(item, depth);
                             }
                         }
-                        depth--;
                     }
+                    depth--;
                 }
                 lowerCursor.fj57();
             }
