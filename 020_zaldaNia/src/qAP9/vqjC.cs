@@ -369,7 +369,7 @@ namespace qAP9
 						group.eqYH.b(successor);
 					}
 					group.tqjz = new tqfT(groupGraph.qAm8());
-					for (Edge inEdge = node.CApn; inEdge != null; inEdge = inEdge.gAyd)
+					for (Edge inEdge = node.CApn; inEdge != null; inEdge = inEdge.cAyg)
 					{
 						vqjC predecessor = (vqjC)groupMap.Get(inEdge.Source);
 						group.tqjz.BjeZ(predecessor.kqYR);
