@@ -557,7 +557,7 @@ namespace zaldaNia.Layout.Labeling
               Node labelNode;
               if (placement.IsAtTarget())
               {
-                labelNode = labelNodes[reversed ? count - 1 : 0];
+                labelNode = labelNodes[reversed ? 0 : count - 1];
               }
               else if (placement.IsAtCenter())
               {
@@ -565,7 +565,7 @@ namespace zaldaNia.Layout.Labeling
               }
               else if (placement.IsAtSource())
               {
-                labelNode = labelNodes[reversed ? 0 : count - 1];
+                labelNode = labelNodes[reversed ? count - 1 : 0];
               }
               else if (GetAlongEdgeKey(placement) == NoSpecificPlacement)
               {
