@@ -329,12 +329,12 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry
 
 		public virtual PiecewiseFunction MinimumWith(PiecewiseFunction other)
 		{
-			return Envelope(other, true);
+			return Envelope(other, false);
 		}
 
 		public virtual PiecewiseFunction MaximumWith(PiecewiseFunction other)
 		{
-			return Envelope(other, false);
+			return Envelope(other, true);
 		}
 
 		public virtual void ApplyMinimum(PiecewiseFunction other)
