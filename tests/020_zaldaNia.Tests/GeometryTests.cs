@@ -17,5 +17,15 @@ namespace zaldaNia.Tests
 			Assert.That(OrientedRectangle.IntersectsRectangle(turned, new RectangleD(40, 40, 10, 10), 0), Is.True);
 			Assert.That(OrientedRectangle.IntersectsRectangle(turned, new RectangleD(140, 40, 10, 10), 0), Is.False);
 		}
+
+		[Test]
+		public void RectanglesCompareByXBeforeYInEitherOrder()
+		{
+			var right = new RectangleD(10, 0, 1, 1);
+			var below = new RectangleD(0, 10, 1, 1);
+
+			Assert.That(right.CompareTo(below), Is.EqualTo(1));
+			Assert.That(below.CompareTo(right), Is.EqualTo(-1));
+		}
 	}
 }

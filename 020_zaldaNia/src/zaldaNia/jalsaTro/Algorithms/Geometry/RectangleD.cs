@@ -275,8 +275,8 @@ namespace zaldaNia.jalsaTro.Algorithms.Geometry {
 			// dimensions are compared.
 			RectangleD r = (RectangleD)o;
 			if(this.originX < r.originX) return -1;
-			if(this.originY < r.originY) return -1;
 			if(this.originX > r.originX) return 1;
+			if(this.originY < r.originY) return -1;
 			if(this.originY > r.originY) return 1;
 			return base.CompareTo(o);
 		}
