@@ -470,21 +470,22 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
             }
             IDataAccessor identifierByNode = graph.GetDataProvider(GroupingKeys.NodeIdDpKey);
             IDataAccessor parentIdProvider = graph.GetDataProvider(GroupingKeys.ParentNodeIdDpKey);
-            // Collects every parent id; a node id equal to any parent id makes this return false,
-            // including ids that are matched only in the second pass after all parent ids are
-            // added.
+            // Collects every node id; an id held by two nodes makes this return false, and so
+            // does a parent id that names no node, which the second pass checks once all ids are
+            // known, as a parent may come after its child.
             ISet idSet = new NodeSet();
             for (INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next())
             {
-                idSet.Add(parentIdProvider.Get(cursor.Node));
                 if (idSet.Contains(identifierByNode.Get(cursor.Node)))
                 {
                     return false;
                 }
+                idSet.Add(identifierByNode.Get(cursor.Node));
             }
             for (INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next())
             {
-                if (idSet.Contains(identifierByNode.Get(cursor.Node)))
+                object parentId = parentIdProvider.Get(cursor.Node);
+                if (parentId != null && !idSet.Contains(parentId))
                 {
                     return false;
                 }
