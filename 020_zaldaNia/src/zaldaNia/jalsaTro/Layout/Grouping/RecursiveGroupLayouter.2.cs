@@ -1040,8 +1040,8 @@ collected.Add(node);
 if (this.owner.IsEffectiveGroup(node, this.hierarchy) && !this.owner.HasNodeLayouter(node)) {
 children.drngaj((zaldaNia.jalsaTro.Util.ICollection)this.hierarchy.GetChildren(node));
 }
-this.hider.ntmmplrkhbl(collected, true);
 }
+this.hider.ntmmplrkhbl(collected, true);
 }
 public virtual void FlushCollector() {
 this.hider.dhddtjghd();
