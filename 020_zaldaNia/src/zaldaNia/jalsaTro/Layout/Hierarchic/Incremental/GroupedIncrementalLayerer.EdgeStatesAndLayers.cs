@@ -702,13 +702,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 											zaldaNia.jalsaTro.Algorithms.Node sourceParent = grouping.GetParent(source);
 											while (sourceParent != grouping.Root)
 											{
-												sourceAncestors.Add(sourceParent);
+												sourceAncestors.Add(0, sourceParent);
 												sourceParent = grouping.GetParent(sourceParent);
 											}
 											zaldaNia.jalsaTro.Algorithms.Node targetParent = grouping.GetParent(target);
 											while (targetParent != grouping.Root)
 											{
-												targetAncestors.Add(targetParent);
+												targetAncestors.Add(0, targetParent);
 												targetParent = grouping.GetParent(targetParent);
 											}
 											int shared = 0;
