@@ -304,13 +304,13 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								zaldaNia.jalsaTro.Algorithms.Node item = hierarchy.GetParent(source);
 								while (item != hierarchy.Root)
 								{
-									list.Add(item);
+									list.Add(0, item);
 									item = hierarchy.GetParent(item);
 								}
 								item = hierarchy.GetParent(target);
 								while (item != hierarchy.Root)
 								{
-									list2.Add(item);
+									list2.Add(0, item);
 									item = hierarchy.GetParent(item);
 								}
 								int num = 0;
