@@ -296,8 +296,10 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 									IEdgeData originalData = ldp.GetEdgeData(original);
 									while (candidate != null && !(sourceInfo.GroupId.Equals(originalData.SourceGroup) && targetInfo.GroupId.Equals(originalData.TargetGroup))) {
 										candidate = candidate.NextInEdge;
-										original = ldp.GetEdgeData(candidate).AssociatedEdge;
-										originalData = ldp.GetEdgeData(original);
+										if (candidate != null) {
+											original = ldp.GetEdgeData(candidate).AssociatedEdge;
+											originalData = ldp.GetEdgeData(original);
+										}
 									}
 									if (candidate == null) {
 										candidate = edge.Target.FirstOutEdge;
