@@ -292,8 +292,11 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 								if (original == null) {
 									// find the edge that connects the same groups
 									Edge candidate = edge.Source.FirstInEdge;
-									original = ldp.GetEdgeData(candidate).AssociatedEdge;
-									IEdgeData originalData = ldp.GetEdgeData(original);
+									IEdgeData originalData = null;
+									if (candidate != null) {
+										original = ldp.GetEdgeData(candidate).AssociatedEdge;
+										originalData = ldp.GetEdgeData(original);
+									}
 									while (candidate != null && !(sourceInfo.GroupId.Equals(originalData.SourceGroup) && targetInfo.GroupId.Equals(originalData.TargetGroup))) {
 										candidate = candidate.NextInEdge;
 										if (candidate != null) {
