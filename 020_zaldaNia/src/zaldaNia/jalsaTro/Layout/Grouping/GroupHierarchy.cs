@@ -476,11 +476,12 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
             ISet idSet = new NodeSet();
             for (INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next())
             {
-                if (idSet.Contains(identifierByNode.Get(cursor.Node)))
+                object id = identifierByNode.Get(cursor.Node);
+                if (idSet.Contains(id))
                 {
                     return false;
                 }
-                idSet.Add(identifierByNode.Get(cursor.Node));
+                idSet.Add(id);
             }
             for (INodeCursor cursor = graph.CreateNodeCursor(); cursor.Ok; cursor.Next())
             {
