@@ -42,6 +42,18 @@ namespace zaldaNia.Tests
       Assert.That(machine.CurrentState, Is.SameAs(released));
     }
 
+    [Test]
+    public void AnyOfNeedsOneFilterAndAllOfAndAndNeedBoth()
+    {
+      IEventFilter yes = RecognizerFactory.AllOf();
+      IEventFilter no = yes.Not();
+
+      Assert.That(RecognizerFactory.AnyOf(yes, no).Filter(this, EventArgs.Empty), Is.True);
+      Assert.That(RecognizerFactory.AllOf(yes, no).Filter(this, EventArgs.Empty), Is.False);
+      Assert.That(yes.And(no).Filter(this, EventArgs.Empty), Is.False);
+      Assert.That(no.Or(yes).Filter(this, EventArgs.Empty), Is.True);
+    }
+
     private sealed class PressArgs : EventArgs
     {
     }

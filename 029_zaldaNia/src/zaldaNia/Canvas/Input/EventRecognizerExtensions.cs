@@ -18,7 +18,7 @@ namespace zaldaNia.Canvas.Input
     [NotNull]
     public static IEventFilter And([NotNull]this IEventFilter recognizer, [NotNull]IEventFilter other)
     {
-      return RecognizerFactory.AnyOf(new[] { recognizer, other });
+      return RecognizerFactory.AllOf(new[] { recognizer, other });
     }
 
 
@@ -49,7 +49,7 @@ namespace zaldaNia.Canvas.Input
     [NotNull]
     public static IEventFilter Or([NotNull]this IEventFilter recognizer, [NotNull]IEventFilter other)
     {
-      return RecognizerFactory.AllOf(new[] { recognizer, other });
+      return RecognizerFactory.AnyOf(new[] { recognizer, other });
     }
 
     /// <summary>
@@ -61,7 +61,7 @@ namespace zaldaNia.Canvas.Input
     [NotNull]
     public static IEventFilter And([NotNull]this IEventFilter recognizer, [NotNull]EventFilterPredicate other)
     {
-      return RecognizerFactory.AnyOf(new[] { recognizer, RecognizerFactory.Create(other) });
+      return RecognizerFactory.AllOf(new[] { recognizer, RecognizerFactory.Create(other) });
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ namespace zaldaNia.Canvas.Input
     [NotNull]
     public static IEventFilter Or([NotNull]this IEventFilter recognizer, [NotNull]EventFilterPredicate other)
     {
-      return RecognizerFactory.AllOf(new[] { recognizer, RecognizerFactory.Create(other) });
+      return RecognizerFactory.AnyOf(new[] { recognizer, RecognizerFactory.Create(other) });
     }
 
     /// <summary>

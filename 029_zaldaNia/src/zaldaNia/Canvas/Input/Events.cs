@@ -666,7 +666,7 @@ namespace zaldaNia.Canvas.Input
         }
 
         /// <summary>
-        /// Creates an event recognizer that returns true if all of the given recognizers accept the event.
+        /// Creates an event recognizer that returns true if any of the given recognizers accept the event.
         /// </summary>
         public static IEventFilter AnyOf(params IEventFilter[] recognizers)
         {
@@ -680,7 +680,7 @@ namespace zaldaNia.Canvas.Input
         }
 
         /// <summary>
-        /// Creates an event recognizer that returns true if any of the given recognizers accept the event.
+        /// Creates an event recognizer that returns true if all of the given recognizers accept the event.
         /// </summary>
         public static IEventFilter AllOf(params IEventFilter[] recognizers)
         {
@@ -734,12 +734,12 @@ namespace zaldaNia.Canvas.Input
                 for (int index = 0; index < filters.Length; index++)
                 {
                     IEventFilter recognizer = filters[index];
-                    if (!recognizer.Filter(eventSource, eventArg))
+                    if (recognizer.Filter(eventSource, eventArg))
                     {
-                        return false;
+                        return true;
                     }
                 }
-                return true;
+                return false;
             }
         }
 
@@ -760,12 +760,12 @@ namespace zaldaNia.Canvas.Input
                 for (int index = 0; index < filters.Length; index++)
                 {
                     IEventFilter recognizer = filters[index];
-                    if (recognizer.Filter(eventSource, eventArg))
+                    if (!recognizer.Filter(eventSource, eventArg))
                     {
-                        return true;
+                        return false;
                     }
                 }
-                return false;
+                return true;
             }
         }
 
