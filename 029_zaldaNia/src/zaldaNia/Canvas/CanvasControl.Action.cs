@@ -760,8 +760,8 @@ namespace zaldaNia.Canvas {
     /// </summary>
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
     public event PointerEventHandler Mouse2DExited {
-      add { mouse2DPressedHandler += value; }
-      remove { mouse2DPressedHandler -= value; }
+      add { mouse2DExitedHandler += value; }
+      remove { mouse2DExitedHandler -= value; }
     }
 
     /// <summary>
@@ -769,8 +769,8 @@ namespace zaldaNia.Canvas {
     /// </summary>
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
     public event PointerEventHandler Mouse2DEntered {
-      add { mouse2DMovedHandler += value; }
-      remove { mouse2DMovedHandler -= value; }
+      add { mouse2DEnteredHandler += value; }
+      remove { mouse2DEnteredHandler -= value; }
     }
 
     /// <summary>
@@ -778,8 +778,8 @@ namespace zaldaNia.Canvas {
     /// </summary>
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
     public event PointerEventHandler Mouse2DMoved {
-      add { mouse2DEnteredHandler += value; }
-      remove { mouse2DEnteredHandler -= value; }
+      add { mouse2DMovedHandler += value; }
+      remove { mouse2DMovedHandler -= value; }
     }
 
     /// <summary>
@@ -787,8 +787,8 @@ namespace zaldaNia.Canvas {
     /// </summary>
     [Obfuscation(StripAfterObfuscation = false, Exclude = true)]
     public event PointerEventHandler Mouse2DPressed {
-      add { mouse2DExitedHandler += value; }
-      remove { mouse2DExitedHandler -= value; }
+      add { mouse2DPressedHandler += value; }
+      remove { mouse2DPressedHandler -= value; }
     }
   }
 }
