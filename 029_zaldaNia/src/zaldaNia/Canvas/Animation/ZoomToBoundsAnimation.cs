@@ -209,29 +209,26 @@ namespace zaldaNia.Canvas.Animation
             canceled = true;
         }
         /// <summary>
-        /// Restores the scroll bar policies and wheel zoom saved in Initialize, but only when the
-        /// animation was not canceled.
+        /// Restores the scroll bar policies and wheel zoom saved in Initialize, also when the
+        /// animation was canceled.
         /// </summary>
         public void Finish()
         {
-            if (!canceled)
+            // The policy is written back only when it differs from the value used during the
+            // animation.
+            if (ScrollBarVisibility != originalHorizontalPolicy)
             {
-                // The policy is written back only when it differs from the value used during the
-                // animation.
-                if (ScrollBarVisibility != originalHorizontalPolicy)
-                {
-                    canvasControl.HorizontalScrollBarPolicy = originalHorizontalPolicy;
-                }
-                if (ScrollBarVisibility != originalVerticalPolicy)
-                {
-                    canvasControl.VerticalScrollBarPolicy = originalVerticalPolicy;
-                }
-                // Initialize always sets wheel zoom to false, so restoring it is needed only when
-                // it was true.
-                if (this.originalAutoMouseWheelZoom)
-                {
-                    canvasControl.AutoMouseWheelZoom = this.originalAutoMouseWheelZoom;
-                }
+                canvasControl.HorizontalScrollBarPolicy = originalHorizontalPolicy;
+            }
+            if (ScrollBarVisibility != originalVerticalPolicy)
+            {
+                canvasControl.VerticalScrollBarPolicy = originalVerticalPolicy;
+            }
+            // Initialize always sets wheel zoom to false, so restoring it is needed only when
+            // it was true.
+            if (this.originalAutoMouseWheelZoom)
+            {
+                canvasControl.AutoMouseWheelZoom = this.originalAutoMouseWheelZoom;
             }
         }
 
