@@ -43,11 +43,11 @@ namespace zaldaNia.Canvas {
     /// Gets or sets the scale of the exported area.
     /// </summary>
     ///
-    /// <exception cref="System.ArgumentOutOfRangeException"> is thrown if the current scale is smaller or equal to zero</exception>
+    /// <exception cref="System.ArgumentOutOfRangeException"> is thrown if the value is smaller or equal to zero</exception>
     public double Scale {
       get { return scale; }
       set {
-        if (scale > 0) {
+        if (value > 0) {
           scale = value;
         } else {
           throw new ArgumentOutOfRangeException("value", "value needs to be greater than 0");
