@@ -59,9 +59,6 @@ namespace zaldaNia.Canvas.Drawing {
 		[Obfuscation(Exclude = true, StripAfterObfuscation = false)]
 		public DataTemplate RectangleTemplate {
 			get {
-				// Reading the template also marks it as set, so after any get Install no longer
-				// looks up the canvas resource.
-				_templateIsSet = true;
 				return _template;
 			}
 			set {
