@@ -69,8 +69,8 @@ namespace zaldaNia.Canvas.Drawing
         }
 
 		/// <summary>
-		/// Brightness is max(R,G,B), as in HSB, but saturation uses the HSL formula. FromHsba
-		/// therefore does not exactly reverse this method for most saturated colors.
+		/// Brightness is max(R,G,B) and saturation (max - min) / max, as in HSB, so FromHsba
+		/// reverses this method up to rounding.
 		/// </summary>
 		public static void ToHsba(Color color, out double hue, out double saturation, out double brightness, out double alpha)
 		{
@@ -95,16 +95,10 @@ namespace zaldaNia.Canvas.Drawing
 				hue = 0.16666666666666666*(ir - ig)/(max - min) + 0.6666666666666666;
 			}
 
-			double l = (max + min)*0.5;
-
 			if(max == min) {
 				saturation = 0;
 			} else {
-				if(l <= 0.5) {
-					saturation = (max - min)/(2.0*l);
-				} else {
-					saturation = (max - min)/(2.0 - 2.0*l);
-				}
+				saturation = (max - min)/max;
 			}
 
 			// clip the result
