@@ -6,8 +6,8 @@ using zaldaNia.jalsaTro.Layout.Labeling;
 namespace zaldaNia.jalsaTro.Layout
 {
     /// <summary>
-    /// Layout stage that stores the labels of a graph as label layout data relative to the center
-    /// of their owners before its core layouter runs, and afterwards writes the resulting label
+    /// Layout stage that stores the labels of a graph as label layout data with their absolute
+    /// bounds before its core layouter runs, and afterwards writes the resulting label
     /// bounds back to the labels as model parameters.
     /// </summary>
     public class LabelLayoutTranslator : ICoreLayoutStage
@@ -118,12 +118,9 @@ namespace zaldaNia.jalsaTro.Layout
                             bounds.SetUpVector(0, -1);
                             bounds.Center = center;
                         }
-                        // Offsets are relative to the source node's center: for a source at
-                        // (10,20) of size 40×60 the box moves by (-30,-50).
-                        oldLabels[i] = new LabelLayoutInfo(
-                            bounds.CreateTranslated(-(sourceLayout.X + sourceLayout.Width * 0.5),
-                                                    -(sourceLayout.Y + sourceLayout.Height * 0.5)),
-                            labels[i].PlacementSettings);
+                        // The box stays absolute, as the core layouters move and place it and
+                        // the write-back hands it to the label model as it is.
+                        oldLabels[i] = new LabelLayoutInfo(bounds, labels[i].PlacementSettings);
                     }
 
                     mLabelLayoutTmp.Set(edge, oldLabels);
@@ -156,9 +153,7 @@ namespace zaldaNia.jalsaTro.Layout
                             bounds.SetUpVector(0, -1);
                             bounds.Center = center;
                         }
-                        labelCopies[i] = new LabelLayoutInfo(
-                            bounds.CreateTranslated(-(nodeLayout.X + nodeLayout.Width * 0.5),
-                                                    -(nodeLayout.Y + nodeLayout.Height * 0.5)));
+                        labelCopies[i] = new LabelLayoutInfo(bounds);
                     }
 
                     mNodeLabelLayoutTmp.Set(node, labelCopies);
