@@ -43,14 +43,15 @@ namespace zaldaNia.jalsaTro.Layout.Organic
 
         public override void DoLayout(LayoutGraph graph)
         {
-            // Read once so the null check and the call use the same instance.
-            ICoreLayouter graphLayouter = CoreLayouter;
+            // The wrapper's own layouter, not the grouping layouter's core (CoreLayouter), which
+            // grouping.DoLayout runs with the groups handled.
+            ICoreLayouter graphLayouter = this.graphLayouter;
             if (graphLayouter != null)
             {
                 graphLayouter.DoLayout(graph);
             }
-            // Runs after the core arrangement so group nodes are resized around their members'
-            // final positions; it also runs when no core layouter is set.
+            // Runs the core layouter with the groups handled, so group nodes are resized around
+            // their members' final positions; it also runs when no core layouter is set.
             grouping.DoLayout(graph);
         }
 
