@@ -389,7 +389,7 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 					// match starts a new group.
 					lastCellInfo = null;
 				}
-				else if (lastCellInfo == null)
+				else if (lastCellInfo == null && ((CompositeSegmentInfo) segmentInfoList.Get(lastPoint)).FixedLocationSegmentGroup == null)
 				{
 					CompositeSegmentInfo previous = (CompositeSegmentInfo) segmentInfoList.Get(lastPoint);
 					CompositeSegmentInfo current = (CompositeSegmentInfo) segmentInfoList.Get(point);
@@ -412,6 +412,12 @@ using LineSegment = zaldaNia.jalsaTro.Algorithms.Geometry.LineSegment;
 				}
 				else
 				{
+					// A run that starts at a point grouped by the exact pass goes on in that
+					// group, so the point's own group-mates stay with it.
+					if (lastCellInfo == null)
+					{
+						lastCellInfo = ((CompositeSegmentInfo) segmentInfoList.Get(lastPoint)).FixedLocationSegmentGroup;
+					}
 					CompositeSegmentInfo current = (CompositeSegmentInfo) segmentInfoList.Get(point);
 					if (current.FixedLocationSegmentGroup == null)
 					{
