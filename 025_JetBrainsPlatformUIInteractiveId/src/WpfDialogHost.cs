@@ -78,9 +78,10 @@ namespace JetBrains.Platform.UIInteractive.Ide.Controls
                       break;
                     case BeDialogControlBox.CloseOnly:
                       WindowStyles.SetCanMaximize(view, false);
+                      WindowStyles.SetCanMinimize(view, false);
                       break;
                     case BeDialogControlBox.MinimizeAndClose:
-                      WindowStyles.SetCanMinimize(view, false);
+                      WindowStyles.SetCanMaximize(view, false);
                       break;
                     case BeDialogControlBox.Full:
                       break;
