@@ -283,28 +283,28 @@ namespace GraphLayout
                         break;
                     case zaldaNia.Graph.LabelModels.NinePositionsEdgeLabelModel.Position.TargetAbove:
                         placements = AlgorithmCore.LabelPlacements.LeftOfEdge;
-                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtCenter;
+                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtTarget;
                         break;
                     case zaldaNia.Graph.LabelModels.NinePositionsEdgeLabelModel.Position.TargetCentered:
                     default:
                         placements = AlgorithmCore.LabelPlacements.OnEdge;
-                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtCenter;
+                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtTarget;
                         break;
                     case zaldaNia.Graph.LabelModels.NinePositionsEdgeLabelModel.Position.TargetBelow:
                         placements = AlgorithmCore.LabelPlacements.RightOfEdge;
-                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtCenter;
+                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtTarget;
                         break;
                     case zaldaNia.Graph.LabelModels.NinePositionsEdgeLabelModel.Position.CenterAbove:
                         placements = AlgorithmCore.LabelPlacements.LeftOfEdge;
-                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtTarget;
+                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtCenter;
                         break;
                     case zaldaNia.Graph.LabelModels.NinePositionsEdgeLabelModel.Position.CenterCentered:
                         placements = AlgorithmCore.LabelPlacements.OnEdge;
-                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtTarget;
+                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtCenter;
                         break;
                     case zaldaNia.Graph.LabelModels.NinePositionsEdgeLabelModel.Position.CenterBelow:
                         placements = AlgorithmCore.LabelPlacements.RightOfEdge;
-                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtTarget;
+                        placeAlongEdge = AlgorithmCore.LabelPlacements.AtCenter;
                         break;
                 }
                 AlgorithmCore.EdgeLabelPlacement result = new AlgorithmCore.EdgeLabelPlacement();
