@@ -126,7 +126,7 @@ namespace GraphLayout
             // A and B gives each of them 2.
             foreach (var edge in context.Edges)
             {
-                if (GetConsiderIncomingEdges())
+                if (GetConsiderOutgoingEdges())
                 {
                     var source = global::GraphCore.EdgeEndpoints.GetSourceIndex(edge);
                     // A null endpoint is an edge attached to another edge, which has no node to
@@ -137,7 +137,7 @@ namespace GraphLayout
                     }
                     scores[source] = scores[source] + (unweighted ? 1 : context.Weights[edge]);
                 }
-                if (GetConsiderOutgoingEdges())
+                if (GetConsiderIncomingEdges())
                 {
                     var target = global::GraphCore.EdgeEndpoints.GetTargetIndex(edge);
                     if (target == null)
