@@ -30,9 +30,9 @@ namespace GraphLayout
         internal override void ApplyLayout(LayoutGraphAdapter adapter, ArchiveScope scope, GraphLayoutData layoutData)
         {
             ApplyNodeMapping<INode, NodeDataRecord>(adapter, NodeDataRecord.DataKey, nodeStyles);
-            // NodeTags are written under NodeKeys.MarkKey, the same key EdgeLayoutSettings uses
-            // for NodeMarks.
-            ApplyNodeMapping<INode, object>(adapter, (TypedKey<object>)NodeKeys.MarkKey, nodeTags);
+            // NodeTags are written under NodeKeys.NodeTagsKey, apart from the NodeKeys.MarkKey that
+            // EdgeLayoutSettings uses for NodeMarks.
+            ApplyNodeMapping<INode, object>(adapter, NodeKeys.NodeTagsKey, nodeTags);
         }
     }
 }
