@@ -108,7 +108,6 @@ namespace zaldaNia.jalsaTro.UI.Input
 		{
 			get
 			{
-				candidateTemplateSet = true;
 				return candidateTemplate;
 			}
 			set
@@ -131,7 +130,6 @@ namespace zaldaNia.jalsaTro.UI.Input
 		{
 			get
 			{
-				highlightTemplateSet = true;
 				return highlightTemplate;
 			}
 			set
