@@ -747,11 +747,11 @@ namespace zaldaNia.Controls
 
       // intercept increase zoom commands so the zoom level doesn't exceed the minimum and maximum zoom values
       CommandManager.RegisterClassCommandBinding(typeof(CanvasControl), new CommandBinding(NavigationCommands.IncreaseZoom,
-          ZoomExecuted, ZoomCanExecute));
+          IncreaseZoomExecuted, ZoomCanExecute));
       // Both IncreaseZoom and Zoom share ZoomCanExecute, so they are disabled under the same
       // conditions.
       CommandManager.RegisterClassCommandBinding(typeof(CanvasControl), new CommandBinding(NavigationCommands.Zoom,
-          IncreaseZoomExecuted, ZoomCanExecute));
+          ZoomExecuted, ZoomCanExecute));
 
 
       // intercept decrease zoom commands so the zoom level doesn't exceed the minimum and maximum zoom values
