@@ -396,10 +396,10 @@ namespace zaldaNia.Graph.Model.NodeStyleMigration
     /// </summary>
     int UpdateAndRemember(IStripe component, VisualGroup targetContainer, IRenderContext context, int index)
     {
-      Visual oldVisual = targetContainer.Children[index];
       IVisualCreator creator = component.Lookup<IVisualCreator>();
       if (creator != null)
       {
+        Visual oldVisual = targetContainer.Children[index];
         Visual newVisual = creator.UpdateVisual(context, oldVisual);
         if (!ReferenceEquals(oldVisual, newVisual))
         {
