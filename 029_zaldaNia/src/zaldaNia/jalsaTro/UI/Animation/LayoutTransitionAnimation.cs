@@ -251,10 +251,9 @@ namespace zaldaNia.jalsaTro.UI.Animation
       if (ownerEdge != null)
       {
         IList<IPoint> bends;
-        if (bendLocations != null)
+        if (bendLocations != null && bendLocations[ownerEdge] != null)
         {
-          // This may be null when the edge has no entry in the map. That null is passed on as the
-          // bend list.
+          // An edge with no entry in the map keeps its current bends, as in AnimateEdgeLayout.
           bends = bendLocations[ownerEdge];
         }
         else
