@@ -376,10 +376,10 @@ namespace zaldaNia.jalsaTro.UI.Input
         double addOnX = (minimumSize.Width - initialBounds.Width) / sizeChangeFactor.Width;
         if (sizeChangeFactor.Width > 0) {
           fitX = SnapPolicy.ToGreater;
-          point.X = initialBounds.X + topLeftChangeFactor.X * addOnX;
+          point.X = initialBounds.MaxX + bottomRightChangeFactor.X * addOnX;
         } else {
           fitX = SnapPolicy.ToSmaller;
-          point.X = initialBounds.MaxX + bottomRightChangeFactor.X * addOnX;
+          point.X = initialBounds.X + topLeftChangeFactor.X * addOnX;
         }
         wasConstrained = true;
       }
