@@ -402,10 +402,10 @@ namespace zaldaNia.jalsaTro.UI.Input
         double addOnY = (minimumSize.Height - initialBounds.Height) / sizeChangeFactor.Height;
         if (sizeChangeFactor.Height > 0) {
           fitY = SnapPolicy.ToGreater;
-          point.Y = initialBounds.Y + topLeftChangeFactor.Y * addOnY;
+          point.Y = initialBounds.MaxY + bottomRightChangeFactor.Y * addOnY;
         } else {
           fitY = SnapPolicy.ToSmaller;
-          point.Y = initialBounds.MaxY + bottomRightChangeFactor.Y * addOnY;
+          point.Y = initialBounds.Y + topLeftChangeFactor.Y * addOnY;
         }
         wasConstrained = true;
       }
