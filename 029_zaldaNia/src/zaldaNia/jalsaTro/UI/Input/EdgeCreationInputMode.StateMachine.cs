@@ -95,7 +95,7 @@ namespace zaldaNia.jalsaTro.UI.Input
       machine.AddTransition(dragFromNode, startState, IsCreateBendTouchRequested, DragCanceled);
       machine.AddTransition(dragFromNode, startState, IsFinishTouchRequested, DragCanceled);
       machine.AddTransition(dragFromNode, dragFromNode, IsDraggedTouchRequested, IgnoreEvent);
-      machine.AddTransition(draggingState, startState, touchUpRecognizer, DragCanceled);
+      machine.AddTransition(dragFromNode, startState, touchUpRecognizer, DragCanceled);
       machine.AddTransition(dragFromNode, dragFromNode, IsDraggedRequested, IgnoreEvent);
 
       machine.AddTransition(draggingState, canceledState, IsCancelRequested, DragCanceled);
