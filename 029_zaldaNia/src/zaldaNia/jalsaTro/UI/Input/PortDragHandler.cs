@@ -91,6 +91,9 @@ namespace zaldaNia.jalsaTro.UI.Input
             // original parameter.
             this.newModelParameter = this.modelParameter;
             InitializeSnapping(inputModeContext);
+            // Created before the anchored parameter is set, so the temporary switch to the anchored
+            // model is recorded too and undo puts back the original parameter.
+            this.undoRecorder = PortMoveUndoRecorder.Create(inputModeContext, _port, true);
 
             // Without a graph the port is never changed: HandleMove returns false and the handle
             // reports the port's own location.
@@ -108,9 +111,6 @@ namespace zaldaNia.jalsaTro.UI.Input
             {
                 this.modelParameterPosition = null;
             }
-            // Created after the anchored parameter is set, so the temporary switch to the anchored
-            // model happens before recording starts.
-            this.undoRecorder = PortMoveUndoRecorder.Create(inputModeContext, _port, true);
         }
 
         /// <summary>
