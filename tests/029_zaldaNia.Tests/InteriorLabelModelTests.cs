@@ -14,7 +14,7 @@ namespace zaldaNia.Tests
   /// The diagrams place a node's label inside the node with the interior label model: a label at the north east sits in
   /// the node's top right corner, one at the center is centered on the node, whatever the node's position; a stripe's
   /// label keeps its model's insets within its strip; a generic model made by markup with a default parameter places
-  /// the label there.
+  /// the label there; a free label turned about the node's center keeps its corner there.
   /// </summary>
   public class InteriorLabelModelTests
   {
@@ -60,6 +60,20 @@ namespace zaldaNia.Tests
       RectD northEast = Bounds(model.CreateParameter2(), new Label(node, new SizeD(20, 10)));
       Assert.That(northEast.X, Is.EqualTo(160).Within(1e-9));
       Assert.That(northEast.Y, Is.EqualTo(200).Within(1e-9));
+    }
+
+    [Test]
+    public void AFreeLabelTurnedAboutTheNodeCenterKeepsItsUpperLeftCornerThere()
+    {
+      // Turned a quarter (up to +x), the label's upper left corner stays on the node's center (140,220): the anchor
+      // lies its height (10) against the up direction.
+      var node = new Node(new RectD(100, 200, 80, 40));
+      ILabelModelParameter parameter = FreeNodeLabelModel.Instance.CreateCenterAnchoredParameter(PointD.Origin, Math.PI / 2);
+
+      IOrientedAnchor layout = parameter.Model.GetGeometry(parameter, new Label(node, new SizeD(20, 10)));
+      Assert.That(layout.UpX, Is.EqualTo(1).Within(1e-9));
+      Assert.That(layout.AnchorX, Is.EqualTo(130).Within(1e-9));
+      Assert.That(layout.AnchorY, Is.EqualTo(220).Within(1e-9));
     }
 
     // The label's box, read from its oriented layout (anchor at the lower left, upright).

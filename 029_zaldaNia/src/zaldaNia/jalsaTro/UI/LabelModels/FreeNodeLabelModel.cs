@@ -359,11 +359,10 @@ namespace zaldaNia.jalsaTro.UI.LabelModels
                     return;
                 }
                 IRectangle nodeLayout = node.Layout;
-                // This reads the up vector already on the layout, before SetUp below sets the one
-                // for this angle, so the anchor is only right when the incoming layout's up vector
-                // already equals that of the angle.
-                layout.AnchorX = nodeLayout.X + nodeLayout.Width*0.5 + offset.X - layout.UpX*label.PreferredSize.Height;
-                layout.AnchorY = nodeLayout.Y + nodeLayout.Height*0.5 + offset.Y - layout.UpY*label.PreferredSize.Height;
+                // The anchor steps back from the upper left corner at the center plus offset along the
+                // up vector of this angle (sin, -cos), the one SetUp below gives the layout.
+                layout.AnchorX = nodeLayout.X + nodeLayout.Width*0.5 + offset.X - Math.Sin(angle)*label.PreferredSize.Height;
+                layout.AnchorY = nodeLayout.Y + nodeLayout.Height*0.5 + offset.Y + Math.Cos(angle)*label.PreferredSize.Height;
                 layout.Width = label.PreferredSize.Width;
                 layout.Height = label.PreferredSize.Height;
                 // Same angle convention as the other parameters: angle 0 gives up 0,-1.
