@@ -6,13 +6,15 @@ using zaldaNia.Canvas.Geometry.Structs;
 using zaldaNia.Canvas.Model;
 using zaldaNia.jalsaTro.UI.Drawing;
 using zaldaNia.jalsaTro.UI.LabelModels;
+using zaldaNia.jalsaTro.UI.Markup;
 using zaldaNia.jalsaTro.UI.Model;
 
 namespace zaldaNia.Tests
 {
   /// <summary>
   /// The edge label models: the architecture diagram puts a reference's weight on its edge with the rotated slider
-  /// model; GraphML's default edge label model places a label at nine positions beside its edge.
+  /// model; GraphML's default edge label model places a label at nine positions beside its edge; a rotating edge
+  /// label's markup places it on its edge.
   /// </summary>
   public class EdgeLabelModelTests
   {
@@ -53,6 +55,19 @@ namespace zaldaNia.Tests
       IOrientedAnchor sourceCentered = Layout(NinePositionsEdgeLabelModel.SourceCentered, new Label(edge));
       Assert.That(sourceCentered.AnchorX + sourceCentered.Width / 2, Is.EqualTo(0).Within(1e-9));
       Assert.That(sourceCentered.AnchorY - sourceCentered.Height / 2, Is.EqualTo(0).Within(1e-9));
+    }
+
+    [Test]
+    public void ARotatingLabelParameterReadFromMarkupWithoutAModelSitsOnItsEdge()
+    {
+      // No Model in the markup: the parameter is made by a rotating edge label model all the same, here at a quarter of
+      // the edge from (0,0) to (100,0), centered on it.
+      var extension = new RotatingEdgeLabelModelParameterExtension { Ratio = 0.25 };
+      var parameter = (ILabelModelParameter) extension.ProvideValue(null);
+
+      IOrientedAnchor layout = Layout(parameter, new Label(new Edge(new PointD(0, 0), new PointD(100, 0))));
+      Assert.That(layout.AnchorX + layout.Width / 2, Is.EqualTo(25).Within(1e-9));
+      Assert.That(layout.AnchorY - layout.Height / 2, Is.EqualTo(0).Within(1e-9));
     }
 
     private static IOrientedAnchor Layout(ILabelModelParameter parameter, ILabel label)

@@ -69,9 +69,9 @@ namespace zaldaNia.jalsaTro.UI.Markup
         /// </summary>
         public override object ProvideValue(IServiceProvider serviceProvider)
         {
-            // Unlike the other extensions there is no fallback model here, so Model must be a
-            // RotatingEdgeLabelModel for a parameter to be created.
-            var iprm = model as RotatingEdgeLabelModel;
+            // A Model that is not a RotatingEdgeLabelModel, or a null one, is replaced by a fresh
+            // default model, as the other extensions do.
+            var iprm = model as RotatingEdgeLabelModel ?? new RotatingEdgeLabelModel();
 
             // Ratio is passed through unchanged and is not clamped to the range 0 to 1.
             return iprm.CreateRatioParameter(Ratio);
