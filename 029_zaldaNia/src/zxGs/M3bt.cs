@@ -1021,7 +1021,6 @@ namespace zxGs {
 			// that end. Copy events for the port are raised only when the mode is Separate.
 			if (state.v3Eg() != default(k30D)) {
 				state.D3Ej.Tag = edge.SourcePort.Tag;
-				state.c3Ea.Tag = edge.TargetPort.Tag;
 				state.D3Ej.wSUZ = b0q4(manager.Q3g8,edge.SourcePort);
 				state.D3Ej.m0yL = j0qq(manager.Q3g8,edge.SourcePort);
 				CopyLabels(manager, edge.SourcePort, state.D3Ej, callback);
@@ -1033,6 +1032,7 @@ namespace zxGs {
 				}
 			}
 			if (state.A3E0() != default(k30D)) {
+				state.c3Ea.Tag = edge.TargetPort.Tag;
 				state.c3Ea.wSUZ = b0q4(manager.Q3g8,edge.TargetPort);
 				state.c3Ea.m0yL = j0qq(manager.Q3g8,edge.TargetPort);
 				CopyLabels(manager, edge.TargetPort, state.c3Ea, callback);
