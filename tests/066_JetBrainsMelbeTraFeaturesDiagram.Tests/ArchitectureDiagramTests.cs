@@ -3,9 +3,15 @@ using System.Xml;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Graph;
 using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Loading;
+using JetBrains.Metadata.Utils;
 using JetBrains.ProjectModel;
+using JetBrains.ProjectModel.Impl;
+using JetBrains.ProjectModel.Properties;
+using JetBrains.ProjectModel.Properties.Managed;
+using JetBrains.ProjectModel.Update;
 using JetBrains.UI.Diagramming;
 using JetBrains.UI.Diagramming.API;
+using JetBrains.Util;
 using NUnit.Framework;
 
 namespace JetBrains.MelbeTra.Features.Diagramming.Tests
@@ -132,6 +138,30 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
 
         Assert.That(readGraph.Nodes.Cast<IProjectModelNode>().Single(node => node.Name == "Tools").Kind, Is.EqualTo(ElementKind.New));
         Assert.That(readGraph.HasDiff, Is.True);
+      }
+    }
+
+    /// <summary>App refers to the assembly file that Core builds: that reference, made a graph element, is an edge from App
+    /// to Core.</summary>
+    [Test]
+    public void ReferenceToTheAssemblyOfAProjectBecomesAnEdgeToThatProject()
+    {
+      using (var ide = new DiagramSolution())
+      {
+        var src = ide.AddSolutionFolder("Src");
+        var app = ide.AddProject("App", src);
+        var core = ide.AddProject("Core", src);
+        ((ManagedProjectBuildSettings) core.ProjectProperties.BuildSettings).OutputAssemblyName = GetType().Assembly.GetName().Name;
+        ((ProjectImpl) app).References.Add(Pair.Of<IProjectReferenceDescriptor, IProjectReferenceProperties>(
+          new ProjectToAssemblyReferenceDescriptor(null, AssemblyNameInfo.Empty, FileSystemPath.Parse(GetType().Assembly.Location)), null));
+        var graph = new ArchitecturePersistentGraph(ide.Solution);
+        var builder = ide.Solution.GetComponent<IArchitectureElementBuilder>();
+        graph.CreateGraphElement(app, builder);
+        graph.CreateGraphElement(core, builder);
+
+        var edge = (IDiagramGraphEdge) graph.CreateGraphElement(app.GetAllModuleReferences().Single(), builder);
+
+        Assert.That((edge.Source.Name, edge.Target.Name), Is.EqualTo(("App", "Core")));
       }
     }
   }

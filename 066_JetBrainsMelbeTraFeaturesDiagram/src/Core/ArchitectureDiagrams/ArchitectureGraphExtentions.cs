@@ -2,8 +2,10 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams
 {
   using JetBrains.Annotations;
   using JetBrains.ProjectModel;
+  using JetBrains.ProjectModel.Build;
   using JetBrains.ProjectModel.Model2.Assemblies.Interfaces;
   using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Graph;
+  using JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Utils;
   using JetBrains.UI.Diagramming.API;
   using JetBrains.Util;
 
@@ -78,12 +80,15 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams
     [CanBeNull]
     public static IDiagramGraphElement CreateGraphElement(this IProjectModelGraph graph, IProjectModelElement element, IArchitectureElementBuilder builder)
     {
-      // Reference edges are created here without a target project, so the assembly-reference
-      // branch would fail its assertion.
+      // A reference's target project is found as the solution's walk finds it; a reference to an
+      // assembly that no project of the solution builds gives no edge.
       var projectRef = element as IProjectToModuleReference;
       if (projectRef != null)
       {
-        return CreateEdgeFromProjectModel(graph, element, builder);
+        var targetProject = ProjectModelGraphUtils.GetTargetProject(projectRef, projectRef.GetSolution().GetComponent<OutputAssemblies>());
+        if (targetProject == null && projectRef is IProjectToAssemblyReference)
+          return null;
+        return CreateEdgeFromProjectModel(graph, element, builder, targetProject);
       }	
 
       var projectElement = element as IProject;

@@ -176,7 +176,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Core.ArchitectureDiagrams.Util
     /// An assembly reference is mapped back to the project that builds that assembly. Null means no
     /// project in the solution produces it.
     /// </summary>
-    private static IProject GetTargetProject(IProjectToModuleReference reference, OutputAssemblies outputAssembliesService)
+    internal static IProject GetTargetProject(IProjectToModuleReference reference, OutputAssemblies outputAssembliesService)
     {
       var asProjectReference = reference as IProjectToProjectReference;
       if (asProjectReference != null)
