@@ -37,6 +37,7 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
 
     public void UpdateConflictList(IEnumerable<IConflict> conflicts)
     {
+      myWorkflowProcessor.Workflow.Solution.GetPsiServices().Files.CommitAllDocuments();
       using (ReadLockCookie.Create())
       {
         if (conflicts == null)
@@ -45,10 +46,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.Refactorings.CommonUI.RefactoringW
           if (conflictSearchResult == null) return;
           conflicts = conflictSearchResult.Conflicts;
         }
-      }
 
-      myWorkflowProcessor.Workflow.Solution.GetPsiServices().Files.CommitAllDocuments();
-      myConflictsToolWindowDescriptor.UpdateConflicts(conflicts);
+        myConflictsToolWindowDescriptor.UpdateConflicts(conflicts);
+      }
     }
 
     public IRefactoringPage Commit([NotNull] IProgressIndicator pi)
