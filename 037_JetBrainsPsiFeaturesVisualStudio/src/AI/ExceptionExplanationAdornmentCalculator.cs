@@ -150,18 +150,18 @@ namespace JetBrains.PsiFeatures.VisualStudio.Debugger.AI
     private static ITreeNode? GetMostLeftNonTokenSibling(ITreeNode? node)
     {
       ITreeNode? current = node;
-      // Each pass moves to the last non-token child, skipping trailing tokens such as ';' or ')',
-      // and current keeps the deepest node reached; a node with no such child ends the walk.
+      // Each pass moves to the first non-token child, skipping leading tokens such as keywords or
+      // '(', and current keeps the deepest node reached; a node with no such child ends the walk.
       while (node != null)
       {
         current = node;
         // Inside a catch clause the keyword is returned, so the control is placed at "catch" and
-        // not inside the clause body.
+        // not inside the clause.
         if (node is ICatchClause cc)
           return cc.CatchKeyword;
-        node = node.LastChild;
+        node = node.FirstChild;
         while (node is ITokenNode && node != null)
-          node = node.PrevSibling;
+          node = node.NextSibling;
       }
 
       return current;

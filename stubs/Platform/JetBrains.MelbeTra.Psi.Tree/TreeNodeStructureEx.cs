@@ -24,6 +24,8 @@ namespace JetBrains.MelbeTra.Psi.Tree
 
       public ITreeNode PrevSibling => null;
 
+      public ITreeNode NextSibling => null;
+
       /// <summary>The type of the token a node is; null for a node of no token type.</summary>
       public NodeType NodeType => null;
 
