@@ -316,9 +316,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.Core.LocalHistory
                             }
                             else
                             {
-                                // Add is used only when the key is missing or its value has no
-                                // text, as with a generated marker.
-                                myPersistentMap.Add(key, new FileTextInfo {IsGenerated = false, Contents = contents});
+                                // The key is missing, its text is the same, or its value has no
+                                // text, as with a generated marker: the entry is written with the
+                                // file's time.
+                                myPersistentMap[key] = new FileTextInfo {TimeStamp = timeStamp, IsGenerated = false, Contents = contents};
                             }
                         }
                         catch (Exception ex)
