@@ -56,8 +56,10 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Tests
       var viewModel = (CopyLocalFilesViewModel) ((NestedAutomationWrapper) instance.Content).Content.Value;
       Assert.That(viewModel.Data, Is.Null);
       JetDispatcher.Run(() => viewModel.Data == null, TimeSpan.FromSeconds(5));
+      // The builds that the reads asked for while the first one was queued change nothing.
+      JetDispatcher.Run(TimeSpan.FromMilliseconds(300));
       var descriptor = viewModel.Data.Descriptor;
-      Assert.That(Dump(descriptor.Model), Does.StartWith("App (Debug (").And.Contains("App.dll").And.Contains("Lib.dll"));
+      Assert.That(Dump(descriptor.Model), Does.StartWith("App (Debug (").And.Contains("App.dll").And.Contains("Lib.dll").And.Not.Contains("; App"));
 
       ide.DataContexts.RegisterDataRule(ide.Lifetime, "Tree", TreeModelBrowser.TREE_MODEL_DESCRIPTOR, _ => descriptor);
       ((ICheckableAction) new ShowOnlyInvalidItemsAction()).Execute(ide.Context);

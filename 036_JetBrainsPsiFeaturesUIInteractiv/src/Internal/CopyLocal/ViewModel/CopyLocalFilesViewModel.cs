@@ -134,6 +134,9 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal
             myDescr.RefreshRequested.Advise(myLifetime, Refresh);
             myData = new CopyLocalFilesTreeViewModel(myDescr);
           }
+          // Each fill starts from an empty model: fills queued by refreshes close together (or by
+          // reads of Data before the first fill ran) would otherwise insert their nodes twice.
+          myModel.Clean();
 
           bool showOnlyInconsistentItems =
             myDescr != null && myDescr.ShowOnlyInconsistentItems;
