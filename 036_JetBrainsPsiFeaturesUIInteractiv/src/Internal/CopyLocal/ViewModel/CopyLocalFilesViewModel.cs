@@ -110,8 +110,8 @@ namespace JetBrains.PsiFeatures.UIInteractive.SolutionBuilder.Internal.CopyLocal
     {
       if (myModel != null)
       {
-        // Clean removes only the nodes this model inserted itself, so a repeated refresh does not
-        // duplicate nodes.
+        // Clean removes only the nodes this model inserted itself; the tree shows empty until the
+        // queued fill below, which cleans again before it inserts, fills it anew.
         myModel.Clean();
         myModel.Update();
         OnPropertyChanged(nameof(Data));
