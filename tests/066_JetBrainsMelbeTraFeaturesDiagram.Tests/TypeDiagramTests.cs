@@ -104,6 +104,22 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Tests
       }
     }
 
+    /// <summary>An edge of the inheritance diagram has no dependency, and counts as valid.</summary>
+    [Test]
+    public void ImmediateInheritanceEdgeIsValid()
+    {
+      using (var ide = new DiagramSolution())
+      {
+        var elements = ide.Solution.GetComponent<CompiledTypeElements>();
+        var factory = ide.Solution.GetComponent<DeclaredElementNodesFactory>();
+        var graph = new TypeInheritanceGraph();
+        var order = factory.CreateAndAddNode(elements.GetTypeElement(typeof(Shop.Orders.Order)), graph, null);
+        var customer = factory.CreateAndAddNode(elements.GetTypeElement(typeof(Shop.Orders.Customer)), graph, null);
+
+        Assert.That(factory.CreateImmediateInheritanceEdge(customer, order).IsValid, Is.True);
+      }
+    }
+
     /// <summary>Grouped by project structure, compiled types stand in the group of their assembly.</summary>
     [Test]
     public void TypeDiagramGroupedByProjectStructureGroupsCompiledTypesByAssembly()

@@ -35,7 +35,7 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph.Impl
     }
 
     /// <summary>
-    /// Edges built with this constructor have a null Dependency, so reading IsValid on them throws.
+    /// Edges built with this constructor have a null Dependency, and count as valid.
     /// </summary>
     [Obsolete("Don't use directly")]
     internal TypesRelationEdge(ITypeElementNode source, ITypeElementNode target, TypeElementDependencyType type)
@@ -54,8 +54,8 @@ namespace JetBrains.MelbeTra.Features.Diagramming.Types.TypeDiagrams.Graph.Impl
 
     public bool IsValid
     {
-      get { return Dependency.IsValid(); }
-      // Validity comes only from the dependency and cannot be set.
+      get { return Dependency == null || Dependency.IsValid(); }
+      // Validity comes only from the dependency (an edge without one is valid) and cannot be set.
       set { throw new InvalidOperationException("Cannot set invalid state of the typesrelatedEdge externally. TypeRelationEdge validity is fullly depends on its dependency."); }
     }
 
