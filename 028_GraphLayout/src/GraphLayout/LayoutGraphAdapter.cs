@@ -1132,14 +1132,12 @@ namespace GraphLayout
 			} else {
 				algorithm = layout;
 			}
-			// The algorithm runs before the transaction's try block. An exception here leaves the
-			// begun transaction neither committed nor cancelled by this method.
-			algorithm.ApplyLayout((ILayoutApplicationContext)layoutGraphData);
 			// The flag is set before the commit call. If committing throws, the finally block does
-			// not also cancel. Cancellation happens only when writing the results back throws
-			// first.
+			// not also cancel. Cancellation happens when the algorithm or writing the results back
+			// throws first.
 			bool committed = false;
 			try {
+				algorithm.ApplyLayout((ILayoutApplicationContext)layoutGraphData);
 				layoutGraphData.xSpg();
 				// When the helper returns no transaction, results are still written but nothing is
 				// committed or cancelled.
