@@ -16,8 +16,8 @@ namespace GraphLayout
 		public  DataMap<IEdge, object> EdgeData {get{return edgeData ?? (edgeData = new DataMap<IEdge, object>() ); }set { edgeData = value;}}
 		  private DataMap<IEdge, object> edgeData;
 		  [NotNull]
-		public  DataMap<ILabel, object> PortData {get{return portData ?? (portData = new DataMap<ILabel, object>() ); }set { portData = value;}}
-		  private DataMap<ILabel, object> portData;
+		public  DataMap<IPort, object> PortData {get{return portData ?? (portData = new DataMap<IPort, object>() ); }set { portData = value;}}
+		  private DataMap<IPort, object> portData;
 		  [NotNull]
 		public  DataMap<ILabel, object> LabelData {get{return labelData ?? (labelData = new DataMap<ILabel, object>() ); }set { labelData = value;}}
 		  private DataMap<ILabel, object> labelData;
@@ -41,9 +41,7 @@ namespace GraphLayout
 
  			ApplyNodeMapping<IEdge, object>(graph, ObjectDataKeys.EdgeDataDpKey, edgeData);
 
- 			// PortData and LabelData are both keyed by ILabel but are passed on under separate
- 			// keys.
- 			ApplyNodeMapping<ILabel, object>(graph, ObjectDataKeys.PortDataDpKey, portData);
+ 			ApplyNodeMapping<IPort, object>(graph, ObjectDataKeys.PortDataDpKey, portData);
 
  			ApplyNodeMapping<ILabel, object>(graph, ObjectDataKeys.LabelDataDpKey, labelData);
 
