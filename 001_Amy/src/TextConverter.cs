@@ -601,7 +601,7 @@ namespace Amy
             Dictionary<string, List<string>> sectionAndSubsections = new Dictionary<string, List<string>>();
             var sectionMatches = new Regex("/\\*((?:.|\n)*?)\\*/", RegexOptions.Singleline);
             var varFormulas = new Regex(@"\[(.*?)\]\=([^\[\]]*?(?:\[[^\]]*?\](?!\=))*)(?=\n|\z)", RegexOptions.Multiline);
-            subsectionFormulas = new Regex(@"([^\[\]\<\%]*?(?:\[[^\]]*?\](?!\=))*)(?=\n|\z)", RegexOptions.Multiline);
+            subsectionFormulas = new Regex(@"^([^\[\]\<\%\n=]+=[^\[\]\<\%]*?(?:\[[^\]]*?\](?!\=))*)(?=\n|\z)", RegexOptions.Multiline);
 
             string activeSection = null;
             var smatch = sectionMatches.Matches(llmText);
@@ -626,13 +626,12 @@ namespace Amy
                 int endIndex = llmText.IndexOf("/*", startIndex);
                 string sectionText = endIndex == -1 ? llmText.Substring(startIndex) : llmText.Substring(startIndex, endIndex - startIndex);
 
-                // Within a section, group 1 of this pattern is only the variable name, and the
-                // subsection pattern below also adds every line without "<" or "%", including
-                // empty ones. The list for a section can therefore hold names, plain lines and
-                // blank strings, in two passes rather than in text order.
+                // Within a section, each whole "[name]=formula" is added, as GetFormulas adds it,
+                // and then each line that starts with an unbracketed "name=formula" and holds no
+                // "<" or "%", in two passes rather than in text order.
                 foreach (Match match in varFormulas.Matches(sectionText))
                 {
-                    formulas.Add(match.Groups[1].Value.Trim());
+                    formulas.Add(match.Value.Trim());
                 }
                 foreach (Match match in subsectionFormulas.Matches(sectionText))
                 {
