@@ -333,7 +333,7 @@ namespace qAP9
 				num = Math.Min(bounds.BAxN - item.Uj2i(), num);
 				num2 = Math.Max(bounds.BAxN + bounds.Width + item.Dj2b(), num2);
 				num3 = Math.Min(bounds.cAx7 - item.Xj2N(), num3);
-				num4 = Math.Max(bounds.cAx7 + bounds.Height + item.Dj2b(), num4);
+				num4 = Math.Max(bounds.cAx7 + bounds.Height + item.aj2M(), num4);
 			}
 			double width = num2 - num;
 			double height = num4 - num3;
