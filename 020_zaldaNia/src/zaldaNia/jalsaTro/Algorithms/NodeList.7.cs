@@ -119,10 +119,10 @@ namespace zaldaNia.jalsaTro.Algorithms
 
 			public virtual void MoveToPrevious()
 			{
-				Next();
+				Restart();
 				if (!Ok)
 				{
-					Invalidate();
+					Dispose();
 				}
 			}
 
