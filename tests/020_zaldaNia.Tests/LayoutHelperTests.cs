@@ -2,6 +2,7 @@ using NUnit.Framework;
 using zaldaNia.jalsaTro.Algorithms;
 using zaldaNia.jalsaTro.Algorithms.Geometry;
 using zaldaNia.jalsaTro.Layout;
+using zaldaNia.jalsaTro.Util.Geom;
 
 namespace zaldaNia.Tests
 {
@@ -26,6 +27,14 @@ namespace zaldaNia.Tests
 
 			Assert.That(graph.GetPath(e).ToArray(),
 				Is.EqualTo(new[] { new Point2D(50, 30), new Point2D(80, 30), new Point2D(80, 130), new Point2D(50, 130) }));
+		}
+
+		[Test]
+		public void AGridOfOneRectangleWiderThanTheSquareAtRatioOneHasOneRowAndOneColumn()
+		{
+			var rects = new RectangleBase[] { new RectangleBase.Double(0, 0, 40, 10) };
+
+			Assert.That(LayoutHelper.ComputeGridSize(rects, null, 1), Is.EqualTo(new Dimension2D(1, 1)));
 		}
 	}
 }
