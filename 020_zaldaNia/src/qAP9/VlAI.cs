@@ -1330,7 +1330,7 @@ namespace qAP9
             double area = cellWidth * cellHeight * rectangles.Length;
             double height = System.Math.Sqrt(area / aspectRatio);
             double width = area / height;
-            int fewerColumns = gqw7.a(System.Math.Floor(width / cellWidth));
+            int fewerColumns = System.Math.Max(1, gqw7.a(System.Math.Floor(width / cellWidth)));
             int moreColumns = gqw7.a(System.Math.Ceiling(width / cellWidth));
             int rowsForFewer = gqw7.a(System.Math.Ceiling((double)rectangles.Length / (double)fewerColumns));
             int rowsForMore = gqw7.a(System.Math.Ceiling((double)rectangles.Length / (double)moreColumns));
