@@ -550,13 +550,19 @@ namespace zaldaNia.jalsaTro.Layout.Grouping
                     cursor.Next();
                 }
 
+                // n2 is marked only when it is an ancestor of n1, and is then the common one.
+                if (numArray[n2.Index] > 0)
+                {
+                    return n2;
+                }
+
                 ICursor cursor2 = list2.Cursor();
                 while (cursor2.Ok)
                 {
                     object info = cursor2.Current;
                     Node node = (info is Node) ? ((Node)info) : null;
                     // Ancestors of n2 are checked nearest first, so the first marked one is the
-                    // lowest common ancestor. n2 itself is not checked.
+                    // lowest common ancestor.
                     if ((node != null) && (numArray[node.Index] > 0))
                     {
                         return node;
