@@ -956,7 +956,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						}
 						case 1: {
 							PartitionCell otherCell = partitionCellDP != null ? (PartitionCell)partitionCellDP.Get(other) : null;
-							if (cell == null || otherCell == null || cell.Row.Index <= otherCell.Row.Index) {
+							if (cell == null || otherCell == null || cell.Row.Index >= otherCell.Row.Index) {
 								relativeConstraints.Add(new ConstraintEntry(node, constraint));
 								this.heavyWeight += constraint.c();
 							}
@@ -964,7 +964,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						}
 						case -1: {
 							PartitionCell otherCell = partitionCellDP != null ? (PartitionCell)partitionCellDP.Get(other) : null;
-							if (cell == null || otherCell == null || cell.Row.Index >= otherCell.Row.Index) {
+							if (cell == null || otherCell == null || cell.Row.Index <= otherCell.Row.Index) {
 								relativeConstraints.Add(new ConstraintEntry(node, constraint));
 								this.heavyWeight += constraint.c();
 							}
