@@ -1023,10 +1023,9 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                                         break;
                                     case 1: {
                                         SpanningCell referenceCell = cells != null ? (SpanningCell)cells.Get(reference) : null;
-                                        // Order constraints that the rows already fulfil are
-                                        // dropped. One against the row order closes a cycle with
-                                        // the row edges, which BreakCycles breaks below.
-                                        if (cell == null || referenceCell == null || cell.Row.Index <= referenceCell.Row.Index) {
+                                        // Order constraints against the row order are dropped,
+                                        // as each would close a cycle with the row edges.
+                                        if (cell == null || referenceCell == null || cell.Row.Index >= referenceCell.Row.Index) {
                                             orderEntries.Add(new ConstraintEntry(node, constraint));
                                             // The weight of every kept order constraint is added
                                             // to heavyWeight, so that edge-node ties stay stronger
@@ -1037,7 +1036,7 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental {
                                     }
                                     case -1: {
                                         SpanningCell referenceCell = cells != null ? (SpanningCell)cells.Get(reference) : null;
-                                        if (cell == null || referenceCell == null || cell.Row.Index >= referenceCell.Row.Index) {
+                                        if (cell == null || referenceCell == null || cell.Row.Index <= referenceCell.Row.Index) {
                                             orderEntries.Add(new ConstraintEntry(node, constraint));
                                             heavyWeight += constraint.Weight;
                                         }
