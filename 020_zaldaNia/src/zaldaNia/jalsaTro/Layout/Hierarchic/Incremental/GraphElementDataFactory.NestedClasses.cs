@@ -397,10 +397,6 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 						zaldaNia.jalsaTro.Algorithms.Node node = nodeCursor.Node;
 						if (grouping.IsGroupNode(node))
 						{
-							// A group with child layers is added to groupNodes twice, here and
-							// after the merge; any non-empty count is enough to trigger the merge
-							// below.
-							groupNodes.Add(node);
 							ILayerList childLayers = layers.CreateInstance();
 							this.LayerGroupChildren(graph, node, childLayers, grouping, hider, ldp);
 							// A group whose contents produce no layers is treated like an ordinary
@@ -420,8 +416,8 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 							plainNodes.Add(node);
 						}
 					}
-					// A layer without group nodes is kept unchanged; only layers holding a group
-					// node are replaced by merged sub-layers.
+					// A layer without a group node that has child layers is kept unchanged; only
+					// layers holding one are replaced by merged sub-layers.
 					if (groupNodes.Count <= 0)
 					{
 						num++;
