@@ -204,11 +204,12 @@ namespace zaldaNia.jalsaTro.Layout.Hierarchic.Incremental
 				FlippedEdgeState state;
 				if (Reversed)
 				{
-					// On a reversed edge the current source is the original target. The groups and
-					// the constraint are therefore passed in original orientation, and reversal is
-					// then switched on so the copy swaps them the same way this object does.
-					state = new FlippedEdgeState(AssociatedEdge, Layers, TargetGroup, SourceGroup, source ? null : constraint, SourceCandidates, source ? constraint : null, TargetCandidates);
-					state.SetEnabled(true);
+					// On a reversed edge the current source is the original target, so the
+					// constraint is passed in original orientation. The groups are already swapped
+					// and wrapped, so they are copied as they are and only the reversed flag is
+					// set; SetEnabled(true) would wrap them a second time.
+					state = new FlippedEdgeState(AssociatedEdge, Layers, SourceGroup, TargetGroup, source ? null : constraint, SourceCandidates, source ? constraint : null, TargetCandidates);
+					state.reversed = true;
 				}
 				else
 				{
