@@ -205,11 +205,10 @@ namespace zaldaNia.Canvas.Input {
 
       CanvasControl srcCanvas = context.CanvasControl;
 
+      containerGroup = srcCanvas.CreateGroup();
       RectangularSelectionPaintable viewportVisual = new RectangularSelectionPaintable(contentBounds) {
         RectangleTemplate = Template ?? (DataTemplate) srcCanvas.GetResource(ViewportTemplateKey)
       };
-      // containerGroup is still null on first install and is only created below, so the frame is
-      // installed without a dedicated group then.
       viewportVisual.Install(new DefaultInstallContext(srcCanvas) {CanvasObjectGroup = containerGroup}, contentBounds);
 
       srcCanvas.Mouse2DWheelTurned += OnMouse2DWheelTurned;
@@ -222,7 +221,6 @@ namespace zaldaNia.Canvas.Input {
       srcCanvas.VerticalScrollBarPolicy = ScrollBarVisibility.Hidden;
       srcCanvas.SizeChanged += SizeUpdater;
       srcCanvas.AutoMouseWheelZoom = false;
-      containerGroup = srcCanvas.CreateGroup();
       autoDrag = srcCanvas.AutoDrag;
       srcCanvas.AutoDrag = false;
 
