@@ -74,8 +74,8 @@ namespace zaldaNia.Canvas.Drawing
     /// Gets or sets the brush used for painting the text.
     /// </summary>
     /// <remarks>
-    /// If this property is set to <code>null</code>, nothing will be
-    /// painted.
+    /// If this property is set to <code>null</code>, a string will not be
+    /// painted; formatted text is painted with its own brush.
     /// </remarks>
     public System.Windows.Media.Brush Brush
     {
@@ -217,9 +217,8 @@ namespace zaldaNia.Canvas.Drawing
       {
         float width = (float)layoutBox.Width;
         float height = (float)layoutBox.Height;
-        // Nothing is drawn for an empty box or without a brush; the base brush is null from
-        // construction, so it must be set to see output.
-        if(width > 0 && height > 0 && (brush != null))
+        // Nothing is drawn for an empty box; the formatted text carries its own brush.
+        if(width > 0 && height > 0)
         {
           // The formatted text is drawn at the box's top-left and is not clipped to the box.
           g.DrawText(formattedText, new System.Windows.Point(layoutBox.X, layoutBox.Y));
