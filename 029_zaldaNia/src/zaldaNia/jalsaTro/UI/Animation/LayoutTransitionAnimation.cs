@@ -250,13 +250,9 @@ namespace zaldaNia.jalsaTro.UI.Animation
       IEdge ownerEdge = port.Owner as IEdge;
       if (ownerEdge != null)
       {
-        IList<IPoint> bends;
-        if (bendLocations != null && bendLocations[ownerEdge] != null)
-        {
-          // An edge with no entry in the map keeps its current bends, as in AnimateEdgeLayout.
-          bends = bendLocations[ownerEdge];
-        }
-        else
+        // An edge with no entry in the map keeps its current bends, as in AnimateEdgeLayout.
+        IList<IPoint> bends = bendLocations != null ? bendLocations[ownerEdge] : null;
+        if (bends == null)
         {
           bends = new List<IPoint>();
           foreach (IBend bend in ownerEdge.Bends)
